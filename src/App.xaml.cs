@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Globalization;
+using System.Threading;
+using IXRALIN.ViewModel.Common;
+
+namespace IXRALIN
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            // Invariant culture keeps parsing and formatting on this thread independent of the
+            // machine's regional settings.
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
+            try
+            {
+                if (ReadWrite.IsRegeditItemExist())
+                {
+                    // Any value other than "chinese" selects English.
+                    switch (ReadWrite.Registry_get("language") == "chinese")
+                    {
+                        case true:
+                            List<ResourceDictionary> zhLan = new List<ResourceDictionary>();
+                            foreach (ResourceDictionary dictionary in Application.Current.Resources.MergedDictionaries)
+                            {
+                                zhLan.Add(dictionary);
+                            }
+                            string requestedCulture = @"资源\zh-cn.xaml";
+                            // The match uses the exact Source text, which must equal the path
+                            // written in App.xaml.
+                            ResourceDictionary resourceDictionary = zhLan.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+                            // When keys collide, the last merged dictionary wins, so moving the
+                            // chosen one to the end makes its strings override the other language.
+                            Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
+                            Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+                            break;
+                        case false:
+                            List<ResourceDictionary> engLan = new List<ResourceDictionary>();
+                            foreach (ResourceDictionary dictionary in Application.Current.Resources.MergedDictionaries)
+                            {
+                                engLan.Add(dictionary);
+                            }
+                            string requestedCulture2 = @"资源\en-us.xaml";
+                            ResourceDictionary languagedict = engLan.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture2));
+                            Application.Current.Resources.MergedDictionaries.Remove(languagedict);
+                            Application.Current.Resources.MergedDictionaries.Add(languagedict);
+                            break;
+                    }
+                    TypeSelection loginForm = new TypeSelection();
+                    loginForm.Show();
+                }
+                else
+                {
+                    // Without the registry item the App.xaml order stands, so zh-cn, listed last,
+                    // takes effect.
+                    TypeSelection loginForm = new TypeSelection();
+                    loginForm.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                // A startup failure is logged and no window is opened.
+                ReadAndWritetxt.Instance.Debug(ex.ToString());
+            }
+
+        }
+    }
+}

@@ -1,0 +1,947 @@
+using LS01.Command;
+using IXRALIN.Model;
+using LS01.LS01_SF_V2;
+using IXRALIN.ViewModel.Common;
+using IXRALIN.资源;
+using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using MessageBox = IXRALIN.资源.MessageBox;
+namespace IXRALIN
+{
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindow : System.Windows.Window
+    {
+        /// <summary>
+        /// 读取区域配置
+        /// </summary>
+        private void ReadRegionAndSetting()
+        {
+                // The communication channel is set before any read below, since those reads use
+                // it.
+                ICommunication = HID.Instance;
+                MainVM.Communication = HID.Instance;
+
+                PortReadSoftwareVersion();
+
+                // The LS01_SF_V2 model is parsed by its own view model, and every other type uses
+                // the local parser.
+                if (MainVM.LidarType == ProductTypeEnum.LS01_SF_V2)
+                {
+                    LS01_SF_V2_SetViewModel.ReadSetAnalyzeOfUSB();
+                }
+                else
+                {
+                    ReadSetAnalyzeOfUSB();
+                }
+            // This method is called from the USB task, so the UI update is marshalled to the
+            // dispatcher.
+            Application.Current?.Dispatcher.Invoke(new Action(() => {
+                USB.SetResourceReference(ContentControl.ContentProperty, "Close");
+                IsEnabledTrue();
+                MessageBox.Success(this.FindResource("SuccessfulConnection"));
+             }));
+        }
+        private void USBClick(object sender, RoutedEventArgs e)
+        {
+            // This compares by reference. It works because Content is set with
+            // SetResourceReference to this same resource object.
+            if (USB.Content == this.FindResource("Open"))
+            {
+                // Probing the device runs off the UI thread. Every UI change from inside goes
+                // through Application.Current.Dispatcher.
+                new Task(() =>
+                {
+                    // The task thread uses the invariant culture, so numbers parsed or formatted
+                    // there do not follow the user's locale.
+                    Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                    Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
+                    // MCU 2 is probed first, then MCU 1. Whichever answers becomes the
+                    // communication MCU and the other becomes the ranging MCU.
+                    if (ReadLidarType(2))
+                    {
+                        CommunicationMCUID = 2;
+                        RangingMCUID = 1;
+
+                        MainVM.CommunicationMCUID = CommunicationMCUID;
+                        // The IDs are pushed to HID.Instance before ReadRegionAndSetting, because
+                        // that method sends requests through HID.Instance.
+                        HID.Instance.CommunicationMCUID = CommunicationMCUID;
+                        HID.Instance.RangingMCUID = RangingMCUID;
+                        MainVM.RangingMCUID = RangingMCUID;
+
+                        ReadRegionAndSetting();
+                        ICommunication = HID.Instance;
+
+                        Application.Current?.Dispatcher.Invoke(new Action(() => IsEnabledTrue()));
+                        return;
+                    }
+
+                    if (ReadLidarType(1))
+                    {
+                        CommunicationMCUID = 1;
+                        RangingMCUID = 2;
+
+                        MainVM.CommunicationMCUID = CommunicationMCUID;
+                        HID.Instance.CommunicationMCUID = CommunicationMCUID;
+                        HID.Instance.RangingMCUID = RangingMCUID;
+                        MainVM.RangingMCUID = RangingMCUID;
+
+                        ReadRegionAndSetting();
+                        ICommunication = HID.Instance;
+
+                        Application.Current?.Dispatcher.Invoke(new Action(() => IsEnabledTrue()));
+                        return;
+                    }
+
+                    // This is reached only when neither MCU answered ReadLidarType.
+                    Application.Current?.Dispatcher.Invoke(new Action(() => MessageBox.Warning(this.FindResource("ConnectionFailure"))));
+                }).Start();
+
+                return;
+            }
+            // Closing only resets the button text and disables the controls.
+            USB.SetResourceReference(ContentControl.ContentProperty, "Open");
+            IsEnabledFalse();
+        }
+
+        /// <summary>
+        /// 检验串口是否关闭
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Communication(object sender, MouseButtonEventArgs e)
+        {
+            // The mouse press is swallowed while a serial port or USB link is open, so the channel
+            // cannot be switched under a live connection.
+            if (ButtonOpenAndClose.Content == this.FindResource("CloseTheSerialPort") || USB.Content == this.FindResource("Close"))
+            {
+                MessageBox.Info(this.FindResource("PleaseCLose"));
+                e.Handled = true;
+            }
+        }
+        private void IsEnabledTrue()
+        {
+            MainVM.ButtonIsEnabled = true;
+            ReadID.IsEnabled = true;
+            WriteID.IsEnabled = true;
+            ReadMotor.IsEnabled = true;
+            WriteMotor.IsEnabled = true;
+            ReadFitting.IsEnabled = true;
+            WriteFitting.IsEnabled = true;
+            OpenAPD.IsEnabled = true;
+            ReadAPD.IsEnabled = true;
+            WriteAPD.IsEnabled = true;
+            Compute.IsEnabled = true;
+            OpenLDD.IsEnabled = true;
+            ReadLDD.IsEnabled = true;
+            WriteLDD.IsEnabled = true;
+            ReadAGC.IsEnabled = true;
+            ReadAll.IsEnabled = true;
+            WriteAll.IsEnabled = true;
+            WriteAGC.IsEnabled = true;
+            Evaluation.IsEnabled = true;
+            MainVM.Button2IsEnable = true;
+            MainVM.Button3IsEnable = true;
+            ReadAllData.IsEnabled = true;
+            WriteAllData.IsEnabled = true;
+
+        }
+
+        private void IsEnabledFalse()
+        {
+            MainVM.ButtonIsEnabled = false;
+            Evaluation.IsEnabled = false;
+            MainVM.Button2IsEnable = false;
+            MainVM.Button3IsEnable = false;
+            Compute.IsEnabled = false;
+            ReadAllData.IsEnabled = false;
+            WriteAllData.IsEnabled = false;
+            ReadAll.IsEnabled = false;
+            WriteAll.IsEnabled = false;
+            ReadID.IsEnabled = false;
+            WriteID.IsEnabled = false;
+            ReadMotor.IsEnabled = false;
+            WriteMotor.IsEnabled = false;
+            ReadFitting.IsEnabled = false;
+            WriteFitting.IsEnabled = false;
+            OpenAPD.IsEnabled = false;
+            ReadAPD.IsEnabled = false;
+            WriteAPD.IsEnabled = false;
+            OpenLDD.IsEnabled = false;
+            ReadLDD.IsEnabled = false;
+            WriteLDD.IsEnabled = false;
+            ReadAGC.IsEnabled = false;
+            WriteAGC.IsEnabled = false;
+        }
+        /// <summary>
+        /// 添加
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ADDEvaluationClick(object sender, RoutedEventArgs e)
+        {
+            bool flag = true;
+            // Duplicate angles are found by exact equality on the angle value.
+            foreach (var item in MainVM.EvaluationPoint)
+            {
+                if (item.Angle == MainVM.Angle)
+                {
+                    flag = false;
+                }
+            }
+
+            if (!Validation.GetHasError(Angle) && flag == true)
+            {
+                // The post-increment gives IDs starting from the current id. Update relies on ID
+                // being the 1-based list position.
+                MainVM.EvaluationPoint.Add(new EvaluationPoint()
+                {
+                    ID = MainVM.id++,
+                    Angle = MainVM.Angle,
+                    Actual = MainVM.Actual,
+                });
+            }
+            else
+            {
+                if (!Validation.GetHasError(Angle)) // 角度已存在
+                {
+                    MessageBox.Show(this.FindResource("TheAngleAlreadyExists"));
+                }
+                else // 角度输入非法
+                {
+                    MessageBox.Show(this.FindResource("TheInputAngleIsInvalid"));
+                }
+
+            }
+        }
+        /// <summary>
+        /// 更新评估点方法
+        /// </summary>
+        /// <param name="evaluationPoint"></param>
+        private void Update(EvaluationPoint evaluationPoint)
+        {
+            // ID - 1 is the list index. Delate renumbers after each removal to keep this true.
+            MainVM.EvaluationPoint[evaluationPoint.ID - 1] = evaluationPoint;
+        }
+        private void Update(object sender, RoutedEventArgs e)
+        {
+            if (WindowManager.flag("AddEvaluationPoint"))
+            {
+                EvaluationPoint evaluationPoint = new EvaluationPoint();
+
+                var item = new AddEvaluationPoint(MainVM.EvaluationPoint[MainVM.Item]);
+                item.action += Update;  // 添加委托方法
+                item.ShowDialog();
+            }
+
+        }
+        /// <summary>
+        /// 删除
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Delate(object sender, RoutedEventArgs e)
+        {
+            if (MainVM.EvaluationPoint.Count <= 0)
+            {
+                return;
+            }
+
+            MainVM.id--;
+
+            // With no selection (-1), the first point is removed.
+            if (MainVM.Item == -1)
+            {
+                MainVM.Item = 0;
+            }
+            MainVM.EvaluationPoint.RemoveAt(MainVM.Item);
+            // Renumbering keeps ID == index + 1 for every point after a removal.
+            for (int i = 0; i < MainVM.EvaluationPoint.Count; i++)
+            {
+                MainVM.EvaluationPoint[i].ID = i + 1;
+            }
+        }
+        /// <summary>
+        /// 详细信息
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Query(object sender, RoutedEventArgs e)
+        {
+            if (WindowManager.flag("Query"))
+            {
+                EvaluationPoint evaluationPoint = CalculationData(MainVM.EvaluationPoint[MainVM.Item]);
+                if (evaluationPoint == null)
+                {
+                    MessageBox.Show("尚未评估，无详细信息");
+                    return; }
+                var Query = new Query(evaluationPoint);
+                Query.ShowDialog();
+            }
+        }
+
+        /// <summary>
+        /// 评估
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void AssessmentClick(object sender, RoutedEventArgs e)
+        {
+            if (MainVM.RealTimeSacnning == false)
+            {
+                MainVM.RealTimeSacnning = true;
+                Evaluation.IsEnabled = false;
+                MainVM.Button2IsEnable = false;
+                button1.SetResourceReference(ContentControl.ContentProperty, "StopReading");
+                MainVM.IsRealTimeModel = true;
+                Evaluation.Content = "结束评估";
+                // The scan loop runs on its own thread so the window stays responsive. It restores
+                // the buttons through the Dispatcher when it finishes.
+                Thread thread = new Thread(Assessment);
+                thread.Start();
+
+            }
+            else
+            {
+                MainVM.RealTimeSacnning = false;
+                MainVM.Button2IsEnable = true;
+                Evaluation.Content = "开始评估";
+                button1.SetResourceReference(ContentControl.ContentProperty, "ReadMonitoringData");
+                MainVM.IsRealTimeModel = false;
+            }
+        }
+        /// <summary>
+        /// 评估
+        /// </summary>
+        private void Assessment()
+        {
+            // Requests one scan from the device at the communication MCU chosen at connect time.
+            // CRC.CRC16 runs after the frame is built, so any byte change has to come before that
+            // call.
+            byte[] bytes = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x04, 0x40, 0x00, 0x02, 0x1C, 0x00, 0x00 };
+            CRC.CRC16(ref bytes);
+            int Number = 0;
+            // Assessment runs on a worker thread, so the TextBox is read through the Dispatcher.
+            // Convert.ToInt32 throws a FormatException if the text is not a whole number.
+            this.Dispatcher.Invoke(new Action(() => { Number = Convert.ToInt32(numberTurns.Text); }));
+            // Clearing here means the statistics from CalculationData cover only the scans from
+            // the latest run.
+            array.Clear();
+            for (int i = 0; i < Number; i++)
+            {
+                byte[] bytes1 = HID.Instance.Send(bytes);
+                // A null reply is skipped without retry, so array can end up with fewer than
+                // Number scans.
+                if (bytes1 != null)
+                {
+                    double[] temporaryArray = new double[AzimuthResolution];
+                    for (int j = 0; j < DoubleAzimuthResolution; j += 2)
+                    {
+                        // Each distance is two bytes, big-endian, starting at reply byte 6. For
+                        // example, bytes 0x01,0xF4 give 500 in temporaryArray[j / 2].
+                        temporaryArray[j / 2] = bytes1[6 + j] << 8 | bytes1[6 + j + 1];
+                    }
+                    string temporaryString = string.Empty;
+                    // A scan index is angle * 2 + 90, so there are two slots per degree. For
+                    // example, a LeftAngle of 10 starts the log at index 110, and a RightAngle of
+                    // 10.5 ends it at 111.
+                    for (int k = (int)(LeftAngle * 2 + 90); k <= (int)(RightAngle * 2 + 90); k++)
+                    {
+                        temporaryString += temporaryArray[k].ToString() + " ";
+                        // The log line wraps after every index whose k + 1 is a multiple of 40, so
+                        // a wide angle span stays readable.
+                        if ((k + 1) % 40 == 0 && k != 0)
+                        {
+                            temporaryString += "\n";
+                        }
+                    }
+
+                    temporaryString += "\n";
+                    ReadAndWritetxt.Instance.Info("测距数据：\n" + temporaryString);
+                    array.Add(temporaryArray);
+                }
+            }
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                Evaluation.IsEnabled = true;
+                MainVM.Button2IsEnable = true;
+                Evaluation.Content = "开始评估";
+                button1.SetResourceReference(ContentControl.ContentProperty, "ReadMonitoringData");
+                MainVM.IsRealTimeModel = false;
+            }));
+        }
+        /// <summary>
+        /// 计算数据
+        /// </summary>
+        /// <param name="evaluationPoint">评估点</param>
+        private EvaluationPoint CalculationData(EvaluationPoint evaluationPoint)
+        {
+            // The evaluation reads the scan slot at angle * 2, and the cast truncates. For
+            // example, 12.5° reads slot 25, and 12.7° also reads slot 25.
+            int angle = (int)(evaluationPoint.Angle * 2);
+           //传入评估方法中
+
+            int fitintercal = 0;
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                fitintercal = Convert.ToInt32(Fitintercal.Text);
+            }));
+            //有效总数
+            int effectiveSum = 0;
+
+            //距离数据总值
+            long effectiveSum1 = 0;
+
+            //平均值
+            double mean = 0;
+
+            //拟合数据集合源数据最大值
+            int fitMax = 0;
+
+            //拟合数据集合源数据最小值
+            int fitMin = 65535;
+
+            //拟合数据集合源数据符合实际距离区间
+            int actualRanging = 0;
+
+            //符合拟合区间正负实际距离数量
+            int numberIntervals = 0;
+
+            //数据平滑后的最大值
+            double movingMax = 0;
+            //数据平滑后的最小值
+            double movingMin = 65535;
+
+            //标准差
+            double standDeviation = 0;
+
+            //拟合数据集合源数据测量无效
+            int measurementInvalid = 0;
+
+            //拟合数据集合源数据超越角范围
+            int angleRangeOfTheBeyond = 0;
+
+            //目标偏出视野
+            int bevelledField = 0;
+
+            //过扫描数据点
+            int theOverscanDataPoint = 0;
+
+            for (int i = 0; i < array.Count; i++)
+            {
+                //评估环节
+                if (array[i][angle] <= evaluationPoint.Actual + evaluationPoint.Actual && array[i][angle] <= evaluationPoint.Actual - evaluationPoint.Actual)
+                {
+                    actualRanging++;
+                }
+                // Status codes are counted by kind and kept out of max, min, sum and smoothing, so
+                // only real distances shape the statistics.
+                switch (array[i][angle])
+                {
+                    case 0xFFFF:
+                        measurementInvalid++;
+                        break;
+                    case 0xFFFE:
+                        angleRangeOfTheBeyond++;
+                        break;
+                    case 0xFFF8:
+                        bevelledField++;
+                        break;
+                    case 0xFFF0:
+                        theOverscanDataPoint++;
+                        break;
+                    default:
+                        //效验过程中平均值
+                        fitMax = Math.Max(fitMax, (int)array[i][angle]);
+                        // fitMin starts at 65535 and fitMax at 0, so the first valid 16-bit
+                        // reading sets both.
+                        fitMin = Math.Min(fitMin, (int)array[i][angle]);
+                        effectiveSum1 += (int)array[i][angle];
+                        effectiveSum++;
+
+                        //平滑处理
+                        if (effectiveSum >= 3)
+                        {
+                            // This is a three-scan moving average at this angle, taken once three
+                            // valid readings have been counted. For example, 500, 502 and 504 give
+                            // 502. The values are doubles, so the division is not truncated.
+                            double movingAverage = (array[i][angle] + array[i - 1][angle] + array[i - 2][angle]) / 3;
+                            movingMax = Math.Max(movingMax, movingAverage);
+                            movingMin = Math.Min(movingMin, movingAverage);
+                        }
+                        break;
+                }
+
+            }
+            // With no valid reading there is nothing to average, so this returns null and Query
+            // shows the "not yet evaluated" message.
+            if (effectiveSum == 0)
+            {
+                return null;
+            }
+            //评估计算
+            mean = (double)effectiveSum1 / effectiveSum;
+            foreach (var item in array)
+            {
+                if (item[0] <= mean + fitintercal && item[0] <= mean - fitintercal)
+                {
+                    numberIntervals++;
+                }
+                // This skips the same four status codes as the switch, so the sum of squares
+                // covers exactly the effectiveSum readings behind the mean.
+                if (item[angle] != 0xFFFF && item[angle] != 0xFFFE && item[angle] != 0xFFF8 && item[angle] != 0xFFF0)
+                {
+                    standDeviation += (item[angle] - mean) * (item[angle] - mean);
+                }
+            }
+            // For example, readings 500 and 504 give a mean of 502 and a sum of squares of 8. The
+            // population deviation is sqrt(8/2) = 2 and the sample deviation is sqrt(8/1) ≈ 2.83.
+            double populationStandardDeviation = Math.Sqrt(standDeviation / effectiveSum);
+            double sampleStandardDeviation = Math.Sqrt(standDeviation / (effectiveSum - 1));
+            evaluationPoint.EffectiveSum = effectiveSum;//有效总数
+            evaluationPoint.FitMeanValue = mean;  //拟合数据平均值
+            evaluationPoint.FitPopulationStandardDeviation = populationStandardDeviation;//拟合数据总体标准偏差
+            evaluationPoint.FitSampleStandardDeviation = sampleStandardDeviation;//拟合数据样本标准偏差
+            evaluationPoint.FitMax = fitMax;                                     //拟合集合最大值
+            evaluationPoint.FitMin = fitMin; //拟合集合最小值
+            evaluationPoint.FitRange = fitMax - fitMin;//拟合集合极差
+            // For example, a mean of 502 against an Actual of 500 gives 2, and the same result
+            // comes from a mean of 498.
+            evaluationPoint.DiffBetMean = Math.Abs(mean - evaluationPoint.Actual);//平均值差
+            evaluationPoint.NumOfActialDistanceInterVals = actualRanging; //符合实际测距相应区间的模量
+            evaluationPoint.NumberDeviationsFromMeanTheFittedData = numberIntervals;//符合拟合值±规定区间模量
+            evaluationPoint.MaxmunFittingDataMovingAverage = movingMax;     //拟合数据移动平均最大值
+            evaluationPoint.MinmunFittingDataMovingAverage = movingMin; //拟合数据集合移动平均最小值
+            evaluationPoint.FrequencyRangingStatus0xFFFF = measurementInvalid;//测量无效值模量
+            evaluationPoint.FrequencyRangingStatus0xFFFE = angleRangeOfTheBeyond;//角度超范围
+            evaluationPoint.FrequencyRangingStatus0xFFF8 = bevelledField;//目标偏侧
+            evaluationPoint.FrequencyRangingStatus0xFFF0 = theOverscanDataPoint;//过扫描数据点
+            return evaluationPoint;
+        }
+
+        #region 定制功能，非通用
+
+        /// <summary>
+        /// 选项更改，光谱坏境
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TestMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Index 3 enables both Frequency and reading. Indexes 2 and 4 enable reading only, and
+            // every other index enables neither. The return keeps Frequency enabled for index 3.
+            if (TestMode.SelectedIndex == 3)
+            {
+                Frequency.IsEnabled = true;
+                TestReadData.IsEnabled = true;
+                return;
+            }
+            else if(TestMode.SelectedIndex == 4|| TestMode.SelectedIndex == 2)
+            {
+                
+                TestReadData.IsEnabled = true;
+            }
+            else
+            {
+              
+                TestReadData.IsEnabled = false;
+            }
+            Frequency.IsEnabled = false;
+
+        }
+        /// <summary>
+        /// 光气环境，读数据
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ReadingClick(object sender, RoutedEventArgs e)
+        {
+            if (TestMode.SelectedIndex == 2 || TestMode.SelectedIndex == 4)
+            {
+                // This only toggles the button label by comparing literal text, and sends nothing
+                // to the device.
+                if(TestReadData.Content.ToString()=="读数据")
+                    TestReadData.Content = "读取中...";
+                else
+                    TestReadData.Content = "读数据";
+            }
+        }
+        /// <summary>
+        /// APD调节方式更改时，发生的事件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void APD_V_Adjust_Mode_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Only mode index 2 lets the fixed value be edited.
+            if (APD_V_Adjust_Mode.SelectedIndex == 2)
+            {
+                APD_V_FixValue.IsReadOnly = false;
+            }
+            else
+            {
+                APD_V_FixValue.IsReadOnly = true;
+            }
+        }
+        /// <summary>
+        /// LDD功率调节方式变化
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void LDD_V_Adjust_Modes_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Only mode index 2 lets the fixed value be edited.
+            if (LDD_V_Adjust_Modes.SelectedIndex == 2)
+            {
+                LDD_V_FixValue.IsReadOnly = false;
+            }
+            else
+            {
+                LDD_V_FixValue.IsReadOnly = true;
+            }
+        }
+		/// <summary>
+        /// 快速点击，用来开启隐藏的UI
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TabItem_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DateTime date = DateTime.Now;
+            // Each click is timed from the previous click. A gap of more than one second restarts
+            // the count at 1, so ten quick right-clicks are needed.
+            if ((date - this.DateTime).TotalSeconds > 1)
+            {
+                clicks = 1;
+            }
+            else
+            {
+                clicks++;
+            }
+            if (clicks == 10)
+            {
+
+                clicks = 0;
+                Clicks1.Visibility = Visibility.Visible;
+                Clicks2.Visibility = Visibility.Visible;
+                Clicks3.Visibility = Visibility.Visible;
+                // The temperature parameters are shown only when SoftwareVersion is 3.8.0 or
+                // later.
+                if (SoftwareVersion.CompareTo(new Version("3.8.0")) >= 0)
+                {
+                    MainVM.HighTempertureIndictorParameterVisibility = Visibility.Visible;
+                    MainVM.HighTempertureAlarmParameterVisibility = Visibility.Visible;
+                    MainVM.LowTempertureIndictorParameterVisibility = Visibility.Visible;
+                    MainVM.LowTempertureAlarmParameterVisibility = Visibility.Visible;
+                }
+                
+
+                AppType.IsEnabled =true;
+                ApplicationAlgorithmType.IsEnabled = true;
+                ProductPN.IsEnabled = true;
+
+                InitialAngle.Visibility = Visibility.Visible;
+                TerminationAngle.Visibility = Visibility.Visible;
+                Resolution.Visibility = Visibility.Visible;
+                ObjectCount.Visibility = Visibility.Visible;
+
+                UpdateRangingSelfDiagnosisVisibility();
+                MainVM.IsRight = true;//点击出现UI后，无法在点击右键查看详细信息
+                MainVM.MouseRightButtonDownVisibility = Visibility.Visible;
+
+            }
+
+            // The timestamp is updated on every click, including the tenth.
+            this.DateTime = date;
+        }
+        #endregion
+
+        #region 波特率修改
+        private void WriteBaudRateClick(object sender, RoutedEventArgs e)
+        {
+            int BaudRate = Convert.ToInt32(BaudRateCombox.Text);
+            // Type index 0 sends a raw HID frame. Any other index writes through ICommunication to
+            // address 0x3C01 as two registers.
+            if (Type.SelectedIndex != 0)
+            {
+                // The baud rate is sent big-endian across the two registers. For example, 115200 =
+                // 0x0001C200 is sent as 00 01 C2 00.
+                if (ICommunication.Write(0x3C01, 0x02, new byte[4] { (byte)(BaudRate >> 24), (byte)(BaudRate >> 16), (byte)(BaudRate >> 8), (byte)(BaudRate) }))
+                {
+                    // After a successful write, Modbus.Instance takes the new rate, so later
+                    // traffic follows the device.
+                    Application.Current.Dispatcher.Invoke(new Action(() => { this.BaudRate.Text = BaudRateCombox.Text; Modbus.Instance.BaudRate = Convert.ToInt32(this.BaudRate.Text); }));
+                    MessageBox.Success(this.FindResource("WriteDataSuccessfully"));
+                }
+                else
+                {
+                    MessageBox.Warning(this.FindResource("DataWriteFailure"));
+                }
+                return;
+            }
+            // The frame is laid out like a Modbus write-multiple-registers request: function 0x10,
+            // start 0x3C01, two registers, four data bytes, then two bytes for the CRC.
+            byte[] bytes = new byte[16] {
+                0xF4,
+                0x01,
+                CommunicationMCUID,
+                0x10,
+                0x3C,
+                0x01,
+                0x00,
+                0x02,
+                0x00,
+                0x04,
+                (byte)(BaudRate >> 24),
+                (byte)(BaudRate >> 16),
+                (byte)(BaudRate >> 8),
+                (byte)(BaudRate),
+                0x00,0x00};
+            CRC.CRC16(ref bytes);
+            byte[] bytes1 = HID.Instance.Send(bytes);
+            // Success means only that a reply came back with a valid CRC. Its content is not
+            // checked.
+            if (bytes1 != null && CRC.IsCRC16(bytes1))
+            {
+                MessageBox.Success(this.FindResource("WriteDataSuccessfully"));
+            }
+            else
+            {
+                MessageBox.Warning(this.FindResource("DataWriteFailure"));
+            }
+        }
+
+        private void ReadBaudRateClick(object sender, RoutedEventArgs e)
+        {
+            if (Type.SelectedIndex == 0)
+            {
+                // This is a function 0x03 read of two registers at 0x3C01, mirroring the write.
+                byte[] bytes = new byte[] {
+                0xF4,
+                0x01,
+                CommunicationMCUID,
+                0x03,// HID
+                0x3C,
+                0x01,
+                0x00,
+                0x02,
+                0x00,
+                0x00};
+                CRC.CRC16(ref bytes);
+                byte[] bytes1 = HID.Instance.Send(bytes);
+                if (bytes1 != null && CRC.IsCRC16(bytes1))
+                {
+                    // Reply data starts at byte 6, and the four bytes are reassembled big-endian
+                    // into the baud rate.
+                    BaudRateCombox.Text = ((bytes1[0 + 6]) << 24 | (bytes1[1 + 6]) << 16 | (bytes1[2 + 6]) << 8 | (bytes1[3 + 6])).ToString();
+                    MessageBox.Success(this.FindResource("ReadOK"));
+                }
+                else
+                {
+                    MessageBox.Warning(this.FindResource("ReadFailure"));
+                }
+            }
+            else // RTC
+            {
+                // Non-HID types read through ICommunication, which returns just the data bytes or
+                // null.
+                byte[] array = ICommunication.Read(0x03, 0x3C01, 0x02);
+                if (array == null)
+                {
+                    MessageBox.Warning(this.FindResource("ReadFailure"));
+                    return;
+                }
+
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    BaudRateCombox.Text = (array[0]<<24|array[1]<<16|array[2]<<8|array[3]).ToString();
+                    MessageBox.Success(this.FindResource("ReadOK"));
+                }));
+            }
+        }
+        #endregion
+
+        #region 加载/保存配置
+        /// <summary>
+        /// 加载快配文件
+        /// </summary>
+        /// <param name="s"></param>
+        private void LoadConfiguration(string s)
+        {
+            // The format is 22 comma-separated settings before the first ':', then three
+            // ':'-separated hex byte lists for regions 1, 2 and 3. The field order must match
+            // SaveClick. A missing field throws, and OpenClick logs it.
+            string value = s.Split(':')[0];
+            MainVM.ProductType = Convert.ToInt32(value.Split(',')[0]);
+            MainVM.ResponseTime = Convert.ToInt32(value.Split(',')[1]);
+            MainVM.RecoveryTime = Convert.ToInt32(value.Split(',')[2]);
+            MainVM.OSSD1 = Convert.ToInt32(value.Split(',')[3]);
+            MainVM.CascadeInput = Convert.ToInt32(value.Split(',')[4]);
+            MainVM.ApplicationType = Convert.ToInt32(value.Split(',')[5]);
+            MainVM.Aux1 = Convert.ToInt32(value.Split(',')[6]);
+            MainVM.ObjectSizeLimit1 = value.Split(',')[7];
+            MainVM.ObjectSizeLimit2 = value.Split(',')[8];
+            MainVM.ObjectSizeLimit2 = value.Split(',')[9];
+            MainVM.Output1Binding = Convert.ToInt32(value.Split(',')[10]);
+            MainVM.Output2Binding = Convert.ToInt32(value.Split(',')[11]);
+            MainVM.Output3Binding = Convert.ToInt32(value.Split(',')[12]);
+            MainVM.Output4Binding = Convert.ToInt32(value.Split(',')[13]);
+            MainVM.RunningMode = Convert.ToInt32(value.Split(',')[14]);
+            MainVM.TheNumberOfPointsOnTheObject = Convert.ToInt32(value.Split(',')[15]);
+            MainVM.DetectionOfBlindZoneDistanceLimits = value.Split(',')[16];
+            MainVM.InitialAngle = value.Split(',')[17];
+            MainVM.TerminationAngle = value.Split(',')[18];
+            MainVM.PointResolution = value.Split(',')[19];
+            MainVM.ApplicationAlgorithmType = Convert.ToInt32(value.Split(',')[20]);
+            MainVM.OutputSelfDiagnosisMode = Convert.ToInt32(value.Split(',')[21]);
+            string[] regionStr1 = s.Split(':')[1].Split(',');
+            // Regions 2 and 3 reuse this buffer, so only as many values as region 1 holds are read
+            // for them.
+            byte[] regionData1 = new byte[regionStr1.Length];
+            for (int i = 0; i < regionData1.Length; i++)
+            {
+                // Base 16 matches the "X2" format that SaveClick writes.
+                regionData1[i] = Convert.ToByte(regionStr1[i], 16);
+            }
+            ArrayToRegion(regionData1, DrawRegion.Region1);
+            regionStr1 =s.Split(':')[2].Split(',');
+            for (int i = 0; i < regionData1.Length; i++)
+            {
+                regionData1[i] = Convert.ToByte(regionStr1[i], 16);
+            }
+            ArrayToRegion(regionData1, DrawRegion.Region2);
+            regionStr1 =s.Split(':')[3].Split(',');
+            for (int i = 0; i < regionData1.Length; i++)
+            {
+                regionData1[i] = Convert.ToByte(regionStr1[i], 16);
+            }
+            ArrayToRegion(regionData1, DrawRegion.Region3);
+        }
+        private void OpenClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                OpenFileDialog openFileDialog = new OpenFileDialog();
+                openFileDialog.Filter = this.FindResource("SetupFile").ToString();
+                if (openFileDialog.ShowDialog().GetValueOrDefault())
+                {
+                    
+                    string s = string.Empty;
+                    s = File.ReadAllText(openFileDialog.FileName);
+                    // An empty file is rejected before parsing, so LoadConfiguration always gets
+                    // text.
+                    if (s == null || s == "")
+                    {
+                        MessageBox.Warning(this.FindResource("OpenFileError"));
+                        return;
+                    }
+                    LoadConfiguration(s);
+
+                }
+            }
+            catch (Exception ex)
+            {
+                // Load failures, such as bad hex or missing fields, are only logged. No message is
+                // shown to the user.
+                ReadAndWritetxt.Instance.Debug(ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// 保存快速配置
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void SaveClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // The field order here must match the indexes in LoadConfiguration.
+                string sava = MainVM.ProductType.ToString() + "," + MainVM.ResponseTime.ToString() + "," + MainVM.RecoveryTime.ToString() + ","
+                + MainVM.OSSD1.ToString() + "," + MainVM.CascadeInput.ToString() + "," + MainVM.ApplicationType.ToString() + "," +
+                MainVM.Aux1.ToString() + "," + MainVM.ObjectSizeLimit1 + "," + MainVM.ObjectSizeLimit2 + "," + MainVM.ObjectSizeLimit2 + "," + MainVM.Output1Binding.ToString() + "," +
+                MainVM.Output2Binding.ToString() + "," + MainVM.Output3Binding.ToString() + "," + MainVM.Output4Binding.ToString() + "," + MainVM.RunningMode.ToString()
+                + "," + MainVM.TheNumberOfPointsOnTheObject.ToString() + "," + MainVM.DetectionOfBlindZoneDistanceLimits + "," + MainVM.InitialAngle + "," + MainVM.TerminationAngle
+                + "," + MainVM.PointResolution + "," + MainVM.ApplicationAlgorithmType.ToString() + "," + MainVM.OutputSelfDiagnosisMode.ToString();
+                byte[] region1 = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
+                byte[] region2 = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
+                byte[] region3 = GetByteArray(DataToArrayList(DrawRegion.Region3), DrawRegion.Region3);
+                sava += ":";
+                // Bytes are written as two-digit hex with commas between them and none after the
+                // last. An empty region throws on index -1, and the catch logs it.
+                for (int i = 0; i < region1.Length - 1; i++)
+                {
+                    sava += region1[i].ToString("X2") + ",";
+                }
+
+                sava += region1[region1.Length - 1].ToString("X2");
+                sava += ":";
+                for (int i = 0; i < region2.Length - 1; i++)
+                {
+                    sava += region2[i].ToString("X2") + ",";
+                }
+
+                sava += region2[region2.Length - 1].ToString("X2");
+                sava += ":";
+                for (int i = 0; i < region3.Length - 1; i++)
+                {
+                    sava += region3[i].ToString("X2") + ",";
+                }
+
+                sava += region3[region3.Length - 1].ToString("X2");
+                SaveFileDialog saveFileDialog = new SaveFileDialog();
+                saveFileDialog.Filter = this.FindResource("SetupFile").ToString();
+                saveFileDialog.FileName = this.FindResource("NewSetupFile").ToString();
+                if (saveFileDialog.ShowDialog().GetValueOrDefault())
+                {
+                    File.WriteAllText(saveFileDialog.FileName, sava);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Save failures are only logged. No message is shown to the user.
+                ReadAndWritetxt.Instance.Debug(ex.ToString());
+            }
+
+        }
+
+
+
+        #endregion
+
+        #region 屏蔽滚轮
+        private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            ScrollViewer scrollViewer = (ScrollViewer)sender;
+            double tempOffset = scrollViewer.HorizontalOffset;
+
+            // The wheel scrolls horizontally by 10 per event. Wheel down (negative Delta) moves
+            // right.
+            if (e.Delta < 0)
+            {
+                tempOffset += 10;
+            }
+
+            else
+            {
+                tempOffset -= 10;
+            };
+            scrollViewer.ScrollToHorizontalOffset(tempOffset);
+            // Handled stops the wheel from reaching parent scroll viewers.
+            e.Handled = true;
+        }
+        #endregion
+    }
+
+}

@@ -1,0 +1,1080 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+using System.Windows.Shapes;
+
+namespace IXRALIN
+{
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// 写区域2
+        /// </summary>
+        private byte[] WriteRegion2()
+        {
+            // Sends the region 2 contour in frames and returns the bytes sent, so the caller can
+            // compare them with a read-back. The returned array must hold at least
+            // DoubleAzimuthResolution bytes.
+            byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region2), ViewModel.Common.DrawRegion.Region2);
+
+
+            bool IsWriteSuccessfully = false;
+            byte[] bytes11 = new byte[64];
+            // The default start registers are 12288 here and 13056 for region 1. These equal the
+            // hex addresses 3000 and 3300 used by WritePortData, and 30000/32000 equal 7530 and
+            // 7D00.
+            int s = 12288;
+            if (RadarMode == 1)
+                s = 30000;
+            // On LS01_SF_V2 the bank number goes to register 41000 before any frame is sent, and
+            // the start address is fixed rather than taken from Bank.
+            if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.LS01_SF_V2)
+            {
+                SetControlRegionNum(Bank);
+                s = 42101;
+            }
+            // i counts payload bytes, 52 per frame, which is 26 two-byte registers. With
+            // DoubleAzimuthResolution = 1080 there are 20 full frames and a last frame of 40
+            // bytes.
+            for (int i = 0; i < DoubleAzimuthResolution; i += 52)
+            {
+
+                // Frame layout: bytes 0 to 3 hold the header, MCU id and function 0x10; bytes 4 to
+                // 5 the start register, big-endian; bytes 6 to 9 two length fields; the payload
+                // starts at byte 10 and the CRC follows it.
+                bytes11[0] = 0xF4;
+                bytes11[1] = 0x01;
+                bytes11[2] = CommunicationMCUID;
+                bytes11[3] = 0x10;
+                // Each register holds two payload bytes, so the address advances by i/2. For
+                // example, i = 104 gives s + 52.
+                int rrr = s + i / 2;
+                // These types, and FunctionalSafety from 6.4.1, take the start address from the
+                // per-bank table. Bank is 1-based, so it must be at least 1.
+                if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
+                {
+                    bytes11[4] = (byte)((Region2RegisterAddress[Bank - 1] + i / 2) >> 8);
+                    bytes11[5] = (byte)(Region2RegisterAddress[Bank - 1] + i / 2);
+                }
+                else
+                {
+                    bytes11[4] = (byte)(rrr >> 8);
+                    bytes11[5] = (byte)rrr;
+                }
+                // A full frame is 10 header bytes, 52 payload bytes and 2 CRC bytes, exactly
+                // filling the 64-byte buffer.
+                if (i + 52 <= DoubleAzimuthResolution)
+                {
+                    bytes11[6] = 0;
+                    bytes11[7] = 27;
+                    bytes11[8] = 0;
+                    bytes11[9] = 52;
+                    Array.Copy(temporaryData, i, bytes11, 10, 52);
+                    ViewModel.Common.CRC.CRC16(ref bytes11);
+                }
+                else
+                {
+                    // The last frame carries only the remaining bytes. Difference is below 52
+                    // here, and it is halved for the first length field, so it is expected to be
+                    // even.
+                    int Difference = DoubleAzimuthResolution - i;
+                    bytes11[6] = (byte)(Difference / 2 >> 8);
+                    bytes11[7] = (byte)(Difference / 2);
+                    bytes11[8] = (byte)(Difference >> 8);
+                    bytes11[9] = (byte)Difference;
+                    Array.Copy(temporaryData, i, bytes11, 10, Difference);
+                    int crcResult = ViewModel.Common.CRC.CRC16(bytes11, Difference + 12);
+                    //CRC放最后
+                    bytes11[Difference + 10] = (byte)crcResult;
+                    bytes11[Difference + 11] = (byte)(crcResult >> 8);
+                }
+                HID.Instance.Send(bytes11);
+                // bytes11 is passed by ref to CRC16 and is never reassigned here, so only that
+                // call can make it null.
+                if (bytes11 == null)
+                {
+                    ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域2CRC校验失败");
+                    // Despite its name, this flag marks a failure. It makes the method return
+                    // null, which the caller treats as a failed write.
+                    IsWriteSuccessfully = true;
+                    break;
+                }
+
+            }
+
+            if (IsWriteSuccessfully)
+            {
+                return null;
+            }
+
+
+            return temporaryData;
+
+
+        }
+
+        /// <summary>
+        /// Writes num as a single register at 41000, with the high byte 0.
+        /// </summary>
+        private void SetControlRegionNum(int num)
+        {
+
+            HID.Instance.Write(41000, 1, new byte[2] { 0, (byte)num });
+
+
+        }
+        /// <summary>
+        /// 写区域1
+        /// </summary>
+        private byte[] WriteRegion1()
+        {
+            // Same framing as WriteRegion2, but with region 1 data and its own start addresses.
+            byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region1), ViewModel.Common.DrawRegion.Region1);
+
+            bool IsWriteSuccessfully = false;
+            byte[] bytes11 = new byte[64];
+            int s = 13056;
+            if (RadarMode == 1)
+                s = 32000;
+            if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.LS01_SF_V2)
+            {
+                SetControlRegionNum(Bank);
+                s = 41001;
+            }
+            for (int i = 0; i < DoubleAzimuthResolution; i += 52)
+            {
+                bytes11[0] = 0xF4;
+                bytes11[1] = 0x01;
+                bytes11[2] = CommunicationMCUID;
+                bytes11[3] = 0x10;
+                int rrr = s + i / 2;
+                if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
+                {
+                    bytes11[4] = (byte)((Region1RegisterAddress[Bank - 1] + i / 2) >> 8);
+                    bytes11[5] = (byte)(Region1RegisterAddress[Bank - 1] + i / 2);
+                }
+                else
+                {
+                    bytes11[4] = (byte)(rrr >> 8);
+                    bytes11[5] = (byte)(rrr);
+                }
+
+                if (i + 52 <= DoubleAzimuthResolution)
+                {
+                    bytes11[6] = 0;
+                    bytes11[7] = 27;
+                    bytes11[8] = 0;
+                    bytes11[9] = 52;
+                    Array.Copy(temporaryData, i, bytes11, 10, 52);
+                    ViewModel.Common.CRC.CRC16(ref bytes11);
+                }
+                else
+                {
+                    int Difference = DoubleAzimuthResolution - i;
+                    bytes11[6] = (byte)(Difference / 2 >> 8);
+                    bytes11[7] = (byte)(Difference / 2);
+                    bytes11[8] = (byte)(Difference >> 8);
+                    bytes11[9] = (byte)(Difference);
+                    Array.Copy(temporaryData, i, bytes11, 10, Difference);
+                    int crcResult = ViewModel.Common.CRC.CRC16(bytes11, Difference + 12);
+                    //CRC放最后
+                    bytes11[Difference + 10] = (byte)crcResult;
+                    bytes11[Difference + 11] = (byte)(crcResult >> 8);
+                }
+                HID.Instance.Send(bytes11);
+                if (bytes11 == null)
+                {
+                    ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域1CRC校验失败");
+                    IsWriteSuccessfully = true;
+                    break;
+                }
+            }
+
+            if (IsWriteSuccessfully)
+            {
+                return null;
+            }
+
+
+            return temporaryData;
+        }
+        /// <summary>
+        /// 写区域3
+        /// </summary>
+        private byte[] WriteRegion3()
+        {
+            // Region 3 always uses the per-bank address table, whatever the device type; Bank must
+            // be at least 1.
+            byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region3), ViewModel.Common.DrawRegion.Region3);
+
+
+
+            bool IsWriteSuccessfully = false;
+            byte[] bytes11 = new byte[64];
+            for (int i = 0; i < DoubleAzimuthResolution; i += 52)
+            {
+                bytes11[0] = 0xF4;
+                bytes11[1] = 0x01;
+                bytes11[2] = CommunicationMCUID;
+                bytes11[3] = 0x10;
+                bytes11[4] = (byte)((Region3RegisterAddress[Bank - 1] + i / 2) >> 8);
+                bytes11[5] = (byte)(Region3RegisterAddress[Bank - 1] + i / 2);
+                if (i + 52 <= DoubleAzimuthResolution)
+                {
+                    bytes11[6] = 0;
+                    bytes11[7] = 27;
+                    bytes11[8] = 0;
+                    bytes11[9] = 52;
+                    Array.Copy(temporaryData, i, bytes11, 10, 52);
+                    ViewModel.Common.CRC.CRC16(ref bytes11);
+                }
+                else
+                {
+                    int Difference = DoubleAzimuthResolution - i;
+                    bytes11[6] = (byte)(Difference / 2 >> 8);
+                    bytes11[7] = (byte)(Difference / 2);
+                    bytes11[8] = (byte)(Difference >> 8);
+                    bytes11[9] = (byte)(Difference);
+                    Array.Copy(temporaryData, i, bytes11, 10, Difference);
+                    int crcResult = ViewModel.Common.CRC.CRC16(bytes11, Difference + 12);
+                    //CRC放最后
+                    bytes11[Difference + 10] = (byte)crcResult;
+                    bytes11[Difference + 11] = (byte)(crcResult >> 8);
+                }
+                HID.Instance.Send(bytes11);
+                if (bytes11 == null)
+                {
+                    ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域3CRC校验失败");
+                    IsWriteSuccessfully = true;
+                    break;
+                }
+            }
+
+            if (IsWriteSuccessfully)
+            {
+                return null;
+            }
+
+            return temporaryData;
+        }
+        /// <summary>
+        /// Runs the region writes and read-backs on a worker task, with UI changes going through
+        /// the dispatcher. Exceptions are only logged.
+        /// </summary>
+        private void Write()
+        {
+            Task task3 = new Task(() =>
+            {
+
+                try
+                {
+                    Application.Current?.Dispatcher.Invoke(new Action(() =>
+                    {
+
+                        MainVM.WaitingForText = FindResource("Downloading").ToString();
+                        MainVM.WaiitingAnimationIsLoad = true;
+
+
+                    }));
+
+                    // Each flag becomes true once that region's read-back matches the bytes sent.
+                    // All three must be true for the success message.
+                    bool Region1 = false;
+                    bool Region2 = false;
+                    bool Region3 = false;
+                    if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.LS01_SF_V2)
+                    {
+                        // LS01_SF_V2 gets up to three attempts, each writing region 1 and then
+                        // region 2 before any read-back. The read-back only runs when both writes
+                        // returned data.
+                        for (int i = 0; i < 3; i++)
+                        {
+                            byte[] bytes11Region1Data = WriteRegion1();
+                            if (bytes11Region1Data != null)
+                            {
+                                byte[] bytes11Region2Data = WriteRegion2();
+                                if (bytes11Region2Data != null)
+                                {
+                                    // The device is closed, then the code sleeps 2 s (version
+                                    // 1.0.10 or later) or 10 s before reading back. Revocation and
+                                    // ReverseRevocation are cleared at this point.
+                                    HID.Instance.CloseDevice();
+                                    Thread.Sleep(SoftwareVersion.CompareTo(new Version("1.0.10")) >= 0 ? 2000 : 10000);
+                                    Revocation.Clear();
+                                    ReverseRevocation.Clear();
+
+                                    byte[] readDatas1 = ReadMemoryRegion1Data();
+                                    if (bytes11Region1Data != null && readDatas1 != null)
+                                    {
+                                        bool IsEqual = true;
+                                        // Only the first DoubleAzimuthResolution bytes are
+                                        // compared, so the read-back array must be at least that
+                                        // long.
+                                        for (int j = 0; j < DoubleAzimuthResolution; j++)
+                                        {
+                                            if (bytes11Region1Data[j] != readDatas1[j])
+                                            {
+                                                IsEqual = false;
+                                                break;
+                                            }
+                                        }
+                                        if (IsEqual)
+                                        {
+                                            Region1 = true;
+                                        }
+                                    }
+                                    byte[] readDatas2 = ReadMemoryRegion2Data();
+                                    if (bytes11Region2Data != null && readDatas2 != null)
+                                    {
+                                        bool IsEqual = true;
+                                        for (int j = 0; j < DoubleAzimuthResolution; j++)
+                                        {
+                                            if (bytes11Region2Data[j] != readDatas2[j])
+                                            {
+                                                IsEqual = false;
+                                                break;
+                                            }
+                                        }
+                                        if (IsEqual)
+                                        {
+                                            Region2 = true;
+                                        }
+                                    }
+
+                                    // A flag set in an earlier attempt stays true, so a later
+                                    // attempt only needs the other region to match.
+                                    if (Region1 & Region2)
+                                    {
+                                        break;
+                                    }
+                                }
+
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // Other types retry each region on its own, up to three times, reading
+                        // back right after each write.
+                        for (int i = 0; i < 3; i++)
+                        {
+                            byte[] bytes11Region1Data = WriteRegion1();
+                            byte[] readDatas1 = ReadMemoryRegion1Data();
+                            if (bytes11Region1Data != null && readDatas1 != null)
+                            {
+                                bool IsEqual = true;
+                                for (int j = 0; j < DoubleAzimuthResolution; j++)
+                                {
+                                    if (bytes11Region1Data[j] != readDatas1[j])
+                                    {
+                                        IsEqual = false;
+                                        break;
+                                    }
+                                }
+                                if (IsEqual)
+                                {
+                                    Region1 = true;
+                                    break;
+                                }
+                            }
+                        }
+                        for (int i = 0; i < 3; i++)
+                        {
+                            byte[] bytes11Region2Data = WriteRegion2();
+                            byte[] readDatas2 = ReadMemoryRegion2Data();
+                            if (bytes11Region2Data != null && readDatas2 != null)
+                            {
+                                bool IsEqual = true;
+                                for (int j = 0; j < DoubleAzimuthResolution; j++)
+                                {
+                                    if (bytes11Region2Data[j] != readDatas2[j])
+                                    {
+                                        IsEqual = false;
+                                        break;
+                                    }
+                                }
+                                if (IsEqual)
+                                {
+                                    Region2 = true;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+
+                    // Only AGV and BasicsMIMO write a third region; for every other type region 3
+                    // counts as passed.
+                    if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO)
+                    {
+                        for (int i = 0; i < 3; i++)
+                        {
+                            byte[] bytes11Region3Data = WriteRegion3();
+                            byte[] readDatas3 = ReadMemoryRegion3Data();
+                            if (bytes11Region3Data != null && readDatas3 != null)
+                            {
+                                bool IsEqual = true;
+                                for (int j = 0; j < DoubleAzimuthResolution; j++)
+                                {
+                                    if (bytes11Region3Data[j] != readDatas3[j])
+                                    {
+                                        IsEqual = false;
+                                        break;
+                                    }
+                                }
+                                if (IsEqual)
+                                {
+                                    Region3 = true;
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                    else
+                    {
+                        Region3 = true;
+                    }
+
+                    Application.Current?.Dispatcher.Invoke(new Action(() =>
+                    {
+
+                        MainVM.WaitingForText = "";
+                        MainVM.WaiitingAnimationIsLoad = false;
+                    }));
+
+                    if (Region1 && Region2 && Region3)
+                    {
+                        // From 1.0.10 the message says the zones take effect only after the
+                        // download item in the menu bar is used.
+                        if (SoftwareVersion.CompareTo(new Version("1.0.10")) >= 0)
+                        {
+                            资源.MessageBox.Success("写区域设置完成，请点击菜单栏下载选项使设置生效");
+                        }
+                        else
+                        {
+                            资源.MessageBox.Success(FindResource("WriteDataSuccessfully"));
+                        }
+                    }
+                    else
+                    {
+                        资源.MessageBox.Warning(FindResource("DataWriteFailure"));
+                    }
+                }
+                catch (Exception vs)
+                {
+                    ViewModel.Common.ReadAndWritetxt.Instance.Debug(vs.ToString());
+                }
+
+            });
+            task3.Start();
+        }
+
+        private void PortWrite1()
+        {
+            try
+            {
+                // Region 2 goes into the first DoubleAzimuthResolution bytes of b and region 1
+                // into the next block. With b at 2176 bytes, DoubleAzimuthResolution can be at
+                // most 1088.
+                double[] r1R = new double[AzimuthResolution];
+                byte[] b = new byte[2176];
+                // The scale is a percentage and the offset is in 1/40 units; for example, 150 and
+                // 20 give r * 1.5 + 0.5. int.Parse throws on non-numeric text, which is caught and
+                // logged, and nothing is written.
+                double w = int.Parse(TextBox1.Text) / 100.0;
+                r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region2);
+                double h = int.Parse(TextBox3.Text) / 40.0;
+                // The stored shape points are scaled in place, so every call applies the scale and
+                // offset to them again.
+                foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region2))
+                {
+                    foreach (var item1 in item.PolarCoordinatesList)
+                    {
+                        item1.R = item1.R * w + h;
+                    }
+                }
+
+                Point[] points1 = new Point[AzimuthResolution];
+
+                for (int i = 0; i < AzimuthResolution; i++)
+                {
+                    r1R[i] = r1R[i] * w + h;
+                    r1R[i] = Math.Min(r1R[i], AdjustableDistance);
+                    r1R[i] = Math.Max(r1R[i], 0);
+                    // Bin i lies at 225° minus StepSize * i, so bin 0 is at 225° and the angle
+                    // decreases as i grows.
+                    Point point = Tool.Conversion.ConvertPolarToCartesian(r1R[i], Math.PI * ((225d - (StepSize * i)) / 180));
+                    points1[i] = point;
+                }
+                string path1 = Drawpolygons2(points1);
+
+                int d = 0;
+                for (int i = 0; i < r1R.Length; i++)
+                {
+                    // Zero-length bins are skipped, leaving both of their bytes 0 from the fresh
+                    // array.
+                    if (r1R[i] == 0)
+                    {
+                        d += 2;
+                    }
+                    else
+                    {
+                        // The distance is sent as r * 40 in 16 bits, high byte first. For example,
+                        // 12.5 becomes 500, which is 0x01F4.
+                        b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
+                        b[d++] = (byte)(r1R[i] * 40);
+                    }
+                }
+
+                Array.Clear(r1R, 0, r1R.Length);
+                w = int.Parse(TextBox2.Text) / 100.0;
+                r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region1);
+                h = int.Parse(TextBox4.Text) / 40.0;
+                foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region1))
+                {
+                    foreach (var item1 in item.PolarCoordinatesList)
+                    {
+                        item1.R = item1.R * w + h;
+                    }
+                }
+                Point[] points2 = new Point[AzimuthResolution];
+
+                for (int i = 0; i < AzimuthResolution; i++)
+                {
+                    r1R[i] = r1R[i] * w + h;
+                    r1R[i] = Math.Min(r1R[i], AdjustableDistance);
+                    r1R[i] = Math.Max(r1R[i], 0);
+                    Point point = Tool.Conversion.ConvertPolarToCartesian(r1R[i], Math.PI * ((225d - (StepSize * i)) / 180));
+                    points2[i] = point;
+                }
+                string path2 = Drawpolygons2(points2);
+
+                d = DoubleAzimuthResolution;
+                for (int i = 0; i < r1R.Length; i++)
+                {
+                    if (r1R[i] == 0)
+                    {
+                        d += 2;
+                    }
+                    else
+                    {
+                        b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
+                        b[d++] = (byte)(r1R[i] * 40);
+                    }
+                }
+                // RegionPath[0] shows region 1 (path2) and RegionPath[1] shows region 2 (path1).
+                FillColor = COLOR[0];
+                canvas.Children.Remove(RegionPath[0]);
+                RegionPath[0] = DrowDome(path2);
+                canvas.Children.Add(RegionPath[0]);
+                FillColor = COLOR[1];
+                canvas.Children.Remove(RegionPath[1]);
+                RegionPath[1] = DrowDome(path1);
+                canvas.Children.Add(RegionPath[1]);
+                // The hex start address picks the chain: 3000 then 3300, or 7530 then 7D00 for
+                // FunctionalSafety from 7.0.0.
+                if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("7.0.0")) >= 0)
+                {
+                    WritePortData(b, "7530");
+                }
+                else
+                {
+                    WritePortData(b, "3000");
+                }
+            }
+            catch (Exception vs)
+            {
+                ViewModel.Common.ReadAndWritetxt.Instance.Debug(vs.ToString());
+            }
+        }
+        /// <summary>
+        /// Writes DoubleAzimuthResolution bytes from hex address s in chunks of 200 bytes (100
+        /// registers) and reads each range back; only a null read counts as failure. After 3000 or
+        /// 7530 it calls itself with the second half of bytes11 and the paired address, so bytes11
+        /// must then hold 2 * DoubleAzimuthResolution bytes.
+        /// </summary>
+        private void WritePortData(byte[] bytes11, string s)
+        {
+            try
+            {
+                byte[] bytes111 = new byte[DoubleAzimuthResolution];
+                int i = 0;
+
+                // With 1080 bytes the chunks are 200, 200, 200, 200, 200 and 80.
+                int Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+
+                int addressl = Convert.ToInt32(s, 16);
+                bool b = false;
+                while (i < DoubleAzimuthResolution)
+                {
+                    // b is cleared at the top of each pass, so a break leaves it false and failure
+                    // is reported. If DoubleAzimuthResolution is 0 the loop never runs, and
+                    // failure is reported as well.
+                    b = false;
+                    byte[] bytes11W = new byte[Tdata];
+                    for (int j = 0; j < bytes11W.Length; j++)
+                    {
+                        bytes11W[j] = bytes11[i + j];
+                    }
+                    if (!ICommunication.Write((ushort)addressl, (ushort)(Tdata / 2), bytes11W))
+                    {
+                        break;
+                    }
+                    if (ICommunication.Read(0x03, (ushort)addressl, (ushort)(Tdata / 2)) == null)
+                    {
+                        break;
+                    }
+                    i += 200;
+                    addressl = addressl + Tdata / 2;
+                    Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+                    b = true;
+                }
+                if (b)
+                {
+                    if (s == "3000")
+                    {
+                        Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, DoubleAzimuthResolution);
+                        WritePortData(bytes111, "3300");
+                    }
+                    else if (s == "7530")
+                    {
+                        Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, DoubleAzimuthResolution);
+                        WritePortData(bytes111, "7D00");
+                    }
+                    else
+                    {
+                        // Any address other than 3000 or 7530 is treated as the last step of the
+                        // chain and ends in the success message.
+                        Dispatcher.Invoke(new Action(() =>
+                        {
+                            MainVM.Button3IsEnable = true;
+                            MainVM.Button2IsEnable = true;
+                        }));
+
+                        资源.MessageBox.Success(FindResource("WriteDataSuccessfully"));
+                    }
+                }
+                else
+                {
+                    Dispatcher.Invoke(new Action(() =>
+                    {
+                        MainVM.Button3IsEnable = true;
+                        MainVM.Button2IsEnable = true;
+                    }));
+                    资源.MessageBox.Warning(FindResource("DataWriteFailure"));
+                }
+            }
+            catch (Exception vs)
+            {
+                ViewModel.Common.ReadAndWritetxt.Instance.Debug(vs.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Builds all three regions into b at offsets 0, DoubleAzimuthResolution and 2160, then
+        /// writes them as one chain starting at the bank's region 1 address. The fixed 2160 offset
+        /// puts regions 2 and 3 side by side only when DoubleAzimuthResolution is 1080.
+        /// </summary>
+        private void PortWrite()
+        {
+
+            byte[] b = new byte[3240];
+            double[] r1R = new double[AzimuthResolution];
+
+            #region 区域1
+            foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region1))
+            {
+                foreach (var item1 in item.PolarCoordinatesList)
+                {
+                    // Shape angles become degrees measured clockwise from 225°. Points more than
+                    // 269.5° away, or up to 90° on the other side of 225°, are dropped. Example: Q
+                    // = π/2 gives 135°, which is bin 270, or bin 540 when RadarMode is 1.
+                    double rad = Round(item1.Q * 180 / Math.PI, 2);
+                    if ((225 - rad) >= 0 && (225 - rad) < 90)
+                    {
+                        rad = 225 - rad;
+                    }
+                    else
+                    {
+                        if ((225 - rad) > 269.5 || ((225 - rad) < 0 && (225 - rad) >= -90))
+                        {
+                            continue;
+                        }
+                        else if ((225 - rad) < -90)
+                        {
+                            rad = (225 - rad) + 360;
+                        }
+                        else
+                        {
+                            rad = (225 - rad);
+                        }
+                    }
+                    int index;
+                    // RadarMode 1 uses quarter-degree bins; otherwise the bins are half a degree.
+                    if (RadarMode == 1)
+                    {
+                        index = (int)(rad * 4);
+                    }
+                    else
+                    {
+                        index = (int)(rad * 2);
+                    }
+                    // Additive shapes raise a bin and subtractive ones lower it. Bins start at 0,
+                    // so a subtractive shape only cuts what an earlier additive shape set, and the
+                    // order of shapes matters.
+                    if (item.Operation)
+                    {
+                        r1R[index] = Math.Max(item1.R, r1R[index]);
+                    }
+                    else
+                    {
+                        r1R[index] = Math.Min(item1.R, r1R[index]);
+                    }
+                }
+            }
+
+            #endregion
+            double w = int.Parse(TextBox2.Text) / 100.0;
+            double h = int.Parse(TextBox4.Text) / 40.0;
+            foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region1))
+            {
+                foreach (var item1 in item.PolarCoordinatesList)
+                {
+                    item1.R = item1.R * w + h;
+                }
+            }
+            Point[] points1 = new Point[AzimuthResolution];
+
+            for (int i = 0; i < AzimuthResolution; i++)
+            {
+                r1R[i] = r1R[i] * w + h;
+                r1R[i] = Math.Min(AdjustableDistance, r1R[i]);
+                r1R[i] = Math.Max(r1R[i], 0);
+                Point point = Tool.Conversion.ConvertPolarToCartesian(r1R[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
+                points1[i] = point;
+            }
+            string path1 = Drawpolygons2(points1);
+            int d = 0;
+            // Unlike PortWrite1, zero bins are written too, so every byte of each region's block
+            // is set.
+            for (int i = 0; i < r1R.Length; i++)
+            {
+                b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
+                b[d++] = (byte)(r1R[i] * 40);
+            }
+
+            Array.Clear(r1R, 0, r1R.Length);
+            r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region2);
+            #region 区域2
+            w = int.Parse(TextBox1.Text) / 100.0;
+            h = int.Parse(TextBox3.Text) / 40.0;
+            foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region2))
+            {
+                foreach (var item1 in item.PolarCoordinatesList)
+                {
+                    item1.R = item1.R * w + h;
+                }
+            }
+            Point[] points2 = new Point[AzimuthResolution];
+
+            for (int i = 0; i < AzimuthResolution; i++)
+            {
+                r1R[i] = r1R[i] * w + h;
+                r1R[i] = Math.Min(AdjustableDistance, r1R[i]);
+                r1R[i] = Math.Max(r1R[i], 0);
+                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, r1R[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
+                points2[i] = point;
+            }
+            string path2 = Drawpolygons2(points2);
+            d = DoubleAzimuthResolution;
+            for (int i = 0; i < r1R.Length; i++)
+            {
+                b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
+                b[d++] = (byte)(r1R[i] * 40);
+            }
+            #endregion
+
+            Array.Clear(r1R, 0, r1R.Length);
+            r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region3);
+            #region 区域3
+            w = int.Parse(TextBox5.Text) / 100.0;
+            h = int.Parse(TextBox6.Text) / 40.0;
+
+            foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region3))
+            {
+                foreach (var item1 in item.PolarCoordinatesList)
+                {
+                    item1.R = item1.R * w + h;
+                }
+            }
+            Point[] points3 = new Point[AzimuthResolution];
+
+            for (int i = 0; i < AzimuthResolution; i++)
+            {
+                r1R[i] = r1R[i] * w + h;
+                r1R[i] = Math.Min(AdjustableDistance, r1R[i]);
+                r1R[i] = Math.Max(r1R[i], 0);
+                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, r1R[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
+                points3[i] = point;
+            }
+            string path3 = Drawpolygons2(points3);
+            d = 2160;
+            for (int i = 0; i < r1R.Length; i++)
+            {
+                b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
+                b[d++] = (byte)(r1R[i] * 40);
+            }
+            #endregion
+
+            FillColor = COLOR[0];
+            canvas.Children.Remove(RegionPath[0]);
+            RegionPath[0] = DrowDome(path1);
+            canvas.Children.Add(RegionPath[0]);
+            FillColor = COLOR[1];
+            canvas.Children.Remove(RegionPath[1]);
+            RegionPath[1] = DrowDome(path2);
+            canvas.Children.Add(RegionPath[1]);
+            FillColor = COLOR[2];
+            canvas.Children.Remove(RegionPath[2]);
+            RegionPath[2] = DrowDome(path3);
+            canvas.Children.Add(RegionPath[2]);
+            WritePortData(b, Region1RegisterAddress[Bank - 1]);
+        }
+
+        /// <summary>
+        /// Same chunked write as the string version, but for the per-bank addresses. The chain runs
+        /// region 1, then region 2, then region 3, and the value of s decides which step this call
+        /// is.
+        /// </summary>
+        private void WritePortData(byte[] bytes11, int s)
+        {
+
+
+            byte[] bytes111 = new byte[DoubleAzimuthResolution];
+            int i = 0;
+
+            int Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+
+            int addressl = s;
+            bool b = false;
+            while (i < DoubleAzimuthResolution)
+            {
+                b = false;
+                byte[] bytes11W = new byte[Tdata];
+                for (int j = 0; j < bytes11W.Length; j++)
+                {
+                    bytes11W[j] = bytes11[i + j];
+                }
+                if (!ICommunication.Write((ushort)addressl, (ushort)Tdata, bytes11W))
+                {
+                    break;
+                }
+                if (ICommunication.Read(0x03, (ushort)addressl, (ushort)Tdata) == null)
+                {
+                    break;
+                }
+                i += 200;
+                addressl = addressl + Tdata / 2;
+                Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+                b = true;
+            }
+            if (b)
+            {
+                if (s == Region1RegisterAddress[Bank - 1])
+                {
+                    // The 2160 bytes after region 1 hold regions 2 and 3, so the next call can
+                    // split off region 3 the same way.
+                    bytes111 = new byte[2160];
+                    Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, 2160);
+                    WritePortData(bytes111, Region2RegisterAddress[Bank - 1]);
+                }
+                else if (s == Region2RegisterAddress[Bank - 1])
+                {
+                    Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, DoubleAzimuthResolution);
+                    WritePortData(bytes111, Region3RegisterAddress[Bank - 1]);
+                }
+                else
+                {
+                    // Any address that matches neither table entry is taken as region 3 and ends
+                    // the chain with success.
+                    Dispatcher.Invoke(new Action(() =>
+                    {
+                        MainVM.Button2IsEnable = true;
+                        MainVM.Button3IsEnable = true;
+                    }));
+                    资源.MessageBox.Success(FindResource("WriteDataSuccessfully"));
+                }
+            }
+            else
+            {
+                Dispatcher.Invoke(new Action(() =>
+                {
+                    MainVM.Button2IsEnable = true;
+                    MainVM.Button3IsEnable = true;
+                }));
+                资源.MessageBox.Warning(FindResource("DataWriteFailure"));
+            }
+
+        }
+        /// <summary>
+        /// Colours TextBlock1 while Revocation has entries and TextBlock2 while ReverseRevocation
+        /// has entries, and grey otherwise. It goes through the dispatcher, so it can be called
+        /// from a worker thread.
+        /// </summary>
+        private void IsStackLight()
+        {
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                if (Revocation.Count != 0)
+                {
+                    TextBlock1.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#59acff"));
+                }
+                else
+                {
+                    TextBlock1.Foreground = Brushes.Gray;
+                }
+                if (ReverseRevocation.Count != 0)
+                {
+                    TextBlock2.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#59acff"));
+                }
+                else
+                {
+                    TextBlock2.Foreground = Brushes.Gray;
+                }
+
+            }));
+        }
+
+        /// <summary>
+        /// Rebuilds the four region contours from arrayList and redraws their paths. itemfig.Flag
+        /// selects the contour and must be 0 to 3.
+        /// </summary>
+        private void DrawRevocation(List<ViewModel.FigureAndColor> arrayList)
+        {
+            #region 区域绘制优化
+            List<double[]> r1R = new List<double[]>();
+            for (int i = 0; i < 4; i++)
+            {
+                r1R.Add(new double[AzimuthResolution]);
+            }
+            foreach (var itemfig in arrayList)
+            {
+                // A null ArrayList marks a cleared group. Its contour is reset to zero, and later
+                // entries with the same Flag build on from there.
+                if (itemfig.ArrayList == null)
+                {
+                    #region 清空组
+                    for (int i = 0; i < AzimuthResolution; i++)
+                    {
+                        r1R[(int)itemfig.Flag][i] = 0;
+                    }
+                    #endregion
+                    continue;
+                }
+                foreach (var item in itemfig.ArrayList)
+                {
+                    // A shape without points ends the whole method, so no path is redrawn.
+                    if (item.PolarCoordinatesList == null)
+                    {
+                        return;
+                    }
+                    foreach (var item1 in item.PolarCoordinatesList)
+                    {
+                        double rad = Round(item1.Q * 180 / Math.PI, 2);
+                        if ((225 - rad) >= 0 && (225 - rad) < 90)
+                        {
+                            rad = 225 - rad;
+                        }
+                        else
+                        {
+                            if ((225 - rad) > 269.5 || ((225 - rad) < 0 && (225 - rad) >= -90))
+                            {
+                                continue;
+                            }
+                            else if ((225 - rad) < -90)
+                            {
+                                rad = (225 - rad) + 360;
+                            }
+                            else
+                            {
+                                rad = (225 - rad);
+                            }
+                        }
+                        int index;
+                        if (RadarMode == 1)
+                        {
+                            index = (int)(rad * 4);
+                        }
+                        else
+                        {
+                            index = (int)(rad * 2);
+                        }
+                        // Shape radii are capped at AdjustableDistance in place before they are
+                        // merged.
+                        item1.R = Math.Min(AdjustableDistance, item1.R);
+                        if (item.Operation)
+                        {
+                            r1R[(int)itemfig.Flag][index] = Math.Max(item1.R, r1R[(int)itemfig.Flag][index]);
+                        }
+                        else
+                        {
+                            r1R[(int)itemfig.Flag][index] = Math.Min(item1.R, r1R[(int)itemfig.Flag][index]);
+                        }
+                        index++;
+                    }
+                }
+            }
+
+
+            for (int i = 0; i < 4; i++)
+            {
+                Point[] points = new Point[AzimuthResolution];
+                for (int k = 0; k < r1R[i].Length; k++)
+                {
+                    double l = r1R[i][k];
+                    if (r1R[i][k] > AdjustableDistance)
+                    {
+                        l = 0;
+                    }
+                    Point point = Tool.Conversion.ConvertPolarToCartesian(l, Math.PI * ((225d - ((StepSize) * k)) / 180));
+                    points[k] = point;
+                }
+                string path = Drawpolygons2(points);
+                FillColor = COLOR[i];
+
+                // Invoke is synchronous, so the lambda reads the current i. An asynchronous call
+                // would let the loop move i on before the lambda runs.
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    // The old path is looked up before removal so that the new, truncated path
+                    // keeps its Visibility.
+                    int index = canvas.Children.IndexOf(RegionPath[i]);
+                    Path pp = null;
+                    if (index != -1)
+                    {
+                        pp = (Path)canvas.Children[index];
+                    }
+                    canvas.Children.Remove(RegionPath[i]);
+                    RegionPath[i] = DrowDome(path);
+                    RegionPath[i] = Truncation(RegionPath[i]);
+                    if (pp != null)
+                    {
+                        RegionPath[i].Visibility = pp.Visibility;
+                    }
+                    canvas.Children.Add(RegionPath[i]);
+                }));
+            }
+            #endregion
+        }
+    }
+
+}

@@ -1,0 +1,293 @@
+using System;
+using System.Text;
+using System.Windows;
+using IXRALIN.资源;
+
+namespace IXRALIN.ViewModel
+{
+    class ChangePasswordViewModel : Common.NotificationObject
+    {
+        public Action<String> action;
+        public string VisibilityOld
+        {
+            get
+            {
+                if (obj.VisibilityOld != null)
+                {
+                    return obj.VisibilityOld;
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            set
+            {
+                obj.VisibilityOld = value;
+                this.RaisePropertyChanged("VisibilityOld");
+            }
+        }
+        public string VisibilityNew
+        {
+            get
+            {
+                if (obj.VisibilityNew != null)
+                {
+                    return obj.VisibilityNew;
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            set
+            {
+                obj.VisibilityNew = value;
+                this.RaisePropertyChanged("VisibilityNew");
+            }
+        }
+        public string VisibilityAgain
+        {
+            get
+            {
+                if (obj.VisibilityAgain != null)
+                {
+                    return obj.VisibilityAgain;
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            set
+            {
+                obj.VisibilityAgain = value;
+                this.RaisePropertyChanged("VisibilityAgain");
+            }
+        }
+
+        public static string MD5Encrypt16(string password)
+        {
+            var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+            string t2 = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(password)), 4, 2);
+            t2 = t2.Replace("-", "");
+            return t2;
+        }
+
+        private Common.BaseCommand reset_Password;
+        private Common.BaseCommand enterdown;
+        private Common.BaseCommand changepasswordClick;
+        public Common.BaseCommand change_password_Loaded;
+        public Common.BaseCommand Change_password_Loaded
+        {
+            get
+            {
+                if (change_password_Loaded == null)
+                {
+                    change_password_Loaded = new Common.BaseCommand((o) =>
+                    {
+                    });
+                }
+                return change_password_Loaded;
+            }
+        }
+        private Boolean changepasswordtoClose = false;
+        public Boolean ChangePasswordToClose
+        {
+            get
+            {
+                return changepasswordtoClose;
+            }
+            set
+            {
+                changepasswordtoClose = value;
+                if (changepasswordtoClose)
+                {
+                    RaisePropertyChanged("ChangePasswordToClose");
+                }
+            }
+        }
+        public Common.BaseCommand Reset_Password
+        {
+            get
+            {
+                if(reset_Password == null)
+                {
+                    reset_Password = new Common.BaseCommand((o) =>
+                    {
+                        Common.ReadWrite.Registry_Set("user", MD5Encrypt16("123456"));
+                        System.Windows.MessageBox.Show("重置成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                        ChangePasswordToClose = true;
+                    });
+                }
+                return reset_Password;
+            }
+        }
+
+        public Common.BaseCommand Enterdown
+        {
+            get
+            {
+                if(enterdown == null)
+                {
+                    enterdown = new Common.BaseCommand((o) =>
+                    {
+                        if (NewPassword.Equals(ConfirmPassword))
+                        {
+                            if (NewPassword == "")
+                            {
+                                System.Windows.MessageBox.Show("新密码不能为空！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                                return;
+                            }
+                            if (Common.ReadWrite.Registry_get("user").Equals(MD5Encrypt16(OriginalPassword)))
+                            {
+                                ChangePasswordToClose = true;
+                                action.Invoke(NewPassword);
+                            }
+                            else if (Common.ReadWrite.Registry_get("admin").Equals(MD5Encrypt16(OriginalPassword)))
+                            {
+                                Common.ReadWrite.Registry_Set("admin", MD5Encrypt16(NewPassword));
+                                System.Windows.MessageBox.Show("修改成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                                ChangePasswordToClose = true;
+                            }
+                            else
+                            {
+                                System.Windows.MessageBox.Show("原密码错误！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                            }
+                        }
+                        else
+                        {
+                            System.Windows.MessageBox.Show("两次输入密码不一致！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                        }
+                    });
+                }
+                return enterdown;
+            }
+        }
+
+        public Common.BaseCommand ChangePasswordClick
+        {
+            get
+            {
+                if(changepasswordClick == null)
+                {
+                    changepasswordClick = new Common.BaseCommand((o) =>
+                    {
+                        if (NewPassword.Equals(ConfirmPassword))
+                        {
+                            if (NewPassword == "")
+                            {
+                                System.Windows.MessageBox.Show("新密码不能为空！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                                return;
+                            }
+                            if (Common.ReadWrite.Registry_get("user").Equals(MD5Encrypt16(OriginalPassword)))
+                            {
+                                ChangePasswordToClose = true;
+                                action.Invoke(NewPassword);
+                            }
+                            else if (Common.ReadWrite.Registry_get("admin").Equals(MD5Encrypt16(OriginalPassword)))
+                            {
+                                Common.ReadWrite.Registry_Set("admin", MD5Encrypt16(NewPassword));
+                                System.Windows.MessageBox.Show("修改成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                                ChangePasswordToClose = true;
+                            }
+                            else
+                            {
+                                System.Windows.MessageBox.Show("原密码错误！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                            }
+                        }
+                        else
+                        {
+                            System.Windows.MessageBox.Show("两次输入密码不一致！", " ", MessageBoxButton.OK, MessageBoxImage.None);
+                        }
+                    });
+                }
+                return changepasswordClick;
+            }
+        }
+
+        public String OriginalPassword
+        {
+            get
+            {
+                if (obj.OriginalPassword != null)
+                {
+                    return obj.OriginalPassword;
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            set
+            {
+                if (value.Length > 0)
+                {
+                    VisibilityOld = "Hidden";
+                }
+                else
+                {
+                    VisibilityOld = "Visibility";
+                }
+                obj.OriginalPassword = value;
+                RaisePropertyChanged("OriginalPassword");
+            }
+        }
+        public String NewPassword
+        {
+            get
+            {
+                if (obj.NewPassword != null)
+                {
+                    return obj.NewPassword;
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            set
+            {
+                if (value.Length > 0)
+                {
+                    VisibilityNew = "Hidden";
+                }
+                else
+                {
+                    VisibilityNew = "Visibility";
+                }
+                obj.NewPassword = value;
+                RaisePropertyChanged("NewPassword");
+            }
+        }
+        public String ConfirmPassword
+        {
+            get
+            {
+                if (obj.ConfirmPassword != null)
+                {
+                    return obj.ConfirmPassword;
+                }
+                else
+                {
+                    return "";
+                }
+            }
+            set
+            {
+                if (value.Length > 0)
+                {
+                    VisibilityAgain = "Hidden";
+                }
+                else
+                {
+                    VisibilityAgain = "Visibility";
+                }
+                obj.ConfirmPassword = value;
+                RaisePropertyChanged("ConfirmPassword");
+            }
+        }
+
+        private Model.ChangePasswordModel obj = new Model.ChangePasswordModel();
+    }
+}
