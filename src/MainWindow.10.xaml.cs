@@ -1,12 +1,7 @@
 using IXRALIN.Model;
-using LS01.Panel_Source;
-using LS01.Tool;
+using IXRALIN.Tool;
 using IXRALIN.ViewModel;
 using IXRALIN.ViewModel.Common;
-using IXRALIN.ViewModel.LS01_SF_V2;
-using IXRALIN.ViewModel.LS01_SF_V2.Regional_Model;
-using IXRALIN.ViewModel.LS01_SF_V2.RegionModel;
-using IXRALIN.ViewModel.RegionModel;
 using IXRALIN.资源;
 using Microsoft.Win32;
 using System;
@@ -21,7 +16,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using static IXRALIN.ViewModel.Common.RegExs;
-using LS01.View.LS01_SF_V2;
 
 namespace IXRALIN
 {

@@ -1,6 +1,5 @@
-using HandyControl.Data;
 using IXRALIN.Model;
-using LS01.Tool;
+using IXRALIN.Tool;
 using IXRALIN.ViewModel;
 using IXRALIN.ViewModel.Common;
 using Microsoft.Win32;
@@ -11,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.Eventing.Reader;
 using System.IO.Ports;
-using System.Management;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;

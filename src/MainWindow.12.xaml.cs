@@ -1,4 +1,3 @@
-using LS01.Command;
 using IXRALIN.Model;
 using LS01.LS01_SF_V2;
 using IXRALIN.ViewModel.Common;

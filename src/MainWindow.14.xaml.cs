@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Common.CustomEventArgss;
 using System.Windows.Threading;
 using HandyControl.Controls;
 using HandyControl.Tools.Extension;

@@ -1,6 +1,6 @@
 namespace IXRALIN
 {
-	using LS01.Tool;
+	using IXRALIN.Tool;
 	using IXRALIN.ViewModel;
 	using System;
 	using System.Collections.Generic;

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.ComponentModel;
-using LS01.Tool;
+using IXRALIN.Tool;
 
 namespace IXRALIN
 {

@@ -23,7 +23,7 @@ using Path = System.Windows.Shapes.Path;
 using Point = System.Windows.Point;
 using VerticalAlignment = System.Windows.VerticalAlignment;
 using IXRALIN.Model;
-using LS01.Tool;
+using IXRALIN.Tool;
 using IXRALIN.ViewModel;
 using IXRALIN.ViewModel.Common;
 

@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using IXRALIN.Model;
-using IXRALIN.Views;
 using System.Net.Sockets;
 using Microsoft.Win32;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
 using IXRALIN.ViewModel;
-using IXRALIN.ViewModels;
 using static IXRALIN.ViewModel.LoginViewModel;
 using System.Data.SQLite;
 using static IXRALIN.ViewModel.Common.ReadAndWritetxt;
-using S1.Common;
 using System.Windows.Controls;
 using System.Timers;
 

@@ -12,7 +12,6 @@ using Environment = System.Environment;
 using MyPath = System.IO.Path;
 using Path = System.Windows.Shapes.Path;
 using IXRALIN.ViewModel;
-using LS01.View;
 using IXRALIN.Model;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
@@ -22,8 +21,6 @@ using Vector = System.Windows.Vector;
 using System.Windows.Markup;
 using System.Windows.Threading;
 using System.IO;
-using LS01.View.Common;
-using IXRALIN.Model.Common;
 
 namespace IXRALIN
 {

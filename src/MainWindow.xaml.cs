@@ -12,7 +12,7 @@ namespace IXRALIN
     using IXRALIN.ViewModel;
     using IXRALIN.ViewModel.Common;
     using IXRALIN.Model;
-    using LS01.Tool;
+    using IXRALIN.Tool;
 
 
     /// <summary>

@@ -1,5 +1,4 @@
 using IXRALIN.ViewModel.Common;
-using ZALVANOR.CustomizeCollection;
 using System.Collections.Generic;
 
 namespace IXRALIN.ViewModel

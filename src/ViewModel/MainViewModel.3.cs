@@ -1,5 +1,3 @@
-using LS01.Properties;
-using LS01.View;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
 using Microsoft.Win32;

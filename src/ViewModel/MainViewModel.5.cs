@@ -1,10 +1,6 @@
-using LS01.Controls;
 using IXRALIN.Model;
-using LS01.View;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
-using IXRALIN.资源.Communication.Protocol.Canopen;
-using HandyControl.Controls;
 using Microsoft.Win32;
 using System;
 using System.Collections.Concurrent;

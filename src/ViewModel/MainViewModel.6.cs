@@ -1,5 +1,4 @@
 using IXRALIN.Model;
-using LS01.View;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
 using MathNet.Numerics;

@@ -1,9 +1,5 @@
-using HandyControl.Tools.Extension;
 using IXRALIN.Model;
-using LS01.Util;
 using IXRALIN.ViewModel.Common;
-using IXRALIN.ViewModel.Common.Exceptions;
-using IXRALIN.ViewModel.Common.Thread;
 using IXRALIN.资源;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -11,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Management.Instrumentation;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Timers;

@@ -1,10 +1,8 @@
 using System;
 using System.Windows;
 using IXRALIN.资源;
-using LS01.语言;
 using IXRALIN.Model;
 using IXRALIN.ViewModel.Common;
-using IXRALIN.ViewModel.ipMini;
 using Microsoft.Win32;
 using MessageBox = IXRALIN.资源.MessageBox;
 

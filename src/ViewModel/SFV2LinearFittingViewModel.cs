@@ -1,6 +1,5 @@
 using IXRALIN.Model;
-using LS01.MODEL;
-using LS01.Tool;
+using IXRALIN.Tool;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
 using MathNet.Numerics;

@@ -1,0 +1,18 @@
+// Stands in for HandyControl's MessageBox (HandyControl is not served): a plain WPF message box.
+using System.Windows;
+
+namespace HandyControl.Controls
+{
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            return System.Windows.MessageBox.Show(messageBoxText);
+        }
+
+        public static MessageBoxResult Error(string messageBoxText, string caption = "")
+        {
+            return System.Windows.MessageBox.Show(messageBoxText, caption, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using IXRALIN.Model;
+using Xunit;
+
+namespace IXRALIN.Tests
+{
+    public class ModelTests
+    {
+        [Fact]
+        public void FaultTablesMapBitsToTheirControllersCodes()
+        {
+            Assert.Equal(1001, ErrorCode.M1Faults[0].Code);
+            Assert.False(ErrorCode.M1Faults.ContainsKey(1));
+            Assert.Equal(3204, ErrorCode.M3Faults[1].Code);
+            Assert.Equal("EEPROM通用参数校验故障", LS01_SF_V2_ErrorCode.M1Faults[0].Description);
+            Assert.Equal(0, LS01_SF_V2_ErrorCode.M1Faults[1].Code);
+        }
+
+        [Fact]
+        public void FittingImageRoundTripsThroughGetSetAndEquals()
+        {
+            int[] device = { 66712, 3335, 150000, -20000, 5, 0, 12345, 10001, -35, 7 };
+            var model = new FittingModel();
+            Assert.True(model.Set(device));
+            Assert.Equal(20.0, model.RangingOriginalTimeLimits1, 3);
+            Assert.True(model.Equals(device));
+
+            byte[] image = model.Get();
+            Assert.Equal(38, image.Length);
+            Assert.Equal(new byte[] { 0x00, 0x02, 0x49, 0xF0 }, image[8..12]);
+            var back = new int[10];
+            for (int i = 0; i < 9; i++) back[i] = image[4 * i] << 24 | image[4 * i + 1] << 16 | image[4 * i + 2] << 8 | image[4 * i + 3];
+            back[9] = image[36] << 8 | image[37];
+            var again = new FittingModel();
+            again.Set(back);
+            Assert.True(again.Equals(device));
+
+            device[9] = 8;
+            Assert.False(model.Equals(device));
+            Assert.False(model.Set(new int[9]));
+        }
+    }
+}
