@@ -15,7 +15,6 @@ using IXRALIN.ViewModel;
 using IXRALIN.Model;
 using IXRALIN.ViewModel.Common;
 using IXRALIN.资源;
-using ListViewItem = IXRALIN.Model.ListViewItem;
 using Media = System.Windows.Media;
 using Vector = System.Windows.Vector;
 using System.Windows.Markup;
