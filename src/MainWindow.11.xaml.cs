@@ -33,7 +33,6 @@ namespace IXRALIN
         DispatcherTimer dtime1 = new DispatcherTimer();
         DispatcherTimer dtime2 = new DispatcherTimer();
         DispatcherTimer dtime3 = new DispatcherTimer();
-        DispatcherTimer dtime4 = new DispatcherTimer();
 
 
         private void ReadLidarTypePort()
@@ -213,7 +212,7 @@ namespace IXRALIN
                             // example, bytes 0x04 0xD2 give "1234", which is then passed to
                             // MD5Encrypt16.
                             string result = ((data[0] << 8) | data[1]).ToString();
-                            ReadWrite.Registry_Set("user", Encryption.MD5Encrypt16(result));
+                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.MD5Encrypt16(result));
                         }
                     }
                 }
@@ -439,7 +438,7 @@ namespace IXRALIN
                         {
                             IXRALIN.资源.MessageBox.Success(FindResource("UpdateSuccess").ToString());
                             // The registry copy is updated only after the read-back matched.
-                            ReadWrite.Registry_Set("user", Encryption.MD5Encrypt16(s));
+                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.MD5Encrypt16(s));
                         }
                         else
                         {
@@ -471,7 +470,7 @@ namespace IXRALIN
             {
                 // Element 3 of the ReadSet result is the password, stored the same way as on the
                 // serial path. Up to three reads are tried before giving up.
-                ReadWrite.Registry_Set("user", Encryption.MD5Encrypt16(SetNormallyOpenInputOutput[3].ToString()));
+                ReadWrite.Registry_Set("user", ChangePasswordViewModel.MD5Encrypt16(SetNormallyOpenInputOutput[3].ToString()));
                 return true;
             }
         }

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using HandyControl.Controls;
-using HandyControl.Tools.Extension;
 using IXRALIN.Model;
 using LS01.sdk;
 using LS01.sdk.definition;
@@ -16,7 +15,6 @@ using IXRALIN.ViewModel.Common;
 using MessageBox = HandyControl.Controls.MessageBox;
 using Window = System.Windows.Window;
 using TextBox = System.Windows.Controls.TextBox;
-using ListBox = System.Windows.Controls.ListBox;
 using Newtonsoft.Json.Linq;
 using Task = System.Threading.Tasks.Task;
 
@@ -67,7 +65,6 @@ namespace IXRALIN
             }
         }
 
-        public MainVM? MainVM { get; set; }
         public LightFaultWindowVM? LightFaultWindowVM { get; set; }
         public ViewManageVM? CurrentManageVM { get; set; }
 
@@ -88,7 +85,7 @@ namespace IXRALIN
             // Each handler does its parsing on the calling thread and uses Dispatcher.Invoke for
             // every change to the view models. The bound collections belong to the UI thread, and
             // Invoke blocks the caller until the update has finished.
-            sdk.SDK.Instance.GetLightCurtain()?.AddEventOnCurtainData((sender, arg) =>
+            SDK.Instance.GetLightCurtain()?.AddEventOnCurtainData((sender, arg) =>
             {
                 var result = (Result<LightCurtainData>)arg;
                 if (result.ErrorCode != 0)
@@ -140,7 +137,7 @@ namespace IXRALIN
                     }
                 });
             });
-            sdk.SDK.Instance.GetLightCurtain()?.AddEventOnWave((sender, arg) =>
+            SDK.Instance.GetLightCurtain()?.AddEventOnWave((sender, arg) =>
             {
                 var result = (Result<LightCurtainWaveData>)arg;
                 if (result.ErrorCode != 0)
@@ -412,192 +409,20 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// Runs only when the query dialog is confirmed. It syncs first and then fetches, stopping
-        /// at the first error code.
+        /// 接收出错时关闭串口：即串口打开/关闭按钮的处理（OpenAndClose）
         /// </summary>
-        private void Query(object sender, RoutedEventArgs e)
+        public void OpenSerclic()
         {
-            Window00302 window = new Window00302();
-            var vm = window.DataContext = new LightQueryWindowVM();
-            window.Owner = this;
-            if (window.ShowDialog() != true)
-                return;
-            // Invoke returns once the first await yields. The remaining steps resume on the UI
-            // thread, so Query returns before the data arrives.
-            Dispatcher.Invoke(async delegate()
-            {
-                try
-                {
-                    // The loading overlay is disposed when the delegate exits, including early
-                    // returns and exceptions.
-                    using var view = LoadingLine.Instance.DisplayLoading(HandyControl.Windows.Window.GetWindow(this),
-                        "正在同步数据...");
-                    var result = await sdk.SDK.Instance.GetLightCurtain().Sync(this.MainVM.SecureTimeMaxNew);
-                    if (result.ErrorCode != 0)
-                    {
-                        MessageBox.Error(result.ErrorMessage, "光幕查询");
-                        return;
-                    }
-
-                    // The sort and filter enums are cast to int, so the query sends their numeric
-                    // values.
-                    result = await sdk.SDK.Instance.GetLightCurtain().ObitainData((int)vm.FilterCondition,
-                        vm.FilterConditionValue, (int)vm.SortCondition, vm.SortConditionValue, vm.StartNo,
-                        vm.ObtainLength);
-                    if (result.ErrorCode != 0)
-                    {
-                        MessageBox.Error(result.ErrorMessage, "光幕查询");
-                        return;
-                    }
-
-
-                    // All chart series and counters are cleared before any result is applied, so
-                    // records from an earlier display never mix in.
-                    MainVM.LightCurtainZoneData.Clear();
-                    MainVM.LightCurtainData.Clear();
-                    MainVM.WaveChannel1Data.Clear();
-                    MainVM.WaveChannel1Count1 = 0;
-                    MainVM.WaveChannel1Count2 = 0;
-                    MainVM.WaveChannel1Count3 = 0;
-                    MainVM.WaveChannel2Data.Clear();
-                    MainVM.WaveChannel2Count1 = 0;
-                    MainVM.WaveChannel2Count2 = 0;
-                    MainVM.WaveChannel2Count3 = 0;
-
-                    // First pass: contour points from every LightCurtainData result are appended
-                    // together. Each fault record opens a modal dialog, and if that dialog does
-                    // not return true, the remaining results and the wave pass are skipped.
-                    foreach (var res in result.Results)
-                    {
-                        if (res is LightCurtainData d)
-                        {
-                            foreach (var azimuth in AzimuthRange.Range(d.StartAzimuthChannel0, d.EndAzimuthChannel0,
-                                         0.25))
-                            {
-                                MainVM.LightCurtainZoneData.Add(new LineDataPoint(Math.Round(azimuth, 2), 0, 3));
-                            }
-
-                            foreach (var azimuth in AzimuthRange.Range(d.StartAzimuthChannel1, d.EndAzimuthChannel1,
-                                         0.25))
-                            {
-                                MainVM.LightCurtainZoneData.Add(new LineDataPoint(Math.Round(azimuth, 2), 0, 3));
-                            }
-
-                            // Reads the first MeasuredValuesCount entries of SpecificData, which
-                            // must be at least that long.
-                            for (var i = 0; i < d.MeasuredValuesCount; ++i)
-                            {
-                                MainVM.LightCurtainData.Add(new LineDataPoint(d.SpecificData[i].AngleInViewCovered,
-                                    d.SpecificData[i].ActualDistanceInViewCovered, 3));
-                            }
-                        }
-
-                        if (res is LightCurtainFaultData f)
-                        {
-                            var window2 = new Window00301();
-                            window2.Content = ViewModelMgr.Instance.GetUCLightFault(f);
-                            window2.Owner = this;
-                            // The dialog can be at most 20 px wider than the main widget.
-                            window2.MaxWidth = MainWidget.ActualWidth + 20;
-                            if (window2.ShowDialog() != true)
-                                return;
-                        }
-                    }
-
-                    // Second pass: each wave result clears the wave series first, so only the last
-                    // wave result stays on screen.
-                    foreach (var res in result.Results)
-                    {
-                        if (res is LightCurtainWaveData v)
-                        {
-                            MainVM.WaveChannel1Data.Clear();
-                            MainVM.WaveChannel1Count1 = 0;
-                            MainVM.WaveChannel1Count2 = 0;
-                            MainVM.WaveChannel1Count3 = 0;
-
-                            foreach (var sample in v.Channel1SamplesWithSSI0_Channel1SamplesWithSSI8)
-                            {
-                                if (sample.Classification.Value == 1)
-                                {
-                                    MainVM.WaveChannel1Count1++;
-                                }
-                                else if (sample.Classification.Value == 2)
-                                {
-                                    MainVM.WaveChannel1Count2++;
-                                }
-                                else
-                                {
-                                    MainVM.WaveChannel1Count3++;
-                                }
-
-                                MainVM.WaveChannel1Data.Add(new LineDataPoint(sample.Distance, sample.Intensity, 4));
-                            }
-
-                            MainVM.WaveChannel2Data.Clear();
-                            MainVM.WaveChannel2Count1 = 0;
-                            MainVM.WaveChannel2Count2 = 0;
-                            MainVM.WaveChannel2Count3 = 0;
-
-                            foreach (var sample in v.Channel2SamplesWithSSI1_Channel2SamplesWithSSI9)
-                            {
-                                if (sample.Classification.Value == 1)
-                                {
-                                    MainVM.WaveChannel2Count1++;
-                                }
-                                else if (sample.Classification.Value == 2)
-                                {
-                                    MainVM.WaveChannel2Count2++;
-                                }
-                                else if (sample.Classification.Value == 3)
-                                {
-                                    MainVM.WaveChannel2Count3++;
-                                }
-
-                                MainVM.WaveChannel2Data.Add(new LineDataPoint(sample.Distance, sample.Intensity, 4));
-                            }
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Log.Error(ex);
-                    MessageBox.Error(ex.Message, "光幕查询");
-                }
-            });
-        }
-
-        private void Update(object sender, RoutedEventArgs e)
-        {
-            Serialport();
+            OpenAndClose(null, null);
         }
 
         /// <summary>
-        /// Looks the list up by name on the application's main window. With an empty list,
-        /// Items[-1] throws, and the exception is only logged.
+        /// 接收出错时停止实时监控：同 Button_Click 的停止分支
         /// </summary>
-        public void ListBoxEnd()
+        private void StopButton_OnClick(object sender, RoutedEventArgs e)
         {
-            try
-            {
-                Window main = Application.Current.MainWindow;
-                ListBox lsit = main.FindControl<ListBox>("Loglist");
-                lsit.ScrollIntoView(lsit.Items[lsit.Items.Count - 1]);
-            }
-            catch (Exception e)
-            {
-                Log.Error(e);
-            }
-        }
-
-
-        /// <summary>
-        /// Clears the on-screen lines only. Lines already handed to ReadAndWritetxt are not
-        /// affected.
-        /// </summary>
-        private void Delate(object sender, RoutedEventArgs e)
-        {
-            if (this.MainVM is not null)
-                this.MainVM.LogLines.Clear();
+            MainVM.RealTimeSacnning = false;
+            CloseRealTimeScanning();
         }
 
         private void ComboBoxItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

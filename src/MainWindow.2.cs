@@ -180,10 +180,10 @@ namespace IXRALIN {
                                 // Administrators see descriptions, and everyone else sees only
                                 // codes.
                                 if (this.IsAdmin) {
-                                    error_temp = (error_temp + (IXRALIN.Model.AGVErrorCode.M2Faults[index].Description + ","));
+                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M2Faults[index].Description + ","));
                                 }
                                 else {
-                                    error_temp = (error_temp + (IXRALIN.Model.AGVErrorCode.M2Faults[index].Code.ToString() + ","));
+                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M2Faults[index].Code.ToString() + ","));
                                 }
                             }
                         }
@@ -198,10 +198,10 @@ namespace IXRALIN {
                                         & 1) 
                                         == 1)) {
                                 if (this.IsAdmin) {
-                                    error_temp = (error_temp + (IXRALIN.Model.AGVErrorCode.M1Faults[index].Description + ","));
+                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M1Faults[index].Description + ","));
                                 }
                                 else {
-                                    error_temp = (error_temp + (IXRALIN.Model.AGVErrorCode.M1Faults[index].Code.ToString() + ","));
+                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M1Faults[index].Code.ToString() + ","));
                                 }
                             }
                         }

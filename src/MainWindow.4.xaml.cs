@@ -283,6 +283,7 @@ namespace IXRALIN
         {
             try
             {
+                MainVM.MainLoaded.Execute(null);
                 multiple.Text = 1.ToString(Model.Setting.CULTUREINFO);
                 string[] ports = SerialPort.GetPortNames();
                 MainVM.InitialAngle = "45";

@@ -151,9 +151,9 @@ namespace IXRALIN
                             else
                             {
                                 if (IsAdmin)
-                                    errorFaultDesc = errorFaultDesc + BasicsErrorCode.M2Faults[i].Description + ",\n";
+                                    errorFaultDesc = errorFaultDesc + ErrorCode.M2Faults[i].Description + ",\n";
                                 else
-                                    errorFaultDesc = errorFaultDesc + BasicsErrorCode.M2Faults[i].Code.ToString() + ",\n";
+                                    errorFaultDesc = errorFaultDesc + ErrorCode.M2Faults[i].Code.ToString() + ",\n";
                             }
                         }
                     }
@@ -177,9 +177,9 @@ namespace IXRALIN
                             else
                             {
                                 if (IsAdmin)
-                                    errorFaultDesc = errorFaultDesc + BasicsErrorCode.M1Faults[i].Description + ",\n";
+                                    errorFaultDesc = errorFaultDesc + ErrorCode.M1Faults[i].Description + ",\n";
                                 else
-                                    errorFaultDesc = errorFaultDesc + BasicsErrorCode.M1Faults[i].Code.ToString() + ",\n";
+                                    errorFaultDesc = errorFaultDesc + ErrorCode.M1Faults[i].Code.ToString() + ",\n";
                             }
                         }
                     }

@@ -343,9 +343,7 @@ namespace IXRALIN
                     // written to the file.
                     this.Dispatcher.Invoke((Action)delegate
                     {
-                        ListBoxItem listBoxItem = new ListBoxItem();
-                        listBoxItem.Content = stringBuilder.ToString();
-                        LogListBox.Items.Add(listBoxItem);
+                        MainVM.LogLines.Add(stringBuilder.ToString());
                         ListBoxEnd();
                     });
                     ReadAndWritetxt.Instance.Info("\n" + stringBuilder.ToString());
@@ -476,6 +474,7 @@ namespace IXRALIN
                 byte[] b1 = new byte[read.Length + 6];
                 Array.Copy(read, 0, b1, 6, read.Length);
                 RunningShowBasic(b1);
+                realTimeShow?.Refresh(b1);
             }
         }
 
@@ -498,6 +497,7 @@ namespace IXRALIN
                 byte[] b1 = new byte[read.Length + 6];
                 Array.Copy(read, 0, b1, 6, read.Length);
                 RunningShowAGV(b1);
+                realTimeShow?.Refresh(b1);
             }
         }
 

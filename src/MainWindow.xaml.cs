@@ -26,7 +26,6 @@ namespace IXRALIN
         int Bank = 1;
         int RadarMode;
         int failureCode;
-        int time;
         /// <summary>
         /// Filled in the constructor as red, yellow, cyan, purple. The entries are null until then.
         /// </summary>
@@ -139,7 +138,7 @@ namespace IXRALIN
                 WindowManager.Register<ChangePassword>("ChangePassword");
                 WindowManager.Register<NumericalPlotting>("NumericalPlotting");
                 WindowManager.Register<AddEvaluationPoint>("AddEvaluationPoint");
-                WindowManager.Register<AddEvaluationPoint>("Query");
+                WindowManager.Register<Query>("Query");
 
                 MainVM.RollAction = new Action(RollToTheBottom);
 

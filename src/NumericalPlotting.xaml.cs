@@ -23,6 +23,8 @@ namespace IXRALIN
             InitializeComponent();
 
             DataContext = NumericalPlottingViewModel;
+            // Setting ToClose closes the window, and Closing then calls close.
+            NumericalPlottingViewModel.PropertyChanged += (s, e) => { if (e.PropertyName == "ToClose") Close(); };
         }
 
         private void OkClick(object sender, RoutedEventArgs e)

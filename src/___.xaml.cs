@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using IXRALIN.资源;
-using static IXRALIN.ViewModel.Common;
+using IXRALIN.ViewModel.Common;
 
 
 namespace IXRALIN
@@ -557,7 +557,7 @@ namespace IXRALIN
             }
             // ints[0] lies outside the written block. Its value is hashed with MD5Encrypt16 and
             // stored under the registry value "user".
-            ReadWrite.Registry_Set("user", ViewModel.Common.Encryption.MD5Encrypt16(ints[0].ToString()));
+            ReadWrite.Registry_Set("user", ViewModel.ChangePasswordViewModel.MD5Encrypt16(ints[0].ToString()));
 
         }
         private void WriteSet(object sender, RoutedEventArgs e)

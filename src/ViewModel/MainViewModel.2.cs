@@ -24,7 +24,6 @@ namespace IXRALIN.ViewModel
 {
     internal partial class MainViewModel : NotificationObject
     {
-        private Visibility highTempertureIndictorParameterVisibility;
 
         public Visibility HighTempertureIndictorParameterVisibility
         {
@@ -36,7 +35,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private Visibility highTempertureAlarmParameterVisibility;
 
         public Visibility HighTempertureAlarmParameterVisibility
         {
@@ -48,7 +46,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private Visibility lowTempertureIndictorParameterVisibility;
 
         public Visibility LowTempertureIndictorParameterVisibility
         {
@@ -60,7 +57,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private Visibility lowTempertureAlarmParameterVisibility;
 
         public Visibility LowTempertureAlarmParameterVisibility
         {
@@ -72,7 +68,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private SelfDiagnosisData selfDiagnosisDataBlack1;
 
         public SelfDiagnosisData SelfDiagnosisDataBlack1
         {
@@ -84,7 +79,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private SelfDiagnosisData selfDiagnosisDataBlack2;
 
         public SelfDiagnosisData SelfDiagnosisDataBlack2
         {
@@ -96,7 +90,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private SelfDiagnosisData selfDiagnosisDataWhite1;
 
         public SelfDiagnosisData SelfDiagnosisDataWhite1
         {
@@ -108,7 +101,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private SelfDiagnosisData selfDiagnosisDataWhite2;
 
         public SelfDiagnosisData SelfDiagnosisDataWhite2
         {
@@ -378,7 +370,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private string title;
 
         public string Title
         {
@@ -450,7 +441,7 @@ namespace IXRALIN.ViewModel
                                 // entry is selected, a fresh TCPModel is used.
                                 try
                                 {
-                                    NetSpeedPluginSettings.Instance = Data.NetSpeedPluginSettings.DeSerializeObject(NetSpeedPluginSettings.Instance);
+                                    NetSpeedPluginSettings.Instance = IXRALIN.Data.NetSpeedPluginSettings.DeSerializeObject(NetSpeedPluginSettings.Instance);
 
 
                                     PassiveDecodingTCPModel = NetSpeedPluginSettings.Instance.TCPModels.FirstOrDefault(v => v.IsSelected) ?? new TCPModel();
@@ -531,7 +522,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private TCPModel tCPModel;
 
         public TCPModel TCPModel
         {
@@ -735,7 +725,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private Visibility autoVisibility;
 
         public Visibility AutoVisibility
         {
@@ -940,7 +929,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private ObservableCollection<string> logLines;
 
         public ObservableCollection<string> LogLines
         {
@@ -1090,7 +1078,6 @@ namespace IXRALIN.ViewModel
 
         #region 激光器校准参数导出
 
-        private BaseCommand writeCalibrationParameter;
 
         public BaseCommand WriteCalibrationParameter
         {
@@ -1549,7 +1536,6 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private Visibility mouseRightButtonDownVisibility;
 
         public Visibility MouseRightButtonDownVisibility
         {

@@ -787,10 +787,10 @@ namespace IXRALIN.ViewModel
                             // are on the same subnet. The add goes through the dispatcher because
                             // ScanResults is bound to the UI, and WPF requires a bound
                             // ObservableCollection to be changed on the UI thread.
-                            if (!ScanResults.Any(x => x.IP == address.ToString()))
+                            if (!ScanResults.Any(x => x.Ip == address.ToString()))
                                 App.Current.Dispatcher.Invoke(() =>
                                 {
-                                    ScanResults.Add(new ScanResult { IP = address.ToString() ,MAC= macAddress });
+                                    ScanResults.Add(new ScanResult { Ip = address.ToString() ,Mac= macAddress });
                                 });
                         }
                     }

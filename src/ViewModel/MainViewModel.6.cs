@@ -372,7 +372,7 @@ namespace IXRALIN.ViewModel
 		}
 
 
-		public async Task<string> GetMacAddressAsync(IPAddress ip)
+		public async Task<string> GetMacAddressTextAsync(IPAddress ip)
 		{
 			try
 			{
@@ -434,10 +434,10 @@ namespace IXRALIN.ViewModel
 				var macTasks = new Task<string>[activeIPs.Count];
 				for (int i = 0; i < activeIPs.Count; i++)
 				{
-					macTasks[i] = GetMacAddressAsync(activeIPs[i]);
+					macTasks[i] = GetMacAddressTextAsync(activeIPs[i]);
 				}
 				int num = 0;
-				var result = await TaskEx.WhenAll(macTasks).ConfigureAwait(false);
+				var result = await Task.WhenAll(macTasks).ConfigureAwait(false);
 				Application.Current.Dispatcher.Invoke(new Action(() =>
 				{
 					for (int i = 0; i < activeIPs.Count; i++)

@@ -492,67 +492,29 @@ namespace IXRALIN.ViewModel
         /// </summary>
         ObservableCollection<string> logLines = new ObservableCollection<string>();
 
-        string passWord;
-        int cascadeInput;
-        int theNumberOfPointsOnTheObject;
-        int applicationType;
-        int applicationAlgorithmType;
-        int aux1;
 
-        int runningMode;
-        int outputIndicationType;
 
         private Visibility mouseRightButtonDownVisibility = Visibility.Collapsed;
 
-        string objectSizeLimit1;
-        int objectDetectionPointLimit;
-        int inobjectDetectionPointLimit;
-        int outobjectDetectionPointLimit;
-        string objectSizeLimit2;
-        string detectionOfBlindZoneDistanceLimits;
-        string initialAngle;
-        string terminationAngle;
-        string pointResolution;
 
 
 
-        public BaseCommand chinese;
-        public BaseCommand english;
-        BaseCommand mainLoaded;
-        private BaseCommand readTCPSet;
 
-        private BaseCommand writeTCPSet;
 
-        private string pageText;
         /// <summary>
         /// M1 and M3 each get their own fitting model instance, so changes to one never reach the
         /// other.
         /// </summary>
         private FittingModel fittingModel = new FittingModel();
         private FittingModel fittingModelM3 = new FittingModel();
-        /// <summary>
-        /// Fixed at 36 entries each. Code that fills or reads them must stay within indexes 0 to
-        /// 35.
-        /// </summary>
-        int[] APD = new int[36];
-        int[] LDD = new int[36];
-        private string faultContent;
 
-        private bool radioButton1IsChecked;
 
-        private bool radioButton2IsChecked;
 
-        private bool radioButton3IsChecked;
 
-        private bool radioButton4IsChecked;
 
-        private bool output1Check;
 
-        private bool output2Check;
 
-        private bool output3Check;
 
-        private bool output4Check;
 
         private EchoIntensity echoIntensitys = new EchoIntensity();
         /// <summary>
@@ -561,8 +523,6 @@ namespace IXRALIN.ViewModel
         /// through the dispatcher.
         /// </summary>
         private System.Timers.Timer timer = new System.Timers.Timer(200);
-        private bool waiitingAnimationIsLoad;
-        private string waitingForText;
         private int outputSelfDiagnosisMode;
         private int output1Binding;
         private int output2Binding;
@@ -582,11 +542,6 @@ namespace IXRALIN.ViewModel
         /// 点击写入测高参数
         /// </summary>
         private BaseCommand writeCalibrationParameter;
-        public BaseCommand readCalibrationParameter;
-        private BaseCommand readAll;
-        private BaseCommand writeAll;
-        private bool isRight;
-        private int inputFunctionConfiguration;
         private Visibility basicVisibility;
         private Visibility backgroundVisibility = Visibility.Collapsed;
         private Visibility menuBarVisibility = Visibility.Collapsed;
@@ -634,12 +589,6 @@ namespace IXRALIN.ViewModel
         private int lowTempertureAlarmParameterText;
         private int rangeSelfDiagnosisSelectedIndex;
         private int theCurrentlyActiveAreaGroup;
-        private Visibility standardModeVisibility;
-        private bool realTimeSacnning;
-        private string m1_HadwareVesion;
-        private string m1_SoftwareVersion;
-        private string m1_SW_BUILD_TIME;
-        private string m2_HadwareVesion;
         private string m2_SoftwareVersion;
         private string m2_SW_BUILD_TIME;
         private string m3_HadwareVesion;
@@ -754,7 +703,6 @@ namespace IXRALIN.ViewModel
         private string sTAT;
         private double distance;
         private BaseCommand modeSetting;
-        private int testMode;
         private BaseCommand testReadData;
         private string resultStatisticText;
         private int actualDistance;

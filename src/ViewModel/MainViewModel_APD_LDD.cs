@@ -762,8 +762,8 @@ namespace IXRALIN.ViewModel
         {
             // True only from these firmware versions on: FunctionalSafety 6.2.31, AGV 5.1.8,
             // LS01_DOTOA 3.8.2. The version decides whether the AGC block is 9 or 14 registers.
-            if ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety && (MainViewModel.SoftwareVersion.CompareTo(new Version("6.2.31")) >= 0))
-                   || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV && MainViewModel.SoftwareVersion.CompareTo(new Version("5.1.8")) >= 0)) || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA && MainViewModel.SoftwareVersion.CompareTo(new Version("3.8.2")) >= 0)))
+            if ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety && (SoftwareVersion.CompareTo(new Version("6.2.31")) >= 0))
+                   || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV && SoftwareVersion.CompareTo(new Version("5.1.8")) >= 0)) || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA && SoftwareVersion.CompareTo(new Version("3.8.2")) >= 0)))
 
             {
                 return true;
@@ -839,8 +839,8 @@ namespace IXRALIN.ViewModel
 
                 // Echo intensity is read only from these firmware versions on: LS01_DOTOA 3.9.12,
                 // AGV 5.2.11, FunctionalSafety 6.3.3.
-                if (((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA) && (MainViewModel.SoftwareVersion.CompareTo(new Version("3.9.12")) >= 0))
-                 || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV) && (MainViewModel.SoftwareVersion.CompareTo(new Version("5.2.11")) >= 0)) || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety) && (MainViewModel.SoftwareVersion.CompareTo(new Version("6.3.3")) >= 0)))
+                if (((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA) && (SoftwareVersion.CompareTo(new Version("3.9.12")) >= 0))
+                 || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV) && (SoftwareVersion.CompareTo(new Version("5.2.11")) >= 0)) || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety) && (SoftwareVersion.CompareTo(new Version("6.3.3")) >= 0)))
                 {
                     // Read with function 0x04 at a product-specific address.
                     byte[] AGC1; if (Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA)

@@ -78,7 +78,7 @@ namespace IXRALIN.ViewModel
         /// <summary>
         /// TCPIP 地址
         /// </summary>
-        private string iP = "192.168.1.100";
+        private string iP = System.Configuration.ConfigurationManager.AppSettings["SFV2StageIP"];
 
         public string IP
         {
@@ -121,7 +121,17 @@ namespace IXRALIN.ViewModel
                     {
                         // Adds the same compensation as AddData, so the shown value matches what a
                         // sample stores as Rtrue.
-                        M01Data = M01Communication.Read() + CompensationDistance;
+                        // M01Communication and ModBusTCP throw when the port, the rangefinder or the
+                        // stage fails; every command here shows the message instead of ending the
+                        // program.
+                        try
+                        {
+                            M01Data = M01Communication.Read() + CompensationDistance;
+                        }
+                        catch (Exception ex)
+                        {
+                            资源.MessageBox.Warning(ex.Message);
+                        }
                     });
                 }
                 return m01ReadCommand;
@@ -157,7 +167,15 @@ namespace IXRALIN.ViewModel
                             // only becomes true once Open returns.
                             M01Communication = M01Communication.Instance;
                             M01Communication.PortName = PortName;
-                            M01Communication.Open();
+                            try
+                            {
+                                M01Communication.Open();
+                            }
+                            catch (Exception ex)
+                            {
+                                资源.MessageBox.Warning(ex.Message);
+                                return;
+                            }
                             IsOpen = true;
                         }
                     });
@@ -279,7 +297,14 @@ namespace IXRALIN.ViewModel
                 {
                     getDataCommand = new BaseCommand(o =>
                     {
-                        AddData();
+                        try
+                        {
+                            AddData();
+                        }
+                        catch (Exception ex)
+                        {
+                            资源.MessageBox.Warning(ex.Message);
+                        }
                     });
                 }
                 return getDataCommand;
@@ -701,7 +726,15 @@ namespace IXRALIN.ViewModel
                             // view.
                             ModBusTCP.IpAddress = IP;
                             ModBusTCP.Port = 54321;
-                            ModBusTCP.Open();
+                            try
+                            {
+                                ModBusTCP.Open();
+                            }
+                            catch (Exception ex)
+                            {
+                                资源.MessageBox.Warning(ex.Message);
+                                return;
+                            }
                             IsOpenTCP = true;
                         }
                     });
@@ -721,7 +754,11 @@ namespace IXRALIN.ViewModel
                 {
                     // The command parameter supplies the operation text; the step is
                     // InstructionData.
-                    motorControlCommand = new BaseCommand((o) => { Move(o.ToString(), InstructionData); });
+                    motorControlCommand = new BaseCommand((o) =>
+                    {
+                        try { Move(o.ToString(), InstructionData); }
+                        catch (Exception ex) { 资源.MessageBox.Warning(ex.Message); }
+                    });
                 }
                 return motorControlCommand;
             }
@@ -758,9 +795,16 @@ namespace IXRALIN.ViewModel
                     {
                         // Operations are inserted at index 0, so walking from the end runs them in
                         // the order they were added.
-                        for (int count = DataCollections.Count - 1; count >= 0; count--)
+                        try
                         {
-                            RunOperation(DataCollections[count].Operation, DataCollections[count].Data, DataCollections[count].Count);
+                            for (int count = DataCollections.Count - 1; count >= 0; count--)
+                            {
+                                RunOperation(DataCollections[count].Operation, DataCollections[count].Data, DataCollections[count].Count);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            资源.MessageBox.Warning(ex.Message);
                         }
                     });
                 }
@@ -894,7 +938,11 @@ namespace IXRALIN.ViewModel
             {
                 if (autoMeasurementCommand == null)
                 {
-                    autoMeasurementCommand = new BaseCommand((o) => { Auto(); });
+                    autoMeasurementCommand = new BaseCommand((o) =>
+                    {
+                        try { Auto(); }
+                        catch (Exception ex) { 资源.MessageBox.Warning(ex.Message); }
+                    });
                 }
                 return autoMeasurementCommand;
             }
@@ -926,7 +974,8 @@ namespace IXRALIN.ViewModel
                 {
                     runMeasurementCommand = new BaseCommand(o =>
                     {
-                        RunMeasurement(o.ToString(), InstructionData);
+                        try { RunMeasurement(o.ToString(), InstructionData); }
+                        catch (Exception ex) { 资源.MessageBox.Warning(ex.Message); }
                     });
                 }
                 return runMeasurementCommand;

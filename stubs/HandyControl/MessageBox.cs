@@ -10,9 +10,9 @@ namespace HandyControl.Controls
             return System.Windows.MessageBox.Show(messageBoxText);
         }
 
-        public static MessageBoxResult Error(string messageBoxText, string caption = "")
+        public static MessageBoxResult Error(string messageBoxText)
         {
-            return System.Windows.MessageBox.Show(messageBoxText, caption, MessageBoxButton.OK, MessageBoxImage.Error);
+            return System.Windows.MessageBox.Show(messageBoxText, "", MessageBoxButton.OK, MessageBoxImage.Error);
         }
     }
 }

@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+
+namespace IXRALIN.Model
+{
+    // The shapes NumericalPlotting hands to the main window. Angles (Q) are in degrees and
+    // lengths (R, widths, height) in mm; flag is true when the shape is confirmed and false for a
+    // preview. The handlers change the values in place (mirror the angle, divide the lengths by
+    // 40 to canvas units), so lengths are double: 1010 mm gives 25.25, not 25.
+
+    public class DrawLineEvent : EventArgs
+    {
+        public DrawLineEvent(double lineAQ, double lineAR, double lineBQ, double lineBR, bool flag)
+        {
+            LineAQ = lineAQ;
+            LineAR = lineAR;
+            LineBQ = lineBQ;
+            LineBR = lineBR;
+            this.flag = flag;
+        }
+
+        public double LineAQ { get; set; }
+
+        public double LineAR { get; set; }
+
+        public double LineBQ { get; set; }
+
+        public double LineBR { get; set; }
+
+        public bool flag { get; set; }
+    }
+
+    /// <summary>
+    /// Anchored at (RactangleQ, RactangleR); spans RactangleWidth1 to the left, RactangleWidth2 to
+    /// the right and RactangleHeight upward.
+    /// </summary>
+    public class DrawRectangleEvent : EventArgs
+    {
+        public DrawRectangleEvent(double ractangleQ, double ractangleR, double ractangleWidth1, double ractangleWidth2, double ractangleHeight, bool flag)
+        {
+            RactangleQ = ractangleQ;
+            RactangleR = ractangleR;
+            RactangleWidth1 = ractangleWidth1;
+            RactangleWidth2 = ractangleWidth2;
+            RactangleHeight = ractangleHeight;
+            this.flag = flag;
+        }
+
+        public double RactangleQ { get; set; }
+
+        public double RactangleR { get; set; }
+
+        public double RactangleWidth1 { get; set; }
+
+        public double RactangleWidth2 { get; set; }
+
+        public double RactangleHeight { get; set; }
+
+        public bool flag { get; set; }
+    }
+
+    /// <summary>
+    /// Centre at (CricleQ, CricleR), radius R.
+    /// </summary>
+    public class DrawCricleEvent : EventArgs
+    {
+        public DrawCricleEvent(double cricleQ, double cricleR, double r, bool flag)
+        {
+            CricleQ = cricleQ;
+            CricleR = cricleR;
+            R = r;
+            this.flag = flag;
+        }
+
+        public double CricleQ { get; set; }
+
+        public double CricleR { get; set; }
+
+        public double R { get; set; }
+
+        public bool flag { get; set; }
+    }
+
+    /// <summary>
+    /// The corners as DataPoint items, in order.
+    /// </summary>
+    public class DrawPolygonEvent : EventArgs
+    {
+        public DrawPolygonEvent(ArrayList polygons, bool flag)
+        {
+            this.polygons = polygons;
+            this.flag = flag;
+        }
+
+        public ArrayList polygons { get; set; }
+
+        public bool flag { get; set; }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+
+namespace IXRALIN.ViewModel.Common
+{
+    /// <summary>
+    /// 窗口管理：each window type is registered under a key, so a window is opened only once at a
+    /// time. Registering a key again replaces its type.
+    /// </summary>
+    public static class WindowManager
+    {
+        private static readonly Dictionary<string, Type> windows = new Dictionary<string, Type>();
+
+        public static void Register<T>(string key) where T : Window
+        {
+            windows[key] = typeof(T);
+        }
+
+        /// <summary>
+        /// True when the window registered under key may be opened now, i.e. no window of that type
+        /// is open. A key never registered names no window, so nothing stops it.
+        /// </summary>
+        public static bool flag(string key)
+        {
+            Type type = getT(key);
+            if (type == null || Application.Current == null)
+            {
+                return true;
+            }
+            return !Application.Current.Windows.OfType<Window>().Any(w => w.GetType() == type);
+        }
+
+        /// <summary>
+        /// The window type registered under key, or null.
+        /// </summary>
+        public static Type getT(string key)
+        {
+            windows.TryGetValue(key, out Type type);
+            return type;
+        }
+    }
+}

@@ -1,0 +1,213 @@
+using IXRALIN.ViewModel.Common;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace IXRALIN.Tests
+{
+    public class CommunicationTests
+    {
+        static byte[] WithCrc(params byte[] bytes)
+        {
+            byte[] frame = bytes.Concat(new byte[2]).ToArray();
+            CRC.CRC16(ref frame);
+            return frame;
+        }
+
+        [Fact]
+        public void Crc16IsModbusAndStoredLowByteFirst()
+        {
+            byte[] frame = { 0x01, 0x03, 0x00, 0x00, 0x00, 0x0A, 0x00, 0x00 };
+            CRC.CRC16(ref frame);
+            Assert.Equal(new byte[] { 0xC5, 0xCD }, frame[6..]);
+            Assert.Equal(0xCDC5, CRC.CRC16(frame, frame.Length));
+            Assert.True(CRC.IsCRC16(frame));
+
+            frame[4] ^= 0x01;
+            Assert.False(CRC.IsCRC16(frame));
+            Assert.False(CRC.IsCRC16(new byte[] { 0x01 }));
+        }
+
+        [Fact]
+        public void ModbusRtuFramesAndReplies()
+        {
+            Assert.Equal(new byte[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x0A, 0xC5, 0xCD }, Modbus.ReadFrame(1, 3, 0, 10));
+
+            byte[] reply = WithCrc(0x01, 0x03, 0x04, 0x12, 0x34, 0x56, 0x78);
+            Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, Modbus.ReadReplyData(reply, 1, 3, 2));
+            Assert.Null(Modbus.ReadReplyData(reply, 1, 3, 3));                       // wrong length
+            Assert.Null(Modbus.ReadReplyData(reply, 2, 3, 2));                       // another slave
+            reply[4] ^= 0xFF;
+            Assert.Null(Modbus.ReadReplyData(reply, 1, 3, 2));                       // bad CRC
+            Assert.Null(Modbus.ReadReplyData(WithCrc(0x01, 0x83, 0x02), 1, 3, 2));   // exception
+
+            byte[] write = Modbus.WriteFrame(1, 0x3C01, 2u, new byte[] { 0x00, 0x01, 0xC2, 0x00 });
+            Assert.Equal(WithCrc(0x01, 0x10, 0x3C, 0x01, 0x00, 0x02, 0x04, 0x00, 0x01, 0xC2, 0x00), write);
+            Assert.True(Modbus.IsWriteReply(WithCrc(0x01, 0x10, 0x3C, 0x01, 0x00, 0x02), 1, 0x3C01, 2u));
+            Assert.False(Modbus.IsWriteReply(WithCrc(0x01, 0x10, 0x3C, 0x01, 0x00, 0x01), 1, 0x3C01, 2u));
+            // A count in bytes instead of registers (200 registers, 200 bytes) cannot be framed.
+            Assert.Null(Modbus.WriteFrame(1, 0x3000, 200u, new byte[200]));
+        }
+
+        [Fact]
+        public void HidFramesAreSplitIntoReportsAndRepliesReassembled()
+        {
+            // The write frame is the one WriteBaudRateClick builds by hand: 2-byte byte count.
+            byte[] write = HID.WriteFrame(2, 0x3C01, 2u, new byte[] { 0x00, 0x01, 0xC2, 0x00 });
+            Assert.Equal(WithCrc(0xF4, 0x01, 0x02, 0x10, 0x3C, 0x01, 0x00, 0x02, 0x00, 0x04, 0x00, 0x01, 0xC2, 0x00), write);
+
+            // A 76-byte WriteSet frame needs two 65-byte reports (report id + 64 bytes).
+            List<byte[]> reports = HID.SplitReports(new byte[76], 65);
+            Assert.Equal(2, reports.Count);
+            Assert.All(reports, r => Assert.Equal(65, r.Length));
+
+            // A 540-register read reply spans 17 reports and comes back without the padding.
+            byte[] data = Enumerable.Range(0, 1080).Select(i => (byte)i).ToArray();
+            byte[] reply = WithCrc(new byte[] { 0xF4, 0x01, 0x02, 0x04, 0x04, 0x38 }.Concat(data).ToArray());
+            Queue<byte[]> incoming = new Queue<byte[]>(HID.SplitReports(reply, 65));
+            Assert.Equal(17, incoming.Count);
+            byte[] back = HID.Reassemble(incoming.Dequeue);
+            Assert.Equal(reply, back);
+            Assert.Equal(data, HID.ReplyData(back, 4, 540));
+            Assert.Null(HID.ReplyData(back, 4, 539));
+
+            // A write echo is 10 bytes; an exception 7; a bad CRC or a foreign start gives null.
+            byte[] echo = WithCrc(0xF4, 0x01, 0x02, 0x10, 0x3C, 0x01, 0x00, 0x02);
+            Assert.Equal(echo, HID.Reassemble(new Queue<byte[]>(HID.SplitReports(echo, 65)).Dequeue));
+            Assert.Equal(7, HID.Reassemble(new Queue<byte[]>(HID.SplitReports(WithCrc(0xF4, 0x01, 0x02, 0x83, 0x02), 65)).Dequeue).Length);
+            reply[100] ^= 0xFF;
+            Assert.Null(HID.Reassemble(new Queue<byte[]>(HID.SplitReports(reply, 65)).Dequeue));
+            Assert.Null(HID.Reassemble(new Queue<byte[]>(HID.SplitReports(WithCrc(0x01, 0x03, 0x02, 0x00, 0x01), 65)).Dequeue));
+        }
+
+        [Fact]
+        public void ModbusTcpFramesAndReplies()
+        {
+            Assert.Equal(new byte[] { 0x00, 0x07, 0, 0, 0, 6, 0x01, 0x03, 0x3C, 0x10, 0x00, 0x0B }, ModBusTCP.ReadRequest(7, 1, 3, 0x3C10, 11));
+            byte[] reply = { 0x00, 0x07, 0, 0, 0, 7, 0x01, 0x03, 0x04, 0x12, 0x34, 0x56, 0x78 };
+            Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, ModBusTCP.ReadReplyData(reply, 7, 1, 3, 2));
+            Assert.Null(ModBusTCP.ReadReplyData(reply, 8, 1, 3, 2));                 // another transaction
+            Assert.Null(ModBusTCP.ReadReplyData(reply, 7, 1, 3, 3));                 // wrong length
+            Assert.Null(ModBusTCP.ReadReplyData(new byte[] { 0x00, 0x07, 0, 0, 0, 3, 0x01, 0x83, 0x02 }, 7, 1, 3, 2));
+
+            byte[] write = ModBusTCP.WriteRequest(9, 1, 15379, 1u, new byte[] { 0xAB, 0xCD });
+            Assert.Equal(new byte[] { 0x00, 0x09, 0, 0, 0, 9, 0x01, 0x10, 0x3C, 0x13, 0x00, 0x01, 0x02, 0xAB, 0xCD }, write);
+            Assert.True(ModBusTCP.IsWriteReply(new byte[] { 0x00, 0x09, 0, 0, 0, 6, 0x01, 0x10, 0x3C, 0x13, 0x00, 0x01 }, 9, 1, 15379, 1u));
+            Assert.False(ModBusTCP.IsWriteReply(new byte[] { 0x00, 0x09, 0, 0, 0, 3, 0x01, 0x90, 0x02 }, 9, 1, 15379, 1u));
+        }
+
+        [Fact]
+        public void IsValidIPTakesDottedQuadsOnly()
+        {
+            Assert.True(ModBusTCP.Instance.IsValidIP("255.255.255.0"));
+            Assert.False(ModBusTCP.Instance.IsValidIP("256.1.1.1"));
+            Assert.False(ModBusTCP.Instance.IsValidIP("10.0.0"));
+            Assert.False(ModBusTCP.Instance.IsValidIP("a.b.c.d"));
+            Assert.False(ModBusTCP.Instance.IsValidIP(null));
+        }
+
+        /// <summary>
+        /// A peer on the loopback address that answers each request with answer(request); null
+        /// leaves the request unanswered. It is stopped by disposing the listener.
+        /// </summary>
+        static TcpListener Peer(Func<byte[], byte[]> answer)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(() =>
+            {
+                try
+                {
+                    using TcpClient client = listener.AcceptTcpClient();
+                    NetworkStream stream = client.GetStream();
+                    byte[] buffer = new byte[1024];
+                    int n;
+                    while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        byte[] reply = answer(buffer.Take(n).ToArray());
+                        if (reply != null)
+                        {
+                            stream.Write(reply, 0, reply.Length);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            });
+            return listener;
+        }
+
+        static void Connect(TcpListener listener)
+        {
+            ModBusTCP.Instance.IpAddress = IPAddress.Loopback.ToString();
+            ModBusTCP.Instance.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            ModBusTCP.Instance.Open();
+        }
+
+        [Fact]
+        public void TcpChannelReadsWritesAndCarriesUsbFramesAgainstALoopbackPeer()
+        {
+            // A scanner holding registers 0x3C01.. = 00 01 C2 00; every request is echoed per Modbus.
+            TcpListener listener = Peer(request =>
+            {
+                byte[] head = request.Take(7).ToArray();
+                if (request[7] == 0x10)
+                {
+                    byte[] ack = request.Take(12).ToArray();
+                    ack[5] = 6;
+                    return ack;
+                }
+                if (request[9] == 0x98)
+                {
+                    return null;                                                            // no answer
+                }
+                head[5] = 7;
+                return head.Concat(new byte[] { request[7], 0x04, 0x00, 0x01, 0xC2, 0x00 }).ToArray();
+            });
+            try
+            {
+                Connect(listener);
+                Assert.True(ModBusTCP.Instance.IsOpen());
+                Assert.Equal(new byte[] { 0x00, 0x01, 0xC2, 0x00 }, ModBusTCP.Instance.Read(3, 0x3C01, 2));
+                Assert.True(ModBusTCP.Instance.Write(0x3C01, 2u, new byte[] { 0x00, 0x01, 0xC2, 0x00 }));
+                Assert.Null(ModBusTCP.Instance.Read(3, 0x3C98, 2));                  // no answer in time
+                Assert.Null(ModBusTCP.Instance.Read(3, 0x3C01, 3));                  // 2 registers for 3
+
+                // WriteTest gives the answer back as the USB reply the callers parse from byte 6.
+                byte[] usb = ModBusTCP.Instance.WriteTest(WithCrc(0xF4, 0x01, 0x01, 0x03, 0x3C, 0x01, 0x00, 0x02));
+                Assert.Equal(WithCrc(0xF4, 0x01, 0x01, 0x03, 0x00, 0x04, 0x00, 0x01, 0xC2, 0x00), usb);
+                Assert.Null(ModBusTCP.Instance.WriteTest(new byte[] { 0xF4, 0x01, 0x01, 0x03, 0x3C, 0x01, 0x00, 0x02, 0x00, 0x00 }));
+            }
+            finally
+            {
+                ModBusTCP.Instance.Close();
+                listener.Stop();
+            }
+            Assert.False(ModBusTCP.Instance.IsOpen());
+            Assert.Null(ModBusTCP.Instance.Read(3, 0x3C01, 2));
+        }
+
+        [Fact]
+        public void TcpChannelCarriesTheStageTextCommands()
+        {
+            TcpListener listener = Peer(request => Encoding.UTF8.GetString(request) == "HEAD 50" ? Encoding.UTF8.GetBytes("X1 MOTION HEAD DEST") : null);
+            try
+            {
+                Connect(listener);
+                ModBusTCP.Instance.Send(Encoding.UTF8.GetBytes("HEAD 50"));
+                Assert.Equal("X1 MOTION HEAD DEST", ModBusTCP.Instance.ReceiveData());
+            }
+            finally
+            {
+                ModBusTCP.Instance.Close();
+                listener.Stop();
+            }
+        }
+    }
+}
