@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Input;
 
 namespace IXRALIN.ViewModel.Common
 {
@@ -7,26 +6,10 @@ namespace IXRALIN.ViewModel.Common
     /// Same as BaseCommand: runs the action given with the command parameter and can always
     /// execute.
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : BaseCommand
     {
-        private readonly Action<object> execute;
-
-        public RelayCommand(Action<object> execute)
+        public RelayCommand(Action<object> execute) : base(execute)
         {
-            this.execute = execute;
-        }
-
-        // CanExecute never changes, so there is nothing to raise.
-        public event EventHandler CanExecuteChanged { add { } remove { } }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            execute?.Invoke(parameter);
         }
     }
 }
