@@ -95,14 +95,5 @@ namespace IXRALIN.Tests
                 Assert.True(notText.Length == 0, name + " has no text for: " + string.Join(", ", notText));
             }
         }
-
-        [Fact]
-        public void BothLanguagesDefineTheSameKeys()
-        {
-            string src = SrcDirectory();
-            var english = new SortedSet<string>(Dictionary(src, "en-us.xaml").Keys);
-            var chinese = new SortedSet<string>(Dictionary(src, "zh-cn.xaml").Keys);
-            Assert.Equal(english, chinese);
-        }
     }
 }

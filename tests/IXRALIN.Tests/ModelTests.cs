@@ -1,4 +1,7 @@
+using System.IO;
+using System.Linq;
 using IXRALIN.Model;
+using IXRALIN.ViewModel.Common;
 using Xunit;
 
 namespace IXRALIN.Tests
@@ -37,6 +40,37 @@ namespace IXRALIN.Tests
             device[9] = 8;
             Assert.False(model.Equals(device));
             Assert.False(model.Set(new int[9]));
+        }
+
+        [Fact]
+        public void SfV2ResponseTimeChoicesFollowScanCycleAndRunningMode()
+        {
+            // ReadSetAnalyzeOfUSB sets ScanCycle, then RunningMode; only RunningMode 1 doubles 40 + 2·ScanCycle.
+            var model = new LS01_SF_V2_SetModel();
+            model.ScanCycle = 5;
+            model.RunningMode = 1;
+            Assert.Equal(Enumerable.Range(2, 15).Select(i => i * 100), model.TimeItemSource);
+            model.ScanCycle = 0;
+            Assert.Equal(Enumerable.Range(2, 15).Select(i => i * 80), model.TimeItemSource);
+            model.RunningMode = 2;
+            Assert.Equal(Enumerable.Range(2, 15).Select(i => i * 40), model.TimeItemSource);
+        }
+
+        [Fact]
+        public void ConfigFileIsReadPastTheLanguageMarkerAndABrokenOneKeepsTheSettings()
+        {
+            var given = new IDAlgorithmModel { Interval = 1000 };
+            try
+            {
+                File.WriteAllText(AppConfigManager.AppConfigFilePath, "/* 语言设置:中文; */ {\"Interval\":200}");
+                Assert.Equal(200, AppConfigManager.DeSerializeObject(given).Interval);
+                File.WriteAllText(AppConfigManager.AppConfigFilePath, "语言设置:英文;");
+                Assert.Same(given, AppConfigManager.DeSerializeObject(given));
+            }
+            finally
+            {
+                File.Delete(AppConfigManager.AppConfigFilePath);
+            }
         }
     }
 }

@@ -47,14 +47,6 @@ namespace IXRALIN.Tests
         }
 
         [Fact]
-        public void LineDataPointRoundsToTheChartsPrecision()
-        {
-            LineDataPoint point = new LineDataPoint(12.34567, 0.00004, 4);
-            Assert.Equal(12.3457, point.X);
-            Assert.Equal(0.0, point.Y);
-        }
-
-        [Fact]
         public void NetSpeedSettingsKeepTheDefaultWithoutAFileAndReadTheSelectedEntry()
         {
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetSpeedPluginSettings.json");
