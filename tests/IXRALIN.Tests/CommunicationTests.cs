@@ -80,6 +80,9 @@ namespace IXRALIN.Tests
             byte[] echo = WithCrc(0xF4, 0x01, 0x02, 0x10, 0x3C, 0x01, 0x00, 0x02);
             Assert.Equal(echo, HID.Reassemble(new Queue<byte[]>(HID.SplitReports(echo, 65)).Dequeue));
             Assert.Equal(7, HID.Reassemble(new Queue<byte[]>(HID.SplitReports(WithCrc(0xF4, 0x01, 0x02, 0x83, 0x02), 65)).Dequeue).Length);
+            // The fitting-mode reply (0xCC has bit 7 set) is not cut as an exception.
+            byte[] fit = WithCrc(0xF4, 0x01, 0x02, 0xCC, 0x02, 0x01);
+            Assert.Equal(fit, HID.Reassemble(new Queue<byte[]>(HID.SplitReports(fit, 65)).Dequeue));
             reply[100] ^= 0xFF;
             Assert.Null(HID.Reassemble(new Queue<byte[]>(HID.SplitReports(reply, 65)).Dequeue));
             Assert.Null(HID.Reassemble(new Queue<byte[]>(HID.SplitReports(WithCrc(0x01, 0x03, 0x02, 0x00, 0x01), 65)).Dequeue));

@@ -86,8 +86,8 @@ namespace IXRALIN
 
         /// <summary>
         /// Sends a frame whose CRC the caller has filled in and returns the whole reply, or null when
-        /// the device is absent, does not answer in time or answers with a bad CRC. A closed device
-        /// is opened again first.
+        /// the device is absent, does not answer in time, or answers with a bad CRC or an exception
+        /// (function | 0x80). A closed device is opened again first.
         /// </summary>
         public byte[] Send(byte[] frame)
         {
@@ -114,7 +114,9 @@ namespace IXRALIN
                         // Reports of a garbled reply may still be queued: start afresh next time.
                         CloseDevice();
                     }
-                    return reply;
+                    // An exception reply (function | 0x80) carries no data: the callers take it as
+                    // no reply.
+                    return reply != null && reply[3] == frame[3] ? reply : null;
                 }
                 catch (Exception)
                 {
@@ -337,10 +339,7 @@ namespace IXRALIN
             {
                 return 10;
             }
-            if ((functionCode & 0x80) != 0)
-            {
-                return 7;
-            }
+            // 0xCC has bit 7 set itself, so it is told apart before the exception rule.
             if (functionCode == 0xCC)
             {
                 byte[] bytes = received.ToArray();
@@ -353,6 +352,10 @@ namespace IXRALIN
                     }
                 }
                 return 0;
+            }
+            if ((functionCode & 0x80) != 0)
+            {
+                return 7;
             }
             return 8 + (received[4] << 8 | received[5]);
         }
