@@ -602,7 +602,8 @@ namespace IXRALIN
             }
             else
             {
-                shorts = ICommunication.Read(3, 0x3D00, 23);
+                // SetDeserialization reads up to ints[24] (FunctionalSafety 6.4.1 and later).
+                shorts = ICommunication.Read(3, 0x3D00, 25);
             }
             if (shorts != null)
             {

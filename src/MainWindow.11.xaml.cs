@@ -272,7 +272,7 @@ namespace IXRALIN
             e.LineBQ = 180.0 - e.LineBQ;
             if (e.LineBQ < 0)
                 e.LineBQ += 360;
-            if (e.LineAR < 0)
+            if (e.LineAQ < 0)
                 e.LineAQ += 360;
 
             Point start;

@@ -386,15 +386,20 @@ namespace IXRALIN
         /// <param name="evaluationPoint">评估点</param>
         private EvaluationPoint CalculationData(EvaluationPoint evaluationPoint)
         {
-            // The evaluation reads the scan slot at angle * 2, and the cast truncates. For
-            // example, 12.5° reads slot 25, and 12.7° also reads slot 25.
-            int angle = (int)(evaluationPoint.Angle * 2);
+            // A copy, since the evaluation and the monitoring loop add scans on their own threads.
+            List<double[]> array = this.array.GetRange(0, this.array.Count);
+            // The evaluation reads the scan slot at (angle + 45) * 2, as the ranging log and the
+            // product test do, and the cast truncates. For example, 12.5° reads slot 115, and
+            // 12.7° also reads slot 115.
+            int angle = (int)((evaluationPoint.Angle + 45) * 2);
            //传入评估方法中
 
             int fitintercal = 0;
+            int actualinterval = 0;
             this.Dispatcher.Invoke(new Action(() =>
             {
                 fitintercal = Convert.ToInt32(Fitintercal.Text);
+                actualinterval = Convert.ToInt32(Actualinterval.Text);
             }));
             //有效总数
             int effectiveSum = 0;
@@ -440,7 +445,7 @@ namespace IXRALIN
             for (int i = 0; i < array.Count; i++)
             {
                 //评估环节
-                if (array[i][angle] <= evaluationPoint.Actual + evaluationPoint.Actual && array[i][angle] <= evaluationPoint.Actual - evaluationPoint.Actual)
+                if (array[i][angle] <= evaluationPoint.Actual + actualinterval && array[i][angle] >= evaluationPoint.Actual - actualinterval)
                 {
                     actualRanging++;
                 }
@@ -493,7 +498,7 @@ namespace IXRALIN
             mean = (double)effectiveSum1 / effectiveSum;
             foreach (var item in array)
             {
-                if (item[0] <= mean + fitintercal && item[0] <= mean - fitintercal)
+                if (item[angle] <= mean + fitintercal && item[angle] >= mean - fitintercal)
                 {
                     numberIntervals++;
                 }

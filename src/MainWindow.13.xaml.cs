@@ -37,7 +37,7 @@ namespace IXRALIN
                     IXRALIN.资源.MessageBox.Success(
                         (object)this.FindResource((object)"WriteSuccseefully"));
                 else
-                    IXRALIN.资源.MessageBox.Success((object)this.FindResource((object)"WriteFailure"));
+                    IXRALIN.资源.MessageBox.Warning((object)this.FindResource((object)"WriteFailure"));
             }
             else
             {
@@ -52,7 +52,7 @@ namespace IXRALIN
                     IXRALIN.资源.MessageBox.Success(
                         (object)this.FindResource((object)"WriteSuccseefully"));
                 else
-                    IXRALIN.资源.MessageBox.Success((object)this.FindResource((object)"WriteFailure"));
+                    IXRALIN.资源.MessageBox.Warning((object)this.FindResource((object)"WriteFailure"));
             }
         }
 

@@ -315,16 +315,16 @@ namespace IXRALIN
         public void Count(object sender, EventArgs e)
         {
             time++;
-            // On the 300th tick the menu reverts to Login and the timer stops, so no further ticks
-            // arrive. The tick length is the timer's interval.
+            // On the 300th tick the user is logged out as ExitLogin does (menu back to Login, admin
+            // mode and panels off) and the timer stops, so no further ticks arrive. The tick length
+            // is the timer's interval.
             if (time == 300)
             {
                 // Elapsed is raised on a thread-pool thread, so the UI change goes through the
                 // Dispatcher.
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    LoginMenuItem.SetResourceReference(MenuItem.HeaderProperty, "Login");
-                    LoginTextBlock.Text = "\uE612";
+                    ExitLogin();
                 }));
                 dtime4.Stop();
             }
@@ -425,16 +425,8 @@ namespace IXRALIN
 
                 AnomalyPath = this.DrowDome(result, Brushes.Green);
                 canvas.Children.Add(AnomalyPath);
-
-                // Every successful read resets all four zone indicators to light gray.
-                MainVM.AlertZoneStatus = IXRALIN.资源.LS01Color.LightGray;
-                MainVM.DangerousAreaStatus = IXRALIN.资源.LS01Color.LightGray;
-                MainVM.AlertZoneStatus2 = IXRALIN.资源.LS01Color.LightGray;
-                MainVM.MonitoringAreaErrorStatus = IXRALIN.资源.LS01Color.LightGray;
-                path1.Foreground = IXRALIN.资源.LS01Color.LightGray;
-                path3.Foreground = IXRALIN.资源.LS01Color.LightGray;
-                path5.Foreground = IXRALIN.资源.LS01Color.LightGray;
-                path7.Foreground = IXRALIN.资源.LS01Color.LightGray;
+                // The zone indicators keep what the running status read in ReadRangingData set;
+                // the monitoring loop turns them gray when it ends.
             }));
             return true;
         }

@@ -349,6 +349,16 @@ namespace IXRALIN
                     // finishes first, and then the indicators are set to gray.
                     while (IsMonitoringRead)
                     {
+                        // Over USB (without zero calibration) Connection reads the running status
+                        // and the scan, draws the outline and fills TestAngle and the object lists
+                        // (CalculateData); it ends with this loop. A failed pass is dropped like
+                        // one of ReadConnection's.
+                        if (ICommunication is HID && !flag)
+                        {
+                            try { Connection(); } catch (Exception) { }
+                            MainVM.ReadSelfDiagnosis();
+                            continue;
+                        }
                         if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO)
                         {
                             ReadRunningStatusAGV();

@@ -596,8 +596,8 @@ namespace IXRALIN
                         read = ICommunication.Read((byte)ModbusFunctionCode.广播码, (ushort)k, (ushort)z);
                         if (read != null)
                         {
-                            // Each reply's data is taken from offset 3.
-                            Array.Copy(read, 3, bytes, num * 2, z * 2);
+                            // Read returns the data alone, from offset 0.
+                            Array.Copy(read, 0, bytes, num * 2, z * 2);
                         }
                         num += 100;
                     }

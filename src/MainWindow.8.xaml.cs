@@ -98,10 +98,8 @@ namespace IXRALIN
                     bytes11[Difference + 10] = (byte)crcResult;
                     bytes11[Difference + 11] = (byte)(crcResult >> 8);
                 }
-                HID.Instance.Send(bytes11);
-                // bytes11 is passed by ref to CRC16 and is never reassigned here, so only that
-                // call can make it null.
-                if (bytes11 == null)
+                // A null reply (none in time, a bad CRC or an exception reply) fails the write.
+                if (HID.Instance.Send(bytes11) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域2CRC校验失败");
                     // Despite its name, this flag marks a failure. It makes the method return
@@ -191,8 +189,7 @@ namespace IXRALIN
                     bytes11[Difference + 10] = (byte)crcResult;
                     bytes11[Difference + 11] = (byte)(crcResult >> 8);
                 }
-                HID.Instance.Send(bytes11);
-                if (bytes11 == null)
+                if (HID.Instance.Send(bytes11) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域1CRC校验失败");
                     IsWriteSuccessfully = true;
@@ -251,8 +248,7 @@ namespace IXRALIN
                     bytes11[Difference + 10] = (byte)crcResult;
                     bytes11[Difference + 11] = (byte)(crcResult >> 8);
                 }
-                HID.Instance.Send(bytes11);
-                if (bytes11 == null)
+                if (HID.Instance.Send(bytes11) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域3CRC校验失败");
                     IsWriteSuccessfully = true;
@@ -874,11 +870,11 @@ namespace IXRALIN
                 {
                     bytes11W[j] = bytes11[i + j];
                 }
-                if (!ICommunication.Write((ushort)addressl, (ushort)Tdata, bytes11W))
+                if (!ICommunication.Write((ushort)addressl, (ushort)(Tdata / 2), bytes11W))
                 {
                     break;
                 }
-                if (ICommunication.Read(0x03, (ushort)addressl, (ushort)Tdata) == null)
+                if (ICommunication.Read(0x03, (ushort)addressl, (ushort)(Tdata / 2)) == null)
                 {
                     break;
                 }

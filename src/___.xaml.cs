@@ -253,12 +253,12 @@ namespace IXRALIN
                     资源.MessageBox.Show((string)FindResource("TheScoreRangeIsFrom0To540"));
                     return false;
                 }
-                if (Convert.ToInt32(MainVM.MultiRegionContinuousNoEchopoints) < 0 || Convert.ToInt32(MainVM.MultiRegionContinuousNoEchopoints) > 100)
+                if (Convert.ToInt32(MainVM.LeftRightEdgeContinuousNoEchoPoints) < 0 || Convert.ToInt32(MainVM.LeftRightEdgeContinuousNoEchoPoints) > 100)
                 {
                     资源.MessageBox.Show((string)FindResource("LeftRightEdgeContinuousNoEchoPoints"));
                     return false;
                 }
-                if (Convert.ToInt32(MainVM.MultiRegionContinuousNoEchopoints) < 0 || Convert.ToInt32(MainVM.MultiRegionContinuousNoEchopoints) > 100)
+                if (Convert.ToInt32(MainVM.ContinuousNochoPoints) < 0 || Convert.ToInt32(MainVM.ContinuousNochoPoints) > 100)
                 {
                     资源.MessageBox.Show((string)FindResource("ContinuousNochoPoints"));
                     return false;
@@ -479,7 +479,8 @@ namespace IXRALIN
             int eound3;
 
 
-            if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV)
+            // WriteSet lays out BasicsMIMO like AGV, so it is read back the same way.
+            if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO)
             {
                 eound3 = 18;
                 MainVM.RangeSelfDiagnosisSelectedIndex = ints[22];
@@ -496,8 +497,8 @@ namespace IXRALIN
 
             }
 
-            // eound3 selects the first of the two temperature registers: 18 for AGV and 19 for
-            // other types, matching bytes 44–47 and 46–49 in WriteSet. Each register holds the
+            // eound3 selects the first of the two temperature registers: 18 for AGV (and BasicsMIMO)
+            // and 19 for other types, matching bytes 44–47 and 46–49 in WriteSet. Each register holds the
             // indicator in the high byte and the alarm in the low byte.
             MainVM.LowTempertureIndictorParameterText = ints[eound3] >> 8;
             // The sbyte cast makes a negative alarm byte come back signed: 0xEC becomes -20.
@@ -515,7 +516,7 @@ namespace IXRALIN
 
 
             // RadarMode 1 selects 1080 azimuth steps of 270/1080 = 0.25° and hides the
-            // standard-mode controls. Any other value gives 540 steps of 0.5°. For AGV, RadarMode
+            // standard-mode controls. Any other value gives 540 steps of 0.5°. For AGV and BasicsMIMO, RadarMode
             // is not read from ints and keeps its previous value.
             if (RadarMode == 1)
             {

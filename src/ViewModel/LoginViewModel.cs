@@ -50,7 +50,9 @@ namespace IXRALIN.ViewModel
                                 rng.GetBytes(randomBytes);
                             }
                             Dynamic_password = 100000 + (int)(BitConverter.ToUInt32(randomBytes, 0) % 899999);
-                            if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "zh-CN")
+                            // App sets the thread culture to the invariant one, so the machine's language comes
+                            // from the installed UI culture.
+                            if (System.Globalization.CultureInfo.InstalledUICulture.Name == "zh-CN")
                             {
                                 if (!ReadWrite.IsRegeditItemExist())
                                 {

@@ -33,6 +33,8 @@ namespace IXRALIN.ViewModel
                                 timer.Stop();
                                 return;
                             }
+                            // A fresh timer for each start, so the Elapsed handlers do not pile up.
+                            timer = new System.Timers.Timer(timer.Interval);
                             timer.Elapsed += new System.Timers.ElapsedEventHandler((oo, ee) =>
                             {
                                 if (LidarType == ProductTypeEnum.LS01_SF_V2)

@@ -1135,7 +1135,7 @@ namespace IXRALIN.ViewModel
                                 }
                                 else
                                 {
-                                    资源.MessageBox.Success("拟合失败");
+                                    资源.MessageBox.Warning("拟合失败");
                                 }
                             });
                         }).Start();
