@@ -121,17 +121,7 @@ namespace IXRALIN.ViewModel
                     {
                         // Adds the same compensation as AddData, so the shown value matches what a
                         // sample stores as Rtrue.
-                        // M01Communication and ModBusTCP throw when the port, the rangefinder or the
-                        // stage fails; every command here shows the message instead of ending the
-                        // program.
-                        try
-                        {
-                            M01Data = M01Communication.Read() + CompensationDistance;
-                        }
-                        catch (Exception ex)
-                        {
-                            资源.MessageBox.Warning(ex.Message);
-                        }
+                        M01Data = M01Communication.Read() + CompensationDistance;
                     });
                 }
                 return m01ReadCommand;
@@ -167,15 +157,7 @@ namespace IXRALIN.ViewModel
                             // only becomes true once Open returns.
                             M01Communication = M01Communication.Instance;
                             M01Communication.PortName = PortName;
-                            try
-                            {
-                                M01Communication.Open();
-                            }
-                            catch (Exception ex)
-                            {
-                                资源.MessageBox.Warning(ex.Message);
-                                return;
-                            }
+                            M01Communication.Open();
                             IsOpen = true;
                         }
                     });
@@ -297,14 +279,7 @@ namespace IXRALIN.ViewModel
                 {
                     getDataCommand = new BaseCommand(o =>
                     {
-                        try
-                        {
-                            AddData();
-                        }
-                        catch (Exception ex)
-                        {
-                            资源.MessageBox.Warning(ex.Message);
-                        }
+                        AddData();
                     });
                 }
                 return getDataCommand;
@@ -726,15 +701,7 @@ namespace IXRALIN.ViewModel
                             // view.
                             ModBusTCP.IpAddress = IP;
                             ModBusTCP.Port = 54321;
-                            try
-                            {
-                                ModBusTCP.Open();
-                            }
-                            catch (Exception ex)
-                            {
-                                资源.MessageBox.Warning(ex.Message);
-                                return;
-                            }
+                            ModBusTCP.Open();
                             IsOpenTCP = true;
                         }
                     });
@@ -754,11 +721,7 @@ namespace IXRALIN.ViewModel
                 {
                     // The command parameter supplies the operation text; the step is
                     // InstructionData.
-                    motorControlCommand = new BaseCommand((o) =>
-                    {
-                        try { Move(o.ToString(), InstructionData); }
-                        catch (Exception ex) { 资源.MessageBox.Warning(ex.Message); }
-                    });
+                    motorControlCommand = new BaseCommand((o) => { Move(o.ToString(), InstructionData); });
                 }
                 return motorControlCommand;
             }
@@ -795,16 +758,9 @@ namespace IXRALIN.ViewModel
                     {
                         // Operations are inserted at index 0, so walking from the end runs them in
                         // the order they were added.
-                        try
+                        for (int count = DataCollections.Count - 1; count >= 0; count--)
                         {
-                            for (int count = DataCollections.Count - 1; count >= 0; count--)
-                            {
-                                RunOperation(DataCollections[count].Operation, DataCollections[count].Data, DataCollections[count].Count);
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                            资源.MessageBox.Warning(ex.Message);
+                            RunOperation(DataCollections[count].Operation, DataCollections[count].Data, DataCollections[count].Count);
                         }
                     });
                 }
@@ -938,11 +894,7 @@ namespace IXRALIN.ViewModel
             {
                 if (autoMeasurementCommand == null)
                 {
-                    autoMeasurementCommand = new BaseCommand((o) =>
-                    {
-                        try { Auto(); }
-                        catch (Exception ex) { 资源.MessageBox.Warning(ex.Message); }
-                    });
+                    autoMeasurementCommand = new BaseCommand((o) => { Auto(); });
                 }
                 return autoMeasurementCommand;
             }
@@ -974,8 +926,7 @@ namespace IXRALIN.ViewModel
                 {
                     runMeasurementCommand = new BaseCommand(o =>
                     {
-                        try { RunMeasurement(o.ToString(), InstructionData); }
-                        catch (Exception ex) { 资源.MessageBox.Warning(ex.Message); }
+                        RunMeasurement(o.ToString(), InstructionData);
                     });
                 }
                 return runMeasurementCommand;
