@@ -490,6 +490,7 @@ namespace IXRALIN
                 eound3 = 19;
                 MainVM.RangeSelfDiagnosisSelectedIndex = ints[21];
                 RadarMode = ints[22];
+                MainVM.RadarModeSelectdeIndex = RadarMode;
 
 
 
