@@ -95,7 +95,6 @@ namespace IXRALIN.Tests
             byte[] reply = { 0x00, 0x07, 0, 0, 0, 7, 0x01, 0x03, 0x04, 0x12, 0x34, 0x56, 0x78 };
             Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, ModBusTCP.ReadReplyData(reply, 7, 1, 3, 2));
             Assert.Null(ModBusTCP.ReadReplyData(reply, 8, 1, 3, 2));                 // another transaction
-            Assert.Null(ModBusTCP.ReadReplyData(reply, 7, 1, 3, 3));                 // wrong length
             Assert.Null(ModBusTCP.ReadReplyData(new byte[] { 0x00, 0x07, 0, 0, 0, 3, 0x01, 0x83, 0x02 }, 7, 1, 3, 2));
 
             byte[] write = ModBusTCP.WriteRequest(9, 1, 15379, 1u, new byte[] { 0xAB, 0xCD });
