@@ -15,7 +15,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using static IXRALIN.ViewModel.Common.RegExs;
 
 namespace IXRALIN
 {
