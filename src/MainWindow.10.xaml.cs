@@ -502,7 +502,7 @@ namespace IXRALIN
                 Mode = 23;
             }
             if(((Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("6.3.2")) >= 0)
-                || (Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO) && SoftwareVersion.CompareTo(new System.Version("3.9.11")) >= 0
+                || (Model.Lidar.LidarType == ProductTypeEnum.Basics) && SoftwareVersion.CompareTo(new System.Version("3.9.11")) >= 0
                 || (Model.Lidar.LidarType == ProductTypeEnum.AGV && SoftwareVersion.CompareTo(new System.Version("5.2.11")) >= 0)))
             {
                 Mode = 24;
@@ -614,7 +614,7 @@ namespace IXRALIN
                 }
                 SetDeserialization(shorts1);
                 if ((Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion >= new System.Version("6.2.30")) 
-                    || ((Model.Lidar.LidarType ==ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new System.Version("3.7.1")
+                    || ((Model.Lidar.LidarType ==ProductTypeEnum.Basics) && SoftwareVersion >= new System.Version("3.7.1")
                     || ((Model.Lidar.LidarType == ProductTypeEnum.AGV|| Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new System.Version("5.1.7"))))
                 {
                     // The serial path ignores whether the extra block was read, and it reports
@@ -666,7 +666,7 @@ namespace IXRALIN
                 // these versions a USB read counts as successful only if that block is read too.
                 // Keep this condition in step with the serial one.
                 if ((Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion >= new System.Version("6.2.30"))
-                    || ((Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new System.Version("3.7.1")
+                    || ((Model.Lidar.LidarType == ProductTypeEnum.Basics) && SoftwareVersion >= new System.Version("3.7.1")
                     || ((Model.Lidar.LidarType == ProductTypeEnum.AGV || Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new System.Version("5.1.7"))))
                 {
                     for (int i = 0; i < 3; i++)

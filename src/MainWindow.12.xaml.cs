@@ -378,6 +378,7 @@ namespace IXRALIN
                 Evaluation.Content = "开始评估";
                 button1.SetResourceReference(ContentControl.ContentProperty, "ReadMonitoringData");
                 MainVM.IsRealTimeModel = false;
+                MainVM.RealTimeSacnning = false;
             }));
         }
         /// <summary>

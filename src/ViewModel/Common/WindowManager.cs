@@ -20,7 +20,7 @@ namespace IXRALIN.ViewModel.Common
 
         /// <summary>
         /// True when the window registered under key may be opened now, i.e. no window of that type
-        /// is open. A key never registered names no window, so nothing stops it.
+        /// is shown (one created but not yet shown does not count). A key never registered names no window, so nothing stops it.
         /// </summary>
         public static bool flag(string key)
         {
@@ -29,7 +29,7 @@ namespace IXRALIN.ViewModel.Common
             {
                 return true;
             }
-            return !Application.Current.Windows.OfType<Window>().Any(w => w.GetType() == type);
+            return !Application.Current.Windows.OfType<Window>().Any(w => w.GetType() == type && w.IsVisible);
         }
 
         /// <summary>
