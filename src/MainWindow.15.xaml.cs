@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -110,11 +111,7 @@ namespace IXRALIN
         private void WriteBackground_Click(object sender, RoutedEventArgs e)
         {
             if (LoginMenuItem.Header == FindResource("Login")) { Login(); return; }
-            if (!IsConnected())
-            {
-                资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
-                return;
-            }
+            if (!IsConnected()) { return; }
             // The code names no register for the background zone, so its start register is the
             // App.config setting BackgroundRegionRegister.
             if (!TryGetSetting("BackgroundRegionRegister", out ushort address))
@@ -137,11 +134,7 @@ namespace IXRALIN
         /// <param name="e"></param>
         private void ReadBackground_Click(object sender, RoutedEventArgs e)
         {
-            if (!IsConnected())
-            {
-                资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
-                return;
-            }
+            if (!IsConnected()) { return; }
             if (!TryGetSetting("BackgroundRegionRegister", out ushort address))
             {
                 资源.MessageBox.Warning(FindResource("ReadFailure"));
@@ -260,11 +253,6 @@ namespace IXRALIN
             Application.Current?.Dispatcher.Invoke(new Action(() =>
             {
                 RadioButton radioButton = BankRadioButtons()[area - 1];
-                // The view model can raise this while the view is still loading.
-                if (radioButton == null)
-                {
-                    return;
-                }
                 // Setting IsChecked raises no Click, so RadioButton_Click does not run again.
                 radioButton.IsChecked = true;
                 radioButton.BringIntoView();
@@ -283,11 +271,7 @@ namespace IXRALIN
         /// <param name="e"></param>
         private void TheCurrentlyActiveAreaGroupClick(object sender, RoutedEventArgs e)
         {
-            if (!IsConnected())
-            {
-                资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
-                return;
-            }
+            if (!IsConnected()) { return; }
             // The registers TheCurrentlyActiveAreaGroupWriteClick writes: 40005 on LS01_SF_V2,
             // which holds the group one higher, and 15640 on the other types.
             byte[] data;
@@ -347,13 +331,7 @@ namespace IXRALIN
         /// </summary>
         private void Clear_Click(object sender, RoutedEventArgs e)
         {
-            MainVM.LogLines.Clear();
-            // Fault lines are also added to LogListBox.Items directly; that is only allowed (and
-            // needed) while the list has no ItemsSource.
-            if (LogListBox.ItemsSource == null)
-            {
-                LogListBox.Items.Clear();
-            }
+            MainVM.LogClearCommand.Execute(null);
         }
 
         /// <summary>
@@ -441,9 +419,9 @@ namespace IXRALIN
                 realTimeShow.Activate();
                 return;
             }
-            // The running-status reads feed realTimeShow while it is set; closing the window by
-            // its button or its frame sets it back to null.
-            realTimeShow = new 资源.RealTimeShow(() => realTimeShow = null);
+            // The running-status reads feed realTimeShow while it is set; closing the window sets
+            // it back to null.
+            realTimeShow = new 资源.RealTimeShow(null);
             realTimeShow.Closed += (o, args) => realTimeShow = null;
             realTimeShow.Owner = this;
             realTimeShow.Show();
@@ -472,16 +450,7 @@ namespace IXRALIN
         private bool TryGetSelectedNumber(SelectionChangedEventArgs e, out int value)
         {
             value = 0;
-            if (e.AddedItems.Count == 0)
-            {
-                return false;
-            }
-            object item = e.AddedItems[0];
-            if (item is ComboBoxItem comboBoxItem)
-            {
-                item = comboBoxItem.Content;
-            }
-            return item != null && int.TryParse(item.ToString(), out value);
+            return e.AddedItems.Count != 0 && int.TryParse(((ComboBoxItem)e.AddedItems[0]).Content.ToString(), out value);
         }
         #endregion
 
@@ -492,11 +461,7 @@ namespace IXRALIN
         private void Download(object sender, RoutedEventArgs e)
         {
             if (LoginMenuItem.Header == FindResource("Login")) { Login(); return; }
-            if (!IsConnected())
-            {
-                资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
-                return;
-            }
+            if (!IsConnected()) { return; }
             Down(null);
         }
 
@@ -567,11 +532,7 @@ namespace IXRALIN
         private void AdaptiveClick(object sender, RoutedEventArgs e)
         {
             if (LoginMenuItem.Header == FindResource("Login")) { Login(); return; }
-            if (!IsConnected())
-            {
-                资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
-                return;
-            }
+            if (!IsConnected()) { return; }
             MainVM.WaitingForText = "适应中";
             MainVM.WaiitingAnimationIsLoad = true;
             new Task(() =>
@@ -607,11 +568,7 @@ namespace IXRALIN
         private void ResetAndRestartClick(object sender, RoutedEventArgs e)
         {
             if (LoginMenuItem.Header == FindResource("Login")) { Login(); return; }
-            if (!IsConnected())
-            {
-                资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
-                return;
-            }
+            if (!IsConnected()) { return; }
             if (!资源.MessageBox.Ask("是否复位并重启雷达？"))
             {
                 return;
@@ -651,46 +608,26 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// 读取 App.config 中的寄存器地址或命令值（十进制，或0x开头的十六进制）
+        /// 读取 App.config 中的寄存器地址或命令值（十六进制，同 MainViewModel 的寄存器设置）
         /// </summary>
         private bool TryGetSetting(string key, out ushort value)
         {
-            value = 0;
-            string s = ConfigurationManager.AppSettings[key];
-            if (string.IsNullOrWhiteSpace(s))
-            {
-                ReadAndWritetxt.Instance.Debug("App.config 未配置 " + key);
-                return false;
-            }
-            s = s.Trim();
-            try
-            {
-                value = s.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToUInt16(s.Substring(2), 16) : Convert.ToUInt16(s);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                ReadAndWritetxt.Instance.Debug("App.config " + key + ": " + ex.Message);
-                return false;
-            }
+            return ushort.TryParse(ConfigurationManager.AppSettings[key], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>
-        /// 当前通讯方式是否已连接
+        /// 当前通讯方式是否已连接，未连接时提示
         /// </summary>
         private bool IsConnected()
         {
-            if (ICommunication == null)
-            {
-                return false;
-            }
             // HID reopens the device on demand, so USB counts as connected while its button
             // offers Close.
-            if (Type.SelectedIndex == 0)
+            if (ICommunication != null && (Type.SelectedIndex == 0 ? USB.Content == FindResource("Close") : ICommunication.IsOpen()))
             {
-                return USB.Content == FindResource("Close");
+                return true;
             }
-            return ICommunication.IsOpen();
+            资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
+            return false;
         }
 
         /// <summary>
@@ -708,18 +645,16 @@ namespace IXRALIN
                 }
                 string s = File.ReadAllText(openFileDialog.FileName);
                 string[] parts = s.Split(':');
-                // A zone file holds the three zones; a quick-configuration file has the settings
-                // in front of them, and then only its zones are taken.
-                if (s == "" || parts.Length < 3)
+                // The file RegionExportClick writes: the three zones separated by ':'.
+                if (parts.Length != 3)
                 {
                     资源.MessageBox.Warning(FindResource("OpenFileError"));
                     return;
                 }
-                int first = parts.Length == 3 ? 0 : 1;
                 DrawRegion[] regions = { DrawRegion.Region1, DrawRegion.Region2, DrawRegion.Region3 };
                 for (int k = 0; k < regions.Length; k++)
                 {
-                    string[] values = parts[first + k].Split(',');
+                    string[] values = parts[k].Split(',');
                     byte[] data = new byte[DoubleAzimuthResolution];
                     for (int i = 0; i < values.Length && i < data.Length; i++)
                     {
@@ -786,27 +721,11 @@ namespace IXRALIN
                         资源.MessageBox.Show((string)FindResource("TheInputCannotBeEmpty"));
                         return;
                     }
-                    if (!int.TryParse(TCPPort.Text, out int port) || port < 0 || port > 65535)
-                    {
-                        资源.MessageBox.Show((string)FindResource("TheFormatOfTheInputIsIncorrect"));
-                        return;
-                    }
                     ModBusTCP.Instance.IpAddress = MainVM.IP;
-                    ModBusTCP.Instance.Port = port;
-                    try
-                    {
-                        // Open throws when no connection is made in time.
-                        ModBusTCP.Instance.Open();
-                    }
-                    catch (Exception ex)
-                    {
-                        ReadAndWritetxt.Instance.Debug(ex.ToString());
-                    }
-                    if (!ModBusTCP.Instance.IsOpen())
-                    {
-                        资源.MessageBox.Warning(FindResource("ConnectionFailure"));
-                        return;
-                    }
+                    // A port that is not a number, or no connection in time, throws into the catch
+                    // below.
+                    ModBusTCP.Instance.Port = Convert.ToInt32(TCPPort.Text);
+                    ModBusTCP.Instance.Open();
                     ICommunication = ModBusTCP.Instance;
                     MainVM.Communication = ICommunication;
 
@@ -830,6 +749,10 @@ namespace IXRALIN
             catch (Exception ex)
             {
                 ReadAndWritetxt.Instance.Debug(ex.ToString());
+                if (!ModBusTCP.Instance.IsOpen())
+                {
+                    资源.MessageBox.Warning(FindResource("ConnectionFailure"));
+                }
             }
         }
         #endregion

@@ -20,38 +20,25 @@ namespace IXRALIN.Tool
         /// </summary>
         public static event Action USBInstertedAction;
 
-        private static readonly object sync = new object();
-        private static bool registered;
         private static bool present;
 
         /// <summary>
-        /// Starts watching; a second call changes nothing.
+        /// Starts watching.
         /// </summary>
         public static void USBRegistration()
         {
-            lock (sync)
-            {
-                if (registered)
-                {
-                    return;
-                }
-                registered = true;
-                present = HID.FindDevice() != null;
-                DeviceList.Local.Changed += DeviceListChanged;
-            }
+            present = HID.FindDevice() != null;
+            DeviceList.Local.Changed += DeviceListChanged;
         }
 
         private static void DeviceListChanged(object sender, DeviceListChangedEventArgs e)
         {
             bool now = HID.FindDevice() != null;
-            lock (sync)
+            if (now == present)
             {
-                if (now == present)
-                {
-                    return;
-                }
-                present = now;
+                return;
             }
+            present = now;
             if (now)
             {
                 USBInstertedAction?.Invoke();

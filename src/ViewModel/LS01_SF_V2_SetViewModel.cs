@@ -24,7 +24,7 @@ namespace LS01.LS01_SF_V2
             {
                 data = HID.Instance.Read(0x03, 40231, 15);
             }
-            if (data == null || data.Length < 30)
+            if (data == null)
             {
                 return;
             }

@@ -484,7 +484,7 @@ namespace IXRALIN.ViewModel
         {
             if (!GetRegister("IDAndSNRegister", out ushort register)) { return false; }
             byte[] ID = Communication.Read(0x03, register, 14);
-            if (ID == null || ID.Length < 28) { return false; }
+            if (ID == null) { return false; }
 
             string[] words = new string[7];
             for (int i = 0; i < words.Length; i++)
@@ -532,7 +532,7 @@ namespace IXRALIN.ViewModel
         {
             if (!GetRegister("MotorParameterRegister", out ushort register)) { return false; }
             byte[] motor = Communication.Read(0x03, register, 4);
-            if (motor == null || motor.Length < 8) { return false; }
+            if (motor == null) { return false; }
             DrivingVoltage = (motor[0] << 24 | motor[1] << 16 | motor[2] << 8 | motor[3]) / 100.0;
             DricingFrequency = (motor[4] << 24 | motor[5] << 16 | motor[6] << 8 | motor[7]) / 100.0;
             return true;
@@ -560,7 +560,7 @@ namespace IXRALIN.ViewModel
         {
             if (!GetRegister(flag ? "FittingParameterRegister" : "FittingParameterM3Register", out ushort register)) { return null; }
             byte[] fitting = Communication.Read(0x03, register, 19);
-            if (fitting == null || fitting.Length < 38) { return null; }
+            if (fitting == null) { return null; }
             int[] ints = new int[10];
             for (int i = 0; i < 9; i++)
             {

@@ -2,13 +2,12 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Input;
 
 namespace IXRALIN.资源
 {
     /// <summary>
-    /// 数值输入框。Value 与文本同步（默认双向绑定），上下方向键按 1 增减。
-    /// 文本不是数字或超出 Minimum..Maximum 时，Value 保持原值，并在 Value 的绑定上标记验证错误，
+    /// 数值输入框。Value 与文本同步（默认双向绑定）。
+    /// 文本不是数字时，Value 保持原值，并在 Value 的绑定上标记验证错误，
     /// 所以调用方用 Validation.GetHasError(控件) 就能拦住非法输入。
     /// </summary>
     public class NumericUpDown : TextBox
@@ -17,28 +16,10 @@ namespace IXRALIN.资源
             "Value", typeof(double), typeof(NumericUpDown),
             new FrameworkPropertyMetadata(0d, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
 
-        public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register(
-            "Minimum", typeof(double), typeof(NumericUpDown), new PropertyMetadata(double.MinValue));
-
-        public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register(
-            "Maximum", typeof(double), typeof(NumericUpDown), new PropertyMetadata(double.MaxValue));
-
         public double Value
         {
             get => (double)GetValue(ValueProperty);
             set => SetValue(ValueProperty, value);
-        }
-
-        public double Minimum
-        {
-            get => (double)GetValue(MinimumProperty);
-            set => SetValue(MinimumProperty, value);
-        }
-
-        public double Maximum
-        {
-            get => (double)GetValue(MaximumProperty);
-            set => SetValue(MaximumProperty, value);
         }
 
         public NumericUpDown()
@@ -60,7 +41,7 @@ namespace IXRALIN.资源
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
             BindingExpression expression = GetBindingExpression(ValueProperty);
-            if (double.TryParse(Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) && value >= Minimum && value <= Maximum)
+            if (double.TryParse(Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
             {
                 if (expression != null)
                 {
@@ -73,21 +54,6 @@ namespace IXRALIN.资源
                 Validation.MarkInvalid(expression, new ValidationError(new ExceptionValidationRule(), expression, Text, null));
             }
             base.OnTextChanged(e);
-        }
-
-        protected override void OnPreviewKeyDown(KeyEventArgs e)
-        {
-            if (e.Key == Key.Up && Value + 1 <= Maximum)
-            {
-                Value += 1;
-                e.Handled = true;
-            }
-            else if (e.Key == Key.Down && Value - 1 >= Minimum)
-            {
-                Value -= 1;
-                e.Handled = true;
-            }
-            base.OnPreviewKeyDown(e);
         }
     }
 }

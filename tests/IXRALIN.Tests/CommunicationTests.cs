@@ -73,8 +73,8 @@ namespace IXRALIN.Tests
             Assert.Equal(17, incoming.Count);
             byte[] back = HID.Reassemble(incoming.Dequeue);
             Assert.Equal(reply, back);
-            Assert.Equal(data, HID.ReplyData(back, 4, 540));
-            Assert.Null(HID.ReplyData(back, 4, 539));
+            Assert.Equal(data, HID.ReplyData(back, 540));
+            Assert.Null(HID.ReplyData(back, 539));
 
             // A write echo is 10 bytes; an exception 7; a bad CRC or a foreign start gives null.
             byte[] echo = WithCrc(0xF4, 0x01, 0x02, 0x10, 0x3C, 0x01, 0x00, 0x02);
@@ -86,21 +86,6 @@ namespace IXRALIN.Tests
             reply[100] ^= 0xFF;
             Assert.Null(HID.Reassemble(new Queue<byte[]>(HID.SplitReports(reply, 65)).Dequeue));
             Assert.Null(HID.Reassemble(new Queue<byte[]>(HID.SplitReports(WithCrc(0x01, 0x03, 0x02, 0x00, 0x01), 65)).Dequeue));
-        }
-
-        [Fact]
-        public void ModbusTcpFramesAndReplies()
-        {
-            Assert.Equal(new byte[] { 0x00, 0x07, 0, 0, 0, 6, 0x01, 0x03, 0x3C, 0x10, 0x00, 0x0B }, ModBusTCP.ReadRequest(7, 1, 3, 0x3C10, 11));
-            byte[] reply = { 0x00, 0x07, 0, 0, 0, 7, 0x01, 0x03, 0x04, 0x12, 0x34, 0x56, 0x78 };
-            Assert.Equal(new byte[] { 0x12, 0x34, 0x56, 0x78 }, ModBusTCP.ReadReplyData(reply, 7, 1, 3, 2));
-            Assert.Null(ModBusTCP.ReadReplyData(reply, 8, 1, 3, 2));                 // another transaction
-            Assert.Null(ModBusTCP.ReadReplyData(new byte[] { 0x00, 0x07, 0, 0, 0, 3, 0x01, 0x83, 0x02 }, 7, 1, 3, 2));
-
-            byte[] write = ModBusTCP.WriteRequest(9, 1, 15379, 1u, new byte[] { 0xAB, 0xCD });
-            Assert.Equal(new byte[] { 0x00, 0x09, 0, 0, 0, 9, 0x01, 0x10, 0x3C, 0x13, 0x00, 0x01, 0x02, 0xAB, 0xCD }, write);
-            Assert.True(ModBusTCP.IsWriteReply(new byte[] { 0x00, 0x09, 0, 0, 0, 6, 0x01, 0x10, 0x3C, 0x13, 0x00, 0x01 }, 9, 1, 15379, 1u));
-            Assert.False(ModBusTCP.IsWriteReply(new byte[] { 0x00, 0x09, 0, 0, 0, 3, 0x01, 0x90, 0x02 }, 9, 1, 15379, 1u));
         }
 
         [Fact]
@@ -155,22 +140,27 @@ namespace IXRALIN.Tests
         [Fact]
         public void TcpChannelReadsWritesAndCarriesUsbFramesAgainstALoopbackPeer()
         {
-            // A scanner holding registers 0x3C01.. = 00 01 C2 00; every request is echoed per Modbus.
+            // A scanner (unit 1) holding 00 01 C2 00 at 0x3C01. It answers only the exact requests
+            // below (MBAP: transaction, protocol 0, length, unit 1; then the PDU), echoing the
+            // transaction: 0x3C02 with an exception, 0x3C03 as another transaction.
             TcpListener listener = Peer(request =>
             {
-                byte[] head = request.Take(7).ToArray();
-                if (request[7] == 0x10)
+                byte[] pdu = BitConverter.ToString(request, 7) switch
                 {
-                    byte[] ack = request.Take(12).ToArray();
-                    ack[5] = 6;
-                    return ack;
-                }
-                if (request[9] == 0x98)
+                    "03-3C-01-00-02" or "03-3C-03-00-02" => new byte[] { 0x03, 0x04, 0x00, 0x01, 0xC2, 0x00 },
+                    "10-3C-01-00-02-04-00-01-C2-00" => request[7..12],
+                    "03-3C-02-00-02" or "10-3C-02-00-01-02-AB-CD" => new byte[] { (byte)(request[7] | 0x80), 0x02 },
+                    _ => null,
+                };
+                if (pdu == null || !request[2..7].SequenceEqual(new byte[] { 0, 0, 0, (byte)(request.Length - 6), 1 }))
                 {
-                    return null;                                                            // no answer
+                    return null;
                 }
-                head[5] = 7;
-                return head.Concat(new byte[] { request[7], 0x04, 0x00, 0x01, 0xC2, 0x00 }).ToArray();
+                if (request[9] == 0x03)
+                {
+                    request[1] ^= 0xFF;
+                }
+                return request[..2].Concat(new byte[] { 0, 0, 0, (byte)(pdu.Length + 1), 1 }).Concat(pdu).ToArray();
             });
             try
             {
@@ -178,8 +168,10 @@ namespace IXRALIN.Tests
                 Assert.True(ModBusTCP.Instance.IsOpen());
                 Assert.Equal(new byte[] { 0x00, 0x01, 0xC2, 0x00 }, ModBusTCP.Instance.Read(3, 0x3C01, 2));
                 Assert.True(ModBusTCP.Instance.Write(0x3C01, 2u, new byte[] { 0x00, 0x01, 0xC2, 0x00 }));
+                Assert.Null(ModBusTCP.Instance.Read(3, 0x3C02, 2));                  // exception
+                Assert.False(ModBusTCP.Instance.Write(0x3C02, 1u, new byte[] { 0xAB, 0xCD }));
+                Assert.Null(ModBusTCP.Instance.Read(3, 0x3C03, 2));                  // another transaction
                 Assert.Null(ModBusTCP.Instance.Read(3, 0x3C98, 2));                  // no answer in time
-                Assert.Null(ModBusTCP.Instance.Read(3, 0x3C01, 3));                  // 2 registers for 3
 
                 // WriteTest gives the answer back as the USB reply the callers parse from byte 6.
                 byte[] usb = ModBusTCP.Instance.WriteTest(WithCrc(0xF4, 0x01, 0x01, 0x03, 0x3C, 0x01, 0x00, 0x02));

@@ -14,15 +14,11 @@ namespace IXRALIN.ViewModel.Common
         public static string AppConfigFilePath { get; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AppConfig.json");
 
         /// <summary>
-        /// Reads the settings from the config file. Without a file, with an empty one or with one
-        /// that is not valid JSON, the given settings are returned unchanged.
+        /// Reads the settings from the config file, which the caller has found present. With an
+        /// empty file or one that is not valid JSON, the given settings are returned unchanged.
         /// </summary>
         public static T DeSerializeObject<T>(T settings)
         {
-            if (!File.Exists(AppConfigFilePath))
-            {
-                return settings;
-            }
             try
             {
                 T read = JsonConvert.DeserializeObject<T>(File.ReadAllText(AppConfigFilePath));

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace IXRALIN.ViewModel.Common
@@ -11,17 +10,12 @@ namespace IXRALIN.ViewModel.Common
         /// <summary>
         /// The azimuths from start to end, both included when end lies on the grid, step apart:
         /// (10, 11, 0.25) gives 10, 10.25 … 11. Each value is start + i·step, so no rounding
-        /// error builds up. Nothing when end is below start.
+        /// error builds up; the small margin keeps an end that lies on the grid despite rounding.
+        /// Nothing when end is below start.
         /// </summary>
         public static IEnumerable<double> Range(double start, double end, double step)
         {
-            if (step <= 0)
-            {
-                throw new ArgumentOutOfRangeException(nameof(step));
-            }
-            // The small margin keeps an end that lies on the grid despite rounding.
-            long count = (long)Math.Floor((end - start) / step + 1e-9) + 1;
-            for (long i = 0; i < count; i++)
+            for (int i = 0; start + i * step <= end + 1e-9; i++)
             {
                 yield return start + i * step;
             }

@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace IXRALIN.ViewModel.Common
 {
@@ -11,19 +8,12 @@ namespace IXRALIN.ViewModel.Common
     public static class FileList
     {
         /// <summary>
-        /// The files under root whose extension is ext (with or without the dot, any case). A
-        /// folder that does not exist gives an empty list, so a caller on another machine goes on.
+        /// The files under root whose extension is ext (given without the dot). A folder that does
+        /// not exist gives no files, so a caller on another machine goes on.
         /// </summary>
-        public static List<string> GetFileWithExtension(string root, string ext, SearchOption searchOption)
+        public static string[] GetFileWithExtension(string root, string ext, SearchOption searchOption)
         {
-            if (!Directory.Exists(root))
-            {
-                return new List<string>();
-            }
-            string extension = "." + ext.TrimStart('.');
-            return Directory.GetFiles(root, "*", searchOption)
-                .Where(f => string.Equals(Path.GetExtension(f), extension, StringComparison.OrdinalIgnoreCase))
-                .ToList();
+            return Directory.Exists(root) ? Directory.GetFiles(root, "*." + ext, searchOption) : new string[0];
         }
     }
 }

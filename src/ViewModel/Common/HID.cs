@@ -27,8 +27,6 @@ namespace IXRALIN
 
         private readonly object sync = new object();
         private HidStream stream;
-        private int inputReportLength;
-        private int outputReportLength;
 
         /// <summary>
         /// The MCU that answered the type probe; ICommunication reads and writes go to it.
@@ -69,8 +67,6 @@ namespace IXRALIN
                 opened.ReadTimeout = Timeout;
                 opened.WriteTimeout = Timeout;
                 stream = opened;
-                inputReportLength = device.GetMaxInputReportLength();
-                outputReportLength = device.GetMaxOutputReportLength();
                 return 0;
             }
         }
@@ -99,16 +95,11 @@ namespace IXRALIN
                 }
                 try
                 {
-                    foreach (byte[] report in SplitReports(frame, outputReportLength))
+                    foreach (byte[] report in SplitReports(frame, stream.Device.GetMaxOutputReportLength()))
                     {
                         stream.Write(report);
                     }
-                    byte[] reply = Reassemble(() =>
-                    {
-                        byte[] report = new byte[inputReportLength];
-                        int n = stream.Read(report, 0, report.Length);
-                        return n == report.Length ? report : report.Take(n).ToArray();
-                    });
+                    byte[] reply = Reassemble(stream.Read);
                     if (reply == null)
                     {
                         // Reports of a garbled reply may still be queued: start afresh next time.
@@ -132,18 +123,14 @@ namespace IXRALIN
         {
             byte[] frame = new byte[] { 0xF4, 0x01, CommunicationMCUID, functionCode, (byte)(startRegister >> 8), (byte)startRegister, (byte)(count >> 8), (byte)count, 0x00, 0x00 };
             CRC.CRC16(ref frame);
-            return ReplyData(Send(frame), functionCode, count);
+            return ReplyData(Send(frame), count);
         }
 
         public bool Write(ushort startRegister, uint count, byte[] data)
         {
             byte[] frame = WriteFrame(CommunicationMCUID, startRegister, count, data);
-            if (frame == null)
-            {
-                return false;
-            }
-            byte[] reply = Send(frame);
-            return reply != null && reply[3] == 0x10;
+            // Send gives back only a reply to the frame's own function, here the write echo.
+            return frame != null && Send(frame) != null;
         }
 
         public bool IsOpen()
@@ -190,7 +177,7 @@ namespace IXRALIN
         internal static byte[] WriteFrame(byte mcuId, ushort startRegister, uint count, byte[] data)
         {
             int byteCount = (int)count * 2;
-            if (data == null || data.Length < byteCount || count > 0x7FFF)
+            if (data == null || data.Length < byteCount)
             {
                 return null;
             }
@@ -211,12 +198,12 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// The data bytes of a read reply (from byte 6 to the CRC), or null when there is no reply,
-        /// the function code differs or the length is not 2·count.
+        /// The data bytes of a read reply (from byte 6 to the CRC), or null when there is no reply
+        /// or the length is not 2·count. Send has already matched the function code.
         /// </summary>
-        internal static byte[] ReplyData(byte[] reply, byte functionCode, ushort count)
+        internal static byte[] ReplyData(byte[] reply, ushort count)
         {
-            if (reply == null || reply.Length != 8 + count * 2 || reply[3] != functionCode)
+            if (reply == null || reply.Length != 8 + count * 2)
             {
                 return null;
             }

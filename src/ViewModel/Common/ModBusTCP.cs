@@ -1,16 +1,18 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 
 namespace IXRALIN.ViewModel.Common
 {
     /// <summary>
-    /// TCP client to IpAddress:Port. As an ICommunication it speaks Modbus TCP to the scanner:
-    /// MBAP header &lt;transaction:2&gt; &lt;protocol 0:2&gt; &lt;length:2&gt; &lt;unit&gt;, then the PDU &lt;fc&gt; …, no CRC;
-    /// the unit id is the appSetting ModbusSlaveAddress (1 when absent). Send and ReceiveData carry
-    /// raw bytes and text, as the SF_V2 motion stage uses them.
+    /// TCP client to IpAddress:Port. As an ICommunication it speaks Modbus TCP to the scanner: the
+    /// Modbus RTU frame (see Modbus) with the MBAP header &lt;transaction:2&gt; &lt;protocol 0:2&gt;
+    /// &lt;length:2&gt; in front and no CRC; the unit id is the appSetting ModbusSlaveAddress (1 when
+    /// absent). Send and ReceiveData carry raw bytes and text, as the SF_V2 motion stage uses them.
     /// </summary>
     public class ModBusTCP : ICommunication
     {
@@ -57,13 +59,9 @@ namespace IXRALIN.ViewModel.Common
                         throw new TimeoutException();
                     }
                 }
-                catch (Exception e)
+                catch
                 {
                     opened.Dispose();
-                    if (e is AggregateException a && a.InnerException != null)
-                    {
-                        throw a.InnerException;
-                    }
                     throw;
                 }
                 client = opened;
@@ -124,53 +122,19 @@ namespace IXRALIN.ViewModel.Common
         /// </summary>
         public bool IsValidIP(string ip)
         {
-            if (string.IsNullOrWhiteSpace(ip))
-            {
-                return false;
-            }
-            string[] parts = ip.Trim().Split('.');
-            if (parts.Length != 4)
-            {
-                return false;
-            }
-            foreach (string part in parts)
-            {
-                if (part.Length == 0 || part.Length > 3)
-                {
-                    return false;
-                }
-                foreach (char c in part)
-                {
-                    if (c < '0' || c > '9')
-                    {
-                        return false;
-                    }
-                }
-                if (int.Parse(part) > 255)
-                {
-                    return false;
-                }
-            }
-            return true;
+            string[] parts = (ip ?? "").Trim().Split('.');
+            return parts.Length == 4 && parts.All(p => p.Length <= 3 && byte.TryParse(p, NumberStyles.None, CultureInfo.InvariantCulture, out _));
         }
 
         public byte[] Read(byte functionCode, ushort startRegister, ushort count)
         {
-            lock (sync)
-            {
-                ushort id = ++transaction;
-                return ReadReplyData(Exchange(ReadRequest(id, unitId, functionCode, startRegister, count)), id, unitId, functionCode, count);
-            }
+            return Modbus.ReadReplyData(Exchange(Modbus.ReadFrame(unitId, functionCode, startRegister, count)), unitId, functionCode, count);
         }
 
         public bool Write(ushort startRegister, uint count, byte[] data)
         {
-            lock (sync)
-            {
-                ushort id = ++transaction;
-                byte[] request = WriteRequest(id, unitId, startRegister, count, data);
-                return request != null && IsWriteReply(Exchange(request), id, unitId, startRegister, count);
-            }
+            byte[] request = Modbus.WriteFrame(unitId, startRegister, count, data);
+            return request != null && Modbus.IsWriteReply(Exchange(request), unitId, startRegister, count);
         }
 
         /// <summary>
@@ -183,38 +147,51 @@ namespace IXRALIN.ViewModel.Common
         }
 
         /// <summary>
-        /// Sends a request and reads one reply: the 7-byte MBAP header, then as many bytes as its
-        /// length field says. Null when nothing or no well-formed header arrives in time.
+        /// Sends an RTU frame with the MBAP header in place of its CRC and reads one reply: the
+        /// 6-byte header, then as many bytes as its length field says. The reply is given back as
+        /// an RTU frame, CRC added. Null when nothing or a reply to another transaction arrives in
+        /// time.
         /// </summary>
-        private byte[] Exchange(byte[] request)
+        private byte[] Exchange(byte[] frame)
         {
-            if (stream == null)
+            lock (sync)
             {
-                return null;
-            }
-            try
-            {
-                stream.ReadTimeout = Timeout;
-                // A reply that came after its request timed out would be taken for the next one.
-                byte[] stale = new byte[256];
-                while (stream.DataAvailable && stream.Read(stale, 0, stale.Length) > 0)
-                {
-                }
-                stream.Write(request, 0, request.Length);
-                byte[] header = ReadExactly(stream, 7);
-                int length = header[4] << 8 | header[5];
-                if (length < 2)
+                if (stream == null)
                 {
                     return null;
                 }
-                byte[] reply = new byte[6 + length];
-                Array.Copy(header, reply, 7);
-                Array.Copy(ReadExactly(stream, length - 1), 0, reply, 7, length - 1);
-                return reply;
-            }
-            catch (IOException)
-            {
-                return null;
+                try
+                {
+                    ushort id = ++transaction;
+                    int length = frame.Length - 2;
+                    byte[] request = new byte[6 + length];
+                    request[0] = (byte)(id >> 8);
+                    request[1] = (byte)id;
+                    request[4] = (byte)(length >> 8);
+                    request[5] = (byte)length;
+                    Array.Copy(frame, 0, request, 6, length);
+                    stream.ReadTimeout = Timeout;
+                    // A reply that came after its request timed out would be taken for the next one.
+                    byte[] stale = new byte[256];
+                    while (stream.DataAvailable && stream.Read(stale, 0, stale.Length) > 0)
+                    {
+                    }
+                    stream.Write(request, 0, request.Length);
+                    byte[] header = ReadExactly(stream, 6);
+                    if ((header[0] << 8 | header[1]) != id)
+                    {
+                        return null;
+                    }
+                    length = header[4] << 8 | header[5];
+                    byte[] reply = new byte[length + 2];
+                    Array.Copy(ReadExactly(stream, length), reply, length);
+                    CRC.CRC16(ref reply);
+                    return reply;
+                }
+                catch (IOException)
+                {
+                    return null;
+                }
             }
         }
 
@@ -232,69 +209,6 @@ namespace IXRALIN.ViewModel.Common
                 received += n;
             }
             return buffer;
-        }
-
-        internal static byte[] ReadRequest(ushort transactionId, byte unit, byte functionCode, ushort startRegister, ushort count)
-        {
-            return new byte[] { (byte)(transactionId >> 8), (byte)transactionId, 0, 0, 0, 6, unit, functionCode, (byte)(startRegister >> 8), (byte)startRegister, (byte)(count >> 8), (byte)count };
-        }
-
-        /// <summary>
-        /// The data bytes of a read reply (MBAP, fc, byte count, data), or null when it is missing,
-        /// answers another transaction or unit, is an exception or does not carry 2·count bytes.
-        /// </summary>
-        internal static byte[] ReadReplyData(byte[] reply, ushort transactionId, byte unit, byte functionCode, ushort count)
-        {
-            if (reply == null || reply.Length != 9 + count * 2 || !IsHeader(reply, transactionId, unit)
-                || reply[7] != functionCode || reply[8] != (byte)(count * 2))
-            {
-                return null;
-            }
-            byte[] data = new byte[count * 2];
-            Array.Copy(reply, 9, data, 0, data.Length);
-            return data;
-        }
-
-        /// <summary>
-        /// Function 16 request, or null when data holds fewer than 2·count bytes or 2·count does not
-        /// fit the one-byte byte count.
-        /// </summary>
-        internal static byte[] WriteRequest(ushort transactionId, byte unit, ushort startRegister, uint count, byte[] data)
-        {
-            int byteCount = (int)Math.Min(count, 0x100) * 2;
-            if (data == null || data.Length < byteCount || byteCount > 0xFF)
-            {
-                return null;
-            }
-            byte[] request = new byte[13 + byteCount];
-            request[0] = (byte)(transactionId >> 8);
-            request[1] = (byte)transactionId;
-            request[4] = (byte)((7 + byteCount) >> 8);
-            request[5] = (byte)(7 + byteCount);
-            request[6] = unit;
-            request[7] = 0x10;
-            request[8] = (byte)(startRegister >> 8);
-            request[9] = (byte)startRegister;
-            request[10] = (byte)(count >> 8);
-            request[11] = (byte)count;
-            request[12] = (byte)byteCount;
-            Array.Copy(data, 0, request, 13, byteCount);
-            return request;
-        }
-
-        /// <summary>
-        /// True for the 12-byte acknowledgement that echoes function 16, start and count.
-        /// </summary>
-        internal static bool IsWriteReply(byte[] reply, ushort transactionId, byte unit, ushort startRegister, uint count)
-        {
-            return reply != null && reply.Length == 12 && IsHeader(reply, transactionId, unit) && reply[7] == 0x10
-                && (reply[8] << 8 | reply[9]) == startRegister && (reply[10] << 8 | reply[11]) == count;
-        }
-
-        private static bool IsHeader(byte[] reply, ushort transactionId, byte unit)
-        {
-            return (reply[0] << 8 | reply[1]) == transactionId && reply[2] == 0 && reply[3] == 0
-                && (reply[4] << 8 | reply[5]) == reply.Length - 6 && reply[6] == unit;
         }
     }
 }

@@ -186,11 +186,11 @@ namespace IXRALIN.ViewModel.Common
         /// </summary>
         internal static byte[] WriteFrame(byte address, ushort startRegister, uint count, byte[] data)
         {
-            int byteCount = (int)Math.Min(count, 0x100) * 2;
-            if (data == null || data.Length < byteCount || byteCount > 0xFF)
+            if (data == null || count > 0x7F || data.Length < count * 2)
             {
                 return null;
             }
+            int byteCount = (int)count * 2;
             byte[] frame = new byte[9 + byteCount];
             frame[0] = address;
             frame[1] = 0x10;

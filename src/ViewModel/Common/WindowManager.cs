@@ -25,10 +25,6 @@ namespace IXRALIN.ViewModel.Common
         public static bool flag(string key)
         {
             Type type = getT(key);
-            if (type == null || Application.Current == null)
-            {
-                return true;
-            }
             return !Application.Current.Windows.OfType<Window>().Any(w => w.GetType() == type && w.IsVisible);
         }
 
