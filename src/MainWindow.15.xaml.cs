@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -114,7 +112,7 @@ namespace IXRALIN
             if (!IsConnected()) { return; }
             // The code names no register for the background zone, so its start register is the
             // App.config setting BackgroundRegionRegister.
-            if (!TryGetSetting("BackgroundRegionRegister", out ushort address))
+            if (!MainViewModel.GetRegister("BackgroundRegionRegister", out ushort address))
             {
                 资源.MessageBox.Warning(FindResource("DataWriteFailure"));
                 return;
@@ -135,7 +133,7 @@ namespace IXRALIN
         private void ReadBackground_Click(object sender, RoutedEventArgs e)
         {
             if (!IsConnected()) { return; }
-            if (!TryGetSetting("BackgroundRegionRegister", out ushort address))
+            if (!MainViewModel.GetRegister("BackgroundRegionRegister", out ushort address))
             {
                 资源.MessageBox.Warning(FindResource("ReadFailure"));
                 return;
@@ -591,28 +589,13 @@ namespace IXRALIN
         /// <param name="key">App.config 中命令值的键</param>
         private bool WriteDeviceCommand(string key)
         {
-            // The only command register the code shows is the mode register ModeSetting writes
-            // (0x3E00, or 0x9C44 on LS01_SF_V2), one register with the code in the low byte. The
-            // codes for download, adaptive and reset appear nowhere, so they are App.config
-            // settings.
-            if (!TryGetSetting(key, out ushort code))
+            // The code names neither the command register nor the codes for download, adaptive
+            // and reset, so both are App.config settings.
+            if (!MainViewModel.GetRegister("CommandRegister", out ushort address) || !MainViewModel.GetRegister(key, out ushort code))
             {
                 return false;
             }
-            ushort address = 0x3E00;
-            if (Model.Lidar.LidarType == ProductTypeEnum.LS01_SF_V2)
-            {
-                address = 0x9C44;
-            }
             return ICommunication.Write(address, 1, new byte[] { (byte)(code >> 8), (byte)code });
-        }
-
-        /// <summary>
-        /// 读取 App.config 中的寄存器地址或命令值（十六进制，同 MainViewModel 的寄存器设置）
-        /// </summary>
-        private bool TryGetSetting(string key, out ushort value)
-        {
-            return ushort.TryParse(ConfigurationManager.AppSettings[key], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>

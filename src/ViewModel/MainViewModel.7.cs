@@ -468,10 +468,10 @@ namespace IXRALIN.ViewModel
 
         #region ID和SN、电机参数、拟合参数
         /// <summary>
-        /// First register of a block the code names no address for, from App.config appSettings
+        /// A register or command code the code names no value for, from App.config appSettings
         /// (hex). False when the entry is missing or not a 16-bit hex number.
         /// </summary>
-        private bool GetRegister(string key, out ushort register)
+        internal static bool GetRegister(string key, out ushort register)
         {
             return ushort.TryParse(ConfigurationManager.AppSettings[key], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out register);
         }
