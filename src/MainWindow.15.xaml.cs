@@ -689,13 +689,19 @@ namespace IXRALIN
 
         #region TCP
         /// <summary>
+        /// The scanner's TCP link, apart from ModBusTCP.Instance, which the SF_V2 bench uses for
+        /// its motion stage.
+        /// </summary>
+        private readonly ModBusTCP ScannerTCP = new ModBusTCP();
+
+        /// <summary>
         /// 连接/断开TCP
         /// </summary>
         private void TCPConnect(object sender, RoutedEventArgs e)
         {
             try
             {
-                if (!ModBusTCP.Instance.IsOpen())
+                if (!ScannerTCP.IsOpen())
                 {
                     // The scanner comes from the scan list (ResultListSelected sets IP) and the
                     // port from the TCPPort box.
@@ -704,12 +710,12 @@ namespace IXRALIN
                         资源.MessageBox.Show((string)FindResource("TheInputCannotBeEmpty"));
                         return;
                     }
-                    ModBusTCP.Instance.IpAddress = MainVM.IP;
+                    ScannerTCP.IpAddress = MainVM.IP;
                     // A port that is not a number, or no connection in time, throws into the catch
                     // below.
-                    ModBusTCP.Instance.Port = Convert.ToInt32(TCPPort.Text);
-                    ModBusTCP.Instance.Open();
-                    ICommunication = ModBusTCP.Instance;
+                    ScannerTCP.Port = Convert.ToInt32(TCPPort.Text);
+                    ScannerTCP.Open();
+                    ICommunication = ScannerTCP;
                     MainVM.Communication = ICommunication;
 
                     // The same order as OpenAndClose: type, then the version register chosen by
@@ -725,14 +731,14 @@ namespace IXRALIN
                 else
                 {
                     IsEnabledFalse();
-                    ModBusTCP.Instance.Close();
+                    ScannerTCP.Close();
                     Connect.SetResourceReference(ContentProperty, "Open");
                 }
             }
             catch (Exception ex)
             {
                 ReadAndWritetxt.Instance.Debug(ex.ToString());
-                if (!ModBusTCP.Instance.IsOpen())
+                if (!ScannerTCP.IsOpen())
                 {
                     资源.MessageBox.Warning(FindResource("ConnectionFailure"));
                 }

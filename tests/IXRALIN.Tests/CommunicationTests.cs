@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -190,12 +191,18 @@ namespace IXRALIN.Tests
         [Fact]
         public void TcpChannelCarriesTheStageTextCommands()
         {
-            TcpListener listener = Peer(request => Encoding.UTF8.GetString(request) == "HEAD 50" ? Encoding.UTF8.GetBytes("X1 MOTION HEAD DEST") : null);
+            TcpListener listener = Peer(request => Encoding.UTF8.GetBytes("X1 MOTION " + Encoding.UTF8.GetString(request)));
             try
             {
                 Connect(listener);
                 ModBusTCP.Instance.Send(Encoding.UTF8.GetBytes("HEAD 50"));
-                Assert.Equal("X1 MOTION HEAD DEST", ModBusTCP.Instance.ReceiveData());
+                Assert.Equal("X1 MOTION HEAD 50", ModBusTCP.Instance.ReceiveData());
+
+                // A manual move sends without reading the reply; the next exchange reads its own.
+                ModBusTCP.Instance.Send(Encoding.UTF8.GetBytes("FOREWARD 90"));
+                Thread.Sleep(300);
+                ModBusTCP.Instance.Send(Encoding.UTF8.GetBytes("TAIL 50"));
+                Assert.Equal("X1 MOTION TAIL 50", ModBusTCP.Instance.ReceiveData());
             }
             finally
             {

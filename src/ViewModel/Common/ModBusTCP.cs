@@ -38,7 +38,7 @@ namespace IXRALIN.ViewModel.Common
 
         public int Port { get; set; }
 
-        private ModBusTCP()
+        public ModBusTCP()
         {
         }
 
@@ -86,11 +86,14 @@ namespace IXRALIN.ViewModel.Common
         }
 
         /// <summary>
-        /// Writes the bytes as they are; throws when the connection is not open or is lost.
+        /// Drops what has arrived and not been read (a reply left unread), then writes the bytes as
+        /// they are, so the next ReceiveData reads the answer to these; throws when the connection
+        /// is not open or is lost.
         /// </summary>
         public void Send(byte[] bytes)
         {
             NetworkStream s = stream ?? throw new InvalidOperationException();
+            DropUnread(s);
             s.Write(bytes, 0, bytes.Length);
         }
 
@@ -172,10 +175,7 @@ namespace IXRALIN.ViewModel.Common
                     Array.Copy(frame, 0, request, 6, length);
                     stream.ReadTimeout = Timeout;
                     // A reply that came after its request timed out would be taken for the next one.
-                    byte[] stale = new byte[256];
-                    while (stream.DataAvailable && stream.Read(stale, 0, stale.Length) > 0)
-                    {
-                    }
+                    DropUnread(stream);
                     stream.Write(request, 0, request.Length);
                     byte[] header = ReadExactly(stream, 6);
                     if ((header[0] << 8 | header[1]) != id)
@@ -192,6 +192,14 @@ namespace IXRALIN.ViewModel.Common
                 {
                     return null;
                 }
+            }
+        }
+
+        private static void DropUnread(NetworkStream s)
+        {
+            byte[] stale = new byte[256];
+            while (s.DataAvailable && s.Read(stale, 0, stale.Length) > 0)
+            {
             }
         }
 
