@@ -393,6 +393,8 @@ namespace IXRALIN.ViewModel
                         new Action<object>(
                             o =>
                             {
+                                // The start-up defaults first, so the config file overrides them.
+                                Initialize(null);
                                 // Without a config file, the culture is left unchanged and only
                                 // the unit gets a default.
                                 if (File.Exists(AppConfigManager.AppConfigFilePath))
