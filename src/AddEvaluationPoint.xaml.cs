@@ -6,8 +6,8 @@ using System.Windows.Controls;
 namespace IXRALIN
 {
     /// <summary>
-    /// 修改一个评估点的角度和实际距离。编辑的是副本，点“OK”且输入合法时才通过 action 交回调用方，
-    /// 序号不变，调用方按序号替换原来的点。
+    /// Edits an evaluation point's angle and actual distance on a copy. OK with valid input hands
+    /// the copy back through action with its ID unchanged; the caller replaces the point by ID.
     /// </summary>
     public partial class AddEvaluationPoint : Window
     {

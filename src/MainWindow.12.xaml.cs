@@ -285,8 +285,8 @@ namespace IXRALIN
                 {
                     MessageBox.Show("尚未评估，无详细信息");
                     return; }
-                var query = new Query(evaluationPoint);
-                query.ShowDialog();
+                var Query = new Query(evaluationPoint);
+                Query.ShowDialog();
             }
         }
 

@@ -409,7 +409,8 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// 接收出错时关闭串口：即串口打开/关闭按钮的处理（OpenAndClose）
+        /// Closes the serial port after a receive error: the port's open/close handler
+        /// (OpenAndClose).
         /// </summary>
         public void OpenSerclic()
         {
@@ -417,7 +418,7 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// 接收出错时停止实时监控：同 Button_Click 的停止分支
+        /// Stops real-time monitoring after a receive error, as Button_Click's stop branch does.
         /// </summary>
         private void StopButton_OnClick(object sender, RoutedEventArgs e)
         {

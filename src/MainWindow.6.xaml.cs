@@ -139,8 +139,8 @@ namespace IXRALIN
                     {
                         if (((errorFault >> i) & 1) == 1)
                         {
-                            // The M1 and M2 tables depend on the product type. The M3 table above
-                            // does not.
+                            // Both branches read ErrorCode: the product type's own M1 and M2 tables
+                            // (BasicsErrorCode) are not in the code.
                             if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety)
                             {
                                 if (IsAdmin)

@@ -43,7 +43,6 @@ namespace IXRALIN.Model
         /// </summary>
         private static DbConnection Open(string databaseFile)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(databaseFile)));
             SQLiteConnection connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = databaseFile }.ConnectionString);
             connection.Open();
             using (SQLiteCommand command = new SQLiteCommand(CreateTable, connection))

@@ -4,18 +4,19 @@ using IXRALIN.Model;
 namespace LS01.LS01_SF_V2
 {
     /// <summary>
-    /// LS01_SF_V2 参数读取。MainWindow 连接 USB 后调用 ReadSetAnalyzeOfUSB，读到的参数放进 SetModel，
-    /// 资源.LS01_SF_V2_Set 控件绑定 SetModel 显示。
+    /// LS01_SF_V2 settings. MainWindow calls ReadSetAnalyzeOfUSB after connecting over USB; the
+    /// values land in SetModel, which the 资源.LS01_SF_V2_Set control shows.
     /// </summary>
     public static class LS01_SF_V2_SetViewModel
     {
         public static LS01_SF_V2_SetModel SetModel { get; } = new LS01_SF_V2_SetModel();
 
         /// <summary>
-        /// 通过 HID 从 40231 读 15 个保持寄存器（与 MainWindow.ReadSet 的 LS01_SF_V2 分支同一块），最多试 3 次；
-        /// 读不到时 SetModel 保持原值。寄存器 40231 是密码（登录时 ReadSet 的第一个数据字就当密码用），
-        /// 其余按 LS01_SF_V2_SetModel 的属性声明顺序依次对应（15 个寄存器正好对到 LaserEmissionSwitch），
-        /// 这个顺序是按代码推断的，设备文档里没有。每个寄存器高字节在前，按有符号 16 位解析，与 ReadSet 相同。
+        /// Reads 15 holding registers from 40231 over HID (the block of MainWindow.ReadSet's
+        /// LS01_SF_V2 branch), up to 3 tries; when nothing is read SetModel keeps its values.
+        /// Register 40231 is the password (the login takes ReadSet's first data word as it); the rest
+        /// follow LS01_SF_V2_SetModel's property order up to LaserEmissionSwitch. That order is
+        /// inferred from the code. Each register is high byte first, signed 16 bits, as in ReadSet.
         /// </summary>
         public static void ReadSetAnalyzeOfUSB()
         {

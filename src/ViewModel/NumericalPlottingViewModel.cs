@@ -5,8 +5,9 @@ using System.Collections.ObjectModel;
 namespace IXRALIN.ViewModel
 {
     /// <summary>
-    /// NumericalPlotting 窗口的数据：直线、矩形、圆的输入值（角度 Q 单位°，距离 R 单位 mm），
-    /// 多边形的点列表、下一个点的编号和选中行。ToClose 置 true 时窗口关闭。
+    /// Data of the NumericalPlotting window: the line, rectangle and circle inputs (angle Q in
+    /// degrees, distance R in mm), the polygon's points, the next point's number and the selected
+    /// row. Setting ToClose to true closes the window.
     /// </summary>
     public class NumericalPlottingViewModel : NotificationObject
     {
@@ -95,7 +96,7 @@ namespace IXRALIN.ViewModel
         #endregion
 
         #region 多边形
-        // 与 DataPoint.Q/R 同类型，Add 直接赋给新点
+        // Same type as DataPoint.Q/R: Add assigns them to the new point as they are.
         private string polygonQ = "0";
         public string PolygonQ
         {
@@ -115,12 +116,12 @@ namespace IXRALIN.ViewModel
             set { dataPoints = value; RaisePropertyChanged("DataPoints"); }
         }
         /// <summary>
-        /// 下一个点的编号，从 1 开始；Delete 把编号重排成 1..Count 并减一
+        /// Number of the next point, from 1; Delete renumbers the points 1..Count and lowers it by one.
         /// </summary>
         public int id = 1;
         private int item = -1;
         /// <summary>
-        /// 表格选中行，-1 表示没有选中
+        /// Selected row of the table; -1 when none is selected.
         /// </summary>
         public int Item
         {

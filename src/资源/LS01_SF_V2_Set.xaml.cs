@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace IXRALIN.资源
 {
     /// <summary>
-    /// LS01_SF_V2_Set.xaml 的交互逻辑：显示 LS01_SF_V2_SetViewModel.ReadSetAnalyzeOfUSB 读到的参数。
+    /// Shows the settings LS01_SF_V2_SetViewModel.ReadSetAnalyzeOfUSB reads.
     /// </summary>
     public partial class LS01_SF_V2_Set : UserControl
     {
@@ -14,12 +14,14 @@ namespace IXRALIN.资源
         {
             InitializeComponent();
             this.MainPanel.DataContext = LS01_SF_V2_SetViewModel.SetModel;
-            // 默认值不触发回调，这里先按默认的 Basics 折叠一次
+            // The default value raises no callback, so the panels are collapsed once for the
+            // default Basics here.
             OnLidarTypeChanged(this, new DependencyPropertyChangedEventArgs(LidarTypeProperty, ProductTypeEnum.Basics, LidarType));
         }
 
         #region 依赖属性
-        // 管理员模式：登录为管理员时由 MainWindow 打开，显示密码和激光自诊断等参数
+        // Admin mode: MainWindow turns it on when an administrator logs in; it shows the password,
+        // the laser self-diagnosis and the other admin settings.
         public static readonly DependencyProperty IsAdminModeProperty = DependencyProperty.Register(
             "IsAdminMode", typeof(bool), typeof(LS01_SF_V2_Set), new PropertyMetadata(false, OnIsAdminModeChanged));
         public bool IsAdminMode
@@ -33,7 +35,7 @@ namespace IXRALIN.资源
             ((LS01_SF_V2_Set)d).AdminPanel.Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed;
         }
 
-        // 依赖属性绑定LidarType，只有 LS01_SF_V2 时显示
+        // Bound to LidarType; the control shows only for LS01_SF_V2.
         public static readonly DependencyProperty LidarTypeProperty = DependencyProperty.Register(
             "LidarType", typeof(ProductTypeEnum), typeof(LS01_SF_V2_Set), new PropertyMetadata(ProductTypeEnum.Basics, OnLidarTypeChanged));
         public ProductTypeEnum LidarType

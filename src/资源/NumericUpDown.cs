@@ -6,9 +6,9 @@ using System.Windows.Data;
 namespace IXRALIN.资源
 {
     /// <summary>
-    /// 数值输入框。Value 与文本同步（默认双向绑定）。
-    /// 文本不是数字时，Value 保持原值，并在 Value 的绑定上标记验证错误，
-    /// 所以调用方用 Validation.GetHasError(控件) 就能拦住非法输入。
+    /// Number box whose Value follows its text (two-way by default). Text that is not a number
+    /// keeps the old Value and marks a validation error on Value's binding, so callers stop bad
+    /// input with Validation.GetHasError(control).
     /// </summary>
     public class NumericUpDown : TextBox
     {
@@ -27,7 +27,8 @@ namespace IXRALIN.资源
             Text = "0";
         }
 
-        // Value 改变时刷新文本；文本已经表示这个值（如 "1.50" 与 1.5）时不改，免得打断输入
+        // A new Value rewrites the text, unless the text already shows it ("1.50" for 1.5), so
+        // typing is not interrupted.
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var box = (NumericUpDown)d;
@@ -37,7 +38,8 @@ namespace IXRALIN.资源
             }
         }
 
-        // 先更新 Value（和绑定源），再引发 TextChanged，外部的 TextChanged 处理程序读到的已是新值
+        // Value (and its source) is updated before TextChanged is raised, so outside TextChanged
+        // handlers read the new value.
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
             BindingExpression expression = GetBindingExpression(ValueProperty);

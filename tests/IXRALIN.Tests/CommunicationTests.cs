@@ -100,14 +100,15 @@ namespace IXRALIN.Tests
         }
 
         /// <summary>
-        /// A peer on the loopback address that answers each request with answer(request); null
-        /// leaves the request unanswered. It is stopped by disposing the listener.
+        /// A peer on the loopback address, on a thread of its own, that answers each request with
+        /// answer(request); null leaves the request unanswered. It is stopped by disposing the
+        /// listener.
         /// </summary>
         static TcpListener Peer(Func<byte[], byte[]> answer)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            Task.Run(() =>
+            Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -127,7 +128,7 @@ namespace IXRALIN.Tests
                 catch (Exception)
                 {
                 }
-            });
+            }, TaskCreationOptions.LongRunning);
             return listener;
         }
 
@@ -136,6 +137,42 @@ namespace IXRALIN.Tests
             ModBusTCP.Instance.IpAddress = IPAddress.Loopback.ToString();
             ModBusTCP.Instance.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             ModBusTCP.Instance.Open();
+        }
+
+        [Fact]
+        public void Rs485ExchangeReadsWritesAndGivesNullForExceptionsAndSilence()
+        {
+            // A slave (address 1) holding 00 01 C2 00 at 0x3C01; 0x3C02 answers with an exception,
+            // anything else goes unanswered. The serial port's stream is this loopback stream.
+            byte[] data = { 0x00, 0x01, 0xC2, 0x00 };
+            TcpListener listener = Peer(request => (request[1], request[3]) switch
+            {
+                (0x03, 0x01) => WithCrc(new byte[] { 0x01, 0x03, 0x04 }.Concat(data).ToArray()),
+                (0x10, 0x01) => WithCrc(request[..6]),
+                (0x03, 0x02) => WithCrc(0x01, 0x83, 0x02),
+                _ => null,
+            });
+            try
+            {
+                using TcpClient client = new TcpClient();
+                client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                NetworkStream stream = client.GetStream();
+                stream.ReadTimeout = 500;
+
+                Assert.Equal(data, Modbus.ReadReplyData(Modbus.Exchange(stream, Modbus.ReadFrame(1, 3, 0x3C01, 2), 9), 1, 3, 2));
+                Assert.True(Modbus.IsWriteReply(Modbus.Exchange(stream, Modbus.WriteFrame(1, 0x3C01, 2u, data), 8), 1, 0x3C01, 2u));
+
+                // The 5-byte exception reply ends the read before the 9 bytes of a data reply.
+                byte[] exception = Modbus.Exchange(stream, Modbus.ReadFrame(1, 3, 0x3C02, 2), 9);
+                Assert.Equal(WithCrc(0x01, 0x83, 0x02), exception);
+                Assert.Null(Modbus.ReadReplyData(exception, 1, 3, 2));
+
+                Assert.Null(Modbus.Exchange(stream, Modbus.ReadFrame(1, 3, 0x3C98, 2), 9));   // no answer
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]

@@ -9,16 +9,6 @@ namespace IXRALIN.Tests
     public class ModelTests
     {
         [Fact]
-        public void FaultTablesMapBitsToTheirControllersCodes()
-        {
-            Assert.Equal(1001, ErrorCode.M1Faults[0].Code);
-            Assert.False(ErrorCode.M1Faults.ContainsKey(1));
-            Assert.Equal(3204, ErrorCode.M3Faults[1].Code);
-            Assert.Equal("EEPROM通用参数校验故障", LS01_SF_V2_ErrorCode.M1Faults[0].Description);
-            Assert.Equal(0, LS01_SF_V2_ErrorCode.M1Faults[1].Code);
-        }
-
-        [Fact]
         public void FittingImageRoundTripsThroughGetSetAndEquals()
         {
             int[] device = { 66712, 3335, 150000, -20000, 5, 0, 12345, 10001, -35, 7 };

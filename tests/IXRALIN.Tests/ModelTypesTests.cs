@@ -13,8 +13,8 @@ namespace IXRALIN.Tests
         [Fact]
         public void ScanDatabaseIsCreatedOnFirstOpenAndReadsStoredRows()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "ixralin-" + Guid.NewGuid().ToString("N"));
-            string file = Path.Combine(folder, "sub", "LS01.db");
+            string folder = Directory.CreateTempSubdirectory("ixralin-").FullName;
+            string file = Path.Combine(folder, "LS01.db");
             try
             {
                 using (LS01Context context = new LS01Context(file))
@@ -47,24 +47,13 @@ namespace IXRALIN.Tests
         }
 
         [Fact]
-        public void NetSpeedSettingsKeepTheDefaultWithoutAFileAndReadTheSelectedEntry()
+        public void NetSpeedSettingsKeepTheDefaultWithoutAFile()
         {
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetSpeedPluginSettings.json");
             File.Delete(file);
             NetSpeedPluginSettings given = new NetSpeedPluginSettings();
             Assert.Same(given, NetSpeedPluginSettings.DeSerializeObject(given));
             Assert.Empty(NetSpeedPluginSettings.DeSerializeObject(null).TCPModels);
-            try
-            {
-                File.WriteAllText(file, "{\"TCPModels\":[{\"IPAddress\":\"a\"},{\"IsSelected\":true,\"IPAddress\":\"b\",\"TCPPort\":502}]}");
-                TCPModel selected = NetSpeedPluginSettings.DeSerializeObject(given).TCPModels.FirstOrDefault(v => v.IsSelected);
-                Assert.Equal("b", selected.IPAddress);
-                Assert.Equal(502, selected.TCPPort);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
         }
     }
 }

@@ -8,12 +8,11 @@ namespace IXRALIN.ViewModel.Common
     public static class FileList
     {
         /// <summary>
-        /// The files under root whose extension is ext (given without the dot). A folder that does
-        /// not exist gives no files, so a caller on another machine goes on.
+        /// The files under root whose extension is ext (given without the dot).
         /// </summary>
         public static string[] GetFileWithExtension(string root, string ext, SearchOption searchOption)
         {
-            return Directory.Exists(root) ? Directory.GetFiles(root, "*." + ext, searchOption) : new string[0];
+            return Directory.GetFiles(root, "*." + ext, searchOption);
         }
     }
 }
