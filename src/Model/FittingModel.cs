@@ -280,12 +280,14 @@ namespace IXRALIN.Model
         public byte[] Get()
         {
             // Builds 38 bytes: nine 4-byte big-endian integers, then a 2-byte
-            // MEASUREMENT_ACCURACY, in the order Set reads. The int cast truncates toward zero.
-            // Example: time limit 20.000 gives 20 * 1e6 / 299.792458 = 66712.82, sent as 66712,
-            // which Set turns back into 20.000. Negative values keep their two's complement bytes,
-            // because >> on int is arithmetic and the byte cast keeps the low 8 bits. A K value of
-            // 1.5 becomes 150000, sent as bytes 00 02 49 F0. Only the low 16 bits of
-            // MEASUREMENT_ACCURACY are sent.
+            // MEASUREMENT_ACCURACY, in the order Set reads. The time limits are truncated toward
+            // zero: time limit 20.000 gives 20 * 1e6 / 299.792458 = 66712.82, sent as 66712,
+            // which Set turns back into 20.000. The K and LINEAR values are rounded to the nearest
+            // whole number, so a raw 29000 that Set read as 0.29 (0.29 * 1e5 = 28999.999...) goes
+            // back as 29000. Negative values keep their two's complement bytes, because >> on int
+            // is arithmetic and the byte cast keeps the low 8 bits. A K value of 1.5 becomes
+            // 150000, sent as bytes 00 02 49 F0. Only the low 16 bits of MEASUREMENT_ACCURACY are
+            // sent.
             return new byte[] {
                 (byte)((int)(RangingOriginalTimeLimits1 * 1e6 / 299.792458) >> 24),
                 (byte)((int)(RangingOriginalTimeLimits1 * 1e6 / 299.792458) >> 16),
@@ -295,34 +297,34 @@ namespace IXRALIN.Model
                 (byte)((int)(RangingOriginalTimeLimits2 * 1e6 / 299.792458) >> 16),
                 (byte)((int)(RangingOriginalTimeLimits2 * 1e6 / 299.792458) >> 8),
                 (byte)((int)(RangingOriginalTimeLimits2 * 1e6 / 299.792458)),
-                (byte)((int)(BOUND_K4_VALUE * 1e5 ) >> 24),
-                (byte)((int)(BOUND_K4_VALUE * 1e5 ) >> 16),
-                (byte)((int)(BOUND_K4_VALUE * 1e5 ) >> 8),
-                (byte)((int)(BOUND_K4_VALUE * 1e5 )),
-                (byte)((int)(BOUND_K3_VALUE * 1e5 ) >> 24),
-                (byte)((int)(BOUND_K3_VALUE * 1e5 ) >> 16),
-                (byte)((int)(BOUND_K3_VALUE * 1e5 ) >> 8),
-                (byte)((int)(BOUND_K3_VALUE * 1e5 )),
-                (byte)((int)(BOUND_K2_VALUE * 1e5 ) >> 24),
-                (byte)((int)(BOUND_K2_VALUE * 1e5 ) >> 16),
-                (byte)((int)(BOUND_K2_VALUE * 1e5 ) >> 8),
-                (byte)((int)(BOUND_K2_VALUE * 1e5 )),
-                (byte)((int)(BOUND_K1_VALUE * 1e5 ) >> 24),
-                (byte)((int)(BOUND_K1_VALUE * 1e5 ) >> 16),
-                (byte)((int)(BOUND_K1_VALUE * 1e5 ) >> 8),
-                (byte)((int)(BOUND_K1_VALUE * 1e5 )),
-                (byte)((int)(BOUND_K0_VALUE * 1e5 ) >> 24),
-                (byte)((int)(BOUND_K0_VALUE * 1e5 ) >> 16),
-                (byte)((int)(BOUND_K0_VALUE * 1e5 ) >> 8),
-                (byte)((int)(BOUND_K0_VALUE * 1e5 )),
-                (byte)((int)(BOUND_LINEAR_K_VALUE * 1e4 ) >> 24),
-                (byte)((int)(BOUND_LINEAR_K_VALUE * 1e4 ) >> 16),
-                (byte)((int)(BOUND_LINEAR_K_VALUE * 1e4 ) >> 8),
-                (byte)((int)(BOUND_LINEAR_K_VALUE * 1e4 )),
-                (byte)((int)(BOUND_LINEAR_B_VALUE * 1e1) >> 24),
-                (byte)((int)(BOUND_LINEAR_B_VALUE * 1e1) >> 16),
-                (byte)((int)(BOUND_LINEAR_B_VALUE * 1e1) >> 8),
-                (byte)((int)(BOUND_LINEAR_B_VALUE * 1e1)),
+                (byte)((int)Math.Round(BOUND_K4_VALUE * 1e5 ) >> 24),
+                (byte)((int)Math.Round(BOUND_K4_VALUE * 1e5 ) >> 16),
+                (byte)((int)Math.Round(BOUND_K4_VALUE * 1e5 ) >> 8),
+                (byte)((int)Math.Round(BOUND_K4_VALUE * 1e5 )),
+                (byte)((int)Math.Round(BOUND_K3_VALUE * 1e5 ) >> 24),
+                (byte)((int)Math.Round(BOUND_K3_VALUE * 1e5 ) >> 16),
+                (byte)((int)Math.Round(BOUND_K3_VALUE * 1e5 ) >> 8),
+                (byte)((int)Math.Round(BOUND_K3_VALUE * 1e5 )),
+                (byte)((int)Math.Round(BOUND_K2_VALUE * 1e5 ) >> 24),
+                (byte)((int)Math.Round(BOUND_K2_VALUE * 1e5 ) >> 16),
+                (byte)((int)Math.Round(BOUND_K2_VALUE * 1e5 ) >> 8),
+                (byte)((int)Math.Round(BOUND_K2_VALUE * 1e5 )),
+                (byte)((int)Math.Round(BOUND_K1_VALUE * 1e5 ) >> 24),
+                (byte)((int)Math.Round(BOUND_K1_VALUE * 1e5 ) >> 16),
+                (byte)((int)Math.Round(BOUND_K1_VALUE * 1e5 ) >> 8),
+                (byte)((int)Math.Round(BOUND_K1_VALUE * 1e5 )),
+                (byte)((int)Math.Round(BOUND_K0_VALUE * 1e5 ) >> 24),
+                (byte)((int)Math.Round(BOUND_K0_VALUE * 1e5 ) >> 16),
+                (byte)((int)Math.Round(BOUND_K0_VALUE * 1e5 ) >> 8),
+                (byte)((int)Math.Round(BOUND_K0_VALUE * 1e5 )),
+                (byte)((int)Math.Round(BOUND_LINEAR_K_VALUE * 1e4 ) >> 24),
+                (byte)((int)Math.Round(BOUND_LINEAR_K_VALUE * 1e4 ) >> 16),
+                (byte)((int)Math.Round(BOUND_LINEAR_K_VALUE * 1e4 ) >> 8),
+                (byte)((int)Math.Round(BOUND_LINEAR_K_VALUE * 1e4 )),
+                (byte)((int)Math.Round(BOUND_LINEAR_B_VALUE * 1e1) >> 24),
+                (byte)((int)Math.Round(BOUND_LINEAR_B_VALUE * 1e1) >> 16),
+                (byte)((int)Math.Round(BOUND_LINEAR_B_VALUE * 1e1) >> 8),
+                (byte)((int)Math.Round(BOUND_LINEAR_B_VALUE * 1e1)),
                 (byte)(MEASUREMENT_ACCURACY >> 8),
                 (byte)(MEASUREMENT_ACCURACY),
                 };

@@ -66,12 +66,35 @@ namespace IXRALIN.ViewModel
             }
         }
 
+        private const int HashIterations = 100000;
+
+        /// <summary>
+        /// The stored form of a password (the name is kept for its callers): a random 16-byte salt
+        /// and the PBKDF2-SHA256 hash of the password with it, as Base64 text "salt:hash". Check a
+        /// stored value with PasswordMatches, since the salt makes each result differ.
+        /// </summary>
         public static string MD5Encrypt16(string password)
         {
-            var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            string t2 = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(password)), 4, 2);
-            t2 = t2.Replace("-", "");
-            return t2;
+            byte[] salt = System.Security.Cryptography.RandomNumberGenerator.GetBytes(16);
+            byte[] hash = System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(password, salt, HashIterations, System.Security.Cryptography.HashAlgorithmName.SHA256, 32);
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(hash);
+        }
+
+        /// <summary>
+        /// True when password gives the stored value. A value without ':' is one written by earlier
+        /// versions, like the built-in admin entry: the hex of MD5 bytes 4 and 5, e.g. "7EA2".
+        /// </summary>
+        public static bool PasswordMatches(string password, string stored)
+        {
+            string[] parts = stored.Split(':');
+            if (parts.Length != 2)
+            {
+                var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+                string t2 = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(password)), 4, 2);
+                return t2.Replace("-", "").Equals(stored);
+            }
+            byte[] hash = System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromBase64String(parts[0]), HashIterations, System.Security.Cryptography.HashAlgorithmName.SHA256, 32);
+            return System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(hash, Convert.FromBase64String(parts[1]));
         }
 
         private Common.BaseCommand reset_Password;
@@ -139,12 +162,12 @@ namespace IXRALIN.ViewModel
                                 System.Windows.MessageBox.Show("新密码不能为空！", " ", MessageBoxButton.OK, MessageBoxImage.None);
                                 return;
                             }
-                            if (Common.ReadWrite.Registry_get("user").Equals(MD5Encrypt16(OriginalPassword)))
+                            if (PasswordMatches(OriginalPassword, Common.ReadWrite.Registry_get("user")))
                             {
                                 ChangePasswordToClose = true;
                                 action.Invoke(NewPassword);
                             }
-                            else if (Common.ReadWrite.Registry_get("admin").Equals(MD5Encrypt16(OriginalPassword)))
+                            else if (PasswordMatches(OriginalPassword, Common.ReadWrite.Registry_get("admin")))
                             {
                                 Common.ReadWrite.Registry_Set("admin", MD5Encrypt16(NewPassword));
                                 System.Windows.MessageBox.Show("修改成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
@@ -180,12 +203,12 @@ namespace IXRALIN.ViewModel
                                 System.Windows.MessageBox.Show("新密码不能为空！", " ", MessageBoxButton.OK, MessageBoxImage.None);
                                 return;
                             }
-                            if (Common.ReadWrite.Registry_get("user").Equals(MD5Encrypt16(OriginalPassword)))
+                            if (PasswordMatches(OriginalPassword, Common.ReadWrite.Registry_get("user")))
                             {
                                 ChangePasswordToClose = true;
                                 action.Invoke(NewPassword);
                             }
-                            else if (Common.ReadWrite.Registry_get("admin").Equals(MD5Encrypt16(OriginalPassword)))
+                            else if (PasswordMatches(OriginalPassword, Common.ReadWrite.Registry_get("admin")))
                             {
                                 Common.ReadWrite.Registry_Set("admin", MD5Encrypt16(NewPassword));
                                 System.Windows.MessageBox.Show("修改成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);

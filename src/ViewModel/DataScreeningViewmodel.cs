@@ -14,7 +14,7 @@ namespace IXRALIN.ViewModel
         public DataScreeningViewmodel()
         {
             StartDate = DateTime.Today.Date.AddHours(0).AddMilliseconds(1);
-            EndDate = DateTime.Today.Date.AddHours(23).AddMilliseconds(59);
+            EndDate = DateTime.Today.Date.AddDays(1).AddMilliseconds(-1);
             AnglesResolution = 0.5;
             PageIndex = 1;
         }
@@ -93,7 +93,14 @@ namespace IXRALIN.ViewModel
                         new System.Threading.Tasks.Task(() =>
                         {
                             System.Threading.Thread.Sleep(100);
-                            SelectData();
+                            try
+                            {
+                                SelectData();
+                            }
+                            catch (Exception ex)
+                            {
+                                IXRALIN.资源.MessageBox.Warning(ex.Message);
+                            }
                         }).Start();
                     });
                 }

@@ -102,14 +102,14 @@ namespace IXRALIN.ViewModel
                     {
                         try
                         {
-                            if (ChangePasswordViewModel.MD5Encrypt16(Password).Equals(ReadWrite.Registry_get("user")))
+                            if (ChangePasswordViewModel.PasswordMatches(Password, ReadWrite.Registry_get("user")))
                             {
                                 ReadWrite.Registry_Set("state", "user");
                                 LoginState?.Invoke();
                                 IXRALIN.资源.MessageBox.Success((object)Application.Current.FindResource("LoginSuccess"));
                                 ToClose = true;
                             }
-                            else if (ChangePasswordViewModel.MD5Encrypt16(Password).Equals(ReadWrite.Registry_get("admin")))
+                            else if (ChangePasswordViewModel.PasswordMatches(Password, ReadWrite.Registry_get("admin")))
                             {
                                 ReadWrite.Registry_Set("state", "admin");
                                 LoginStateadmin?.Invoke();

@@ -198,13 +198,14 @@ namespace IXRALIN.ViewModel
             int rsum = 0;
             List<SF_V2_Fitting_Data> sF_V2_Fitting_Datas = new List<SF_V2_Fitting_Data>();
             // index only advances on a frame whose two marker registers both hold 0x49, so the
-            // loop keeps polling until 100 such frames are collected. A null reply is retried
-            // without counting.
-            for (int index = 0; index < 100;)
+            // loop keeps polling until 100 such frames are collected. A null or unmarked reply is
+            // retried without counting; after 100 of them the sample is given up and null returned.
+            for (int index = 0, misses = 0; index < 100;)
             {
+                if (misses == 100) return null;
                 //查询SF_V2.0原始数据
                 var bytess = Communication.Read(0x04, 0x9470, 17);
-                if (bytess == null) continue;
+                if (bytess == null) { misses++; continue; }
                 ushort[] regs = new ushort[bytess.Length / 2];
                 for (int i = 0; i < regs.Length; ++i)
                 {
@@ -221,6 +222,10 @@ namespace IXRALIN.ViewModel
                     sF_V2_Fitting_Data.Echo_Pulse_Height_Time = (regs[11] << 16) | regs[12];
                     sF_V2_Fitting_Data.Rraw = regs[13];
                     sF_V2_Fitting_Datas.Add(sF_V2_Fitting_Data);
+                }
+                else
+                {
+                    misses++;
                 }
             }
             // Trims 10 percent from each end, ranked by echo time. With 100 frames that drops 10
@@ -289,6 +294,11 @@ namespace IXRALIN.ViewModel
         private void AddData()
         {
             SF_V2_Fitting_Data sF_V2_Fitting_Data = ReadOriginalData();//获取SFV2.0的原始脉冲数据
+            if (sF_V2_Fitting_Data == null)
+            {
+                资源.MessageBox.Warning(Application.Current.FindResource("ReadFailure")?.ToString() ?? "");
+                return;
+            }
             // Compensation is added to the averaged reference reading, the same offset
             // M01ReadCommand shows, so Rtrue and the displayed reading agree.
             sF_V2_Fitting_Data.Rtrue = ReadRtrue() + CompensationDistance;//激光距离
@@ -345,15 +355,16 @@ namespace IXRALIN.ViewModel
                         {
                             // Expects one sample per line, numbers separated by spaces or tabs:
                             // Rtrue, Rraw, echo time, difference, then AbsDev if present. Tokens
-                            // that are not integers read as 0, and every line needs at least four
-                            // numbers. The whole text is trimmed first, so a trailing newline adds
-                            // no empty line.
+                            // that are not integers read as 0, and a line with fewer than four
+                            // numbers, such as a blank one, is skipped. The whole text is trimmed
+                            // first, so a trailing newline adds no empty line.
                             List<string> txts = System.IO.File.ReadAllText(openFileDialog.FileName).Trim().Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).ToList();
                             SF_V2_Fitting_Datas.Clear();
                             for (int i = 0; i < txts.Count; i++)
                             {
                                 //获取每行数据的各数值
                                 List<int> nums = txts[i].Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).Select(k => int.TryParse(k, out var n) ? n : 0).ToList();
+                                if (nums.Count < 4) continue;
 
                                 SF_V2_Fitting_Data sF_V2_Fitting_Data = new SF_V2_Fitting_Data();
                                 sF_V2_Fitting_Data.Rtrue = nums[0];

@@ -30,6 +30,12 @@ namespace IXRALIN.Tests
             device[9] = 8;
             Assert.False(model.Equals(device));
             Assert.False(model.Set(new int[9]));
+
+            // Raw 29000 reads as K 0.29 and raw 29 as LINEAR_K 0.0029; both go back unchanged.
+            Assert.True(model.Set(new[] { 66712, 3335, 29000, 0, 0, 0, 0, 29, 0, 0 }));
+            image = model.Get();
+            Assert.Equal(new byte[] { 0x00, 0x00, 0x71, 0x48 }, image[8..12]);
+            Assert.Equal(new byte[] { 0x00, 0x00, 0x00, 0x1D }, image[28..32]);
         }
 
         [Fact]
