@@ -44,13 +44,14 @@ namespace IXRALIN
             var text = sender as HandyControl.Controls.NumericUpDown;
             // Only a single digit keystroke is accepted. The check uses the current Value, so with
             // 60 shown, typing 7 gives 607 > 500 and the value is set to 500. Any other input
-            // resets the value to 0.
+            // resets the value to 0. A rejected keystroke is marked handled, so it is not inserted.
             if (e.Text.Length == 1 && System.Convert.ToChar(e.Text) >= '0' && System.Convert.ToChar(e.Text) <= '9')
             {
                 if (text.Value * 10 + System.Convert.ToInt32(e.Text) > 500)
                 {
                     HandyControl.Controls.MessageBox.Show("输入不正确请重新输入!");
                     text.Value = 500;
+                    e.Handled = true;
                     return;
                 }
             }
@@ -58,6 +59,7 @@ namespace IXRALIN
             {
                 HandyControl.Controls.MessageBox.Show("输入不正确请重新输入!");
                 text.Value = 0;
+                e.Handled = true;
                 return;
             }
         }

@@ -34,7 +34,7 @@ namespace IXRALIN
             }
             if ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.3.28")) >= 0) ||
                      (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.Basics && SoftwareVersion.CompareTo(new Version("3.7.1")) >= 0)
-                     || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV && SoftwareVersion.CompareTo(new Version("5.1.7")) >= 0))
+                     || ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO) && SoftwareVersion.CompareTo(new Version("5.1.7")) >= 0))
             {
                 Length = 32;
             }
@@ -206,7 +206,7 @@ namespace IXRALIN
             }
             if ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.3.28")) >= 0) ||
                 (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.Basics && SoftwareVersion.CompareTo(new Version("3.7.1")) >= 0)
-                || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV && SoftwareVersion.CompareTo(new Version("5.1.7")) >= 0))
+                || ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO) && SoftwareVersion.CompareTo(new Version("5.1.7")) >= 0))
             {
                 Length = 33;
             }
@@ -716,12 +716,12 @@ namespace IXRALIN
                                 (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.Basics && SoftwareVersion >= new Version("3.7.1"))
                                 || ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new Version("5.1.7")))
                                 {
-                                    // This path sends only bits 0–6, as the low byte of the
-                                    // register with a zero high byte. The blind-zone bit and the
-                                    // scan-pattern bits go out as zero.
-                                    byte data = (byte)(MainVM.StainDetection | MainVM.DistanceMeasurementComparison << 1 | MainVM.ComparisonOfLDDTemperatures << 2 | MainVM.LDDBiasComparison << 3 |
-                                         MainVM.ComparisonOfAPDTemperatures << 4 | MainVM.APDBiasComparison << 5 | MainVM.CascadeInputComparison << 6);
-                                    if (!ICommunication.Write(0x3F02, 1, new byte[] { 0, data }))
+                                    // The flag word has the same bit layout as on the first
+                                    // path; only this one register is written here.
+                                    UInt16 data = (UInt16)(MainVM.StainDetection | MainVM.DistanceMeasurementComparison << 1 | MainVM.ComparisonOfLDDTemperatures << 2 | MainVM.LDDBiasComparison << 3 |
+                                         MainVM.ComparisonOfAPDTemperatures << 4 | MainVM.APDBiasComparison << 5 | MainVM.CascadeInputComparison << 6 |
+                                         MainVM.BlindZoneAssistedDetectionEnabled << 7 | MainVM.ScanPatterns << 14);
+                                    if (!ICommunication.Write(0x3F02, 1, new byte[] { (byte)(data >> 8), (byte)data }))
                                     {
                                         资源.MessageBox.Warning((string)FindResource("DataWriteFailure"));
                                         return;
@@ -735,6 +735,14 @@ namespace IXRALIN
 
                             }));
                         }
+                        else
+                        {
+                            资源.MessageBox.Warning((string)FindResource("WriteFailure"));
+                        }
+                    }
+                    else
+                    {
+                        资源.MessageBox.Warning((string)FindResource("WriteFailure"));
                     }
                 }
 
@@ -775,14 +783,15 @@ namespace IXRALIN
 
         private void MainSizeChange(object sender, SizeChangedEventArgs e)
         {
-            // Grid takes the window height minus 65.
-            Grid.Height = Main.Height - 65;
+            // Grid takes the window's actual height minus 65.
+            Grid.Height = Main.ActualHeight - 65;
         }
         #region 放大缩小代码
         private void Main_StateChanged(object sender, EventArgs e)
         {
             // This applies the same sizing when the window is maximized, minimized or restored.
-            Grid.Height = Main.Height - 65;
+            // Height keeps the restore size, so the actual height is used.
+            Grid.Height = Main.ActualHeight - 65;
         }
         #endregion
 

@@ -139,8 +139,8 @@ namespace IXRALIN.资源
         }
 
         /// <summary>
-        /// Moves the CollectionChanged subscription from the old collection to the new one and then
-        /// rebuilds.
+        /// Moves the CollectionChanged subscription, and the PropertyChanged subscriptions of the
+        /// items, from the old collection to the new one and then rebuilds.
         /// </summary>
         private static void OnDataChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -150,12 +150,16 @@ namespace IXRALIN.资源
             if (e.OldValue is ObservableCollection<LineDataPoint> oldCollection)
             {
                 oldCollection.CollectionChanged -= lineChart.OnDataPointsCollectionChanged;
+                foreach (LineDataPoint item in oldCollection)
+                    item.PropertyChanged -= lineChart.OnDataPointPropertyChanged;
             }
 
             // 订阅新集合的事件
             if (e.NewValue is ObservableCollection<LineDataPoint> newCollection)
             {
                 newCollection.CollectionChanged += lineChart.OnDataPointsCollectionChanged;
+                foreach (LineDataPoint item in newCollection)
+                    item.PropertyChanged += lineChart.OnDataPointPropertyChanged;
             }
 
             lineChart.UpdateCachedPoints();
@@ -220,6 +224,9 @@ namespace IXRALIN.资源
             double dataMaxX = _cachedPoints.Max(p => p.X);
             double dataMinY = _cachedPoints.Min(p => p.Y);
             double dataMaxY = _cachedPoints.Max(p => p.Y);
+            // A flat range would divide by zero, so it is widened by 1 on each side.
+            if (dataMaxX == dataMinX) { dataMinX -= 1; dataMaxX += 1; }
+            if (dataMaxY == dataMinY) { dataMinY -= 1; dataMaxY += 1; }
 
             DrawGrid(dc, dataMinX, dataMaxX, dataMinY, dataMaxY); // 绘制网格
             DrawAxes(dc, dataMinX, dataMaxX, dataMinY, dataMaxY); // 绘制坐标轴

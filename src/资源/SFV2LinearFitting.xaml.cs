@@ -72,15 +72,18 @@ namespace IXRALIN.资源
             OnLidarTypeChanged(this, new DependencyPropertyChangedEventArgs(LidarTypeProperty, ProductTypeEnum.Basics, LidarType));
         }
 
+        private bool usbHooked;
+
         /// <summary>
         /// This needs the host window's handle. Without an HwndSource, no USB notifications are
-        /// received.
+        /// received. The hook is added only on the first load, so reloading adds no second one.
         /// </summary>
         private void SFV2LinearFittingName_Loaded(object sender, RoutedEventArgs e)
         {
             //监听USB插入
-            if (PresentationSource.FromVisual(Window.GetWindow(this)) is HwndSource source)
+            if (!usbHooked && PresentationSource.FromVisual(Window.GetWindow(this)) is HwndSource source)
             {
+                usbHooked = true;
                 source.AddHook(new HwndSourceHook(HwndHandler));
                 UsbNotification.RegisterUsbDeviceNotification(source.Handle);
             }
