@@ -258,18 +258,20 @@ namespace IXRALIN
                     // all zero, so every entry becomes −num.
                     ss[i] = ss[i] * 40 - num;
                 }
-                // Runs until AutoVisibility is changed from outside this thread. An exception
-                // inside one pass is logged and the next scan is tried.
+                // Runs until AutoVisibility is changed from outside this thread, or until a scan or
+                // polygon is missing. An exception inside one pass is logged and the next scan is
+                // tried.
                 while (MainVM.AutoVisibility == Visibility.Visible)
                 {
                     try
                     {
                         double[] JuLi = ReadMonitoringToPolarCoordinates(true);
-                        // A missing scan or polygon ends the thread here, so the button re-enable
-                        // and the undo entries after the loop are not reached.
+                        // A missing scan or polygon ends the loop here, so the indicator and
+                        // buttons are reset after the loop and the outline is kept or dropped as
+                        // AutoStopOrCancel says (true unless Cancel was the last choice).
                         if (JuLi == null)
                         {
-                            return;
+                            break;
                         }
                         Point[] DrawPoints = new Point[AzimuthResolution];
                         for (int j = 0; j < JuLi.Length; j++)
@@ -283,12 +285,12 @@ namespace IXRALIN
                         string polygons = DrawPolygon(DrawPoints);
                         if (polygons == null)
                         {
-                            return;
+                            break;
                         }
                         string polygons2 = DrawPolygons3(DrawPoints);
                         if (polygons2 == null)
                         {
-                            return;
+                            break;
                         }
                         Dispatcher.Invoke(new Action(() => {
                             canvas.Children.Remove(RealTimeRegionPath);
@@ -364,13 +366,15 @@ namespace IXRALIN
                         ReadAndWritetxt.Instance.Debug(ioe.ToString());
                     }
                 }
+                MainVM.AutoVisibility = Visibility.Collapsed;
                 MainVM.Button2IsEnable = true;
                 MainVM.Button3IsEnable = true;
                 // On stop, two entries are pushed for the selected region, first one with no
                 // figures and then the last previewed outline, and the whole list is redrawn.
                 // Otherwise only the earlier entries are redrawn, because the previews never
-                // entered Revocation. If no pass reached the preview, arratList is still null.
-                if (AutoStopOrCancel)
+                // entered Revocation. If no pass reached the preview, or no region is selected,
+                // arratList is still null and nothing is pushed.
+                if (AutoStopOrCancel && arratList != null)
                 {
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, null));
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, arratList));
@@ -491,12 +495,8 @@ namespace IXRALIN
         {
             byte Mode = 22;
             // Later checks overwrite earlier ones, so the last matching condition sets Mode. For
-            // example, AGV 5.2.11 gets 23 and then 24, and FunctionalSafety 6.5.0 gets 24 and then
-            // 25. Keep this order when adding versions.
-            if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("7.0.0")) >= 0)
-            {
-                Mode = 26;
-            }
+            // example, AGV 5.2.11 gets 23 and then 24, FunctionalSafety 6.5.0 gets 24 and then
+            // 25, and FunctionalSafety 7.0.0 goes on to 26. Keep this order when adding versions.
             if (Model.Lidar.LidarType==ProductTypeEnum.AGV&& SoftwareVersion.CompareTo(new System.Version("5.1.7"))>=0)
         {
                 Mode = 23;
@@ -510,6 +510,10 @@ namespace IXRALIN
             if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("6.4.1")) >= 0)
             {
                 Mode = 25;
+            }
+            if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("7.0.0")) >= 0)
+            {
+                Mode = 26;
             }
            // Every byte, including the LS01_SF_V2 overrides below, must be final before CRC.CRC16
            // runs on the finished array.
@@ -762,10 +766,9 @@ namespace IXRALIN
         /// <param name="e"></param>
         void Rlimitnumber(object sender, TextCompositionEventArgs e)
         {
-            // Convert.ToChar accepts only a one-character string; anything empty or longer throws.
-            // Digits 0–9 and '-' pass, and '-' is allowed at any position.
-            var txt = Convert.ToChar(e.Text);
-            e.Handled = (txt >= 48 && txt <= 57 || e.Text == "-") ? false : true;//数字
+            // Every character of the text, which may be several at once (an IME commit), must be a
+            // digit 0–9 or '-', and '-' is allowed at any position.
+            e.Handled = !e.Text.All(txt => txt >= 48 && txt <= 57 || txt == '-');//数字
         }
         #endregion
     }

@@ -42,8 +42,10 @@ namespace IXRALIN
             if (buffer == null)
                 return;
             // A dialog appears when the type selected in the tool disagrees with the one the
-            // device reports, for example when AGV is selected but the device answers 0.
-            switch (buffer[1])
+            // device reports, for example when AGV is selected but the device answers 0. The
+            // value is big-endian 16-bit, as in ReadLidarType; 0x0102 is the only code here that
+            // needs the high byte.
+            switch ((buffer[0] << 8) | buffer[1])
             {
                 case 0:
                     if (Lidar.LidarType == ProductTypeEnum.AGV)
@@ -78,10 +80,15 @@ namespace IXRALIN
                     Lidar.LidarType = ProductTypeEnum.AGV;
                     MainVM.LidarType = Lidar.LidarType;
                     break;
+                // No mismatch dialog is shown for this type.
+                case 0x0102:
+                    Lidar.LidarType = ProductTypeEnum.LS01_SF_V2;
+                    MainVM.LidarType = Lidar.LidarType;
+                    break;
             }
-            // Only the high nibble of the type byte is passed on: 0x11 gives 1, while 0, 1 and 2
-            // give 0. A value outside the cases leaves LidarType unchanged but still reaches this
-            // call.
+            // Only the high nibble of the low type byte is passed on: 0x11 gives 1, while 0, 1, 2
+            // and 0x0102 give 0. A value outside the cases leaves LidarType unchanged but still
+            // reaches this call.
             ToggleLidarType(buffer[1] >> 4);
         }
         private bool PortReadSoftwareVersion()
@@ -150,6 +157,14 @@ namespace IXRALIN
             }
             catch(System.Exception ex)
             {
+                // A failed connect closes the port again, so the button's "open" matches it.
+                if (Modbus.Instance.IsOpen())
+                {
+                    IsEnabledFalse();
+                    Modbus.Instance.Close();
+                }
+                ButtonOpenAndClose.SetResourceReference(ContentProperty, "OpenTheSerialPort");
+                IXRALIN.资源.MessageBox.Warning(FindResource("ConnectionFailure").ToString());
             }
         }
         #endregion
@@ -553,7 +568,8 @@ namespace IXRALIN
                 {
                     FillColor = COLOR[TheCurrentlySelectedArea];
                 }
-                canvas.Children.Remove(RegionPath[TheCurrentlySelectedArea]);
+                if (TheCurrentlySelectedArea != -1)
+                    canvas.Children.Remove(RegionPath[TheCurrentlySelectedArea]);
                 canvas.Children.Remove(RealTimePath);
                 // These are the other two corners; the four edges are stored as separate lines.
                 var start2 = new Point(start.X, end.Y);
@@ -605,9 +621,11 @@ namespace IXRALIN
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, paths));
                     DrawRevocation(Revocation);
                 }
-                canvas.Children.Remove(RegionPath[TheCurrentlySelectedArea]);
+                if (TheCurrentlySelectedArea != -1)
+                    canvas.Children.Remove(RegionPath[TheCurrentlySelectedArea]);
                 canvas.Children.Remove(RealTimePath);
-                canvas.Children.Add(RegionPath[TheCurrentlySelectedArea]);
+                if (TheCurrentlySelectedArea != -1)
+                    canvas.Children.Add(RegionPath[TheCurrentlySelectedArea]);
                 ReverseRevocation.Clear();
             }
             else
@@ -647,8 +665,11 @@ namespace IXRALIN
                     DrawRevocation(Revocation);
                 }
 
-                canvas.Children.Remove(RegionPath[currentRegion]);
-                canvas.Children.Add(RegionPath[TheCurrentlySelectedArea]);
+                if (currentRegion != -1)
+                {
+                    canvas.Children.Remove(RegionPath[currentRegion]);
+                    canvas.Children.Add(RegionPath[TheCurrentlySelectedArea]);
+                }
                 ReverseRevocation.Clear();
             }
             else

@@ -235,7 +235,8 @@ namespace IXRALIN
         }
         private void Update(object sender, RoutedEventArgs e)
         {
-            if (WindowManager.flag("AddEvaluationPoint"))
+            // With no evaluation point selected (Item -1) there is nothing to update.
+            if (WindowManager.flag("AddEvaluationPoint") && MainVM.Item != -1)
             {
                 EvaluationPoint evaluationPoint = new EvaluationPoint();
 
@@ -278,7 +279,8 @@ namespace IXRALIN
         /// <param name="e"></param>
         private void Query(object sender, RoutedEventArgs e)
         {
-            if (WindowManager.flag("Query"))
+            // With no evaluation point selected (Item -1) there is nothing to query.
+            if (WindowManager.flag("Query") && MainVM.Item != -1)
             {
                 EvaluationPoint evaluationPoint = CalculationData(MainVM.EvaluationPoint[MainVM.Item]);
                 if (evaluationPoint == null)
@@ -332,8 +334,14 @@ namespace IXRALIN
             CRC.CRC16(ref bytes);
             int Number = 0;
             // Assessment runs on a worker thread, so the TextBox is read through the Dispatcher.
-            // Convert.ToInt32 throws a FormatException if the text is not a whole number.
-            this.Dispatcher.Invoke(new Action(() => { Number = Convert.ToInt32(numberTurns.Text); }));
+            // Text that is not a whole number is reported and leaves Number 0, so no scan is taken.
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                if (!int.TryParse(numberTurns.Text, out Number))
+                {
+                    MessageBox.Warning(this.FindResource("TheFormatOfTheInputIsIncorrect"));
+                }
+            }));
             // Clearing here means the statistics from CalculationData cover only the scans from
             // the latest run.
             array.Clear();
@@ -397,11 +405,17 @@ namespace IXRALIN
 
             int fitintercal = 0;
             int actualinterval = 0;
+            bool intervalsValid = false;
             this.Dispatcher.Invoke(new Action(() =>
             {
-                fitintercal = Convert.ToInt32(Fitintercal.Text);
-                actualinterval = Convert.ToInt32(Actualinterval.Text);
+                intervalsValid = int.TryParse(Fitintercal.Text, out fitintercal) && int.TryParse(Actualinterval.Text, out actualinterval);
             }));
+            // Interval text that is not a whole number is reported, and there is nothing to show.
+            if (!intervalsValid)
+            {
+                MessageBox.Warning(this.FindResource("TheFormatOfTheInputIsIncorrect"));
+                return null;
+            }
             //有效总数
             int effectiveSum = 0;
 
@@ -443,6 +457,10 @@ namespace IXRALIN
             //过扫描数据点
             int theOverscanDataPoint = 0;
 
+            //平滑用的前两个有效值
+            double previous1 = 0;
+            double previous2 = 0;
+
             for (int i = 0; i < array.Count; i++)
             {
                 //评估环节
@@ -478,13 +496,16 @@ namespace IXRALIN
                         //平滑处理
                         if (effectiveSum >= 3)
                         {
-                            // This is a three-scan moving average at this angle, taken once three
-                            // valid readings have been counted. For example, 500, 502 and 504 give
-                            // 502. The values are doubles, so the division is not truncated.
-                            double movingAverage = (array[i][angle] + array[i - 1][angle] + array[i - 2][angle]) / 3;
+                            // This is a moving average of the last three valid readings at this
+                            // angle, so status codes between them are skipped. For example, 500,
+                            // 502 and 504 give 502. The values are doubles, so the division is not
+                            // truncated.
+                            double movingAverage = (array[i][angle] + previous1 + previous2) / 3;
                             movingMax = Math.Max(movingMax, movingAverage);
                             movingMin = Math.Min(movingMin, movingAverage);
                         }
+                        previous2 = previous1;
+                        previous1 = array[i][angle];
                         break;
                 }
 

@@ -247,7 +247,7 @@ namespace IXRALIN
                 {
                     SetControlRegionNum(Bank);
                     cmd[4] = 0XA0;
-                    cmd[5] = 0X28;
+                    cmd[5] = 0X29;
                 }
                 CRC.CRC16(ref cmd);
                 byte[] bytes = HID.Instance.Send(cmd);
