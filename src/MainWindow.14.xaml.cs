@@ -311,19 +311,18 @@ namespace IXRALIN
 
                     // Fields are 16-bit big-endian, high byte first. Angles are cast to short to
                     // keep the sign and then divided by 10: 0x03 0x84 gives 900, shown as 90.0,
-                    // and 0xFF 0x9C gives -100, shown as -10.0. Convert.ToInt16 throws
-                    // OverflowException when the high byte is 0x80 or more, while Convert.ToInt32
-                    // accepts the full 0–65535. OSSD is 1 only when bit 0 of both byte 29 and byte
-                    // 31 is set.
+                    // and 0xFF 0x9C gives -100, shown as -10.0. Distances and sizes are read with
+                    // Convert.ToInt32, which accepts the full 0–65535. OSSD is 1 only when bit 0 of
+                    // both byte 29 and byte 31 is set.
                     var s = System.DateTime.Now.ToString("HH:mm:ss.fff")
                             + ": AUX1:" + ((bytes[30]) & 1)
                             + "  OSSD:" + ((bytes[29]) & 1 & ((bytes[31]) & 1)) +
                             "\n"
                             + "M2危险:"
                             + "起始角度:" + (double)(((short)((short)bytes[34] << 8 | bytes[35])) / 10.0)
-                            + "距离:" + (Convert.ToInt16(((bytes[36] << 8) | bytes[37]))) +
+                            + "距离:" + (Convert.ToInt32(((bytes[36] << 8) | bytes[37]))) +
                             "终止角度:" + (double)(((short)((short)bytes[38] << 8 | bytes[39])) / 10.0)
-                            + "距离:" + (Convert.ToInt16(((bytes[40] << 8) | bytes[41])))
+                            + "距离:" + (Convert.ToInt32(((bytes[40] << 8) | bytes[41])))
                             + "\n"
                             + "尺寸:" + Convert.ToInt32((bytes[42] << 8) | bytes[43]).ToString()
                             + "检测状态" + ((bytes[32]) & 1).ToString() +
@@ -340,9 +339,9 @@ namespace IXRALIN
                             "\n"
                             + "M4危险:"
                             + "起始角度:" + ((double)(short)((short)bytes[156] << 8 | bytes[157]) / 10.0)
-                            + "距离:" + Convert.ToInt16((bytes[158] << 8) | bytes[159]).ToString()
+                            + "距离:" + Convert.ToInt32((bytes[158] << 8) | bytes[159]).ToString()
                             + "终止角度:" + ((double)(short)((short)bytes[160] << 8 | bytes[161]) / 10.0)
-                            + "距离:" + Convert.ToInt16((bytes[162] << 8) | bytes[163]).ToString()
+                            + "距离:" + Convert.ToInt32((bytes[162] << 8) | bytes[163]).ToString()
                             + "\n"
                             + "尺寸:" + Convert.ToInt32((bytes[164] << 8) | bytes[165]).ToString()
                             + "检测状态" + ((bytes[154]) & 1).ToString() +

@@ -19,9 +19,9 @@ namespace IXRALIN {
         /// </summary>
         /// <param name="bytes"></param>
         private void RunningShowAGV(byte[] bytes) {
-            // Every exception is swallowed, so a frame too short for any index below is dropped
-            // without notice. The text log is written only after all fields are read, so a frame
-            // under 190 bytes produces no text log at all.
+            // Every exception is written to the text log, and a frame too short for any index
+            // below is dropped. The frame's own text is written only after all fields are read,
+            // so a frame under 190 bytes produces no decoded text at all.
             try {
                 // Refresh runs first, so the grids and counts are updated before the rest of the
                 // frame is read.
@@ -168,9 +168,13 @@ namespace IXRALIN {
                 
                 string error_temp = "";
                 // A word is listed only when it is non-zero and differs from the last one stored,
-                // so a fault held over many frames appears once. M2 faults are listed before M1
+                // so a fault held over many frames appears once. A zero word is stored too, so a
+                // fault that clears and recurs is listed again. M2 faults are listed before M1
                 // faults.
-                if ((flag2 != 0)) {
+                if ((flag2 == 0)) {
+                    this.failureCode2 = 0;
+                }
+                else {
                     if ((flag2 != this.failureCode2)) {
                         this.failureCode2 = flag2;
                         for (int index = 0; (index < 32); index++) {
@@ -190,7 +194,10 @@ namespace IXRALIN {
                     }
                 }
                 
-                if ((flag1 != 0)) {
+                if ((flag1 == 0)) {
+                    this.failureCode = 0;
+                }
+                else {
                     if ((flag1 != this.failureCode)) {
                         this.failureCode = flag1;
                         for (int index = 0; (index < 32); index++) {
@@ -242,10 +249,10 @@ namespace IXRALIN {
                         // are kept: 901 shows as 90.1.
                         string Log_var = ((System.DateTime.Now.ToString("HH:mm:ss.fff") + ": AUX1:" + (this.Output1flag).ToString() + "  OSSD:" + (bytes[14] & 1).ToString() + "\n危险:起始角度:" + (((short)((bytes[38] << 8) 
                                     | bytes[39])) 
-                                    / 10d).ToString() + "距离:" + Convert.ToInt16((bytes[40] << 8) 
+                                    / 10d).ToString() + "距离:" + Convert.ToInt32((bytes[40] << 8) 
                                     | bytes[41]).ToString() + "终止角度:" + (((short)((bytes[42] << 8) 
                                     | bytes[43])) 
-                                    / 10d).ToString() + "距离:" + Convert.ToInt16((bytes[44] << 8) 
+                                    / 10d).ToString() + "距离:" + Convert.ToInt32((bytes[44] << 8) 
                                     | bytes[45]).ToString() + "\n尺寸:" + Convert.ToInt32((bytes[46] << 8) 
                                     | bytes[47]).ToString() + "检测状态" + (bytes[37] & 1).ToString() + "\n警戒1:起始角度:" + (((short)((bytes[70] << 8) 
                                     | bytes[71])) 
@@ -336,6 +343,7 @@ namespace IXRALIN {
                     }));
             }
             catch (System.Exception err) {
+                IXRALIN.ViewModel.Common.ReadAndWritetxt.Instance.Debug(err.ToString());
             }
         }
         
@@ -349,40 +357,45 @@ namespace IXRALIN {
             // This call is null-conditional, so with no current Application the whole update is
             // skipped rather than throwing.
             System.Windows.Application.Current?.Dispatcher.Invoke(new System.Action(()=>{
-                    // Cells added by the previous frame are taken off their grids before new ones
-                    // are created, so each grid shows one frame's values.
+                    // Cells added by the previous frame are taken off their grids and out of the
+                    // lists before new ones are created, so each grid and list holds one frame's
+                    // values.
                     for (int i = 0; i < this.textBlocks1.Count; i++)
                     {
                         RealTimeWaringRegin .Children.Remove(this.textBlocks1[i]);
                         RealTimeHazardousArea.Children.Remove(this.textBlocks2[i]);
+                        RealTimeWaringRegin2.Children.Remove(this.textBlocks3[i]);
                         // Version compares component by component, so 5.1.10 counts as newer than
-                        // 5.1.7. AGV and BasicsMIMO from 5.1.7 on remove only textBlocks1 and
-                        // textBlocks2 cells. Older versions and other types also remove
-                        // textBlocks3 to textBlocks5 cells.
+                        // 5.1.7. AGV and BasicsMIMO from 5.1.7 on fill no textBlocks4 and
+                        // textBlocks5 cells. Older versions and other types also remove those.
                         if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV || IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new Version("5.1.7"))
                         {
                         }
                         else
                         {
-                            RealTimeWaringRegin2.Children.Remove(this.textBlocks3[i]);
                             RealTimeWaringRegin.Children.Remove(this.textBlocks4[i]);
                             RealTimeHazardousArea.Children.Remove(this.textBlocks5[i]);
                         }
                     }
+                    this.textBlocks1.Clear();
+                    this.textBlocks2.Clear();
+                    this.textBlocks3.Clear();
+                    this.textBlocks4.Clear();
+                    this.textBlocks5.Clear();
                     // The frame is re-read as big-endian 16-bit words, with word n built from
                     // bytes 2n and 2n+1. So flag[18] is bytes 36–37, and its low byte is byte 37,
                     // the zone detection byte. An odd trailing byte is dropped.
                     ushort[] flag = new ushort[bytes.Length / 2];
+                    for (int index = 0; (index < flag.Length); index++) {
+                        flag[index] = ((ushort)((bytes[(index * 2)] << 8) 
+                                        | bytes[((index * 2) 
+                                        + 1)]));
+                    }
                     // More than 76 words means at least 154 bytes, enough to read flag[76].
                     // Shorter frames skip the value cells but still reach the background colouring
                     // below.
                     if ((flag.Length > 76))
                     {
-                        for (int index = 0; (index < flag.Length); index++) {
-                            flag[index] = ((ushort)((bytes[(index * 2)] << 8) 
-                                            | bytes[((index * 2) 
-                                            + 1)]));
-                        }
                         double[] M2Arry;
                         double[] M3Arry;
                         // The parity of the turn count decides which set of cells carries values.
@@ -390,11 +403,11 @@ namespace IXRALIN {
                         // The block further down does the opposite, so one set always shows 0.
                         if ((NumberOfTurns % 2 != 0)) { 
                             // Each array holds first angle, distance, last angle, distance and
-                            // size. Angles are unsigned tenths here, so word 0x0384 (900) shows as
-                            // 90. flag[35] to flag[39] are bytes 70–79, and flag[72] to flag[76]
-                            // are bytes 144–153.
-                            M2Arry = new double[] {((double)(flag[35])) / 10, flag[36], ((double)(flag[37])) / 10, flag[38], flag[39]};
-                            M3Arry = new double[] {((double)(flag[72])) / 10, flag[73], ((double)(flag[74])) / 10, flag[75], flag[76]};
+                            // size. Angles are signed tenths, so word 0x0384 (900) shows as 90 and
+                            // 0xFF9C as -10. flag[35] to flag[39] are bytes 70–79, and flag[72] to
+                            // flag[76] are bytes 144–153.
+                            M2Arry = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
+                            M3Arry = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
                         }
                         else { 
                             M2Arry = new double[5];
@@ -518,8 +531,8 @@ namespace IXRALIN {
                         // Here even turns fill the cells and odd turns zero them, mirroring the
                         // set built above.
                         if ((NumberOfTurns % 2 == 0)) { 
-                            M2Arry = new double[] {((double)(flag[35])) / 10, flag[36], ((double)(flag[37])) / 10, flag[38], flag[39]};
-                            M3Arry = new double[] {((double)(flag[72])) / 10, flag[73], ((double)(flag[74])) / 10, flag[75], flag[76]};
+                            M2Arry = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
+                            M3Arry = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
                         }
                         else { 
                             M2Arry = new double[5];
@@ -562,7 +575,7 @@ namespace IXRALIN {
                         }
                         // Words 51 to 55 are bytes 102–111, the third zone's first object. They
                         // always go to RealTimeWaringRegin2, with no parity split.
-                        double[] AreaArry = new double[] {((double)(flag[51])) / 10, flag[52], ((double)(flag[53])) / 10, flag[54], flag[55]};
+                        double[] AreaArry = new double[] {((double)((short)flag[51])) / 10, flag[52], ((double)((short)flag[53])) / 10, flag[54], flag[55]};
                         for (int index = 0; (index < AreaArry.Length); index++) {
                             TextBlock textblock1 = new TextBlock() {
                                     Text = AreaArry[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
@@ -575,7 +588,7 @@ namespace IXRALIN {
                     //设置安全计数  6.2.28之后
                     if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety
                                 && (SoftwareVersion >= new Version("6.2.28"))
-                                   && flag.Length > 65)) {
+                                   && flag.Length > 66)) {
                         // On even turns the counts go to the plain properties, and on odd turns to
                         // the E properties. The other set is zeroed, so only one set carries
                         // values at a time. Words 63–66 are bytes 126–133.

@@ -88,8 +88,9 @@ namespace IXRALIN
                         {
                             // Consecutive beams below the boundary form one object. The first beam
                             // at or beyond the boundary closes the run and records min, max and
-                            // the mean rounded to two places. Objects are numbered from 1
-                            // separately per zone.
+                            // the mean rounded to two places; a run still open at the last beam
+                            // is closed after the loop. Objects are numbered from 1 separately
+                            // per zone.
                             if (doubles[a] < linearDoubles1[a])  
                             {
                                 Count++;
@@ -142,6 +143,12 @@ namespace IXRALIN
                             }
                         }
                     }
+                    if (Count != 0)
+                        DangerDataList.Add(new ObjectInformation(++ObjectNum1, Min, Max, Round(SUM / Count, 2)));
+                    if (Count1 != 0)
+                        WarningDataList1.Add(new ObjectInformation(++ObjectNum2, Min1, Max1, Round(SUM1 / Count1, 2)));
+                    if (Count2 != 0)
+                        WarningDataList2.Add(new ObjectInformation(++ObjectNum3, Min2, Max2, Round(SUM2 / Count2, 2)));
                 }));
         }
 
@@ -182,7 +189,7 @@ namespace IXRALIN
 
                     // If a block read returns null, the offset is not advanced, so the next pass
                     // retries the same block. The pass count is fixed, so a block that keeps
-                    // failing leaves zeros at the end of the buffer, and that frame is still
+                    // failing leaves zeros at the end of the buffer, and that frame is not
                     // drawn.
                     var bytes = ICommunication.Read(4, (ushort) StartAddress1, (ushort) numOfPoints);
                     if (bytes != null)
@@ -196,7 +203,8 @@ namespace IXRALIN
 
                 }
 
-                RealTimeRead(dataBuffer2);
+                if (address >= AzimuthResolution)
+                    RealTimeRead(dataBuffer2);
             }
             catch (Exception)
             {
@@ -290,6 +298,9 @@ namespace IXRALIN
             }
         }
 
+        private Task realTimeScan;
+        private int realTimeRun;
+
         /// <summary>
         /// 开始\结束实时监控
         /// </summary>
@@ -338,8 +349,14 @@ namespace IXRALIN
                     Doubles2[i / 2] = (array2[i] << 8) | array2[i + 1];
                 }
 
-                new Task((() =>
+                // A scan stopped and started again before its loop saw the flag ends at its next
+                // check, and the new one waits until it has ended, so one loop polls at a time.
+                var previousScan = realTimeScan;
+                int run = ++realTimeRun;
+                realTimeScan = new Task((() =>
                 {
+                    if (previousScan != null)
+                        Task.WaitAny(previousScan);
 
                     // Invariant culture keeps the numbers written to the log using '.' as the
                     // decimal separator, whatever the regional settings.
@@ -347,7 +364,7 @@ namespace IXRALIN
                     Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
                     // Runs until CloseRealTimeScanning clears IsMonitoringRead. The current pass
                     // finishes first, and then the indicators are set to gray.
-                    while (IsMonitoringRead)
+                    while (IsMonitoringRead && run == realTimeRun)
                     {
                         // Over USB (without zero calibration) Connection reads the running status
                         // and the scan, draws the outline and fills TestAngle and the object lists
@@ -385,7 +402,8 @@ namespace IXRALIN
                         path5.Foreground = LS01Color.LightGray;
                         path7.Foreground = LS01Color.LightGray;
                     }));
-                })).Start();
+                }));
+                realTimeScan.Start();
                 
                 
 

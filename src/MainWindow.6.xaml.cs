@@ -25,8 +25,8 @@ namespace IXRALIN
         /// <summary>
         /// Decodes one running-status frame into the text log, the temperature boxes, the fault
         /// list, the output indicators and the zone status colours. Reads run up to index 125
-        /// unconditionally. Any exception, such as a frame that is too short, is swallowed by the
-        /// empty catch, and everything after the failing read is skipped for that frame.
+        /// unconditionally. Any exception, such as a frame that is too short, is written to the
+        /// text log by the catch, and everything after the failing read is skipped for that frame.
         /// </summary>
         private void RunningShowBasic(byte[] bytes)
         {
@@ -43,7 +43,7 @@ namespace IXRALIN
                 stringBuilder.AppendLine("\n电机运行圈数:  " + s_round);
                 //M2
                 //警戒区域  物体1   第一束激光的角度  激光束距离   最后一束激光的角度 激光束距离  最大尺寸
-                stringBuilder.AppendLine("警戒区域物体1第一束激光角度:  " + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + " 距离: " + (Convert.ToInt16(((bytes[40] << 8) | (bytes[41]))).ToString()) + "     最后一束激光角度:  " + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + " 距离: " + (Convert.ToInt16(((bytes[44] << 8) | (bytes[45]))).ToString()) + " 尺寸: " + (Convert.ToInt32(((bytes[46] << 8) | (bytes[47]))).ToString()));
+                stringBuilder.AppendLine("警戒区域物体1第一束激光角度:  " + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + " 距离: " + (Convert.ToInt32(((bytes[40] << 8) | (bytes[41]))).ToString()) + "     最后一束激光角度:  " + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + " 距离: " + (Convert.ToInt32(((bytes[44] << 8) | (bytes[45]))).ToString()) + " 尺寸: " + (Convert.ToInt32(((bytes[46] << 8) | (bytes[47]))).ToString()));
                 //物体2 第一束激光的角度 激光束距离 最后一束激光的角度 激光束距离 尺寸
                 stringBuilder.AppendLine("             物体2第一束激光角度:  " + ((Int16)((bytes[48] << 8) | (bytes[49])) / 10.0).ToString() + " 距离: " + (Convert.ToInt32((bytes[50] << 8) | (bytes[51])).ToString()) + "     最后一束激光角度:  " + (((Int16)((bytes[52] << 8) | (bytes[53])) / 10.0)).ToString() + " 距离: " + (Convert.ToInt32(((bytes[54] << 8) | (bytes[55]))).ToString()) + " 尺寸: " + (Convert.ToInt32(((bytes[56] << 8) | (bytes[57]))).ToString()));
                 //物体3 第一束激光的角度 激光束距离   最后一束激光的角度  激光束距离  尺寸
@@ -109,9 +109,10 @@ namespace IXRALIN
 
                 string errorFaultDesc = "";
                 // A word is reported only when it is non-zero and differs from the last stored
-                // value, so a fault that persists across frames is appended once. M3 is handled
+                // value, so a fault that persists across frames is appended once. A zero word is
+                // stored too, so a fault that clears and recurs is reported again. M3 is handled
                 // first, then M2, then M1, and that order is the order of the text.
-                if (M3ErrorFault != 0 && M3ErrorFault != failureCode3)
+                if (M3ErrorFault != failureCode3)
                 {
                     failureCode3 = M3ErrorFault;
                     // Bit 31 makes the int negative, but the arithmetic shift plus & 1 still tests
@@ -132,7 +133,7 @@ namespace IXRALIN
                 }
 
                 //根据判断二进制数对应位数是1还是0，来判定异常状态
-                if (errorFault != 0 && errorFault != failureCode2)
+                if (errorFault != failureCode2)
                 {
                     failureCode2 = errorFault;
                     for (int i = 0; i < 32; i++)
@@ -160,7 +161,7 @@ namespace IXRALIN
                 }
 
                 //根据判断二进制数对应位数是1还是0，来判定异常状态
-                if (abnormalFault != 0 && abnormalFault != failureCode)
+                if (abnormalFault != failureCode)
                 {
                     failureCode = abnormalFault;
                     for (int i = 0; i < 32; i++)
@@ -253,14 +254,14 @@ namespace IXRALIN
                     // 6.3.34. From 6.3.34, bit 1 of byte 14 is also shown as the M3 OSSD.
                     if (SoftwareVersion.CompareTo(new System.Version("6.3.34")) >= 0)
                         str = ": AUX1:" + ((bytes[15] & 1)).ToString() + "  M2OSSD:" + ((bytes[14] & 1)).ToString() + "  M3OSSD:" + ((bytes[14] >> 1) & 1).ToString() + "\n";
-                    string str1 = DateTime.Now.ToString("HH:mm:ss.fff") + str + "M2警戒:起始角度:" + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + "距离:" + (Convert.ToInt16(((bytes[40] << 8) | (bytes[41]))).ToString()) + "终止角度:" + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + "距离:" + (Convert.ToInt16(((bytes[44] << 8) | (bytes[45]))).ToString())
+                    string str1 = DateTime.Now.ToString("HH:mm:ss.fff") + str + "M2警戒:起始角度:" + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[40] << 8) | (bytes[41]))).ToString()) + "终止角度:" + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[44] << 8) | (bytes[45]))).ToString())
                                 + "\n尺寸:" + (Convert.ToInt32(((bytes[46] << 8) | (bytes[47]))).ToString()) + "检测状态" + ((bytes[37] & 1)).ToString() + "连续遮挡点数" + bytes[68].ToString() + "\nM2危险:起始角度:" +
                         (((Int16)((bytes[70] << 8) | (bytes[71])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[72] << 8) | (bytes[73]))).ToString()) + "终止角度:" + (((Int16)((bytes[74] << 8) | (bytes[75])) / 10.0)).ToString() + "距离:"
                      + (Convert.ToInt32(((bytes[76] << 8) | (bytes[77]))).ToString()) + "\n尺寸:" + (Convert.ToInt32(((bytes[78] << 8) | (bytes[79]))).ToString()) + "检测状态" + ((bytes[36] & 1)).ToString() + "连续遮挡点数" + bytes[69].ToString() + "\n";
                     // The M3 zone block is only added to the log line from 6.2.36.
                     if (SoftwareVersion.CompareTo(new System.Version("6.2.36")) >= 0)
                     {
-                        str1 += ("M3警戒:起始角度:" + (((Int16)((bytes[134] << 8) | (bytes[135])) / 10.0)).ToString() + "距离:" + (Convert.ToInt16(((bytes[136] << 8) | (bytes[137]))).ToString()) + "终止角度:" + (((Int16)(bytes[138] << 8) | (bytes[139])) / 10.0).ToString() + "距离:" + (Convert.ToInt16(((bytes[140] << 8) | (bytes[141]))).ToString())
+                        str1 += ("M3警戒:起始角度:" + (((Int16)((bytes[134] << 8) | (bytes[135])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[136] << 8) | (bytes[137]))).ToString()) + "终止角度:" + (((Int16)(bytes[138] << 8) | (bytes[139])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[140] << 8) | (bytes[141]))).ToString())
                               + "\n尺寸:" + (Convert.ToInt32(((bytes[142] << 8) | (bytes[143]))).ToString()) + "检测状态" + ((bytes[35] & 1)).ToString() + "连续遮挡点数" + bytes[100].ToString() + "\nM3危险:起始角度:" +
                         (((Int16)((bytes[144] << 8) | (bytes[145])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[146] << 8) | (bytes[147]))).ToString()) + "终止角度:" + (((Int16)((bytes[148] << 8) | (bytes[149])) / 10.0)).ToString() + "距离:"
                      + (Convert.ToInt32(((bytes[150] << 8) | (bytes[151]))).ToString()) + "\n尺寸:" + (Convert.ToInt32(((bytes[152] << 8) | (bytes[153]))).ToString()) + "检测状态" + ((bytes[34] & 1)).ToString() + "连续遮挡点数" + bytes[101].ToString() + "\n");
@@ -384,8 +385,9 @@ namespace IXRALIN
                     MainVM.M3DangerStatusE = (bytes[34]) & 1;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ReadAndWritetxt.Instance.Debug(ex.ToString());
             }
         }
     }

@@ -40,8 +40,8 @@ namespace IXRALIN
             // 8–11 motor revolutions. Bytes 12–27 hold four 32-bit fault words for M1–M4. Bytes
             // 32/33 and 154/155 hold the M2/M4 alert and danger bits. Bytes 34–153 and 156–275 are
             // the object blocks, and 277–307 are temperature and bias bytes. Any exception,
-            // including one from a short array, drops the whole frame silently, so nothing is
-            // logged or recoloured.
+            // including one from a short array, is written to the text log and drops the rest of
+            // the frame, so nothing more is decoded or recoloured.
             try
             {
                 string str = "";
@@ -58,13 +58,12 @@ namespace IXRALIN
                 for (int area = 0; area < 4; area++)
                 {
                     // Angles are signed 16-bit tenths of a degree, so 0x0384 = 900 gives 90.0°.
-                    // Convert.ToInt16 throws on distance words above 0x7FFF, which ends the frame
-                    // through the outer catch. The size word is read unsigned.
+                    // Distance and size words are read unsigned, 0 to 65535.
                     for (int i = 0; i < 3; i++)
                     {
                         //34 35 定义的起始的角度 36 37 定义的起始的距离 38 39 定义的结束角度 40 41 定义的结束的距离 42 43 尺寸
-                        sb.AppendLine("M2区域" + (area + 1) + "物体" + (i + 1) + "第一束激光角度:  " + ((short)((bytes[34 + i * 10 + area * 30] << 8) | bytes[35 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt16((bytes[36 + i * 10 + area * 30] << 8) | bytes[37 + i * 10 + area * 30])
-                            + "     最后一束激光角度:  " + ((short)((bytes[38 + i * 10 + area * 30] << 8) | bytes[39 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt16((bytes[40 + i * 10 + area * 30] << 8) | bytes[41 + i * 10 + area * 30])
+                        sb.AppendLine("M2区域" + (area + 1) + "物体" + (i + 1) + "第一束激光角度:  " + ((short)((bytes[34 + i * 10 + area * 30] << 8) | bytes[35 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt32((bytes[36 + i * 10 + area * 30] << 8) | bytes[37 + i * 10 + area * 30])
+                            + "     最后一束激光角度:  " + ((short)((bytes[38 + i * 10 + area * 30] << 8) | bytes[39 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt32((bytes[40 + i * 10 + area * 30] << 8) | bytes[41 + i * 10 + area * 30])
                             + " 尺寸: " + Convert.ToInt32((bytes[42 + i * 10 + area * 30] << 8) | bytes[43 + i * 10 + area * 30]));
                     }
                 }
@@ -73,8 +72,8 @@ namespace IXRALIN
                     for (int i = 0; i < 3; i++)
                     {
                         //156 157 定义的起始角度 158 159 定义的起始距离 160 161 定义的结束角度 162 163 定义结束的距离 164 165 尺寸
-                        sb.AppendLine("M4区域" + (area + 1) + "物体" + (i + 1) + "第一束激光角度:  " + ((short)((bytes[156 + i * 10 + area * 30] << 8) | bytes[157 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt16((bytes[158 + i * 10 + area * 30] << 8) | bytes[159 + i * 10 + area * 30])
-                            + "     最后一束激光角度:  " + ((short)((bytes[160 + i * 10 + area * 30] << 8) | bytes[161 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt16((bytes[162 + i * 10 + area * 30] << 8) | bytes[163 + i * 10 + area * 30])
+                        sb.AppendLine("M4区域" + (area + 1) + "物体" + (i + 1) + "第一束激光角度:  " + ((short)((bytes[156 + i * 10 + area * 30] << 8) | bytes[157 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt32((bytes[158 + i * 10 + area * 30] << 8) | bytes[159 + i * 10 + area * 30])
+                            + "     最后一束激光角度:  " + ((short)((bytes[160 + i * 10 + area * 30] << 8) | bytes[161 + i * 10 + area * 30]) / 10.0) + " 距离: " + Convert.ToInt32((bytes[162 + i * 10 + area * 30] << 8) | bytes[163 + i * 10 + area * 30])
                             + " 尺寸: " + Convert.ToInt32((bytes[164 + i * 10 + area * 30] << 8) | bytes[165 + i * 10 + area * 30]));
                     }
                 }
@@ -369,8 +368,9 @@ namespace IXRALIN
                     MainVM.DangerousAreaStatus = LS01Color.LightGreen;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ReadAndWritetxt.Instance.Debug(ex.ToString());
                 return;
             }
         }

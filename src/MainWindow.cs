@@ -161,6 +161,8 @@ namespace IXRALIN
                         double r = System.Math.Sqrt(System.Math.Pow(a.X - b.X, 2) + System.Math.Pow(a.Y - b.Y, 2));
                         // Slope of the ray from the centre a through the second stored point. It
                         // is used to move that point along the same ray to the cursor's radius r.
+                        // A vertical ray has an infinite slope; c is then r straight above or
+                        // below a.
                         var k = (a.Y - sectorArrayList[1].Y) / (a.X - sectorArrayList[1].X);
                         var YN = a.Y > sectorArrayList[1].Y;
                         var XN = a.X > sectorArrayList[1].X;
@@ -168,14 +170,14 @@ namespace IXRALIN
                         {
                             X = a.X + System.Math.Sqrt(r * r / (k * k + 1)),
                         };
-                        c.Y = a.Y - a.X * k + k * c.X;
+                        c.Y = double.IsInfinity(k) ? (YN ? a.Y - r : a.Y + r) : a.Y - a.X * k + k * c.X;
                         // The square root only gives the positive-X solution. If c ends up on the
                         // other side of a from the stored point, mirror it. With a stored point of
                         // (-3,-4), c becomes (-6,-8).
                         if (a.Y > c.Y != YN || a.X > c.X != XN)
                         {
                             c.X = a.X - System.Math.Sqrt(r * r / (k * k + 1));
-                            c.Y = a.Y - a.X * k + k * c.X;
+                            c.Y = double.IsInfinity(k) ? (YN ? a.Y + r : a.Y - r) : a.Y - a.X * k + k * c.X;
                         }
                         System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                         System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
@@ -192,8 +194,9 @@ namespace IXRALIN
                         }
                         // Overwrite the stored second point with c, so it always lies on the
                         // circle of the current radius. The third step reads its radius back from
-                        // this point.
-                        sectorArrayList[1] = c;
+                        // this point. With the cursor on the centre (r = 0) c is the centre itself
+                        // and carries no ray, so the stored point is kept.
+                        if (r > 0) sectorArrayList[1] = c;
                         canvas.Children.Remove(RealTimePath);
                         // Reuse the path built by the line preview, so its stroke is kept and only
                         // the data, fill and opacity change.
@@ -268,11 +271,11 @@ namespace IXRALIN
                             {
                                 X = a.X + System.Math.Sqrt(r * r / (k * k + 1)),
                             };
-                            c.Y = a.Y - a.X * k + k * c.X;
+                            c.Y = double.IsInfinity(k) ? (YN ? a.Y - r : a.Y + r) : a.Y - a.X * k + k * c.X;
                             if (a.Y > c.Y != YN || a.X > c.X != XN)
                             {
                                 c.X = a.X - System.Math.Sqrt(r * r / (k * k + 1));
-                                c.Y = a.Y - a.X * k + k * c.X;
+                                c.Y = double.IsInfinity(k) ? (YN ? a.Y + r : a.Y - r) : a.Y - a.X * k + k * c.X;
                             }
                             System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                             System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
@@ -284,7 +287,7 @@ namespace IXRALIN
                             {
                                 shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 0 " + b.X.ToString() + "," + b.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + "ZM " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 1 1 " + b.X.ToString() + "," + b.Y.ToString() + "L" + a.X.ToString() + " , " + a.Y.ToString() + " ZM " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 1 1 " + b.X.ToString() + "," + b.Y.ToString() + "L" + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                             }
-                            sectorArrayList[1] = c;
+                            if (r > 0) sectorArrayList[1] = c;
                             canvas.Children.Remove(RealTimePath);
                             RealTimePath.Data = shape;
                             RealTimePath.Fill = FillColor;
