@@ -1151,8 +1151,6 @@ namespace IXRALIN.ViewModel
                                 openFileDialog.Filter = "雷达参数校准文件 (*.txt)|*.txt";
                                 if (openFileDialog.ShowDialog() == true)
                                 {
-                                    APDFilePath = openFileDialog.FileName;
-
                                     string len = File.ReadAllText(openFileDialog.FileName);
 
                                     if (len == null || len == "")
@@ -1161,11 +1159,19 @@ namespace IXRALIN.ViewModel
                                         return;
                                     }
 
-                                    // There is no length check or try/catch. Fewer than 44 fields
-                                    // throws IndexOutOfRangeException, and a non-numeric field
-                                    // throws FormatException; either way, fields assigned before
-                                    // the failure stay changed.
+                                    // Every field is checked before any is assigned, so a file
+                                    // with fewer than 44 fields or a non-numeric field changes
+                                    // nothing. Fields 0–6 are text and 26 and 35 file paths; the
+                                    // listed ones are read with Convert.ToInt32, the rest with
+                                    // Convert.ToDouble.
                                     string[] vs = len.Split(',');
+                                    int[] intFields = { 18, 19, 20, 21, 22, 23, 27, 28, 29, 30, 31, 32, 36, 37, 40, 43 };
+                                    if (vs.Length < 44 || Enumerable.Range(7, 37).Any(i => i != 26 && i != 35 && !(intFields.Contains(i) ? int.TryParse(vs[i], out _) : double.TryParse(vs[i], out _))))
+                                    {
+                                        MessageBox.Warning("打开文件错误");
+                                        return;
+                                    }
+                                    APDFilePath = openFileDialog.FileName;
 
                                     MCUID0 = vs[0];
                                     MCUID1 = vs[1];
@@ -1188,9 +1194,7 @@ namespace IXRALIN.ViewModel
                                     FittingModel.BOUND_LINEAR_K_VALUE = Convert.ToDouble(vs[16]);
                                     FittingModel.BOUND_LINEAR_B_VALUE = Convert.ToDouble(vs[17]);
 
-                                    // Index 43 is read before the APD fields. A file that is too
-                                    // short therefore fails here with the ID, drive and fitting
-                                    // values applied but APD, LDD and AGC untouched.
+                                    // Index 43 is read before the APD fields.
                                     FittingModel.MEASUREMENT_ACCURACY = Convert.ToInt32(vs[43]);
 
 

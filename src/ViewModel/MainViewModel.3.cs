@@ -182,6 +182,11 @@ namespace IXRALIN.ViewModel
                                         byte[] test = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, (byte)((r + (j * 100)) >> 8), (byte)(r + (j * 100)), 0x00, 0x64, 0x00, 0x00 };
                                         CRC.CRC16(ref test);
                                         byte[] datas = Communication.WriteTest(test);
+                                        if (datas == null)
+                                        {
+                                            MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
+                                            return;
+                                        }
                                         // Copies the reply without its 6-byte header and 2
                                         // trailing bytes, so each block fills exactly its 200-byte
                                         // slot in allData.
@@ -206,6 +211,9 @@ namespace IXRALIN.ViewModel
                                 }
                                 string s1 = "";
                                 s1 += $"测距总频次={Frequency}\n";
+                                // The records as read, before the filter below, for the 0x208
+                                // and 65535 counts.
+                                var allStatistics = ResultStatistics;
                                 ResultStatistics = ResultStatistics.Where(item => item.STATs == 0x49 && item.Ds != 65535 && Math.Abs(item.FDs - ActualDistance) <= MaxDeviation).ToList();//测距结果为0x49 且拟合距离与实际距离之差小于MaxDeviation
                                 if (ResultStatistics.Count == 0)
                                 {
@@ -245,20 +253,25 @@ namespace IXRALIN.ViewModel
                                 // ints, so the sum is integer-divided, e.g. 1000, 1001 and 1001
                                 // give 1000.
                                 List<double> maList = new List<double>();
-                                for (int i = 0; i < ResultStatistics.Count() - 3; i++)
+                                for (int i = 0; i < ResultStatistics.Count() - 2; i++)
                                 {
                                     maList.Add((ResultStatistics[i].FDs + ResultStatistics[i + 1].FDs + ResultStatistics[i + 2].FDs) / 3);
                                 }
-                                s1 += $"拟合数据移动平均最大值:{Round(maList.Max(), 2)}mm\n";
-                                s1 += $"拟合数据移动平均最小值:{Round(maList.Min(), 2)}mm\n";
+                                // Fewer than three records give no window, so no moving-average
+                                // lines.
+                                if (maList.Count > 0)
+                                {
+                                    s1 += $"拟合数据移动平均最大值:{Round(maList.Max(), 2)}mm\n";
+                                    s1 += $"拟合数据移动平均最小值:{Round(maList.Min(), 2)}mm\n";
+                                }
 
-                                number = ResultStatistics.Where(item => item.STATs == 0x208).Count();
+                                number = allStatistics.Where(item => item.STATs == 0x208).Count();
                                 s1 += $"测距状态为0x208的频次={number}," +
-                                      $"占比{Round((double)number / ResultStatistics.Count(), 3)} \n";
+                                      $"占比{Round((double)number / allStatistics.Count(), 3)} \n";
 
-                                number = ResultStatistics.Where(item => item.Ds == 65535).Count();
+                                number = allStatistics.Where(item => item.Ds == 65535).Count();
                                 s1 += $"测距原始数据为65535的频次={number}," +
-                                    $"占比{Round((double)number / ResultStatistics.Count(), 3)} \n";
+                                    $"占比{Round((double)number / allStatistics.Count(), 3)} \n";
 
                                 number = ResultStatistics.Where(item => item.FDs < 0).Count();
                                 s1 += $"拟合数据低于数据0的数据的频次={number}," +
@@ -339,7 +352,7 @@ namespace IXRALIN.ViewModel
                         }
                         else
                         {
-                            var sendstr = "F4 01 " + RangingMCUID.ToString() + " 03 37 08 00 01";
+                            var sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 37 08 00 01";
                             var datas = Receive(sendstr);
                             // Each read stops the sequence at the first failure, so later settings
                             // keep whatever values they held before.
@@ -353,7 +366,7 @@ namespace IXRALIN.ViewModel
                             APD_V_Adjust_Mode = (datas[6] << 8 | datas[7]) - 1;
 
                             // Two registers from 0x376F: the fixed value, then the switch.
-                            sendstr = "F4 01 " + RangingMCUID.ToString() + " 03 37 6F 00 02";
+                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 37 6F 00 02";
                             datas = Receive(sendstr);
                             if (datas == null)
                             {
@@ -363,7 +376,7 @@ namespace IXRALIN.ViewModel
                             APD_V_FixValue = (datas[6] << 8 | datas[7]);
                             APD_V_Switch = (datas[8] << 8 | datas[9]);
 
-                            sendstr = "F4 01 " + RangingMCUID.ToString() + " 03 38 08 00 01";
+                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 38 08 00 01";
                             datas = Receive(sendstr);
                             if (datas == null)
                             {
@@ -372,7 +385,7 @@ namespace IXRALIN.ViewModel
                             }
                             LDD_V_Adjust_Mode = (datas[6] << 8 | datas[7]) - 1;
 
-                            sendstr = "F4 01 " + RangingMCUID.ToString() + " 03 38 6F 00 02";
+                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 38 6F 00 02";
                             datas = Receive(sendstr);
                             if (datas == null)
                             {
@@ -384,7 +397,7 @@ namespace IXRALIN.ViewModel
 
                             // Nine registers from 0x3900; register n sits at bytes 6+2n, so bytes
                             // 16-17 are register 5, and registers 3, 4 and 6 are not used.
-                            sendstr = "F4 01 " + RangingMCUID.ToString() + " 03 39 00 00 09";
+                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 39 00 00 09";
                             datas = Receive(sendstr);
                             if (datas == null)
                             {

@@ -31,6 +31,18 @@ namespace IXRALIN.ViewModel
                         // nothing.
                         if (ReadRotateSpeedContent == "读取")
                         {
+                            // The angle picks slot (angle + 45) / 3 of the 119 words read per lap,
+                            // and the chart lap numbers are compared on the UI thread below.
+                            if (!int.TryParse(SpecifiedAngle, out int angle) || angle < -45 || (angle + 45) / 3 >= 119)
+                            {
+                                资源.MessageBox.Warning(Application.Current.FindResource("TheInputAngleIsInvalid"));
+                                return;
+                            }
+                            if (!int.TryParse(TrendChartNumberOfTurns, out _) || !int.TryParse(AcceleratedSpeedChartNumberOfTurns, out _))
+                            {
+                                资源.MessageBox.Warning(Application.Current.FindResource("TheFormatOfTheInputIsIncorrect"));
+                                return;
+                            }
                             ReadRotateSpeedContent = "读取中...";
 
                             // Cleared on the UI thread before the worker starts, so rows and chart
@@ -47,7 +59,7 @@ namespace IXRALIN.ViewModel
 
                             // Runs on a pool thread so the window stays responsive while the laps
                             // are read.
-                            new Task(() =>
+                            Task.Run(() =>
                             {
                                 double[] doubles = new double[TestLaps];
 
@@ -278,10 +290,16 @@ namespace IXRALIN.ViewModel
                                 GetMotorAnalysisResultsAction?.Invoke();
                                 // This reset re-arms the command, since the check at the top
                                 // ignores clicks while the text differs. It is reached only when
-                                // every step above completes.
+                                // every step above completes; a failed run is re-armed below.
                                 ReadRotateSpeedContent = "读取";
                             }
-                            ).Start();
+                            ).ContinueWith(t =>
+                            {
+                                // E.g. no reply to a read, or a moving-average window longer than
+                                // the test laps.
+                                ReadRotateSpeedContent = "读取";
+                                资源.MessageBox.Warning("读取失败\n" + t.Exception.InnerException.Message);
+                            }, TaskContinuationOptions.OnlyOnFaulted);
                         }
                     });
                 }
@@ -717,6 +735,11 @@ namespace IXRALIN.ViewModel
                     {
                         // Redraws from the rows kept by the last read. TrendChartNumberOfTurns
                         // must name a lap that was actually read.
+                        if (!int.TryParse(TrendChartNumberOfTurns, out int lap) || lap < 0 || lap >= MotorInstantSpeedInR.Count)
+                        {
+                            资源.MessageBox.Warning(Application.Current.FindResource("TheFormatOfTheInputIsIncorrect"));
+                            return;
+                        }
                         TrendChartOfInstantaneousAngularVelocity.Clear();
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
@@ -750,6 +773,11 @@ namespace IXRALIN.ViewModel
                         // Redraws from the stored acceleration rows.
                         // AcceleratedSpeedChartNumberOfTurns must name a lap that was actually
                         // read.
+                        if (!int.TryParse(AcceleratedSpeedChartNumberOfTurns, out int lap) || lap < 0 || lap >= MotorInstantSpeedAccInR.Count)
+                        {
+                            资源.MessageBox.Warning(Application.Current.FindResource("TheFormatOfTheInputIsIncorrect"));
+                            return;
+                        }
                         ChangeInAngularAcceleration.Clear();
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
@@ -782,6 +810,11 @@ namespace IXRALIN.ViewModel
                     {
                         // One point per stored lap, using the same (angle + 45) / 3 slot as the
                         // live read.
+                        if (!int.TryParse(SpecifiedAngle, out int angle) || angle < -45 || (angle + 45) / 3 >= 119)
+                        {
+                            资源.MessageBox.Warning(Application.Current.FindResource("TheInputAngleIsInvalid"));
+                            return;
+                        }
                         InstantaneousSpeedAtASpecifiedAngle.Clear();
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
@@ -939,9 +972,9 @@ namespace IXRALIN.ViewModel
         /// <summary>
         /// Sends the frame, then sums up to 3000 scans from ReadMonitoringToPolarCoordinatesFunc
         /// per slot into data and turns each sum into a mean scaled by 1/1000. flag is passed
-        /// through to the scan read.
+        /// through to the scan read. False when the device does not answer.
         /// </summary>
-        void ReadFit(bool flag)
+        bool ReadFit(bool flag)
         {
             byte[] bytes = new byte[] { 0xF4, 0x01, CommunicationMCUID, 0xCC, 0x02, 0x01, 0x00, 0x00 };
 
@@ -951,7 +984,7 @@ namespace IXRALIN.ViewModel
             if (rtn == null)
             {
                 资源.MessageBox.Warning("进入拟合模式失败");
-                return;
+                return false;
             }
             // The sums must start from 0 for each fit.
             Array.Clear(data, 0, data.Length);
@@ -994,7 +1027,7 @@ namespace IXRALIN.ViewModel
             if (y > 3)
             {
                 资源.MessageBox.Warning("通信错误!");
-                return;
+                return false;
             }
             //计算平均值
             for (int j = 0; j < data.Length; j++)
@@ -1006,6 +1039,7 @@ namespace IXRALIN.ViewModel
                     data[j] = data[j] / temp[j] / 1000.0;
                 }
             }
+            return true;
         }
         /// <summary>
         /// Writes UTF-8 with a byte order mark so spreadsheet programs read the Chinese text
@@ -1109,12 +1143,14 @@ namespace IXRALIN.ViewModel
                             FittingText = "读取M1扫描数据中";
                             // M1 is always read and fitted first. M3 is handled only for
                             // FunctionalSafety.
-                            ReadFit(true);
+                            // A device that does not enter fit mode leaves data stale, so
+                            // nothing is fitted or written.
+                            if (!ReadFit(true)) return;
                             LinearFitting(MatchingModel, true);
                             if (LidarType == ProductTypeEnum.FunctionalSafety)
                             {
                                 FittingText = "读取M3扫描数据中";
-                                ReadFit(false);
+                                if (!ReadFit(false)) return;
                                 LinearFitting(MatchingModelM3, false);
                             }
                             // DownLoadAction is invoked without a null check, so it must be

@@ -51,9 +51,15 @@ namespace IXRALIN.ViewModel
 					item.FrequencyOfValidData = testingData.Count(arr => !excludeValue.Contains(arr[sample]));
 
 					// With no valid reading, Max, Min and Average would throw on an empty
-					// sequence, so the row is skipped.
+					// sequence, so the row is zeroed and every reading counted as an outlier.
 					if (item.FrequencyOfValidData == 0)
+					{
+						item.Maximum = item.Minimum = item.Range = item.InRangeCount_50mm = 0;
+						item.ValidDataMean = item.DifferenceFromMean = item.PopulationStdDev = item.SampleStdDev = item.InRangeRatio_50mm = 0;
+						item.OutlierCount = testingData.Count;
+						item.OutlierRatio = Math.Round((double)item.OutlierCount / TestCount * 100, 2);
 						continue;
+					}
 
 					// The int cast truncates the fractional part of the maximum and the minimum.
 					item.Maximum = (int)testingData.Where(arr => !excludeValue.Contains(arr[sample])).Max(arr => arr[sample]);
@@ -451,12 +457,12 @@ namespace IXRALIN.ViewModel
 						}
 					}
 				}));
-				// Any exception is swallowed here, since an async void method has no caller to
-				// receive it.
 				MessageBox.Show(string.Format(Application.Current?.FindResource("ScanToNDevices").ToString(), num));
 			}
 			catch (Exception)
 			{
+				// An async void method has no caller to receive the exception, so it is shown here.
+				MessageBox.Warning(Application.Current?.FindResource("NetworkCardSettingError"));
 			}
 		}
 	}

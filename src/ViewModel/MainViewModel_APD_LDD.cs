@@ -131,14 +131,23 @@ namespace IXRALIN.ViewModel
                         APDText = APDFilePath+"\n"+tmp1+"\n";
                         string[] data = new string[36];
                         // The 36-element array is replaced by the Split result, so the file itself
-                        // must have at least 36 lines or the loop throws.
+                        // must have at least 36 lines, each a whole number.
                         data = tmp1.Split('\n');
-                        // A trailing '\r' from CRLF files is accepted, because Convert.ToInt32
+                        if (data.Length < 36)
+                        {
+                            MessageBox.Warning("打开文件错误");
+                            return;
+                        }
+                        // A trailing '\r' from CRLF files is accepted, because int.TryParse
                         // allows trailing white space.
                         for (int i = 0; i < 36; i++)
                         {
                             data[i] = data[i].Replace(i + ",", "");
-                            this.APD[i] =Convert.ToInt32(data[i]);
+                            if (!int.TryParse(data[i], out this.APD[i]))
+                            {
+                                MessageBox.Warning("打开文件错误");
+                                return;
+                            }
                         }
                     }
                 }));
@@ -505,13 +514,22 @@ namespace IXRALIN.ViewModel
                             MessageBox.Warning("打开文件错误");
                             return;
                         }
-                        LDDText = LDDText + LDDFilePath + "\n" + tmp1 + "\n";
+                        LDDText = LDDFilePath + "\n" + tmp1 + "\n";
                         string[] data = new string[36];
                         data = tmp1.Split('\n');
+                        if (data.Length < 36)
+                        {
+                            MessageBox.Warning("打开文件错误");
+                            return;
+                        }
                         for (int i = 0; i < 36; i++)
                         {
                             data[i] = data[i].Replace(i + ",", "");
-                            this.LDD[i] = Convert.ToInt32(data[i]);
+                            if (!int.TryParse(data[i], out this.LDD[i]))
+                            {
+                                MessageBox.Warning("打开文件错误");
+                                return;
+                            }
                         }
                     }
                 }));
@@ -920,6 +938,7 @@ namespace IXRALIN.ViewModel
                         )
                     {
                         MessageBox.Warning("激光测距回波的范围为0-4096");
+                        return false;
                     }
                     // 28 bytes for 14 registers. The two zero bytes fill the 18..19 gap that
                     // READAGC skips.
