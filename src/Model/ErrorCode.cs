@@ -104,7 +104,7 @@ namespace IXRALIN.Model
             {13, new FaultInfo() { Code = 3203, Description = "M2与M3输入比较不一致故障" }                                },
             {14, new FaultInfo() { Code = 3303, Description = "输出1 OFF故障" }                                            },
             {15, new FaultInfo() { Code = 3304, Description = "输出2 OFF故障" }                                            },
-            {16, new FaultInfo() { Code = 3107, Description = "M2监测M1的SPI通信超时" }                                   },
+            {16, new FaultInfo() { Code = 3107, Description = "M3监测M1的SPI通信超时" }                                   },
             {17, new FaultInfo() { Code = 3108, Description = "M3监测M2的SPI通信超时" }                                   },
             {18, new FaultInfo() { Code = 3401, Description = "电机转速异常(正常转速25转±1转/秒)" }                       },
             {19, new FaultInfo() { Code = 3402, Description = "光耦检测异常" }                                              },

@@ -185,46 +185,54 @@ namespace IXRALIN.ViewModel
                 {
                     select = new BaseCommand((o) =>
                     {
-                        this.ScanDatas.Clear();
-                        List<ScanData> list = new List<ScanData>();
-                        using (LS01Context dbContext = new LS01Context())
+                        // A record or an angle outside its data is reported, as on a page change.
+                        try
                         {
-                            DateTime startDateTime = StartDate;
-                            DateTime endDateTime = EndDate;
-                            var source = dbContext.ScanData.ToList();
-                            list = source.Where(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime).Skip((PageIndex - 1) != 0 ? ((PageIndex - 1) * 100) : 0).Take(100).ToList();
-                            MaxPageCount = (int)Math.Ceiling(source.Count(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime) / (double)100);
-                        }
-                        var SelectInitialAngleInt = (int)((SelectInitialAngle + 45) / 0.5);
-                        var SelectTerminationAngleInt = (int)((SelectTerminationAngle + 45) / 0.5);
-                        var AnglesResolutionInt = Math.Max(1, (int)(AnglesResolution / 0.5));
-                        var data = string.Empty;
-                        string[] listdataarray = null;
-                        bool flag = false;
-                        for (int i = 0; i < list.Count; i++)
-                        {
-                            string s = list[i].Data;
-                            data = string.Empty;
-                            listdataarray = s.Split(' ');
-                            flag = false;
-                            for (int j = SelectInitialAngleInt; j <= SelectTerminationAngleInt; j += AnglesResolutionInt)
+                            this.ScanDatas.Clear();
+                            List<ScanData> list = new List<ScanData>();
+                            using (LS01Context dbContext = new LS01Context())
                             {
-                                if (Convert.ToInt32(listdataarray[j]) <= Maxnum && Convert.ToInt32(listdataarray[j]) >= Minnum)
+                                DateTime startDateTime = StartDate;
+                                DateTime endDateTime = EndDate;
+                                var source = dbContext.ScanData.ToList();
+                                list = source.Where(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime).Skip((PageIndex - 1) != 0 ? ((PageIndex - 1) * 100) : 0).Take(100).ToList();
+                                MaxPageCount = (int)Math.Ceiling(source.Count(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime) / (double)100);
+                            }
+                            var SelectInitialAngleInt = (int)((SelectInitialAngle + 45) / 0.5);
+                            var SelectTerminationAngleInt = (int)((SelectTerminationAngle + 45) / 0.5);
+                            var AnglesResolutionInt = Math.Max(1, (int)(AnglesResolution / 0.5));
+                            var data = string.Empty;
+                            string[] listdataarray = null;
+                            bool flag = false;
+                            for (int i = 0; i < list.Count; i++)
+                            {
+                                string s = list[i].Data;
+                                data = string.Empty;
+                                listdataarray = s.Split(' ');
+                                flag = false;
+                                for (int j = SelectInitialAngleInt; j <= SelectTerminationAngleInt; j += AnglesResolutionInt)
                                 {
-                                    flag = true;
+                                    if (Convert.ToInt32(listdataarray[j]) <= Maxnum && Convert.ToInt32(listdataarray[j]) >= Minnum)
+                                    {
+                                        flag = true;
+                                    }
+                                    data += listdataarray[j] + ' ';
                                 }
-                                data += listdataarray[j] + ' ';
+                                if (flag)
+                                {
+                                    list[i].Data = data;
+                                    this.ScanDatas.Add(list[i]);
+                                }
                             }
-                            if (flag)
+                            Application.Current?.Dispatcher.Invoke(() =>
                             {
-                                list[i].Data = data;
-                                this.ScanDatas.Add(list[i]);
-                            }
+                                IXRALIN.资源.MessageBox.Success("筛选成功!");
+                            });
                         }
-                        Application.Current?.Dispatcher.Invoke(() =>
+                        catch (Exception ex)
                         {
-                            IXRALIN.资源.MessageBox.Success("筛选成功!");
-                        });
+                            IXRALIN.资源.MessageBox.Warning(ex.Message);
+                        }
                     });
                 }
                 return select;
