@@ -497,7 +497,8 @@ namespace IXRALIN
             // Later checks overwrite earlier ones, so the last matching condition sets Mode. For
             // example, AGV 5.2.11 gets 23 and then 24, FunctionalSafety 6.5.0 gets 24 and then
             // 25, and FunctionalSafety 7.0.0 goes on to 26. Keep this order when adding versions.
-            if (Model.Lidar.LidarType==ProductTypeEnum.AGV&& SoftwareVersion.CompareTo(new System.Version("5.1.7"))>=0)
+            // BasicsMIMO from 5.1.7 is written like AGV, register 22 included, so it reads 23.
+            if ((Model.Lidar.LidarType==ProductTypeEnum.AGV || Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO)&& SoftwareVersion.CompareTo(new System.Version("5.1.7"))>=0)
         {
                 Mode = 23;
             }
