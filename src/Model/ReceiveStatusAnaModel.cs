@@ -1,7 +1,7 @@
 namespace IXRALIN.Model
 {
     /// <summary>
-    /// Light-curtain status held by MainViewModel.ReceiveStatusAna, set from the status events in MainWindow.14.xaml.cs.
+    /// Light-curtain status held by MainViewModel.ReceiveStatusAna, set from the status events in MainWindow.LightCurtain.cs.
     /// No view binds it.
     /// </summary>
     public class ReceiveStatusAnaModel

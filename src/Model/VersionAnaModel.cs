@@ -1,7 +1,7 @@
 namespace IXRALIN.Model
 {
     /// <summary>
-    /// Light-curtain version held by MainViewModel.VersionAna, set from the version event in MainWindow.14.xaml.cs.
+    /// Light-curtain version held by MainViewModel.VersionAna, set from the version event in MainWindow.LightCurtain.cs.
     /// DeviceRunningTime is the text "{hours}小时". No view binds it.
     /// </summary>
     public class VersionAnaModel

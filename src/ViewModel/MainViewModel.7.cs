@@ -702,7 +702,7 @@ namespace IXRALIN.ViewModel
         }
         #endregion
 
-        #region 光幕 (MainWindow.14.xaml.cs)
+        #region 光幕 (MainWindow.LightCurtain.cs)
         private ObservableCollection<LineDataPoint> lightCurtainZoneData = new ObservableCollection<LineDataPoint>();
         private ObservableCollection<LineDataPoint> lightCurtainData = new ObservableCollection<LineDataPoint>();
         private ObservableCollection<LineDataPoint> waveChannel1Data = new ObservableCollection<LineDataPoint>();

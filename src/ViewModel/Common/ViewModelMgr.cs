@@ -1,7 +1,7 @@
 namespace IXRALIN.ViewModel.Common
 {
     /// <summary>
-    /// Holds the view models the parameterless MainWindow() takes (the light-curtain line of MainWindow.14.xaml.cs).
+    /// Holds the view models the parameterless MainWindow() takes (the light-curtain line of MainWindow.LightCurtain.cs).
     /// </summary>
     public class ViewModelMgr
     {
