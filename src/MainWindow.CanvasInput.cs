@@ -2,7 +2,7 @@ namespace IXRALIN
 {
     public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
     {
-        private void Ww(object sender, System.Windows.Input.MouseEventArgs e)
+        private void Canvas_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
             // Canvas units are shown in millimetres at 40 per unit, so 2.5 units reads "100mm".
             CoordinateX.Text = Round(ScreenToCustom(System.Windows.Input.Mouse.GetPosition(canvas)).X * 40, 2).ToString(IXRALIN.Model.Setting.CULTUREINFO) + "mm";

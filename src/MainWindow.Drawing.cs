@@ -111,9 +111,9 @@ namespace IXRALIN
         /// <summary>
         ///  画多边形便利顶点
         /// </summary>
-        /// <param name="falg"></param>
+        /// <param name="flag"></param>
         /// <returns></returns>
-        private List<GraphicsAndOperations> PointSetToPolarCoordinates(bool falg)
+        private List<GraphicsAndOperations> PointSetToPolarCoordinates(bool flag)
         {
             List<GraphicsAndOperations> tr = new List<GraphicsAndOperations>();
             // Fewer than two vertices returns null, not an empty list.
@@ -122,16 +122,16 @@ namespace IXRALIN
                 return null;
             }
             // Each vertex joins the next and the last joins the first, so three vertices give the
-            // edges 0-1, 1-2 and 2-0. Every edge carries the same falg.
+            // edges 0-1, 1-2 and 2-0. Every edge carries the same flag.
             for (int i = 0; i < arrayList.Count; i++)
             {
                 if (i == arrayList.Count - 1)
                 {
-                    tr.Add(new GraphicsAndOperations(falg, IntersectsLine(arrayList[i], arrayList[0])));
+                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[0])));
                 }
                 else
                 {
-                    tr.Add(new GraphicsAndOperations(falg, IntersectsLine(arrayList[i], arrayList[i + 1])));
+                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[i + 1])));
                 }
             }
             return tr;
@@ -140,9 +140,9 @@ namespace IXRALIN
         /// 记录曲线采样点
         /// </summary>
         /// <param name="arrayList"></param>
-        /// <param name="falg"></param>
+        /// <param name="flag"></param>
         /// <returns></returns>
-        private List<GraphicsAndOperations> PointCruve(List<Point> arrayList,bool falg)
+        private List<GraphicsAndOperations> PointCruve(List<Point> arrayList,bool flag)
         {
             // The arrayList parameter hides the field of the same name, and only the argument is
             // read here.
@@ -156,7 +156,7 @@ namespace IXRALIN
                     List<PolarCoordinates> pole = new List<PolarCoordinates>();
                     Conversion.ConverToPolarCoordinates(ScreenToCustom(arrayList[0]), out PolarCoordinates p);
                     pole.Add(p);
-                    tr.Add(new GraphicsAndOperations(falg, pole));
+                    tr.Add(new GraphicsAndOperations(flag, pole));
                     return tr;
                 }
                 return tr;
@@ -166,11 +166,11 @@ namespace IXRALIN
             {
                 if (i == arrayList.Count - 1)
                 {
-                    tr.Add(new GraphicsAndOperations(falg, IntersectsLine(arrayList[i], arrayList[0])));
+                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[0])));
                 }
                 else
                 {
-                    tr.Add(new GraphicsAndOperations(falg, IntersectsLine(arrayList[i], arrayList[i+1])));
+                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[i+1])));
                 }
             }
             return tr;
@@ -535,7 +535,7 @@ namespace IXRALIN
                     break;
                 case IXRALIN.ViewModel.Common.Operation.Sector:
                     // A sector takes four clicks. A is the centre, B sets the radius |AB| and C
-                    // sets the second edge. The fourth click, D, is only used to set falg. Only
+                    // sets the second edge. The fourth click, D, is only used to set flag. Only
                     // the first click bumps enter, and no dead-angle check is made in this case.
                     if (sectorArrayList.Count < 3)
                     {
@@ -561,21 +561,21 @@ namespace IXRALIN
                         //半径
                         double R = Math.Sqrt(Math.Pow(sectorPointA.X - sectorPointB.X, 2) + Math.Pow(sectorPointA.Y - sectorPointB.Y, 2));
                         // The sign of Multi(A, B, C) selects which pair of sign tests on D sets
-                        // falg. The else branch repeats this with both tests flipped.
+                        // flag. The else branch repeats this with both tests flipped.
                         if (Multi(sectorPointA, sectorPointB, sectorPointC) > 0)
                         {
-                            bool falg = Multi(sectorPointA, sectorPointB, sectorPointD) > 0 && Multi(sectorPointA, sectorPointC, sectorPointD) < 0;
+                            bool flag = Multi(sectorPointA, sectorPointB, sectorPointD) > 0 && Multi(sectorPointA, sectorPointC, sectorPointD) < 0;
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, falg)));
+                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
                             Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
-                            bool falg = Multi(sectorPointA, sectorPointB, sectorPointD) < 0 && Multi(sectorPointA, sectorPointC, sectorPointD) > 0;
+                            bool flag = Multi(sectorPointA, sectorPointB, sectorPointD) < 0 && Multi(sectorPointA, sectorPointC, sectorPointD) > 0;
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, falg)));
+                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
                             Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
                         }
 
@@ -617,19 +617,19 @@ namespace IXRALIN
                         var R = Math.Sqrt(Math.Pow(ClsectorPointA.X - ClsectorPointB.X, 2) + Math.Pow(ClsectorPointA.Y - ClsectorPointB.Y, 2));
                         if (Multi(ClsectorPointA, ClsectorPointB, ClsectorPointC) > 0)
                         {
-                            bool falg = Multi(ClsectorPointA, ClsectorPointB, ClsectorPointD) > 0 && Multi(ClsectorPointA, ClsectorPointC, ClsectorPointD) < 0;
+                            bool flag = Multi(ClsectorPointA, ClsectorPointB, ClsectorPointD) > 0 && Multi(ClsectorPointA, ClsectorPointC, ClsectorPointD) < 0;
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, falg)));
+                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, flag)));
 
                             Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
-                            bool falg = Multi(ClsectorPointA, ClsectorPointB, ClsectorPointD) < 0 && Multi(ClsectorPointA, ClsectorPointC, ClsectorPointD) > 0;
+                            bool flag = Multi(ClsectorPointA, ClsectorPointB, ClsectorPointD) < 0 && Multi(ClsectorPointA, ClsectorPointC, ClsectorPointD) > 0;
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, falg)));
+                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, flag)));
 
                             Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
                         }
@@ -704,7 +704,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Dede(object sender, MouseButtonEventArgs e)
+        private void Canvas_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             //移到鼠标点击出判断是否开始画
             int i = TheCurrentlySelectedArea;

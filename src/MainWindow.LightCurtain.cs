@@ -48,14 +48,14 @@ namespace IXRALIN
 
             // This runs outside the try block, so the port list is filled even when view-model
             // setup failed.
-            dw();
+            FillPortNames();
         }
 
         /// <summary>
         /// Lists the serial port names and preselects the first. With no ports the array is empty
         /// and the text is left unchanged.
         /// </summary>
-        private void dw()
+        private void FillPortNames()
         {
             var ports = System.IO.Ports.SerialPort.GetPortNames();
             PortNumber.ItemsSource = ports;
@@ -253,7 +253,7 @@ namespace IXRALIN
             SDK.Instance.GetLightCurtain()?.AddEventOnCollectionData((sender, arg) =>
             {
                 var result = (Result<byte[]>)arg;
-                // On a receive error, the message is shown before OpenSerclic and the stop handler
+                // On a receive error, the message is shown before ToggleSerialPort and the stop handler
                 // run. StopButton_OnClick gets null sender and args, so it must not use them.
                 if (result.ErrorCode != 0)
                 {
@@ -261,7 +261,7 @@ namespace IXRALIN
                     Dispatcher.Invoke(delegate()
                     {
                         MessageBox.Error(result.ErrorMessage);
-                        OpenSerclic();
+                        ToggleSerialPort();
                         StopButton_OnClick(null, null);
                     });
                     return;
@@ -411,7 +411,7 @@ namespace IXRALIN
         /// Closes the serial port after a receive error: the port's open/close handler
         /// (OpenAndClose).
         /// </summary>
-        public void OpenSerclic()
+        public void ToggleSerialPort()
         {
             OpenAndClose(null, null);
         }
@@ -436,9 +436,9 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// Same port refresh as dw.
+        /// Same port refresh as FillPortNames.
         /// </summary>
-        private void dx()
+        private void RefreshPortNames()
         {
             var ports = System.IO.Ports.SerialPort.GetPortNames();
             PortNumber.ItemsSource = ports;

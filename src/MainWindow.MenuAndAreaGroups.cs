@@ -216,7 +216,7 @@ namespace IXRALIN
         /// <summary>
         /// 上一个区域组
         /// </summary>
-        private void Buttond(object sender, RoutedEventArgs e)
+        private void PreviousBank_Click(object sender, RoutedEventArgs e)
         {
             if (Bank > 1)
             {
@@ -227,7 +227,7 @@ namespace IXRALIN
         /// <summary>
         /// 下一个区域组
         /// </summary>
-        private void Buttonu(object sender, RoutedEventArgs e)
+        private void NextBank_Click(object sender, RoutedEventArgs e)
         {
             if (Bank < Region1RegisterAddress.Length)
             {

@@ -368,7 +368,7 @@ namespace IXRALIN
             }
 
         }
-        private byte[] Setserialization()
+        private byte[] SetSerialization()
         {
             byte[] buffer;
 
@@ -675,7 +675,7 @@ namespace IXRALIN
             {
                 if (ICommunication.IsOpen())
                 {
-                    var buffer = Setserialization();
+                    var buffer = SetSerialization();
 
                     bool reselect;
                     // The register count is buffer.Length / 2 = 22. The same range is read back

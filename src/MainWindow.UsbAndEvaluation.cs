@@ -230,7 +230,7 @@ namespace IXRALIN
         /// <param name="evaluationPoint"></param>
         private void Update(EvaluationPoint evaluationPoint)
         {
-            // ID - 1 is the list index. Delate renumbers after each removal to keep this true.
+            // ID - 1 is the list index. Delete renumbers after each removal to keep this true.
             MainVM.EvaluationPoint[evaluationPoint.ID - 1] = evaluationPoint;
         }
         private void Update(object sender, RoutedEventArgs e)
@@ -251,7 +251,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Delate(object sender, RoutedEventArgs e)
+        private void Delete(object sender, RoutedEventArgs e)
         {
             if (MainVM.EvaluationPoint.Count <= 0)
             {
