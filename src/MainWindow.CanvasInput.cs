@@ -15,12 +15,12 @@ namespace IXRALIN
             showR.Text = Round(pol.R * 40, 2).ToString(IXRALIN.Model.Setting.CULTUREINFO) + "mm";
             // Turn the polar angle into degrees measured the other way from 180. Results below -90
             // are moved up by a full turn, so -108 becomes 252.
-            double jiaodu = 180 - pol.Q / System.Math.PI * 180;
-            if (jiaodu < -90.0)
+            double angle = 180 - pol.Q / System.Math.PI * 180;
+            if (angle < -90.0)
             {
-                jiaodu += 360.0;
+                angle += 360.0;
             }
-            showAngle.Text = Round(jiaodu, 1).ToString(IXRALIN.Model.Setting.CULTUREINFO) + "°";
+            showAngle.Text = Round(angle, 1).ToString(IXRALIN.Model.Setting.CULTUREINFO) + "°";
 
             switch (operation)
             {
@@ -86,7 +86,7 @@ namespace IXRALIN
                         // Add the cursor as a temporary last vertex only while RealTime builds the
                         // preview. It is removed again, so arrayList keeps only clicked vertices.
                         arrayList.Add(lastpoint);
-                        RealTimePath = DrowDome(RealTime());
+                        RealTimePath = DrawPath(RealTime());
                         arrayList.RemoveAt(arrayList.Count - 1);
                         canvas.Children.Add(RealTimePath);
                     }
@@ -98,7 +98,7 @@ namespace IXRALIN
                         lastpoint = System.Windows.Input.Mouse.GetPosition(canvas);
                         canvas.Children.Remove(RealTimePath);
                         arrayList.Add(lastpoint);
-                        RealTimePath = DrowDome(RealTime());
+                        RealTimePath = DrawPath(RealTime());
                         arrayList.RemoveAt(arrayList.Count - 1);
                         canvas.Children.Add(RealTimePath);
                     }
@@ -122,8 +122,8 @@ namespace IXRALIN
                         curveArrayList.Add(System.Windows.Input.Mouse.GetPosition(canvas));
 
                         canvas.Children.Remove(RealTimePath);
-                        RealTimePath = DrowDome(DrawCurve(curveArrayList));
-                        // DrowDome can give back null here. Adding null to Children would throw,
+                        RealTimePath = DrawPath(DrawCurve(curveArrayList));
+                        // DrawPath can give back null here. Adding null to Children would throw,
                         // so the preview is only added when a path exists.
                         if (RealTimePath is object)
                         {
@@ -138,7 +138,7 @@ namespace IXRALIN
                         curveArrayList.Add(System.Windows.Input.Mouse.GetPosition(canvas));
 
                         canvas.Children.Remove(RealTimePath);
-                        RealTimePath = DrowDome(DrawCurve(curveArrayList));
+                        RealTimePath = DrawPath(DrawCurve(curveArrayList));
                         if (RealTimePath is object)
                         {
                             canvas.Children.Add(RealTimePath);
@@ -357,7 +357,7 @@ namespace IXRALIN
             }
         }
 
-        private void ToWithdraw(object sender, System.Windows.RoutedEventArgs e)
+        private void Undo_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // Undo drops any unfinished polygon vertices and ends a shape in progress, even when
             // there is nothing to undo.

@@ -21,7 +21,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        Path DrowDome(string s)
+        Path DrawPath(string s)
         {
             // Null markup yields null rather than a path.
             if (s==null)
@@ -50,7 +50,7 @@ namespace IXRALIN
         /// <param name="s"></param>
         /// <param name="solidColorBrush"></param>
         /// <returns></returns>
-        Path DrowDome(string s, SolidColorBrush solidColorBrush)
+        Path DrawPath(string s, SolidColorBrush solidColorBrush)
         {
             if (s==null)
             {
@@ -142,7 +142,7 @@ namespace IXRALIN
         /// <param name="arrayList"></param>
         /// <param name="flag"></param>
         /// <returns></returns>
-        private List<GraphicsAndOperations> PointCruve(List<Point> arrayList,bool flag)
+        private List<GraphicsAndOperations> PointCurve(List<Point> arrayList,bool flag)
         {
             // The arrayList parameter hides the field of the same name, and only the argument is
             // read here.
@@ -180,7 +180,7 @@ namespace IXRALIN
         /// that area's path, which is removed from the canvas before the area's shapes are redrawn
         /// from Revocation.
         /// </summary>
-        private void DrowClick(ref Path path,int num)
+        private void DrawClick(ref Path path,int num)
         {
             // Both out-of-area paths are taken off the canvas and replaced with empty ones on
             // every click, before any shape logic runs. This includes clicks that IsDraw later
@@ -505,7 +505,7 @@ namespace IXRALIN
                         up++;
                         canvas.Children.Remove(path);
                         curveArrayList.Add(Mouse.GetPosition(canvas));
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, PointCruve(curveArrayList,true)));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, PointCurve(curveArrayList,true)));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -528,7 +528,7 @@ namespace IXRALIN
                         up++;
                         canvas.Children.Remove(path);
                         curveArrayList.Add(Mouse.GetPosition(canvas));
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, PointCruve(curveArrayList,false)));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, PointCurve(curveArrayList,false)));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -720,7 +720,7 @@ namespace IXRALIN
             }
             // i serves as the index into COLOR and RegionPath, and also as the DrawRegion value of
             // the entry.
-            DrowClick(ref RegionPath[i], i);
+            DrawClick(ref RegionPath[i], i);
 
         }
     }

@@ -298,8 +298,8 @@ namespace IXRALIN
                     PortNumber.Text = ports[0];
 
                 // AutoReset keeps the ticks repeating until Count stops the timer.
-                dtime4.Elapsed += new System.Timers.ElapsedEventHandler(Count);
-                dtime4.AutoReset = true;
+                logoutTimer.Elapsed += new System.Timers.ElapsedEventHandler(Count);
+                logoutTimer.AutoReset = true;
                 operation = ViewModel.Common.Operation.mobile;
                 RadioButton4.IsChecked = true;
                 MainVM.RadioButton1IsChecked = true;
@@ -326,7 +326,7 @@ namespace IXRALIN
                 {
                     ExitLogin();
                 }));
-                dtime4.Stop();
+                logoutTimer.Stop();
             }
         }
 
@@ -415,7 +415,7 @@ namespace IXRALIN
             this.Dispatcher.Invoke(new Action(() =>
             {
                 canvas.Children.Remove(RealTimeRegionPath);
-                RealTimeRegionPath = this.DrowDome(result2, Brushes.Blue);
+                RealTimeRegionPath = this.DrawPath(result2, Brushes.Blue);
                 // Later children draw on top, so this region sits under every child after index
                 // 223. Insert throws ArgumentOutOfRangeException when the canvas holds fewer than
                 // 223 children.
@@ -423,7 +423,7 @@ namespace IXRALIN
 
                 canvas.Children.Remove(AnomalyPath);
 
-                AnomalyPath = this.DrowDome(result, Brushes.Green);
+                AnomalyPath = this.DrawPath(result, Brushes.Green);
                 canvas.Children.Add(AnomalyPath);
                 // The zone indicators keep what the running status read in ReadRangingData set;
                 // the monitoring loop turns them gray when it ends.

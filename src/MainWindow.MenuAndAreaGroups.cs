@@ -140,11 +140,11 @@ namespace IXRALIN
             }
             MainVM.Button2IsEnable = false;
             MainVM.Button3IsEnable = false;
-            // The read replaces the zone, so a clear entry goes before the figure Readfunc adds.
-            // Readfunc's BackgroundRegion branch draws it, shows ReadOK and re-enables the buttons.
+            // The read replaces the zone, so a clear entry goes before the figure DrawReadRegion adds.
+            // DrawReadRegion's BackgroundRegion branch draws it, shows ReadOK and re-enables the buttons.
             FigureAndColor clear = new FigureAndColor(DrawRegion.BackgroundRegion, null);
             Revocation.Add(clear);
-            if (ReadLocal(address, DrawRegion.BackgroundRegion, false) == null)
+            if (ReadRegionAt(address, DrawRegion.BackgroundRegion, false) == null)
             {
                 Revocation.Remove(clear);
                 MainVM.Button2IsEnable = true;
@@ -185,9 +185,9 @@ namespace IXRALIN
                 if (ICommunication == null || !ICommunication.IsOpen()) { return; }
                 MainVM.Button2IsEnable = false;
                 MainVM.Button3IsEnable = false;
-                // flag2 makes Readfunc chain the memory zones 0xEA60, 0xEC7C (60540) and 0xEE98
+                // flag2 makes DrawReadRegion chain the memory zones 0xEA60, 0xEC7C (60540) and 0xEE98
                 // (61080); the chain ends with ReadOK after zone 3.
-                if (ReadLocal(0xEA60, DrawRegion.backstageReading, true) == null)
+                if (ReadRegionAt(0xEA60, DrawRegion.backstageReading, true) == null)
                 {
                     MainVM.Button2IsEnable = true;
                     MainVM.Button3IsEnable = true;

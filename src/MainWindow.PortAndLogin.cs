@@ -243,9 +243,9 @@ namespace IXRALIN
                     w.DataContext = vm;
                     w.ShowDialog();
                 }
-                // ShowDialog blocks, so dtime4 starts only after the login window closes.
+                // ShowDialog blocks, so logoutTimer starts only after the login window closes.
                 // ExitLogin stops it again.
-                dtime4.Start();
+                logoutTimer.Start();
             }
             else
             {
@@ -264,7 +264,7 @@ namespace IXRALIN
             DebugButtonRight.Visibility = Visibility.Hidden;
             LoginMenuItem.SetResourceReference(MenuItem.HeaderProperty, "Login");
             LoginTextBlock.Text = "\xe612";
-            dtime4.Stop();
+            logoutTimer.Stop();
         }
         int time = 0;
         #endregion
@@ -327,7 +327,7 @@ namespace IXRALIN
                 pa[0] = start;
                 pa[1] = end;
                 canvas.Children.Remove(RealTimePath);
-                RealTimePath = DrowDome(Drawpolygons2(pa));
+                RealTimePath = DrawPath(Drawpolygons2(pa));
                 canvas.Children.Add(RealTimePath);
             }
         }
@@ -491,16 +491,16 @@ namespace IXRALIN
         }
         #region "绘图 "
         #region "画图逻辑"
-        private void Buttonp(object sender, RoutedEventArgs e)
+        private void ExpandLog_Click(object sender, RoutedEventArgs e)
         {
-            buttonp.Visibility = Visibility.Hidden;
-            buttone.Visibility = Visibility.Visible;
+            expandLogButton.Visibility = Visibility.Hidden;
+            collapseLogButton.Visibility = Visibility.Visible;
         }
 
-        private void Buttone(object sender, RoutedEventArgs e)
+        private void CollapseLog_Click(object sender, RoutedEventArgs e)
         {
-            buttonp.Visibility = Visibility.Visible;
-            buttone.Visibility = Visibility.Hidden;
+            expandLogButton.Visibility = Visibility.Visible;
+            collapseLogButton.Visibility = Visibility.Hidden;
         }
 
         private void AddPolygon_Click(object sender, RoutedEventArgs e)
@@ -661,7 +661,7 @@ namespace IXRALIN
                 if (currentRegion != -1)
                 {
                     FillColor = COLOR[currentRegion];
-                    Revocation.Add(new FigureAndColor((DrawRegion)currentRegion, PointCruve(pointList, true)));
+                    Revocation.Add(new FigureAndColor((DrawRegion)currentRegion, PointCurve(pointList, true)));
                     DrawRevocation(Revocation);
                 }
 
@@ -683,7 +683,7 @@ namespace IXRALIN
                 if (RealTimePath.Data == null)
                     return;
                 canvas.Children.Remove(RealTimePath);
-                RealTimePath = DrowDome(DrawCurve(pointList));
+                RealTimePath = DrawPath(DrawCurve(pointList));
                 canvas.Children.Add(RealTimePath);
             }
         }

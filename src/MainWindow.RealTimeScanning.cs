@@ -279,7 +279,7 @@ namespace IXRALIN
                     
                     canvas.Children.Remove(RealTimeRegionPath);
 
-                    RealTimeRegionPath = DrowDome(data, Brushes.Blue);
+                    RealTimeRegionPath = DrawPath(data, Brushes.Blue);
                     // The fixed index keeps the live outline at the same drawing depth on every
                     // scan. After the old path is removed, the canvas must still hold at least 223
                     // children, or Insert throws and the catch below drops this frame.
@@ -287,7 +287,7 @@ namespace IXRALIN
             
 
                     canvas.Children.Remove(AnomalyPath);
-                    AnomalyPath = DrowDome(dataCollection, Brushes.Green);
+                    AnomalyPath = DrawPath(dataCollection, Brushes.Green);
                     canvas.Children.Insert(224, AnomalyPath);
                 }));
             

@@ -393,7 +393,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="num"></param>
         /// <param name="s"></param>
-        private void Applica(int num, string s)
+        private void ShowRegion(int num, string s)
         {
             // The work runs through the dispatcher so that canvas changes happen on the UI thread
             // even when a read is called from another thread.
@@ -403,7 +403,7 @@ namespace IXRALIN
                 // paths on the canvas.
                 canvas.Children.Remove(RegionPath[num]);
                 canvas.Children.Remove(OutOfAreaRegionPath[num]);
-                RegionPath[num] = DrowDome(s);
+                RegionPath[num] = DrawPath(s);
                 OutOfAreaRegionPath[num].Data = new CombinedGeometry(GeometryCombineMode.Intersect, RegionPath[num].Data, AreaDistancePath.Data);
                 OutOfAreaRegionPath[num].Fill = Brushes.SteelBlue;
                 OutOfAreaRegionPath[num].Opacity = 0.5;
@@ -420,13 +420,13 @@ namespace IXRALIN
         private void ArrayToRegion(byte[] bytes, DrawRegion region)
         {
             IsStackLight();
-            var ArrayList = GetArratList(bytes, out Point[] points);
+            var ArrayList = GetArrayList(bytes, out Point[] points);
             Revocation.Add(new FigureAndColor(region, ArrayList));
             // FillColor is set before the polygon is built and shown. COLOR is indexed by the
             // region's enum value.
             FillColor = COLOR[(int)region];
             var polygon = Drawpolygons2(points);
-            Applica((int)region, polygon);
+            ShowRegion((int)region, polygon);
         }
 
         /// <summary>
@@ -485,15 +485,15 @@ namespace IXRALIN
                 MainVM.Button3IsEnable = false;
                 // The read starts at Region1 with an address chosen by type: the bank's table
                 // entry, 32000 for FunctionalSafety 7.0.0 or later, or 13056 otherwise.
-                if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO) { ReadLocal(Region1RegisterAddress[Bank - 1], DrawRegion.Region1, false); }
-                else if (Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("7.0.0")) >= 0) { ReadLocal(32000, DrawRegion.Region1, false); }
-                else { ReadLocal(13056, DrawRegion.Region1, false); }
+                if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO) { ReadRegionAt(Region1RegisterAddress[Bank - 1], DrawRegion.Region1, false); }
+                else if (Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("7.0.0")) >= 0) { ReadRegionAt(32000, DrawRegion.Region1, false); }
+                else { ReadRegionAt(13056, DrawRegion.Region1, false); }
             }
         }
         /// <summary>
         /// 转成区域点
         /// </summary>
-        private List<GraphicsAndOperations> GetArratList(byte[] bytes, out Point[] points)
+        private List<GraphicsAndOperations> GetArrayList(byte[] bytes, out Point[] points)
         {
             double[] distance = new double[AzimuthResolution];
             // Each distance is two bytes, high byte first. DoubleAzimuthResolution must not exceed

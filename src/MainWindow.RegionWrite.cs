@@ -570,11 +570,11 @@ namespace IXRALIN
                 // RegionPath[0] shows region 1 (path2) and RegionPath[1] shows region 2 (path1).
                 FillColor = COLOR[0];
                 canvas.Children.Remove(RegionPath[0]);
-                RegionPath[0] = DrowDome(path2);
+                RegionPath[0] = DrawPath(path2);
                 canvas.Children.Add(RegionPath[0]);
                 FillColor = COLOR[1];
                 canvas.Children.Remove(RegionPath[1]);
-                RegionPath[1] = DrowDome(path1);
+                RegionPath[1] = DrawPath(path1);
                 canvas.Children.Add(RegionPath[1]);
                 // The hex start address picks the chain: 3000 then 3300, or 7530 then 7D00 for
                 // FunctionalSafety from 7.0.0.
@@ -833,15 +833,15 @@ namespace IXRALIN
 
             FillColor = COLOR[0];
             canvas.Children.Remove(RegionPath[0]);
-            RegionPath[0] = DrowDome(path1);
+            RegionPath[0] = DrawPath(path1);
             canvas.Children.Add(RegionPath[0]);
             FillColor = COLOR[1];
             canvas.Children.Remove(RegionPath[1]);
-            RegionPath[1] = DrowDome(path2);
+            RegionPath[1] = DrawPath(path2);
             canvas.Children.Add(RegionPath[1]);
             FillColor = COLOR[2];
             canvas.Children.Remove(RegionPath[2]);
-            RegionPath[2] = DrowDome(path3);
+            RegionPath[2] = DrawPath(path3);
             canvas.Children.Add(RegionPath[2]);
             WritePortData(b, Region1RegisterAddress[Bank - 1]);
         }
@@ -1060,7 +1060,7 @@ namespace IXRALIN
                         pp = (Path)canvas.Children[index];
                     }
                     canvas.Children.Remove(RegionPath[i]);
-                    RegionPath[i] = DrowDome(path);
+                    RegionPath[i] = DrawPath(path);
                     RegionPath[i] = Truncation(RegionPath[i]);
                     if (pp != null)
                     {

@@ -624,7 +624,7 @@ namespace IXRALIN
             this.Dispatcher.Invoke((Action)delegate ()
             {
                 canvas.Children.Remove(RealTimeRegionPath);
-                RealTimeRegionPath = DrowDome(Mydata, Brushes.Blue);
+                RealTimeRegionPath = DrawPath(Mydata, Brushes.Blue);
                 // Inserting at fixed index 223 keeps the path at the same depth in the drawing
                 // order. The canvas must already hold at least 223 children, or Insert throws.
                 canvas.Children.Insert(223, RealTimeRegionPath);

@@ -23,7 +23,7 @@ namespace IXRALIN
     /// </summary>
     public partial class MainWindow : Window
     { 
-        private void Readfunc(byte[] bytes, DrawRegion flag,bool flag2) {
+        private void DrawReadRegion(byte[] bytes, DrawRegion flag,bool flag2) {
             if (flag == DrawRegion.backstageReading)
             {
                 // The undo and redo lists restart with the first region of a read, and later
@@ -32,7 +32,7 @@ namespace IXRALIN
                 Revocation.Clear();
                 ReverseRevocation.Clear();
                 System.Windows.Point[] DrawPoints;
-                List<GraphicsAndOperations> arrayList = GetArratList(bytes, out DrawPoints);
+                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out DrawPoints);
                 if (arrayList != null)
                 {
                     Revocation.Add(new FigureAndColor(flag, arrayList));
@@ -42,7 +42,7 @@ namespace IXRALIN
                 Application.Current.Dispatcher.Invoke(new Action(() => {
                     canvas.Children.Remove(RegionPath[(int)flag]);
                     canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrowDome(polygons2);
+                    RegionPath[(int)flag] = DrawPath(polygons2);
                     // The out-of-zone part is built from the full outline before RegionPath.Data
                     // is replaced by its intersection below. Doing the intersection first would
                     // leave this exclusion empty. Adding the out-of-zone path first keeps the
@@ -59,30 +59,30 @@ namespace IXRALIN
                     canvas.Children.Add(RegionPath[(int)flag]);
                 }));
                 // Each region's handler starts the read of the next region, so backstageReading,
-                // Region2 and Region3 load in that order through ReadLocal and Readfunc calling
+                // Region2 and Region3 load in that order through ReadRegionAt and DrawReadRegion calling
                 // each other. flag2 picks a fixed address chain for every step and is passed
                 // along.
                 if (flag2)
                 {
-                    ReadLocal(60540, DrawRegion.Region2, flag2);
+                    ReadRegionAt(60540, DrawRegion.Region2, flag2);
                 }
                 else if(Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV|| Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO)
                 {
-                    ReadLocal(Region2RegisterAddress[Bank - 1], DrawRegion.Region2, flag2);
+                    ReadRegionAt(Region2RegisterAddress[Bank - 1], DrawRegion.Region2, flag2);
                 }
                 else if(Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("7.0.0")) >= 0)
                 {
-                    ReadLocal(30000, DrawRegion.Region2, flag2);
+                    ReadRegionAt(30000, DrawRegion.Region2, flag2);
                 }
                 else
                 {
-                    ReadLocal(12288, DrawRegion.Region2, flag2);
+                    ReadRegionAt(12288, DrawRegion.Region2, flag2);
                 }
                 
             }
             else if (flag == DrawRegion.Region2)
             {
-                List<GraphicsAndOperations> arrayList = GetArratList(bytes, out var DrawPoints);
+                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out var DrawPoints);
                 if (arrayList != null)
                 {
                     Revocation.Add(new FigureAndColor(flag, arrayList));
@@ -92,7 +92,7 @@ namespace IXRALIN
                 Application.Current.Dispatcher.Invoke(new Action(() => {
                     canvas.Children.Remove(RegionPath[(int)flag]);
                     canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrowDome(polygons2);
+                    RegionPath[(int)flag] = DrawPath(polygons2);
                     OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
                                                                                RegionPath[(int)flag].Data,
                                                                                AreaDistancePath.Data);
@@ -109,16 +109,16 @@ namespace IXRALIN
                 // does not appear.
                 if (flag2)
                 {
-                    ReadLocal(61080, DrawRegion.Region3, flag2);
+                    ReadRegionAt(61080, DrawRegion.Region3, flag2);
                 }
                 else if ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO))
                 {
-                    ReadLocal(Region3RegisterAddress[Bank - 1], DrawRegion.Region3, flag2);
+                    ReadRegionAt(Region3RegisterAddress[Bank - 1], DrawRegion.Region3, flag2);
                 }
             }
             else if (flag == DrawRegion.Region3)
             {
-                List<GraphicsAndOperations> arrayList = GetArratList(bytes, out var DrawPoints);
+                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out var DrawPoints);
                 if (arrayList != null)
                 {
                     Revocation.Add(new FigureAndColor(flag, arrayList));
@@ -128,7 +128,7 @@ namespace IXRALIN
                 Application.Current.Dispatcher.Invoke(new Action(() => {
                     canvas.Children.Remove(RegionPath[(int)flag]);
                     canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrowDome(polygons2);
+                    RegionPath[(int)flag] = DrawPath(polygons2);
                     OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
                                                                                RegionPath[(int)flag].Data,
                                                                                AreaDistancePath.Data);
@@ -144,7 +144,7 @@ namespace IXRALIN
             }
             else if (flag == DrawRegion.BackgroundRegion)
             {
-                List<GraphicsAndOperations> arrayList = GetArratList(bytes, out var DrawPoints);
+                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out var DrawPoints);
                 if (arrayList != null)
                 {
                     Revocation.Add(new FigureAndColor(flag, arrayList));
@@ -154,7 +154,7 @@ namespace IXRALIN
                 Application.Current.Dispatcher.Invoke(new Action(() => {
                     canvas.Children.Remove(RegionPath[(int)flag]);
                     canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrowDome(polygons2);
+                    RegionPath[(int)flag] = DrawPath(polygons2);
                     OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
                                                                                RegionPath[(int)flag].Data,
                                                                                AreaDistancePath.Data);
@@ -174,7 +174,7 @@ namespace IXRALIN
                 MainVM.Button3IsEnable = true;
             }));
         }
-        private byte[] ReadLocal(int s, DrawRegion drawRegion,bool flag2)
+        private byte[] ReadRegionAt(int s, DrawRegion drawRegion,bool flag2)
         {
             byte[] ss = new byte[DoubleAzimuthResolution];
 
@@ -209,12 +209,12 @@ namespace IXRALIN
                     break;
                 }
             }
-            // Only a complete read reaches Readfunc, which may in turn start the next region's
+            // Only a complete read reaches DrawReadRegion, which may in turn start the next region's
             // read. A failure returns null and ends the chain there. With AzimuthResolution 0 the
             // loop never runs and the result is also null.
             if (isRead)
             {
-                Readfunc(ss, drawRegion,flag2);
+                DrawReadRegion(ss, drawRegion,flag2);
                 return ss;
             }
 
@@ -294,14 +294,14 @@ namespace IXRALIN
                         }
                         Dispatcher.Invoke(new Action(() => {
                             canvas.Children.Remove(RealTimeRegionPath);
-                            RealTimeRegionPath = DrowDome(polygons2, Brushes.Blue);
+                            RealTimeRegionPath = DrawPath(polygons2, Brushes.Blue);
                             // Fixed indices 223 and 224 put the live outlines at set positions in
                             // the canvas child order. Insert throws when the canvas has fewer
                             // children than the index; the catch below logs that exception and the
                             // loop goes on.
                             canvas.Children.Insert(223, RealTimeRegionPath);
                             canvas.Children.Remove(AnomalyPath);
-                            AnomalyPath = DrowDome(polygons, Brushes.Green);
+                            AnomalyPath = DrawPath(polygons, Brushes.Green);
                             canvas.Children.Insert(224, AnomalyPath);
                         }));
                         // tempdouble keeps, for each beam, the smallest distance seen since this
@@ -451,11 +451,11 @@ namespace IXRALIN
             AnomalyPath = new Path();
         }
         /// <summary>
-        /// 撤销
+        /// 重做
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Cancellation_click(object sender, RoutedEventArgs e)
+        private void Redo_Click(object sender, RoutedEventArgs e)
         {
             // Runs before the empty check, so the pending line points are cleared and up advanced
             // even when there is nothing to restore.

@@ -47,7 +47,7 @@ namespace IXRALIN
         /// System.Timers.Timer raises Elapsed on a thread-pool thread, so any handler that touches
         /// controls must go through the Dispatcher.
         /// </summary>
-        readonly System.Timers.Timer dtime4 = new System.Timers.Timer(1000);
+        readonly System.Timers.Timer logoutTimer = new System.Timers.Timer(1000);
         readonly MainViewModel MainVM = new MainViewModel();
         int enter = 0;
         int up = 0;

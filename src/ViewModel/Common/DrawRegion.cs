@@ -7,7 +7,7 @@ namespace IXRALIN.ViewModel.Common
     public enum DrawRegion
     {
         Region1 = 0,
-        // Zone 1 under the names other code uses for it: Readfunc starts the read chain with
+        // Zone 1 under the names other code uses for it: DrawReadRegion starts the read chain with
         // backstageReading, and GetByteArray applies the zone-1 scale and offset for TotalArea,
         // while the callers pass Region1.
         backstageReading = Region1,
