@@ -38,11 +38,11 @@ namespace IXRALIN
 			double b = point.Y;
 			double r = R;
 			//从左往右  
-			for (double angel = 0; angel <= Math.PI; angel += (double)StepSize / 180 * Math.PI)
+			for (double angle = 0; angle <= Math.PI; angle += (double)StepSize / 180 * Math.PI)
 			{
 				// The horizontal ray is y = 0, so x = a ± √(r² − b²). Example: centre (3, 4) and r
 				// = 5 give x = 3 ± 3, i.e. (6, 0) and (0, 0). Nothing is added when |b| > r.
-				if (angel == 0 || angel == Math.PI)
+				if (angle == 0 || angle == Math.PI)
 				{
 					if (r * r >= b * b)
 					{
@@ -55,7 +55,7 @@ namespace IXRALIN
 						nearestpoints.Add(polarCoordinates);
 					}
 				}
-				else if (angel == Math.PI / 2)
+				else if (angle == Math.PI / 2)
 				{
 					// At π/2 the tangent has no finite value, so the vertical line x = 0 is solved
 					// directly as y = b ± √(r² − a²).
@@ -75,7 +75,7 @@ namespace IXRALIN
 					// Substituting y = Kx into (x − a)² + (y − b)² = r² gives (1 + K²)x² − (2a +
 					// 2bK)x + (a² + b² − r²) = 0. A negative discriminant means the line misses
 					// the circle.
-					double K = Math.Tan(angel);
+					double K = Math.Tan(angle);
 					if (!(((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r)) < 0))
 					{
 						// Example: a = 3, b = 4, r = 5 and K = 1 give a discriminant of 196, so x
@@ -120,9 +120,9 @@ namespace IXRALIN
 			double b = point.Y;
 			double r = R;
 			//从左往右  
-			for (double angel = 0; angel <= Math.PI; angel += (double)StepSize / 180 * Math.PI)
+			for (double angle = 0; angle <= Math.PI; angle += (double)StepSize / 180 * Math.PI)
 			{
-				if (angel == 0 || angel == Math.PI)
+				if (angle == 0 || angle == Math.PI)
 				{
 					// Crossing points are found exactly as in IntersectsRound; only the filtering
 					// differs.
@@ -211,7 +211,7 @@ namespace IXRALIN
 						#endregion
 					}
 				}
-				else if (angel == Math.PI / 2)
+				else if (angle == Math.PI / 2)
 				{
 					if (r * r >= a * a)
 					{
@@ -291,7 +291,7 @@ namespace IXRALIN
 				}
 				else
 				{
-					double K = Math.Tan(angel);
+					double K = Math.Tan(angle);
 					if (!(((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r)) < 0))
 					{
 						double x = (2 * a + 2 * K * b + Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
@@ -400,9 +400,9 @@ namespace IXRALIN
 			double K = (point2.Y - point1.Y) / (point2.X - point1.X);
 			double B = (point1.Y * point2.X - point2.Y * point1.X) / (point2.X - point1.X);
 			double R1, R2;
-			for (double angel = 0; angel <= Math.PI; angel += (double)StepSize / 180 * Math.PI)
+			for (double angle = 0; angle <= Math.PI; angle += (double)StepSize / 180 * Math.PI)
 			{
-				if (angel == Math.PI / 2)
+				if (angle == Math.PI / 2)
 				{
 					// At π/2 the direction (0, 1) replaces (1, tan θ), because tan θ has no finite
 					// value there.
@@ -411,8 +411,8 @@ namespace IXRALIN
 				}
 				else
 				{
-					R1 = Multi(new Point(0, 0), new Point(1, Math.Tan(angel)), point1);
-					R2 = Multi(new Point(0, 0), new Point(1, Math.Tan(angel)), point2);
+					R1 = Multi(new Point(0, 0), new Point(1, Math.Tan(angle)), point1);
+					R2 = Multi(new Point(0, 0), new Point(1, Math.Tan(angle)), point2);
 				}
 
 				// Both points lying on the ray's line means the whole segment lies along it. Its
@@ -433,7 +433,7 @@ namespace IXRALIN
 					if (point2.X == point1.X)
 					{
 						double X = point1.X;
-						double Y = Math.Tan(angel) * X;
+						double Y = Math.Tan(angle) * X;
 						Conversion.ConverToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}
@@ -441,8 +441,8 @@ namespace IXRALIN
 					{
 						// Solving tan θ · X = K·X + B gives X = B / (tan θ − K). Example: for y =
 						// −x + 4 at θ = 45°, X = 4 / 2 = 2, giving (2, 2).
-						double X = B / (Math.Tan(angel) - K);
-						double Y = Math.Tan(angel) * X;
+						double X = B / (Math.Tan(angle) - K);
+						double Y = Math.Tan(angle) * X;
 						Conversion.ConverToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}

@@ -287,26 +287,26 @@ namespace IXRALIN
                     // A frame is put in the visible log only when an enabled output has its
                     // detection bit (bit 0) set. Output1Check covers bytes 32 and 154, and
                     // Output2Check covers bytes 33 and 155.
-                    Boolean logppende = false;
+                    Boolean appendToLog = false;
 
                     if (MainVM.Output1Check && ((bytes[32]) & 1) == 1)
                     {
-                        logppende = true;
+                        appendToLog = true;
                     }
 
                     if (MainVM.Output1Check && ((bytes[154]) & 1) == 1)
                     {
-                        logppende = true;
+                        appendToLog = true;
                     }
 
                     if (MainVM.Output2Check && ((bytes[33]) & 1) == 1)
                     {
-                        logppende = true;
+                        appendToLog = true;
                     }
 
                     if (MainVM.Output2Check && ((bytes[155]) & 1) == 1)
                     {
-                        logppende = true;
+                        appendToLog = true;
                     }
 
                     // Fields are 16-bit big-endian, high byte first. Angles are cast to short to
@@ -355,7 +355,7 @@ namespace IXRALIN
                             + "尺寸:" + Convert.ToInt32((bytes[194] << 8) | bytes[195]).ToString()
                             + "检测状态" + ((bytes[155]) & 1).ToString() +
                             "\n";
-                    if (logppende)
+                    if (appendToLog)
                     {
                         // Only frames flagged above are added to the visible list, and it is then
                         // scrolled to the newest line.

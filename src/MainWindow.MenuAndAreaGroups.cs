@@ -670,14 +670,14 @@ namespace IXRALIN
                 byte[] region1 = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
                 byte[] region2 = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
                 byte[] region3 = GetByteArray(DataToArrayList(DrawRegion.Region3), DrawRegion.Region3);
-                string sava = string.Join(",", region1.Select(b => b.ToString("X2"))) + ":"
+                string saveText = string.Join(",", region1.Select(b => b.ToString("X2"))) + ":"
                     + string.Join(",", region2.Select(b => b.ToString("X2"))) + ":"
                     + string.Join(",", region3.Select(b => b.ToString("X2")));
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = FindResource("SetupFile").ToString();
                 if (saveFileDialog.ShowDialog().GetValueOrDefault())
                 {
-                    File.WriteAllText(saveFileDialog.FileName, sava);
+                    File.WriteAllText(saveFileDialog.FileName, saveText);
                 }
             }
             catch (Exception ex)

@@ -179,7 +179,7 @@ namespace IXRALIN
         /// Unlike LoginStateChange, this also turns on admin mode and the admin-only controls.
         /// ExitLogin reverses each of them.
         /// </summary>
-        private void LoginStateChangeadmin()
+        private void LoginStateChangeAdmin()
         {
             LoginMenuItem.SetResourceReference(MenuItem.HeaderProperty, "Exit");
             LoginTextBlock.Text = "\xe647";
@@ -236,7 +236,7 @@ namespace IXRALIN
 
                 LoginViewModel vm = new LoginViewModel();
                 vm.LoginState += LoginStateChange;
-                vm.LoginStateadmin += LoginStateChangeadmin;
+                vm.LoginStateadmin += LoginStateChangeAdmin;
                 if (WindowManager.flag("Login"))
                 {
                     Window w = (Window)Activator.CreateInstance(WindowManager.getT("Login"));

@@ -58,7 +58,7 @@ namespace IXRALIN
                 bytes11[3] = 0x10;
                 // Each register holds two payload bytes, so the address advances by i/2. For
                 // example, i = 104 gives s + 52.
-                int rrr = s + i / 2;
+                int address = s + i / 2;
                 // These types, and FunctionalSafety from 6.4.1, take the start address from the
                 // per-bank table. Bank is 1-based, so it must be at least 1.
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
@@ -68,8 +68,8 @@ namespace IXRALIN
                 }
                 else
                 {
-                    bytes11[4] = (byte)(rrr >> 8);
-                    bytes11[5] = (byte)rrr;
+                    bytes11[4] = (byte)(address >> 8);
+                    bytes11[5] = (byte)address;
                 }
                 // A full frame is 10 header bytes, 52 payload bytes and 2 CRC bytes, exactly
                 // filling the 64-byte buffer.
@@ -155,7 +155,7 @@ namespace IXRALIN
                 bytes11[1] = 0x01;
                 bytes11[2] = CommunicationMCUID;
                 bytes11[3] = 0x10;
-                int rrr = s + i / 2;
+                int address = s + i / 2;
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
                 {
                     bytes11[4] = (byte)((Region1RegisterAddress[Bank - 1] + i / 2) >> 8);
@@ -163,8 +163,8 @@ namespace IXRALIN
                 }
                 else
                 {
-                    bytes11[4] = (byte)(rrr >> 8);
-                    bytes11[5] = (byte)(rrr);
+                    bytes11[4] = (byte)(address >> 8);
+                    bytes11[5] = (byte)(address);
                 }
 
                 if (i + 52 <= DoubleAzimuthResolution)
@@ -608,7 +608,7 @@ namespace IXRALIN
                 // With 1080 bytes the chunks are 200, 200, 200, 200, 200 and 80.
                 int Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
 
-                int addressl = Convert.ToInt32(s, 16);
+                int address = Convert.ToInt32(s, 16);
                 bool b = false;
                 while (i < DoubleAzimuthResolution)
                 {
@@ -621,16 +621,16 @@ namespace IXRALIN
                     {
                         bytes11W[j] = bytes11[i + j];
                     }
-                    if (!ICommunication.Write((ushort)addressl, (ushort)(Tdata / 2), bytes11W))
+                    if (!ICommunication.Write((ushort)address, (ushort)(Tdata / 2), bytes11W))
                     {
                         break;
                     }
-                    if (ICommunication.Read(0x03, (ushort)addressl, (ushort)(Tdata / 2)) == null)
+                    if (ICommunication.Read(0x03, (ushort)address, (ushort)(Tdata / 2)) == null)
                     {
                         break;
                     }
                     i += 200;
-                    addressl = addressl + Tdata / 2;
+                    address = address + Tdata / 2;
                     Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
                     b = true;
                 }
@@ -860,7 +860,7 @@ namespace IXRALIN
 
             int Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
 
-            int addressl = s;
+            int address = s;
             bool b = false;
             while (i < DoubleAzimuthResolution)
             {
@@ -870,16 +870,16 @@ namespace IXRALIN
                 {
                     bytes11W[j] = bytes11[i + j];
                 }
-                if (!ICommunication.Write((ushort)addressl, (ushort)(Tdata / 2), bytes11W))
+                if (!ICommunication.Write((ushort)address, (ushort)(Tdata / 2), bytes11W))
                 {
                     break;
                 }
-                if (ICommunication.Read(0x03, (ushort)addressl, (ushort)(Tdata / 2)) == null)
+                if (ICommunication.Read(0x03, (ushort)address, (ushort)(Tdata / 2)) == null)
                 {
                     break;
                 }
                 i += 200;
-                addressl = addressl + Tdata / 2;
+                address = address + Tdata / 2;
                 Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
                 b = true;
             }
@@ -951,7 +951,7 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// Rebuilds the four region contours from arrayList and redraws their paths. itemfig.Flag
+        /// Rebuilds the four region contours from arrayList and redraws their paths. figureAndColor.Flag
         /// selects the contour and must be 0 to 3.
         /// </summary>
         private void DrawRevocation(List<ViewModel.FigureAndColor> arrayList)
@@ -962,21 +962,21 @@ namespace IXRALIN
             {
                 r1R.Add(new double[AzimuthResolution]);
             }
-            foreach (var itemfig in arrayList)
+            foreach (var figureAndColor in arrayList)
             {
                 // A null ArrayList marks a cleared group. Its contour is reset to zero, and later
                 // entries with the same Flag build on from there.
-                if (itemfig.ArrayList == null)
+                if (figureAndColor.ArrayList == null)
                 {
                     #region 清空组
                     for (int i = 0; i < AzimuthResolution; i++)
                     {
-                        r1R[(int)itemfig.Flag][i] = 0;
+                        r1R[(int)figureAndColor.Flag][i] = 0;
                     }
                     #endregion
                     continue;
                 }
-                foreach (var item in itemfig.ArrayList)
+                foreach (var item in figureAndColor.ArrayList)
                 {
                     // A shape without points ends the whole method, so no path is redrawn.
                     if (item.PolarCoordinatesList == null)
@@ -1019,11 +1019,11 @@ namespace IXRALIN
                         item1.R = Math.Min(AdjustableDistance, item1.R);
                         if (item.Operation)
                         {
-                            r1R[(int)itemfig.Flag][index] = Math.Max(item1.R, r1R[(int)itemfig.Flag][index]);
+                            r1R[(int)figureAndColor.Flag][index] = Math.Max(item1.R, r1R[(int)figureAndColor.Flag][index]);
                         }
                         else
                         {
-                            r1R[(int)itemfig.Flag][index] = Math.Min(item1.R, r1R[(int)itemfig.Flag][index]);
+                            r1R[(int)figureAndColor.Flag][index] = Math.Min(item1.R, r1R[(int)figureAndColor.Flag][index]);
                         }
                         index++;
                     }

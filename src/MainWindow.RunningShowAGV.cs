@@ -362,9 +362,9 @@ namespace IXRALIN {
                     // values.
                     for (int i = 0; i < this.textBlocks1.Count; i++)
                     {
-                        RealTimeWaringRegin .Children.Remove(this.textBlocks1[i]);
+                        RealTimeWarningRegion .Children.Remove(this.textBlocks1[i]);
                         RealTimeHazardousArea.Children.Remove(this.textBlocks2[i]);
-                        RealTimeWaringRegin2.Children.Remove(this.textBlocks3[i]);
+                        RealTimeWarningRegion2.Children.Remove(this.textBlocks3[i]);
                         // Version compares component by component, so 5.1.10 counts as newer than
                         // 5.1.7. AGV and BasicsMIMO from 5.1.7 on fill no textBlocks4 and
                         // textBlocks5 cells. Older versions and other types also remove those.
@@ -373,7 +373,7 @@ namespace IXRALIN {
                         }
                         else
                         {
-                            RealTimeWaringRegin.Children.Remove(this.textBlocks4[i]);
+                            RealTimeWarningRegion.Children.Remove(this.textBlocks4[i]);
                             RealTimeHazardousArea.Children.Remove(this.textBlocks5[i]);
                         }
                     }
@@ -396,8 +396,8 @@ namespace IXRALIN {
                     // below.
                     if ((flag.Length > 76))
                     {
-                        double[] M2Arry;
-                        double[] M3Arry;
+                        double[] M2Array;
+                        double[] M3Array;
                         // The parity of the turn count decides which set of cells carries values.
                         // In this block, odd turns fill the set and even turns fill it with zeros.
                         // The block further down does the opposite, so one set always shows 0.
@@ -406,22 +406,22 @@ namespace IXRALIN {
                             // size. Angles are signed tenths, so word 0x0384 (900) shows as 90 and
                             // 0xFF9C as -10. flag[35] to flag[39] are bytes 70–79, and flag[72] to
                             // flag[76] are bytes 144–153.
-                            M2Arry = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
-                            M3Arry = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
+                            M2Array = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
+                            M3Array = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
                         }
                         else { 
-                            M2Arry = new double[5];
-                            M3Arry = new double[5];
+                            M2Array = new double[5];
+                            M3Array = new double[5];
                         }
-                        for (int index = 0; (index < M2Arry.Length); index++) {
+                        for (int index = 0; (index < M2Array.Length); index++) {
                             TextBlock textblock1 = new TextBlock() {
-                                    Text = M2Arry[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
+                                    Text = M2Array[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
                             // With five values, index / 5 is always 0. M2 cells therefore sit in
                             // row 1 and M3 cells in row 3, in columns 1 to 5.
                             Grid.SetRow(textblock1, (index / 5) + 1);
                             Grid.SetColumn(textblock1, (index % 5) + 1);
                             TextBlock textblock2 = new TextBlock() {
-                                    Text = M3Arry[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
+                                    Text = M3Array[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
                             Grid.SetRow(textblock2, (index / 5) + 3);
                             Grid.SetColumn(textblock2, (index % 5) + 1);
                             if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV || IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.BasicsMIMO))
@@ -432,17 +432,17 @@ namespace IXRALIN {
                                     this.textBlocks2.Add(textblock1);
                                 }
                                 else {
-                                    RealTimeWaringRegin.Children.Add(textblock1);
+                                    RealTimeWarningRegion.Children.Add(textblock1);
                                     this.textBlocks1.Add(textblock1);
-                                    RealTimeWaringRegin.Children.Add(textblock2);
+                                    RealTimeWarningRegion.Children.Add(textblock2);
                                     this.textBlocks4.Add(textblock2);
                                 }
                             }
                             else {
-                                RealTimeWaringRegin.Children.Add(textblock1);
+                                RealTimeWarningRegion.Children.Add(textblock1);
                                 this.textBlocks1.Add(textblock1);
 
-                                RealTimeWaringRegin.Children.Add(textblock2);
+                                RealTimeWarningRegion.Children.Add(textblock2);
                                 this.textBlocks4.Add(textblock2);
                             }
                         }
@@ -460,18 +460,18 @@ namespace IXRALIN {
                             this.RealTimeHazardousArea.Background = new SolidColorBrush(Colors.White);
                         }
                         if (((flag[18] >> 1 & 1) != 0)) {
-                            this.RealTimeWaringRegin.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
+                            this.RealTimeWarningRegion.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
                         }
                         else
                         {
-                            this.RealTimeWaringRegin.Background = new SolidColorBrush(Colors.White);
+                            this.RealTimeWarningRegion.Background = new SolidColorBrush(Colors.White);
                         }
                         if (((flag[18] >> 2 & 1) != 0))
                         {
-                            this.RealTimeWaringRegin2.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
+                            this.RealTimeWarningRegion2.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
                         }
                         else {    
-                            this.RealTimeWaringRegin2.Background = new SolidColorBrush(Colors.White);
+                            this.RealTimeWarningRegion2.Background = new SolidColorBrush(Colors.White);
                         }
                     }
                     else {
@@ -526,20 +526,20 @@ namespace IXRALIN {
 
                     //开始显示绘图
                     if ((flag.Length > 76)) {
-                        double[] M2Arry;
-                        double[] M3Arry;
+                        double[] M2Array;
+                        double[] M3Array;
                         // Here even turns fill the cells and odd turns zero them, mirroring the
                         // set built above.
                         if ((NumberOfTurns % 2 == 0)) { 
-                            M2Arry = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
-                            M3Arry = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
+                            M2Array = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
+                            M3Array = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
                         }
                         else { 
-                            M2Arry = new double[5];
-                            M3Arry = new double[5];}
-                        for (int index = 0; (index < M2Arry.Length); index++) {
+                            M2Array = new double[5];
+                            M3Array = new double[5];}
+                        for (int index = 0; (index < M2Array.Length); index++) {
                             TextBlock textblock1 = new TextBlock() {
-                                    Text = M2Arry[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
+                                    Text = M2Array[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
                             Grid.SetRow(textblock1, (index / 5) + 1);
                             Grid.SetColumn(textblock1, (index % 5) + 1);
                             if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV 
@@ -549,7 +549,7 @@ namespace IXRALIN {
                                     this.textBlocks2.Add(textblock1);
                                 }
                                 else {
-                                    this.RealTimeWaringRegin.Children.Add(textblock1);
+                                    this.RealTimeWarningRegion.Children.Add(textblock1);
                                     this.textBlocks1.Add(textblock1);
                                 }
                             }
@@ -558,7 +558,7 @@ namespace IXRALIN {
                                 this.textBlocks2.Add(textblock1);
                             }
                             TextBlock textblock2 = new TextBlock() {
-                                    Text = M3Arry[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
+                                    Text = M3Array[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
                             Grid.SetRow(textblock2, (index / 5) + 3);
                             Grid.SetColumn(textblock2, (index % 5) + 1);
                             if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV 
@@ -574,15 +574,15 @@ namespace IXRALIN {
                             }
                         }
                         // Words 51 to 55 are bytes 102–111, the third zone's first object. They
-                        // always go to RealTimeWaringRegin2, with no parity split.
-                        double[] AreaArry = new double[] {((double)((short)flag[51])) / 10, flag[52], ((double)((short)flag[53])) / 10, flag[54], flag[55]};
-                        for (int index = 0; (index < AreaArry.Length); index++) {
+                        // always go to RealTimeWarningRegion2, with no parity split.
+                        double[] AreaArray = new double[] {((double)((short)flag[51])) / 10, flag[52], ((double)((short)flag[53])) / 10, flag[54], flag[55]};
+                        for (int index = 0; (index < AreaArray.Length); index++) {
                             TextBlock textblock1 = new TextBlock() {
-                                    Text = AreaArry[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
+                                    Text = AreaArray[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
                             Grid.SetRow(textblock1, (index / 5) + 1);
                             Grid.SetColumn(textblock1, (index % 5) + 1);
                             this.textBlocks3.Add(textblock1);
-                            this.RealTimeWaringRegin2.Children.Add(textblock1);
+                            this.RealTimeWarningRegion2.Children.Add(textblock1);
                         }
                     }
                     //设置安全计数  6.2.28之后

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Collections;
 using System.Windows.Shapes;
-using Excepiton = System.Exception;
 using Environment = System.Environment;
 using MyPath = System.IO.Path;
 using Path = System.Windows.Shapes.Path;
@@ -661,7 +660,7 @@ namespace IXRALIN
 
         private double[] GetDataDouble(DrawRegion flag)
         {
-            double[] Myshuzu = new double[AzimuthResolution];
+            double[] distances = new double[AzimuthResolution];
             var arr = DataToArrayList(flag);
             foreach (var item in arr)
             {
@@ -697,11 +696,11 @@ namespace IXRALIN
                         // the nearer one. The array starts at zero.
                         if (item.Operation)
                         {
-                            Myshuzu[idx] = Math.Max(i.R, Myshuzu[idx]);
+                            distances[idx] = Math.Max(i.R, distances[idx]);
                         }
                         else
                         {
-                            Myshuzu[idx] = Math.Min(i.R, Myshuzu[idx]);
+                            distances[idx] = Math.Min(i.R, distances[idx]);
                         }
 
 
@@ -710,7 +709,7 @@ namespace IXRALIN
 
                 }
             }
-            return Myshuzu;
+            return distances;
         }
 
         /// <summary>
@@ -855,21 +854,21 @@ namespace IXRALIN
                 if (arr[i] < 0)
                     arr[i] = 0;
             }
-            int idxb = 0;
+            int byteIndex = 0;
             for (int i = 0; i < arr.Length; i++)
             {
                 // A zero distance only advances the write index and leaves its two bytes at their
                 // initial 0x00. Every angle therefore keeps its fixed two-byte slot.
                 if (arr[i] == 0)
                 {
-                    idxb += 2;
+                    byteIndex += 2;
                     continue;
                 }
                 // Each point is stored big-endian as distance × 40, truncated to an integer. For
                 // example, 110.5 becomes 4420, written as 0x11 0x44. Only the low 16 bits survive,
                 // so a clamped distance of 1638.4 or more wraps.
-                byteArr[idxb++] = (byte)((int)(arr[i] * 40) >> 8);
-                byteArr[idxb++] = (byte)(int)(arr[i] * 40);
+                byteArr[byteIndex++] = (byte)((int)(arr[i] * 40) >> 8);
+                byteArr[byteIndex++] = (byte)(int)(arr[i] * 40);
             }
             return byteArr;
         }

@@ -245,7 +245,7 @@ namespace IXRALIN
                 // Reset so the running minimum starts fresh on every run.
                 tempdouble = null;
                 MainVM.AutoVisibility = Visibility.Visible;
-                List<GraphicsAndOperations> arratList=null;
+                List<GraphicsAndOperations> graphicsList=null;
                 double[] ss = new double[AzimuthResolution];
                 if (TheCurrentlySelectedArea != -1)
                 {
@@ -353,10 +353,10 @@ namespace IXRALIN
                         Application.Current.Dispatcher.Invoke(new Action(() => {
                             if (TheCurrentlySelectedArea != -1)
                             {
-                                arratList = new List<GraphicsAndOperations>();
-                                arratList.Add(graphicsAndOperations);
+                                graphicsList = new List<GraphicsAndOperations>();
+                                graphicsList.Add(graphicsAndOperations);
                                 List<FigureAndColor> figureAndColors = new List<FigureAndColor>();
-                                figureAndColors.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, arratList));
+                                figureAndColors.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, graphicsList));
                                 DrawRevocation(figureAndColors);
                             }
                         }));
@@ -373,11 +373,11 @@ namespace IXRALIN
                 // figures and then the last previewed outline, and the whole list is redrawn.
                 // Otherwise only the earlier entries are redrawn, because the previews never
                 // entered Revocation. If no pass reached the preview, or no region is selected,
-                // arratList is still null and nothing is pushed.
-                if (AutoStopOrCancel && arratList != null)
+                // graphicsList is still null and nothing is pushed.
+                if (AutoStopOrCancel && graphicsList != null)
                 {
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, null));
-                    Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, arratList));
+                    Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, graphicsList));
                     DrawRevocation(Revocation);
                     IsStackLight();
                 }

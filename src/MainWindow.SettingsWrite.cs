@@ -476,18 +476,18 @@ namespace IXRALIN
 
             MainVM.OSSD2 = RegisterMappedToOSSD(ints[18]);
 
-            int eound3;
+            int temperatureRegister;
 
 
             // WriteSet lays out BasicsMIMO like AGV, so it is read back the same way.
             if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO)
             {
-                eound3 = 18;
+                temperatureRegister = 18;
                 MainVM.RangeSelfDiagnosisSelectedIndex = ints[22];
             }
             else
             {
-                eound3 = 19;
+                temperatureRegister = 19;
                 MainVM.RangeSelfDiagnosisSelectedIndex = ints[21];
                 RadarMode = ints[22];
                 MainVM.RadarModeSelectdeIndex = RadarMode;
@@ -498,14 +498,14 @@ namespace IXRALIN
 
             }
 
-            // eound3 selects the first of the two temperature registers: 18 for AGV (and BasicsMIMO)
+            // temperatureRegister selects the first of the two temperature registers: 18 for AGV (and BasicsMIMO)
             // and 19 for other types, matching bytes 44–47 and 46–49 in WriteSet. Each register holds the
             // indicator in the high byte and the alarm in the low byte.
-            MainVM.LowTempertureIndictorParameterText = ints[eound3] >> 8;
+            MainVM.LowTempertureIndictorParameterText = ints[temperatureRegister] >> 8;
             // The sbyte cast makes a negative alarm byte come back signed: 0xEC becomes -20.
-            MainVM.LowTempertureAlarmParameterText = (sbyte)(ints[eound3] & 0xFF);
-            MainVM.HighTempertureIndictorParameterText = ints[eound3 + 1] >> 8;
-            MainVM.HighTempertureAlarmParameterText = (sbyte)(ints[eound3 + 1] & 0xFF);
+            MainVM.LowTempertureAlarmParameterText = (sbyte)(ints[temperatureRegister] & 0xFF);
+            MainVM.HighTempertureIndictorParameterText = ints[temperatureRegister + 1] >> 8;
+            MainVM.HighTempertureAlarmParameterText = (sbyte)(ints[temperatureRegister + 1] & 0xFF);
 
 
             MainVM.OutputIndicationType = ints[21];

@@ -403,12 +403,12 @@ namespace IXRALIN
             int angle = (int)((evaluationPoint.Angle + 45) * 2);
            //传入评估方法中
 
-            int fitintercal = 0;
+            int fitinterval = 0;
             int actualinterval = 0;
             bool intervalsValid = false;
             this.Dispatcher.Invoke(new Action(() =>
             {
-                intervalsValid = int.TryParse(Fitintercal.Text, out fitintercal) && int.TryParse(Actualinterval.Text, out actualinterval);
+                intervalsValid = int.TryParse(Fitinterval.Text, out fitinterval) && int.TryParse(Actualinterval.Text, out actualinterval);
             }));
             // Interval text that is not a whole number is reported, and there is nothing to show.
             if (!intervalsValid)
@@ -520,7 +520,7 @@ namespace IXRALIN
             mean = (double)effectiveSum1 / effectiveSum;
             foreach (var item in array)
             {
-                if (item[angle] <= mean + fitintercal && item[angle] >= mean - fitintercal)
+                if (item[angle] <= mean + fitinterval && item[angle] >= mean - fitinterval)
                 {
                     numberIntervals++;
                 }
@@ -894,7 +894,7 @@ namespace IXRALIN
             try
             {
                 // The field order here must match the indexes in LoadConfiguration.
-                string sava = MainVM.ProductType.ToString() + "," + MainVM.ResponseTime.ToString() + "," + MainVM.RecoveryTime.ToString() + ","
+                string saveText = MainVM.ProductType.ToString() + "," + MainVM.ResponseTime.ToString() + "," + MainVM.RecoveryTime.ToString() + ","
                 + MainVM.OSSD1.ToString() + "," + MainVM.CascadeInput.ToString() + "," + MainVM.ApplicationType.ToString() + "," +
                 MainVM.Aux1.ToString() + "," + MainVM.ObjectSizeLimit1 + "," + MainVM.ObjectSizeLimit2 + "," + MainVM.ObjectSizeLimit2 + "," + MainVM.Output1Binding.ToString() + "," +
                 MainVM.Output2Binding.ToString() + "," + MainVM.Output3Binding.ToString() + "," + MainVM.Output4Binding.ToString() + "," + MainVM.RunningMode.ToString()
@@ -903,35 +903,35 @@ namespace IXRALIN
                 byte[] region1 = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
                 byte[] region2 = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
                 byte[] region3 = GetByteArray(DataToArrayList(DrawRegion.Region3), DrawRegion.Region3);
-                sava += ":";
+                saveText += ":";
                 // Bytes are written as two-digit hex with commas between them and none after the
                 // last. An empty region throws on index -1, and the catch logs it.
                 for (int i = 0; i < region1.Length - 1; i++)
                 {
-                    sava += region1[i].ToString("X2") + ",";
+                    saveText += region1[i].ToString("X2") + ",";
                 }
 
-                sava += region1[region1.Length - 1].ToString("X2");
-                sava += ":";
+                saveText += region1[region1.Length - 1].ToString("X2");
+                saveText += ":";
                 for (int i = 0; i < region2.Length - 1; i++)
                 {
-                    sava += region2[i].ToString("X2") + ",";
+                    saveText += region2[i].ToString("X2") + ",";
                 }
 
-                sava += region2[region2.Length - 1].ToString("X2");
-                sava += ":";
+                saveText += region2[region2.Length - 1].ToString("X2");
+                saveText += ":";
                 for (int i = 0; i < region3.Length - 1; i++)
                 {
-                    sava += region3[i].ToString("X2") + ",";
+                    saveText += region3[i].ToString("X2") + ",";
                 }
 
-                sava += region3[region3.Length - 1].ToString("X2");
+                saveText += region3[region3.Length - 1].ToString("X2");
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = this.FindResource("SetupFile").ToString();
                 saveFileDialog.FileName = this.FindResource("NewSetupFile").ToString();
                 if (saveFileDialog.ShowDialog().GetValueOrDefault())
                 {
-                    File.WriteAllText(saveFileDialog.FileName, sava);
+                    File.WriteAllText(saveFileDialog.FileName, saveText);
                 }
             }
             catch (Exception ex)
