@@ -221,10 +221,9 @@ namespace IXRALIN
                             new GraphicsAndOperations(true, IntersectsLine(new Point(FiveX.X, k.Y), k)),
                             new GraphicsAndOperations(true, IntersectsLine(k, FiveY))
                         };
-                        var mesf = tr;
                         // num is the selected area index. It is cast to DrawRegion so the undo
                         // entry belongs to that area.
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, mesf));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         // A new shape makes the undone entries unreachable, so the redo list is
                         // emptied once the shape is recorded.
@@ -256,8 +255,7 @@ namespace IXRALIN
                             new GraphicsAndOperations(false, IntersectsLine(new Point(ClFiveX.X, k.Y), k)),
                             new GraphicsAndOperations(false, IntersectsLine(k, ClFiveY))
                         };
-                        var mesf = tr;
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, mesf));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -284,8 +282,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(true, IntersectsLine(point, k))
                         };
-                        var mesf = tr;
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, mesf));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -317,8 +314,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(true, IntersectsRound(k, R))
                         };
-                        var mesf = tr;
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, mesf));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -347,8 +343,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(false, IntersectsRound(k, R))
                         };
-                        var mesf = tr;
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, mesf));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -478,8 +473,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(false, IntersectsLine(point, k))
                         };
-                        var mesf = tr;
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, mesf));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
