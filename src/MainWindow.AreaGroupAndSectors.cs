@@ -35,9 +35,9 @@ namespace IXRALIN
                 // bytes.
                 if (this.ICommunication.Write((ushort)40005, (uint)(ushort)(d.Length / 2), d))
                     IXRALIN.资源.MessageBox.Success(
-                        (object)this.FindResource((object)"WriteSuccseefully"));
+                        this.FindResource("WriteSuccseefully"));
                 else
-                    IXRALIN.资源.MessageBox.Warning((object)this.FindResource((object)"WriteFailure"));
+                    IXRALIN.资源.MessageBox.Warning(this.FindResource("WriteFailure"));
             }
             else
             {
@@ -50,9 +50,9 @@ namespace IXRALIN
                 };
                 if (this.ICommunication.Write((ushort)15640, (uint)(ushort)(d.Length / 2), d))
                     IXRALIN.资源.MessageBox.Success(
-                        (object)this.FindResource((object)"WriteSuccseefully"));
+                        this.FindResource("WriteSuccseefully"));
                 else
-                    IXRALIN.资源.MessageBox.Warning((object)this.FindResource((object)"WriteFailure"));
+                    IXRALIN.资源.MessageBox.Warning(this.FindResource("WriteFailure"));
             }
         }
 
@@ -65,7 +65,7 @@ namespace IXRALIN
             // assigned.
             if (USBCommunication == null)
                 return;
-            uint num = (uint)((System.Windows.Controls.Primitives.Selector)this.Type).SelectedIndex;
+            uint num = (uint)this.Type.SelectedIndex;
             if ((int)num > 2)
                 return;
             // With no selection, SelectedIndex is -1, which passes the check above and falls to

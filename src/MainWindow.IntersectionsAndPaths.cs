@@ -38,7 +38,7 @@ namespace IXRALIN
 			double b = point.Y;
 			double r = R;
 			//从左往右  
-			for (double angle = 0; angle <= Math.PI; angle += (double)StepSize / 180 * Math.PI)
+			for (double angle = 0; angle <= Math.PI; angle += StepSize / 180 * Math.PI)
 			{
 				// The horizontal ray is y = 0, so x = a ± √(r² − b²). Example: centre (3, 4) and r
 				// = 5 give x = 3 ± 3, i.e. (6, 0) and (0, 0). Nothing is added when |b| > r.
@@ -120,7 +120,7 @@ namespace IXRALIN
 			double b = point.Y;
 			double r = R;
 			//从左往右  
-			for (double angle = 0; angle <= Math.PI; angle += (double)StepSize / 180 * Math.PI)
+			for (double angle = 0; angle <= Math.PI; angle += StepSize / 180 * Math.PI)
 			{
 				if (angle == 0 || angle == Math.PI)
 				{
@@ -400,7 +400,7 @@ namespace IXRALIN
 			double K = (point2.Y - point1.Y) / (point2.X - point1.X);
 			double B = (point1.Y * point2.X - point2.Y * point1.X) / (point2.X - point1.X);
 			double R1, R2;
-			for (double angle = 0; angle <= Math.PI; angle += (double)StepSize / 180 * Math.PI)
+			for (double angle = 0; angle <= Math.PI; angle += StepSize / 180 * Math.PI)
 			{
 				if (angle == Math.PI / 2)
 				{

@@ -22,7 +22,7 @@ namespace IXRALIN
         {
             base.OnSourceInitialized(e);
             //用于在USB插入和拔出时重新将串口列表刷新
-            HwndSource source = HwndSource.FromHwnd(new WindowInteropHelper(this as Window).Handle);
+            HwndSource source = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
             // The window handle exists only once the source is initialized, so the hook and the
             // device registration cannot run earlier.
             if (source != null)
