@@ -663,7 +663,7 @@ namespace IXRALIN
 				Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i], out PolarCoordinates polarCoordinates);
 				// Vertices at polar radius 900 or more are replaced by center, so an out-of-range
 				// point pulls the outline back to the middle instead of being clipped.
-				if (polarCoordinates.R < 900)
+				if (polarCoordinates.R < R)
 				{
 					str1 = str1 + "L" + points[i].X + "," + points[i].Y;
 				}
@@ -701,23 +701,23 @@ namespace IXRALIN
 				{
 					Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i - 1], out PolarCoordinates polarCoordinates1);
 					Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i], out PolarCoordinates polarCoordinates2);
-					if (polarCoordinates1.R < 900 && polarCoordinates2.R >= 900)
+					if (polarCoordinates1.R < R && polarCoordinates2.R >= R)
 					{
-						polarCoordinates2.R = 900;
+						polarCoordinates2.R = R;
 						Point point = Conversion.ConvertPolarToCartesian(polarCoordinates2.R, polarCoordinates2.Q);
 						str1 = str1 + "L" + point.X + "," + point.Y;
 					}
-					else if (polarCoordinates1.R < 900 && polarCoordinates2.R < 900)
+					else if (polarCoordinates1.R < R && polarCoordinates2.R < R)
 					{
 
 					}
-					else if (polarCoordinates1.R >= 900 && polarCoordinates2.R >= 900)
+					else if (polarCoordinates1.R >= R && polarCoordinates2.R >= R)
 					{
-						polarCoordinates2.R = 900;
+						polarCoordinates2.R = R;
 						Point point = Conversion.ConvertPolarToCartesian(polarCoordinates2.R, polarCoordinates2.Q);
 						str1 = str1 + "L" + point.X + "," + point.Y;
 					}
-					else if (polarCoordinates1.R >= 900 && polarCoordinates2.R < 900)
+					else if (polarCoordinates1.R >= R && polarCoordinates2.R < R)
 					{
 						str1 = str1 + "L" + points[i].X + "," + points[i].Y + "L" + center.X + "," + center.Y;
 					}
@@ -728,7 +728,7 @@ namespace IXRALIN
 				{
 					Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i], out PolarCoordinates polarCoordinates1);
 					Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i + 1], out PolarCoordinates polarCoordinates2);
-					if (polarCoordinates1.R < 900 && polarCoordinates2.R >= 900)
+					if (polarCoordinates1.R < R && polarCoordinates2.R >= R)
 					{
 						str1 = str1 + "L" + points[i].X + "," + points[i].Y;
 					}
