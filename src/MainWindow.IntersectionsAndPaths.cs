@@ -604,14 +604,12 @@ namespace IXRALIN
 					Path path1 = new Path();
 					TypeConverter geometryConverter1 = TypeDescriptor.GetConverter(typeof(Geometry));
 					path1.Data = (Geometry)geometryConverter1.ConvertFrom("M" + points[i].X + "," + points[i].Y + "L" + points[i + 1].X + "," + points[i + 1].Y + "L " + center.X + "," + center.Y + " Z");
-					CombinedGeometry path11 = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path.Data);
-					path.Data = path11;
+					path.Data = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path.Data);
 				}
 				Path path2 = new Path();
 				TypeConverter geometryConverter = TypeDescriptor.GetConverter(typeof(Geometry));
 				path2.Data = (Geometry)geometryConverter.ConvertFrom("M" + points[0].X + "," + points[0].Y + "L" + points[points.Length - 1].X + "," + points[points.Length - 1].Y + "L " + center.X + "," + center.Y + " Z");
-				CombinedGeometry path21 = new CombinedGeometry(GeometryCombineMode.Union, path2.Data, path.Data);
-				path.Data = path21;
+				path.Data = new CombinedGeometry(GeometryCombineMode.Union, path2.Data, path.Data);
 
 				path.IsHitTestVisible = false;
 				path.Stroke = BorderColor;

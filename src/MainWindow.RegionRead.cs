@@ -408,8 +408,7 @@ namespace IXRALIN
                 OutOfAreaRegionPath[num].Fill = Brushes.SteelBlue;
                 OutOfAreaRegionPath[num].Opacity = 0.5;
                 canvas.Children.Add(OutOfAreaRegionPath[num]);
-                Geometry geometry3 = new CombinedGeometry(GeometryCombineMode.Exclude, RegionPath[num].Data, AreaDistancePath.Data);
-                RegionPath[num].Data = geometry3;
+                RegionPath[num].Data = new CombinedGeometry(GeometryCombineMode.Exclude, RegionPath[num].Data, AreaDistancePath.Data);
                 canvas.Children.Add(RegionPath[num]);
             });
         }
