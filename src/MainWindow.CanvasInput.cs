@@ -182,9 +182,9 @@ namespace IXRALIN
                         System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                         System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
                         // Until the end point is fixed, both sectors from c to b are outlined, the
-                        // small-arc one and the large-arc one. The sign of Multi picks the sweep
+                        // small-arc one and the large-arc one. The sign of CrossProduct picks the sweep
                         // flags so that the two figures match each other.
-                        if (Multi(a, c, b) > 0)
+                        if (CrossProduct(a, c, b) > 0)
                         {
                             shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 1 " + b.X.ToString() + "," + b.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + "ZM " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 1 0 " + b.X.ToString() + "," + b.Y.ToString() + "L" + a.X.ToString() + " , " + a.Y.ToString() + " ZM " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 1 0 " + b.X.ToString() + "," + b.Y.ToString() + "L" + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                         }
@@ -214,13 +214,13 @@ namespace IXRALIN
                         double r = System.Math.Sqrt(System.Math.Pow(a.X - c.X, 2) + System.Math.Pow(a.Y - c.Y, 2));
                         System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                         System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
-                        if (Multi(a, c, b) > 0)
+                        if (CrossProduct(a, c, b) > 0)
                         {
                             // The cursor picks the sector. Only when m lies between c and b on the
-                            // side given by Multi is the small arc (large-arc flag 0) drawn.
+                            // side given by CrossProduct is the small arc (large-arc flag 0) drawn.
                             // Otherwise the complementary large arc is drawn between the same two
                             // points.
-                            if (Multi(a, c, m) > 0 && Multi(a, b, m) < 0)
+                            if (CrossProduct(a, c, m) > 0 && CrossProduct(a, b, m) < 0)
                             {
                                 shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 1 " + b.X.ToString() + "," + b.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                             }
@@ -233,7 +233,7 @@ namespace IXRALIN
                         {
                             // Mirror case of the one above: opposite orientation, so the signs and
                             // the sweep flag are reversed.
-                            if (Multi(a, c, m) < 0 && Multi(a, b, m) > 0)
+                            if (CrossProduct(a, c, m) < 0 && CrossProduct(a, b, m) > 0)
                             {
                                 shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 0 " + b.X.ToString() + "," + b.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                             }
@@ -279,7 +279,7 @@ namespace IXRALIN
                             }
                             System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                             System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
-                            if (Multi(a, c, b) > 0)
+                            if (CrossProduct(a, c, b) > 0)
                             {
                                 shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 1 " + b.X.ToString() + "," + b.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + "ZM " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 1 0 " + b.X.ToString() + "," + b.Y.ToString() + "L" + a.X.ToString() + " , " + a.Y.ToString() + " ZM " + c.X.ToString() + "," + c.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 1 0 " + b.X.ToString() + "," + b.Y.ToString() + "L" + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                             }
@@ -306,9 +306,9 @@ namespace IXRALIN
                             System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                             System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
                             // Same side selection as in the Sector case, with b and c swapped.
-                            if (Multi(a, b, c) > 0)
+                            if (CrossProduct(a, b, c) > 0)
                             {
-                                if (Multi(a, b, m) > 0 && Multi(a, c, m) < 0)
+                                if (CrossProduct(a, b, m) > 0 && CrossProduct(a, c, m) < 0)
                                 {
                                     shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + b.X.ToString() + "," + b.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 1 " + c.X.ToString() + "," + c.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                                 }
@@ -319,7 +319,7 @@ namespace IXRALIN
                             }
                             else
                             {
-                                if (Multi(a, b, m) < 0 && Multi(a, c, m) > 0)
+                                if (CrossProduct(a, b, m) < 0 && CrossProduct(a, c, m) > 0)
                                 {
                                     shape.Children.Add((System.Windows.Media.Geometry)converter.ConvertFrom("M " + b.X.ToString() + "," + b.Y.ToString() + " A" + r.ToString() + "," + r.ToString() + " 0 0 0 " + c.X.ToString() + "," + c.Y.ToString() + " L " + a.X.ToString() + " , " + a.Y.ToString() + " Z"));
                                 }
@@ -377,7 +377,7 @@ namespace IXRALIN
 
             Revocation.RemoveAt(Revocation.Count - 1);
             DrawRevocation(Revocation);
-            IsStackLight();
+            LightUndoRedoIcons();
         }
 
         private void Line_click(object sender, System.Windows.RoutedEventArgs e)
@@ -440,7 +440,7 @@ namespace IXRALIN
             RegionPath[L] = new System.Windows.Shapes.Path();
             // A new clear starts a fresh branch, so redo entries no longer apply.
             ReverseRevocation.Clear();
-            IsStackLight();
+            LightUndoRedoIcons();
         }
 
         private void Polygon_Click(object sender, System.Windows.RoutedEventArgs e)

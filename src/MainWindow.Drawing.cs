@@ -371,7 +371,7 @@ namespace IXRALIN
                         arrayList.Add(polygon);
                         var time = DateTime.Now.Ticks;
                         // If no earlier timestamp exists, the click only seeds it and returns.
-                        // This early return also skips IsStackLight.
+                        // This early return also skips LightUndoRedoIcons.
                         if (!_oncetime.HasValue)
                         {
                             _oncetime = time;
@@ -554,11 +554,11 @@ namespace IXRALIN
 
                         //半径
                         double R = Math.Sqrt(Math.Pow(sectorPointA.X - sectorPointB.X, 2) + Math.Pow(sectorPointA.Y - sectorPointB.Y, 2));
-                        // The sign of Multi(A, B, C) selects which pair of sign tests on D sets
+                        // The sign of CrossProduct(A, B, C) selects which pair of sign tests on D sets
                         // flag. The else branch repeats this with both tests flipped.
-                        if (Multi(sectorPointA, sectorPointB, sectorPointC) > 0)
+                        if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)
                         {
-                            bool flag = Multi(sectorPointA, sectorPointB, sectorPointD) > 0 && Multi(sectorPointA, sectorPointC, sectorPointD) < 0;
+                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
@@ -566,7 +566,7 @@ namespace IXRALIN
                         }
                         else
                         {
-                            bool flag = Multi(sectorPointA, sectorPointB, sectorPointD) < 0 && Multi(sectorPointA, sectorPointC, sectorPointD) > 0;
+                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
                             tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
@@ -609,9 +609,9 @@ namespace IXRALIN
 
                         //半径
                         var R = Math.Sqrt(Math.Pow(ClsectorPointA.X - ClsectorPointB.X, 2) + Math.Pow(ClsectorPointA.Y - ClsectorPointB.Y, 2));
-                        if (Multi(ClsectorPointA, ClsectorPointB, ClsectorPointC) > 0)
+                        if (CrossProduct(ClsectorPointA, ClsectorPointB, ClsectorPointC) > 0)
                         {
-                            bool flag = Multi(ClsectorPointA, ClsectorPointB, ClsectorPointD) > 0 && Multi(ClsectorPointA, ClsectorPointC, ClsectorPointD) < 0;
+                            bool flag = CrossProduct(ClsectorPointA, ClsectorPointB, ClsectorPointD) > 0 && CrossProduct(ClsectorPointA, ClsectorPointC, ClsectorPointD) < 0;
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointB)));
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, flag)));
@@ -620,7 +620,7 @@ namespace IXRALIN
                         }
                         else
                         {
-                            bool flag = Multi(ClsectorPointA, ClsectorPointB, ClsectorPointD) < 0 && Multi(ClsectorPointA, ClsectorPointC, ClsectorPointD) > 0;
+                            bool flag = CrossProduct(ClsectorPointA, ClsectorPointB, ClsectorPointD) < 0 && CrossProduct(ClsectorPointA, ClsectorPointC, ClsectorPointD) > 0;
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointC)));
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointB)));
                             tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, flag)));
@@ -674,7 +674,7 @@ namespace IXRALIN
             }
             // This is reached only when no return cut the click short, so a refused dead-angle
             // click or a seeding polygon click skips it.
-            IsStackLight();
+            LightUndoRedoIcons();
         }
         /// <summary>
         /// 撤销当前正在绘制的图像

@@ -110,7 +110,7 @@ namespace IXRALIN
 			// The first three entries of sectorArrayList are the shared corner and the two edge
 			// points of every side test, so the list needs at least three entries. They stay in
 			// screen coordinates, which is why each candidate goes through CustomToScreen before
-			// Multi.
+			// CrossProduct.
 			Point point1 = sectorArrayList[0];
 			Point point2 = sectorArrayList[1];
 			Point point4 = sectorArrayList[2];
@@ -134,23 +134,23 @@ namespace IXRALIN
 
 
 						#region 判断两边
-						// The sign of Multi(point1, point2, point4) selects the branch, and the
+						// The sign of CrossProduct(point1, point2, point4) selects the branch, and the
 						// inner-angle and outer-angle branches test opposite sign pairs to decide
 						// whether a point is inside the sector.
-						if (Multi(point1, point2, point4) > 0)//内角
+						if (CrossProduct(point1, point2, point4) > 0)//内角
 						{
 							// With flag set, only candidates that pass the side test are kept;
 							// without it, only those that fail are kept. Each candidate therefore
 							// lands in exactly one of the two results.
 							if (flag)//切割
 							{
-								if (Multi(point1, point2, CustomToScreen(point3)) > 0 && Multi(point1, point4, CustomToScreen(point3)) < 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (Multi(point1, point2, CustomToScreen(point4_1)) > 0 && Multi(point1, point4, CustomToScreen(point4_1)) < 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -159,13 +159,13 @@ namespace IXRALIN
 							#region 不切割
 							else
 							{
-								if (!(Multi(point1, point2, CustomToScreen(point3)) > 0 && Multi(point1, point4, CustomToScreen(point3)) < 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(Multi(point1, point2, CustomToScreen(point4_1)) > 0 && Multi(point1, point4, CustomToScreen(point4_1)) < 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -177,13 +177,13 @@ namespace IXRALIN
 						{
 							if (flag)//切割
 							{
-								if (Multi(point1, point2, CustomToScreen(point3)) < 0 && Multi(point1, point4, CustomToScreen(point3)) > 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (Multi(point1, point2, CustomToScreen(point4_1)) < 0 && Multi(point1, point4, CustomToScreen(point4_1)) > 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -192,13 +192,13 @@ namespace IXRALIN
 							#region 不切割
 							else
 							{
-								if (!(Multi(point1, point2, CustomToScreen(point3)) < 0 && Multi(point1, point4, CustomToScreen(point3)) > 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(Multi(point1, point2, CustomToScreen(point4_1)) < 0 && Multi(point1, point4, CustomToScreen(point4_1)) > 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -220,17 +220,17 @@ namespace IXRALIN
 						Point point4_1 = new Point(0, b - Math.Sqrt(r * r - a * a));
 
 						#region 判断两边
-						if (Multi(point1, point2, point4) > 0)//内角
+						if (CrossProduct(point1, point2, point4) > 0)//内角
 						{
 							if (flag)//切割
 							{
-								if (Multi(point1, point2, CustomToScreen(point3)) > 0 && Multi(point1, point4, CustomToScreen(point3)) < 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (Multi(point1, point2, CustomToScreen(point4_1)) > 0 && Multi(point1, point4, CustomToScreen(point4_1)) < 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -239,13 +239,13 @@ namespace IXRALIN
 							#region 不切割
 							else
 							{
-								if (!(Multi(point1, point2, CustomToScreen(point3)) > 0 && Multi(point1, point4, CustomToScreen(point3)) < 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(Multi(point1, point2, CustomToScreen(point4_1)) > 0 && Multi(point1, point4, CustomToScreen(point4_1)) < 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -257,13 +257,13 @@ namespace IXRALIN
 						{
 							if (flag)//切割
 							{
-								if (Multi(point1, point2, CustomToScreen(point3)) < 0 && Multi(point1, point4, CustomToScreen(point3)) > 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (Multi(point1, point2, CustomToScreen(point4_1)) < 0 && Multi(point1, point4, CustomToScreen(point4_1)) > 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -272,13 +272,13 @@ namespace IXRALIN
 							#region 不切割
 							else
 							{
-								if (!(Multi(point1, point2, CustomToScreen(point3)) < 0 && Multi(point1, point4, CustomToScreen(point3)) > 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(Multi(point1, point2, CustomToScreen(point4_1)) < 0 && Multi(point1, point4, CustomToScreen(point4_1)) > 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -301,17 +301,17 @@ namespace IXRALIN
 						Point point3 = new Point(x, y);
 						Point point4_1 = new Point(z, k);
 						#region 判断两边
-						if (Multi(point1, point2, point4) > 0)//内角
+						if (CrossProduct(point1, point2, point4) > 0)//内角
 						{
 							if (flag)//切割
 							{
-								if (Multi(point1, point2, CustomToScreen(point3)) > 0 && Multi(point1, point4, CustomToScreen(point3)) < 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (Multi(point1, point2, CustomToScreen(point4_1)) > 0 && Multi(point1, point4, CustomToScreen(point4_1)) < 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -320,13 +320,13 @@ namespace IXRALIN
 							#region 不切割
 							else
 							{
-								if (!(Multi(point1, point2, CustomToScreen(point3)) > 0 && Multi(point1, point4, CustomToScreen(point3)) < 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(Multi(point1, point2, CustomToScreen(point4_1)) > 0 && Multi(point1, point4, CustomToScreen(point4_1)) < 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -338,14 +338,14 @@ namespace IXRALIN
 						{
 							if (flag)//切割
 							{
-								if (Multi(point1, point2, CustomToScreen(point3)) < 0 && Multi(point1, point4, CustomToScreen(point3)) > 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (Multi(point1, point2, CustomToScreen(point4_1)) < 0 &&
-									Multi(point1, point4, CustomToScreen(point4_1)) > 0)
+								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 &&
+									CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -354,13 +354,13 @@ namespace IXRALIN
 							#region 不切割
 							else
 							{
-								if (!(Multi(point1, point2, CustomToScreen(point3)) < 0 && Multi(point1, point4, CustomToScreen(point3)) > 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
 								{
 									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(Multi(point1, point2, CustomToScreen(point4_1)) < 0 && Multi(point1, point4, CustomToScreen(point4_1)) > 0))
+								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
 								{
 									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
@@ -406,13 +406,13 @@ namespace IXRALIN
 				{
 					// At π/2 the direction (0, 1) replaces (1, tan θ), because tan θ has no finite
 					// value there.
-					R1 = Multi(new Point(0, 0), new Point(0, 1), point1);
-					R2 = Multi(new Point(0, 0), new Point(0, 1), point2);
+					R1 = CrossProduct(new Point(0, 0), new Point(0, 1), point1);
+					R2 = CrossProduct(new Point(0, 0), new Point(0, 1), point2);
 				}
 				else
 				{
-					R1 = Multi(new Point(0, 0), new Point(1, Math.Tan(angle)), point1);
-					R2 = Multi(new Point(0, 0), new Point(1, Math.Tan(angle)), point2);
+					R1 = CrossProduct(new Point(0, 0), new Point(1, Math.Tan(angle)), point1);
+					R2 = CrossProduct(new Point(0, 0), new Point(1, Math.Tan(angle)), point2);
 				}
 
 				// Both points lying on the ray's line means the whole segment lies along it. Its

@@ -398,7 +398,7 @@ namespace IXRALIN
 
 
         //判断用户输入是否是限制之外的字符串
-        private bool LimitInputInt(string input, string textBox, int dd)
+        private bool LimitInputInt(string input, string textBox, int caretIndex)
         {
             //正则表达式
             Regex regex = new Regex(@"[^0-9]+");

@@ -649,7 +649,7 @@ namespace IXRALIN
                     ArrayToRegion(data, regions[k]);
                 }
                 ReverseRevocation.Clear();
-                IsStackLight();
+                LightUndoRedoIcons();
             }
             catch (Exception ex)
             {

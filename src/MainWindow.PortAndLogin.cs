@@ -600,7 +600,7 @@ namespace IXRALIN
             }
         }
 
-        private void DrawCricle(Object sender, DrawCricleEvent e)
+        private void DrawCircle(Object sender, DrawCricleEvent e)
         {
             e.CricleQ = 180.0 - e.CricleQ;
             if (e.CricleQ < 0)
@@ -699,7 +699,7 @@ namespace IXRALIN
             {
                 dataDrawLine = DrawLine,
                 dataDrawRectangle = DrawRectangle,
-                dataDrawCricle = DrawCricle,
+                dataDrawCricle = DrawCircle,
                 dataDrawPolygon = DrawPolygon,
                 close = CloseNumericalPlotting,
             };

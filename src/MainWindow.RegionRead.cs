@@ -418,7 +418,7 @@ namespace IXRALIN
         /// </summary>
         private void ArrayToRegion(byte[] bytes, DrawRegion region)
         {
-            IsStackLight();
+            LightUndoRedoIcons();
             var ArrayList = GetArrayList(bytes, out Point[] points);
             Revocation.Add(new FigureAndColor(region, ArrayList));
             // FillColor is set before the polygon is built and shown. COLOR is indexed by the

@@ -926,7 +926,7 @@ namespace IXRALIN
         /// has entries, and grey otherwise. It goes through the dispatcher, so it can be called
         /// from a worker thread.
         /// </summary>
-        private void IsStackLight()
+        private void LightUndoRedoIcons()
         {
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {

@@ -379,7 +379,7 @@ namespace IXRALIN
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, null));
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, graphicsList));
                     DrawRevocation(Revocation);
-                    IsStackLight();
+                    LightUndoRedoIcons();
                 }
                 else
                 {
@@ -473,7 +473,7 @@ namespace IXRALIN
             Revocation.Add(ReverseRevocation[ReverseRevocation.Count - 1]);
             ReverseRevocation.RemoveAt(ReverseRevocation.Count - 1);
             DrawRevocation(Revocation);
-            IsStackLight();
+            LightUndoRedoIcons();
         }
         /// <summary>
         /// 取消划线

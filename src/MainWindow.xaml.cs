@@ -424,15 +424,15 @@ namespace IXRALIN
         /// <param name="P2"></param>
         /// <param name="P0"></param>
         /// <returns></returns>
-        public double Multi(Point p1, Point p2, Point p0)
+        public double CrossProduct(Point p1, Point p2, Point p0)
         {
-            double CrossProduct;
+            double crossProduct;
             double p1x = p1.X - p0.X;
             double p1y = p1.Y - p0.Y;
             double p2x = p2.X - p0.X;
             double p2y = p2.Y - p0.Y;
-            CrossProduct = (p1x * p2y) - (p2x * p1y);
-            return CrossProduct;
+            crossProduct = (p1x * p2y) - (p2x * p1y);
+            return crossProduct;
         }
         /// <summary>
         /// 屏幕转换成自定义坐标
