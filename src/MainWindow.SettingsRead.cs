@@ -176,12 +176,12 @@ namespace IXRALIN
         }
         private byte[] ReadRegionAt(int s, DrawRegion drawRegion,bool flag2)
         {
-            byte[] ss = new byte[DoubleAzimuthResolution];
+            byte[] regionBytes = new byte[DoubleAzimuthResolution];
 
             int TheCurrent = 0;
             // The zone is read in blocks of at most 100 registers at consecutive addresses, two
             // bytes each. With AzimuthResolution 270 the reads are 100, 100 and 70 registers at s,
-            // s+100 and s+200, landing at byte offsets 0, 200 and 400. ss must hold at least 2 ×
+            // s+100 and s+200, landing at byte offsets 0, 200 and 400. regionBytes must hold at least 2 ×
             // AzimuthResolution bytes.
             int ReadCount = AzimuthResolution - TheCurrent > 100 ? 100 : AzimuthResolution - TheCurrent;
             int ReadAddress = s + TheCurrent;
@@ -196,7 +196,7 @@ namespace IXRALIN
                     byte[] data = ICommunication.Read(3, (ushort)ReadAddress, (ushort)ReadCount);
                     if (data != null)
                     {
-                        Array.Copy(data, 0, ss, TheCurrent * 2, ReadCount * 2);
+                        Array.Copy(data, 0, regionBytes, TheCurrent * 2, ReadCount * 2);
                         TheCurrent += 100;
                         ReadAddress += ReadCount;
                         ReadCount = AzimuthResolution - TheCurrent > 100 ? 100 : AzimuthResolution - TheCurrent;
@@ -214,8 +214,8 @@ namespace IXRALIN
             // loop never runs and the result is also null.
             if (isRead)
             {
-                DrawReadRegion(ss, drawRegion,flag2);
-                return ss;
+                DrawReadRegion(regionBytes, drawRegion,flag2);
+                return regionBytes;
             }
 
             return null;
@@ -246,17 +246,17 @@ namespace IXRALIN
                 tempdouble = null;
                 MainVM.AutoVisibility = Visibility.Visible;
                 List<GraphicsAndOperations> graphicsList=null;
-                double[] ss = new double[AzimuthResolution];
+                double[] zoneDistances = new double[AzimuthResolution];
                 if (TheCurrentlySelectedArea != -1)
                 {
-                    ss = GetDataDouble((DrawRegion)TheCurrentlySelectedArea);
+                    zoneDistances = GetDataDouble((DrawRegion)TheCurrentlySelectedArea);
                 }
                 for (int i = 0; i < AzimuthResolution; i++)
                 {
                     // Stored zone values are multiplied by 40 and lowered by the margin before
                     // they cap the scan distances below. With no region selected the array stays
                     // all zero, so every entry becomes −num.
-                    ss[i] = ss[i] * 40 - num;
+                    zoneDistances[i] = zoneDistances[i] * 40 - num;
                 }
                 // Runs until AutoVisibility is changed from outside this thread, or until a scan or
                 // polygon is missing. An exception inside one pass is logged and the next scan is
@@ -265,20 +265,20 @@ namespace IXRALIN
                 {
                     try
                     {
-                        double[] JuLi = ReadMonitoringToPolarCoordinates(true);
+                        double[] distances = ReadMonitoringToPolarCoordinates(true);
                         // A missing scan or polygon ends the loop here, so the indicator and
                         // buttons are reset after the loop and the outline is kept or dropped as
                         // AutoStopOrCancel says (true unless Cancel was the last choice).
-                        if (JuLi == null)
+                        if (distances == null)
                         {
                             break;
                         }
                         Point[] DrawPoints = new Point[AzimuthResolution];
-                        for (int j = 0; j < JuLi.Length; j++)
+                        for (int j = 0; j < distances.Length; j++)
                         {
                             // Beam 0 lies at 225°, and the angle falls by StepSize degrees for
                             // each following beam. With StepSize 0.5, beam 90 sits at 180°.
-                            Point point = Conversion.ConvertPolarToCartesian((JuLi[j] / 1000) * 25, (Math.PI * ((225 - (StepSize * j)) / 180)));
+                            Point point = Conversion.ConvertPolarToCartesian((distances[j] / 1000) * 25, (Math.PI * ((225 - (StepSize * j)) / 180)));
                             DrawPoints[j] = point;
                         }
 
@@ -313,10 +313,10 @@ namespace IXRALIN
                             for (int i = 0; i < tempdouble.Length; i++)
                             {
 
-                                JuLi[i] = Math.Min(tempdouble[i], JuLi[i]);
+                                distances[i] = Math.Min(tempdouble[i], distances[i]);
                             }
                         }
-                        tempdouble = JuLi.ToArray();
+                        tempdouble = distances.ToArray();
                         // With flag false the result is also capped by the selected zone, which
                         // already had num taken off at the start. num is then subtracted once more
                         // for every beam. For example, with num 100, a scan minimum of 1800 and a
@@ -325,21 +325,21 @@ namespace IXRALIN
                         {
                             if (!flag)
                             {
-                                JuLi[i] = Math.Min(JuLi[i], ss[i]);
+                                distances[i] = Math.Min(distances[i], zoneDistances[i]);
                             }
-                            JuLi[i] = JuLi[i] - num;
+                            distances[i] = distances[i] - num;
                             // A margin larger than the distance would give a negative radius, so
                             // those beams are pinned to the centre at 0.
-                            JuLi[i] = Math.Max(JuLi[i], 0);
+                            distances[i] = Math.Max(distances[i], 0);
                         }
                         Point[] DrawPoints2 = new Point[AzimuthResolution];
                         List<PolarCoordinates> polarCoordinates = new List<PolarCoordinates>();
                         GraphicsAndOperations graphicsAndOperations = new GraphicsAndOperations();
-                        for (int i = 0; i < JuLi.Length; i++)
+                        for (int i = 0; i < distances.Length; i++)
                         {
                             // Distance is divided by 1000 and scaled by 25 for the canvas, so 1400
                             // becomes 35.
-                            double r1 = (JuLi[i] / 1000) * 25;
+                            double r1 = (distances[i] / 1000) * 25;
                             polarCoordinates.Add(new PolarCoordinates(r1, (Math.PI * ((225 - (StepSize * i)) / 180))));
                             Point point = Conversion.ConvertPolarToCartesian(r1, (Math.PI * ((225 - (StepSize * i)) / 180)));
                             DrawPoints2[i] = point;
