@@ -415,7 +415,7 @@ namespace IXRALIN
             operation = IXRALIN.ViewModel.Common.Operation.circle;
         }
 
-        private void Fork_Click(object sender, System.Windows.RoutedEventArgs e)
+        private void ClearZone_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             canvas.Children.Remove(RulerPath);
             RulerPath = new System.Windows.Shapes.Path();

@@ -330,7 +330,7 @@ namespace IXRALIN
             }
         }
 
-        private void Mobile_click(object sender, RoutedEventArgs e)
+        private void Move_Click(object sender, RoutedEventArgs e)
         {
             arrayList.Clear();
             // up advances one step per click while it is behind enter and never passes it here.
