@@ -29,7 +29,7 @@ namespace IXRALIN
 
 
             bool IsWriteSuccessfully = false;
-            byte[] bytes11 = new byte[64];
+            byte[] frame = new byte[64];
             // The default start registers are 12288 here and 13056 for region 1. These equal the
             // hex addresses 3000 and 3300 used by WritePortData, and 30000/32000 equal 7530 and
             // 7D00.
@@ -52,10 +52,10 @@ namespace IXRALIN
                 // Frame layout: bytes 0 to 3 hold the header, MCU id and function 0x10; bytes 4 to
                 // 5 the start register, big-endian; bytes 6 to 9 two length fields; the payload
                 // starts at byte 10 and the CRC follows it.
-                bytes11[0] = 0xF4;
-                bytes11[1] = 0x01;
-                bytes11[2] = CommunicationMCUID;
-                bytes11[3] = 0x10;
+                frame[0] = 0xF4;
+                frame[1] = 0x01;
+                frame[2] = CommunicationMCUID;
+                frame[3] = 0x10;
                 // Each register holds two payload bytes, so the address advances by i/2. For
                 // example, i = 104 gives s + 52.
                 int address = s + i / 2;
@@ -63,24 +63,24 @@ namespace IXRALIN
                 // per-bank table. Bank is 1-based, so it must be at least 1.
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
                 {
-                    bytes11[4] = (byte)((Region2RegisterAddress[Bank - 1] + i / 2) >> 8);
-                    bytes11[5] = (byte)(Region2RegisterAddress[Bank - 1] + i / 2);
+                    frame[4] = (byte)((Region2RegisterAddress[Bank - 1] + i / 2) >> 8);
+                    frame[5] = (byte)(Region2RegisterAddress[Bank - 1] + i / 2);
                 }
                 else
                 {
-                    bytes11[4] = (byte)(address >> 8);
-                    bytes11[5] = (byte)address;
+                    frame[4] = (byte)(address >> 8);
+                    frame[5] = (byte)address;
                 }
                 // A full frame is 10 header bytes, 52 payload bytes and 2 CRC bytes, exactly
                 // filling the 64-byte buffer.
                 if (i + 52 <= DoubleAzimuthResolution)
                 {
-                    bytes11[6] = 0;
-                    bytes11[7] = 27;
-                    bytes11[8] = 0;
-                    bytes11[9] = 52;
-                    Array.Copy(temporaryData, i, bytes11, 10, 52);
-                    ViewModel.Common.CRC.CRC16(ref bytes11);
+                    frame[6] = 0;
+                    frame[7] = 27;
+                    frame[8] = 0;
+                    frame[9] = 52;
+                    Array.Copy(temporaryData, i, frame, 10, 52);
+                    ViewModel.Common.CRC.CRC16(ref frame);
                 }
                 else
                 {
@@ -88,18 +88,18 @@ namespace IXRALIN
                     // here, and it is halved for the first length field, so it is expected to be
                     // even.
                     int Difference = DoubleAzimuthResolution - i;
-                    bytes11[6] = (byte)(Difference / 2 >> 8);
-                    bytes11[7] = (byte)(Difference / 2);
-                    bytes11[8] = (byte)(Difference >> 8);
-                    bytes11[9] = (byte)Difference;
-                    Array.Copy(temporaryData, i, bytes11, 10, Difference);
-                    int crcResult = ViewModel.Common.CRC.CRC16(bytes11, Difference + 12);
+                    frame[6] = (byte)(Difference / 2 >> 8);
+                    frame[7] = (byte)(Difference / 2);
+                    frame[8] = (byte)(Difference >> 8);
+                    frame[9] = (byte)Difference;
+                    Array.Copy(temporaryData, i, frame, 10, Difference);
+                    int crcResult = ViewModel.Common.CRC.CRC16(frame, Difference + 12);
                     //CRC放最后
-                    bytes11[Difference + 10] = (byte)crcResult;
-                    bytes11[Difference + 11] = (byte)(crcResult >> 8);
+                    frame[Difference + 10] = (byte)crcResult;
+                    frame[Difference + 11] = (byte)(crcResult >> 8);
                 }
                 // A null reply (none in time, a bad CRC or an exception reply) fails the write.
-                if (HID.Instance.Send(bytes11) == null)
+                if (HID.Instance.Send(frame) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域2CRC校验失败");
                     // Despite its name, this flag marks a failure. It makes the method return
@@ -140,7 +140,7 @@ namespace IXRALIN
             byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region1), ViewModel.Common.DrawRegion.Region1);
 
             bool IsWriteSuccessfully = false;
-            byte[] bytes11 = new byte[64];
+            byte[] frame = new byte[64];
             int s = 13056;
             if (RadarMode == 1)
                 s = 32000;
@@ -151,45 +151,45 @@ namespace IXRALIN
             }
             for (int i = 0; i < DoubleAzimuthResolution; i += 52)
             {
-                bytes11[0] = 0xF4;
-                bytes11[1] = 0x01;
-                bytes11[2] = CommunicationMCUID;
-                bytes11[3] = 0x10;
+                frame[0] = 0xF4;
+                frame[1] = 0x01;
+                frame[2] = CommunicationMCUID;
+                frame[3] = 0x10;
                 int address = s + i / 2;
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
                 {
-                    bytes11[4] = (byte)((Region1RegisterAddress[Bank - 1] + i / 2) >> 8);
-                    bytes11[5] = (byte)(Region1RegisterAddress[Bank - 1] + i / 2);
+                    frame[4] = (byte)((Region1RegisterAddress[Bank - 1] + i / 2) >> 8);
+                    frame[5] = (byte)(Region1RegisterAddress[Bank - 1] + i / 2);
                 }
                 else
                 {
-                    bytes11[4] = (byte)(address >> 8);
-                    bytes11[5] = (byte)(address);
+                    frame[4] = (byte)(address >> 8);
+                    frame[5] = (byte)(address);
                 }
 
                 if (i + 52 <= DoubleAzimuthResolution)
                 {
-                    bytes11[6] = 0;
-                    bytes11[7] = 27;
-                    bytes11[8] = 0;
-                    bytes11[9] = 52;
-                    Array.Copy(temporaryData, i, bytes11, 10, 52);
-                    ViewModel.Common.CRC.CRC16(ref bytes11);
+                    frame[6] = 0;
+                    frame[7] = 27;
+                    frame[8] = 0;
+                    frame[9] = 52;
+                    Array.Copy(temporaryData, i, frame, 10, 52);
+                    ViewModel.Common.CRC.CRC16(ref frame);
                 }
                 else
                 {
                     int Difference = DoubleAzimuthResolution - i;
-                    bytes11[6] = (byte)(Difference / 2 >> 8);
-                    bytes11[7] = (byte)(Difference / 2);
-                    bytes11[8] = (byte)(Difference >> 8);
-                    bytes11[9] = (byte)(Difference);
-                    Array.Copy(temporaryData, i, bytes11, 10, Difference);
-                    int crcResult = ViewModel.Common.CRC.CRC16(bytes11, Difference + 12);
+                    frame[6] = (byte)(Difference / 2 >> 8);
+                    frame[7] = (byte)(Difference / 2);
+                    frame[8] = (byte)(Difference >> 8);
+                    frame[9] = (byte)(Difference);
+                    Array.Copy(temporaryData, i, frame, 10, Difference);
+                    int crcResult = ViewModel.Common.CRC.CRC16(frame, Difference + 12);
                     //CRC放最后
-                    bytes11[Difference + 10] = (byte)crcResult;
-                    bytes11[Difference + 11] = (byte)(crcResult >> 8);
+                    frame[Difference + 10] = (byte)crcResult;
+                    frame[Difference + 11] = (byte)(crcResult >> 8);
                 }
-                if (HID.Instance.Send(bytes11) == null)
+                if (HID.Instance.Send(frame) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域1CRC校验失败");
                     IsWriteSuccessfully = true;
@@ -217,38 +217,38 @@ namespace IXRALIN
 
 
             bool IsWriteSuccessfully = false;
-            byte[] bytes11 = new byte[64];
+            byte[] frame = new byte[64];
             for (int i = 0; i < DoubleAzimuthResolution; i += 52)
             {
-                bytes11[0] = 0xF4;
-                bytes11[1] = 0x01;
-                bytes11[2] = CommunicationMCUID;
-                bytes11[3] = 0x10;
-                bytes11[4] = (byte)((Region3RegisterAddress[Bank - 1] + i / 2) >> 8);
-                bytes11[5] = (byte)(Region3RegisterAddress[Bank - 1] + i / 2);
+                frame[0] = 0xF4;
+                frame[1] = 0x01;
+                frame[2] = CommunicationMCUID;
+                frame[3] = 0x10;
+                frame[4] = (byte)((Region3RegisterAddress[Bank - 1] + i / 2) >> 8);
+                frame[5] = (byte)(Region3RegisterAddress[Bank - 1] + i / 2);
                 if (i + 52 <= DoubleAzimuthResolution)
                 {
-                    bytes11[6] = 0;
-                    bytes11[7] = 27;
-                    bytes11[8] = 0;
-                    bytes11[9] = 52;
-                    Array.Copy(temporaryData, i, bytes11, 10, 52);
-                    ViewModel.Common.CRC.CRC16(ref bytes11);
+                    frame[6] = 0;
+                    frame[7] = 27;
+                    frame[8] = 0;
+                    frame[9] = 52;
+                    Array.Copy(temporaryData, i, frame, 10, 52);
+                    ViewModel.Common.CRC.CRC16(ref frame);
                 }
                 else
                 {
                     int Difference = DoubleAzimuthResolution - i;
-                    bytes11[6] = (byte)(Difference / 2 >> 8);
-                    bytes11[7] = (byte)(Difference / 2);
-                    bytes11[8] = (byte)(Difference >> 8);
-                    bytes11[9] = (byte)(Difference);
-                    Array.Copy(temporaryData, i, bytes11, 10, Difference);
-                    int crcResult = ViewModel.Common.CRC.CRC16(bytes11, Difference + 12);
+                    frame[6] = (byte)(Difference / 2 >> 8);
+                    frame[7] = (byte)(Difference / 2);
+                    frame[8] = (byte)(Difference >> 8);
+                    frame[9] = (byte)(Difference);
+                    Array.Copy(temporaryData, i, frame, 10, Difference);
+                    int crcResult = ViewModel.Common.CRC.CRC16(frame, Difference + 12);
                     //CRC放最后
-                    bytes11[Difference + 10] = (byte)crcResult;
-                    bytes11[Difference + 11] = (byte)(crcResult >> 8);
+                    frame[Difference + 10] = (byte)crcResult;
+                    frame[Difference + 11] = (byte)(crcResult >> 8);
                 }
-                if (HID.Instance.Send(bytes11) == null)
+                if (HID.Instance.Send(frame) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域3CRC校验失败");
                     IsWriteSuccessfully = true;
@@ -295,11 +295,11 @@ namespace IXRALIN
                         // returned data.
                         for (int i = 0; i < 3; i++)
                         {
-                            byte[] bytes11Region1Data = WriteRegion1();
-                            if (bytes11Region1Data != null)
+                            byte[] sentRegion1 = WriteRegion1();
+                            if (sentRegion1 != null)
                             {
-                                byte[] bytes11Region2Data = WriteRegion2();
-                                if (bytes11Region2Data != null)
+                                byte[] sentRegion2 = WriteRegion2();
+                                if (sentRegion2 != null)
                                 {
                                     // The device is closed, then the code sleeps 2 s (version
                                     // 1.0.10 or later) or 10 s before reading back. Revocation and
@@ -310,7 +310,7 @@ namespace IXRALIN
                                     ReverseRevocation.Clear();
 
                                     byte[] readDatas1 = ReadMemoryRegion1Data();
-                                    if (bytes11Region1Data != null && readDatas1 != null)
+                                    if (sentRegion1 != null && readDatas1 != null)
                                     {
                                         bool IsEqual = true;
                                         // Only the first DoubleAzimuthResolution bytes are
@@ -318,7 +318,7 @@ namespace IXRALIN
                                         // long.
                                         for (int j = 0; j < DoubleAzimuthResolution; j++)
                                         {
-                                            if (bytes11Region1Data[j] != readDatas1[j])
+                                            if (sentRegion1[j] != readDatas1[j])
                                             {
                                                 IsEqual = false;
                                                 break;
@@ -330,12 +330,12 @@ namespace IXRALIN
                                         }
                                     }
                                     byte[] readDatas2 = ReadMemoryRegion2Data();
-                                    if (bytes11Region2Data != null && readDatas2 != null)
+                                    if (sentRegion2 != null && readDatas2 != null)
                                     {
                                         bool IsEqual = true;
                                         for (int j = 0; j < DoubleAzimuthResolution; j++)
                                         {
-                                            if (bytes11Region2Data[j] != readDatas2[j])
+                                            if (sentRegion2[j] != readDatas2[j])
                                             {
                                                 IsEqual = false;
                                                 break;
@@ -364,14 +364,14 @@ namespace IXRALIN
                         // back right after each write.
                         for (int i = 0; i < 3; i++)
                         {
-                            byte[] bytes11Region1Data = WriteRegion1();
+                            byte[] sentRegion1 = WriteRegion1();
                             byte[] readDatas1 = ReadMemoryRegion1Data();
-                            if (bytes11Region1Data != null && readDatas1 != null)
+                            if (sentRegion1 != null && readDatas1 != null)
                             {
                                 bool IsEqual = true;
                                 for (int j = 0; j < DoubleAzimuthResolution; j++)
                                 {
-                                    if (bytes11Region1Data[j] != readDatas1[j])
+                                    if (sentRegion1[j] != readDatas1[j])
                                     {
                                         IsEqual = false;
                                         break;
@@ -386,14 +386,14 @@ namespace IXRALIN
                         }
                         for (int i = 0; i < 3; i++)
                         {
-                            byte[] bytes11Region2Data = WriteRegion2();
+                            byte[] sentRegion2 = WriteRegion2();
                             byte[] readDatas2 = ReadMemoryRegion2Data();
-                            if (bytes11Region2Data != null && readDatas2 != null)
+                            if (sentRegion2 != null && readDatas2 != null)
                             {
                                 bool IsEqual = true;
                                 for (int j = 0; j < DoubleAzimuthResolution; j++)
                                 {
-                                    if (bytes11Region2Data[j] != readDatas2[j])
+                                    if (sentRegion2[j] != readDatas2[j])
                                     {
                                         IsEqual = false;
                                         break;
@@ -414,14 +414,14 @@ namespace IXRALIN
                     {
                         for (int i = 0; i < 3; i++)
                         {
-                            byte[] bytes11Region3Data = WriteRegion3();
+                            byte[] sentRegion3 = WriteRegion3();
                             byte[] readDatas3 = ReadMemoryRegion3Data();
-                            if (bytes11Region3Data != null && readDatas3 != null)
+                            if (sentRegion3 != null && readDatas3 != null)
                             {
                                 bool IsEqual = true;
                                 for (int j = 0; j < DoubleAzimuthResolution; j++)
                                 {
-                                    if (bytes11Region3Data[j] != readDatas3[j])
+                                    if (sentRegion3[j] != readDatas3[j])
                                     {
                                         IsEqual = false;
                                         break;
@@ -595,18 +595,18 @@ namespace IXRALIN
         /// <summary>
         /// Writes DoubleAzimuthResolution bytes from hex address s in chunks of 200 bytes (100
         /// registers) and reads each range back; only a null read counts as failure. After 3000 or
-        /// 7530 it calls itself with the second half of bytes11 and the paired address, so bytes11
+        /// 7530 it calls itself with the second half of data and the paired address, so data
         /// must then hold 2 * DoubleAzimuthResolution bytes.
         /// </summary>
-        private void WritePortData(byte[] bytes11, string s)
+        private void WritePortData(byte[] data, string s)
         {
             try
             {
-                byte[] bytes111 = new byte[DoubleAzimuthResolution];
+                byte[] remaining = new byte[DoubleAzimuthResolution];
                 int i = 0;
 
                 // With 1080 bytes the chunks are 200, 200, 200, 200, 200 and 80.
-                int Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+                int chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
 
                 int address = Convert.ToInt32(s, 16);
                 bool b = false;
@@ -616,35 +616,35 @@ namespace IXRALIN
                     // is reported. If DoubleAzimuthResolution is 0 the loop never runs, and
                     // failure is reported as well.
                     b = false;
-                    byte[] bytes11W = new byte[Tdata];
-                    for (int j = 0; j < bytes11W.Length; j++)
+                    byte[] chunk = new byte[chunkLength];
+                    for (int j = 0; j < chunk.Length; j++)
                     {
-                        bytes11W[j] = bytes11[i + j];
+                        chunk[j] = data[i + j];
                     }
-                    if (!ICommunication.Write((ushort)address, (ushort)(Tdata / 2), bytes11W))
+                    if (!ICommunication.Write((ushort)address, (ushort)(chunkLength / 2), chunk))
                     {
                         break;
                     }
-                    if (ICommunication.Read(0x03, (ushort)address, (ushort)(Tdata / 2)) == null)
+                    if (ICommunication.Read(0x03, (ushort)address, (ushort)(chunkLength / 2)) == null)
                     {
                         break;
                     }
                     i += 200;
-                    address = address + Tdata / 2;
-                    Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+                    address = address + chunkLength / 2;
+                    chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
                     b = true;
                 }
                 if (b)
                 {
                     if (s == "3000")
                     {
-                        Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, DoubleAzimuthResolution);
-                        WritePortData(bytes111, "3300");
+                        Array.Copy(data, DoubleAzimuthResolution, remaining, 0, DoubleAzimuthResolution);
+                        WritePortData(remaining, "3300");
                     }
                     else if (s == "7530")
                     {
-                        Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, DoubleAzimuthResolution);
-                        WritePortData(bytes111, "7D00");
+                        Array.Copy(data, DoubleAzimuthResolution, remaining, 0, DoubleAzimuthResolution);
+                        WritePortData(remaining, "7D00");
                     }
                     else
                     {
@@ -851,36 +851,36 @@ namespace IXRALIN
         /// region 1, then region 2, then region 3, and the value of s decides which step this call
         /// is.
         /// </summary>
-        private void WritePortData(byte[] bytes11, int s)
+        private void WritePortData(byte[] data, int s)
         {
 
 
-            byte[] bytes111 = new byte[DoubleAzimuthResolution];
+            byte[] remaining = new byte[DoubleAzimuthResolution];
             int i = 0;
 
-            int Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+            int chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
 
             int address = s;
             bool b = false;
             while (i < DoubleAzimuthResolution)
             {
                 b = false;
-                byte[] bytes11W = new byte[Tdata];
-                for (int j = 0; j < bytes11W.Length; j++)
+                byte[] chunk = new byte[chunkLength];
+                for (int j = 0; j < chunk.Length; j++)
                 {
-                    bytes11W[j] = bytes11[i + j];
+                    chunk[j] = data[i + j];
                 }
-                if (!ICommunication.Write((ushort)address, (ushort)(Tdata / 2), bytes11W))
+                if (!ICommunication.Write((ushort)address, (ushort)(chunkLength / 2), chunk))
                 {
                     break;
                 }
-                if (ICommunication.Read(0x03, (ushort)address, (ushort)(Tdata / 2)) == null)
+                if (ICommunication.Read(0x03, (ushort)address, (ushort)(chunkLength / 2)) == null)
                 {
                     break;
                 }
                 i += 200;
-                address = address + Tdata / 2;
-                Tdata = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
+                address = address + chunkLength / 2;
+                chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
                 b = true;
             }
             if (b)
@@ -889,14 +889,14 @@ namespace IXRALIN
                 {
                     // The 2160 bytes after region 1 hold regions 2 and 3, so the next call can
                     // split off region 3 the same way.
-                    bytes111 = new byte[2160];
-                    Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, 2160);
-                    WritePortData(bytes111, Region2RegisterAddress[Bank - 1]);
+                    remaining = new byte[2160];
+                    Array.Copy(data, DoubleAzimuthResolution, remaining, 0, 2160);
+                    WritePortData(remaining, Region2RegisterAddress[Bank - 1]);
                 }
                 else if (s == Region2RegisterAddress[Bank - 1])
                 {
-                    Array.Copy(bytes11, DoubleAzimuthResolution, bytes111, 0, DoubleAzimuthResolution);
-                    WritePortData(bytes111, Region3RegisterAddress[Bank - 1]);
+                    Array.Copy(data, DoubleAzimuthResolution, remaining, 0, DoubleAzimuthResolution);
+                    WritePortData(remaining, Region3RegisterAddress[Bank - 1]);
                 }
                 else
                 {
