@@ -478,14 +478,14 @@ namespace IXRALIN
                 System.Windows.Point point = e.GetPosition(canvas);
                 // Keep the original coordinates, because point.X is overwritten before point.Y is
                 // computed in the 90 and 270 cases.
-                double aaa = point.X;
-                double bbb = point.Y;
+                double originalX = point.X;
+                double originalY = point.Y;
                 // Undo the quarter-turn rotations so the zoom centre is in unrotated canvas space.
                 // Any other angle is used as is.
                 if (rotateTransform.Angle == 90d)
                 {
                     point.X = canvas.ActualHeight - point.Y;
-                    point.Y = aaa;
+                    point.Y = originalX;
                 }
                 else if (rotateTransform.Angle == 180d)
                 {
@@ -494,8 +494,8 @@ namespace IXRALIN
                 }
                 else if (rotateTransform.Angle == 270d)
                 {
-                    point.X = bbb;
-                    point.Y = canvas.ActualWidth - aaa;
+                    point.X = originalY;
+                    point.Y = canvas.ActualWidth - originalX;
                 }
                 // Map the cursor back through the current transform before the scale changes. The
                 // translate is computed from the old scale, and the scale is then centred on the

@@ -507,20 +507,20 @@ namespace IXRALIN
         {
 
             //本段代码可以根据上位机需要的数据格式来二次封装
-            int flagnum;
+            int communicationType;
             try
             {
-                double[] abc = new double[AzimuthResolution];
-                flagnum = 0;
+                double[] distances = new double[AzimuthResolution];
+                communicationType = 0;
                 Application.Current.Dispatcher.Invoke(new Action(delegate ()
                 {
                     // Index 0 of the Type selector takes the processed monitoring points over HID;
                     // any other index reads raw registers over Modbus. The selector is read
                     // through the dispatcher because this method may run off the UI thread.
-                    flagnum = Type.SelectedIndex;
+                    communicationType = Type.SelectedIndex;
 
                 }));
-                if (flagnum == 0)//监测点已经进行了处理
+                if (communicationType == 0)//监测点已经进行了处理
                 {
                     if (RadarMode == 1)
                     {
@@ -537,7 +537,7 @@ namespace IXRALIN
                         // distance. A null reply aborts the whole table.
                         for (int i = 0; i < DoubleAzimuthResolution / 2; i += 2)
                         {
-                            abc[i / 2] = (read[6 + i] << 8 | read[7 + i]);
+                            distances[i / 2] = (read[6 + i] << 8 | read[7 + i]);
                         }
 
                         write = new byte[] { 0xF4, 0x01, CommunicationMCUID, 0x04, 0x9e, 0x5c, 0x02, 0x1C, 0x00, 0x00 };
@@ -548,7 +548,7 @@ namespace IXRALIN
 
                         for (int i = DoubleAzimuthResolution / 2; i < DoubleAzimuthResolution; i += 2)
                         {
-                            abc[i / 2] = (read[6 + i - DoubleAzimuthResolution / 2] << 8 | read[7 + i - DoubleAzimuthResolution / 2]);
+                            distances[i / 2] = (read[6 + i - DoubleAzimuthResolution / 2] << 8 | read[7 + i - DoubleAzimuthResolution / 2]);
                         }
                     }
                     else
@@ -568,7 +568,7 @@ namespace IXRALIN
 
                         for (int i = 0; i < DoubleAzimuthResolution; i += 2)
                         {
-                            abc[i / 2] = (read[6 + i] << 8 | read[7 + i]);
+                            distances[i / 2] = (read[6 + i] << 8 | read[7 + i]);
                         }
                     }
                 }
@@ -603,10 +603,10 @@ namespace IXRALIN
 
                     for (int i = 0; i < DoubleAzimuthResolution; i += 2)
                     {
-                        abc[i / 2] = bytes[i] << 8 | bytes[i + 1];
+                        distances[i / 2] = bytes[i] << 8 | bytes[i + 1];
                     }
                 }
-                return abc;
+                return distances;
             }
             catch
             {
