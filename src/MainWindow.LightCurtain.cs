@@ -421,7 +421,7 @@ namespace IXRALIN
         /// </summary>
         private void StopButton_OnClick(object sender, RoutedEventArgs e)
         {
-            MainVM.RealTimeSacnning = false;
+            MainVM.RealTimeScanning = false;
             CloseRealTimeScanning();
         }
 

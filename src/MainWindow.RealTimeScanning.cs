@@ -308,9 +308,9 @@ namespace IXRALIN
         /// <param name="e"></param>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if (!MainVM.RealTimeSacnning)
+            if (!MainVM.RealTimeScanning)
             {
-                MainVM.RealTimeSacnning = true;
+                MainVM.RealTimeScanning = true;
                 // The left button is shown only while the right one is hidden.
                 if (RealTimeButtonRight.Visibility == Visibility.Hidden)
                 {
@@ -410,7 +410,7 @@ namespace IXRALIN
             }
             else
             {
-                MainVM.RealTimeSacnning = false;
+                MainVM.RealTimeScanning = false;
                 CloseRealTimeScanning();
             }
         }
@@ -607,7 +607,7 @@ namespace IXRALIN
             {
                 // The worker can report after scanning has stopped. Forcing gray here keeps a
                 // stopped scan from showing red or green.
-                if (!MainVM.RealTimeSacnning)
+                if (!MainVM.RealTimeScanning)
                 {
                     MainVM.MonitoringAreaErrorStatus = LS01Color.LightGray;
                 }

@@ -299,9 +299,9 @@ namespace IXRALIN
         /// <param name="e"></param>
         private void AssessmentClick(object sender, RoutedEventArgs e)
         {
-            if (MainVM.RealTimeSacnning == false)
+            if (MainVM.RealTimeScanning == false)
             {
-                MainVM.RealTimeSacnning = true;
+                MainVM.RealTimeScanning = true;
                 Evaluation.IsEnabled = false;
                 MainVM.Button2IsEnable = false;
                 button1.SetResourceReference(ContentControl.ContentProperty, "StopReading");
@@ -315,7 +315,7 @@ namespace IXRALIN
             }
             else
             {
-                MainVM.RealTimeSacnning = false;
+                MainVM.RealTimeScanning = false;
                 MainVM.Button2IsEnable = true;
                 Evaluation.Content = "开始评估";
                 button1.SetResourceReference(ContentControl.ContentProperty, "ReadMonitoringData");
@@ -386,7 +386,7 @@ namespace IXRALIN
                 Evaluation.Content = "开始评估";
                 button1.SetResourceReference(ContentControl.ContentProperty, "ReadMonitoringData");
                 MainVM.IsRealTimeModel = false;
-                MainVM.RealTimeSacnning = false;
+                MainVM.RealTimeScanning = false;
             }));
         }
         /// <summary>

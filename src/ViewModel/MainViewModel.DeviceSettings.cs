@@ -552,23 +552,23 @@ namespace IXRALIN.ViewModel
             // bytes, and a fifth part would land in the next field or past the array end.
             // Convert.ToByte throws for a part above 255 or one that is not a number, and
             // WriteTCPSet calls TCPSettingCheck before this.
-            String[] aa = TCPModel.IPAddress.Split('.');
+            String[] parts = TCPModel.IPAddress.Split('.');
 
-            for (int i = 2; i < 2 + aa.Length; i++)
+            for (int i = 2; i < 2 + parts.Length; i++)
             {
-                vs[i] = Convert.ToByte(aa[i - 2]);
+                vs[i] = Convert.ToByte(parts[i - 2]);
             }
 
-            aa = TCPModel.SubnetMask.Split('.');
-            for (int i = 6; i < 6 + aa.Length; i++)
+            parts = TCPModel.SubnetMask.Split('.');
+            for (int i = 6; i < 6 + parts.Length; i++)
             {
-                vs[i] = Convert.ToByte(aa[i - 6]);
+                vs[i] = Convert.ToByte(parts[i - 6]);
             }
 
-            aa = TCPModel.Gateway.Split('.');
-            for (int i = 10; i < 10 + aa.Length; i++)
+            parts = TCPModel.Gateway.Split('.');
+            for (int i = 10; i < 10 + parts.Length; i++)
             {
-                vs[i] = Convert.ToByte(aa[i - 10]);
+                vs[i] = Convert.ToByte(parts[i - 10]);
             }
 
             // The port is stored big-endian, so 502 becomes 0x01 0xF6.
@@ -585,24 +585,24 @@ namespace IXRALIN.ViewModel
         /// </summary>
         private void TCPSettingDeserialization(byte[] bytes)
         {
-            String TT = "";
+            String text = "";
             // The MAC is shown as six uppercase two-digit hex pairs joined by ':'.
             for (int i = 0; i < 6; i++)
             {
                 if (i == 5)
                 {
-                    TT = TT + bytes[i].ToString("X2");
+                    text = text + bytes[i].ToString("X2");
 
                 }
                 else
                 {
-                    TT = TT + bytes[i].ToString("X2") + ":";
+                    text = text + bytes[i].ToString("X2") + ":";
                 }
             }
 
-            TCPModel.MACAddress = TT;
+            TCPModel.MACAddress = text;
 
-            TT = "";
+            text = "";
 
             TCPModel.IPMode = bytes[6] << 8 | bytes[7];
 
@@ -610,49 +610,49 @@ namespace IXRALIN.ViewModel
             {
                 if (i == 11)
                 {
-                    TT = TT + bytes[i].ToString();
+                    text = text + bytes[i].ToString();
 
                 }
                 else
                 {
-                    TT = TT + bytes[i] + ".";
+                    text = text + bytes[i] + ".";
                 }
             }
 
-            TCPModel.IPAddress = TT;
+            TCPModel.IPAddress = text;
 
-            TT = "";
+            text = "";
             for (int i = 12; i < 16; i++)
             {
                 if (i == 15)
                 {
-                    TT = TT + bytes[i].ToString();
+                    text = text + bytes[i].ToString();
 
                 }
                 else
                 {
-                    TT = TT + bytes[i] + ".";
+                    text = text + bytes[i] + ".";
                 }
             }
 
-            TCPModel.SubnetMask = TT;
+            TCPModel.SubnetMask = text;
 
-            TT = "";
+            text = "";
 
             for (int i = 16; i < 20; i++)
             {
                 if (i == 19)
                 {
-                    TT = TT + bytes[i].ToString();
+                    text = text + bytes[i].ToString();
 
                 }
                 else
                 {
-                    TT = TT + bytes[i] + ".";
+                    text = text + bytes[i] + ".";
                 }
             }
 
-            TCPModel.Gateway = TT;
+            TCPModel.Gateway = text;
 
             // Port bytes 0x01 0xF6 give 502.
             TCPModel.TCPPort = bytes[20] << 8 | bytes[21];
@@ -1151,9 +1151,9 @@ namespace IXRALIN.ViewModel
                                 openFileDialog.Filter = "雷达参数校准文件 (*.txt)|*.txt";
                                 if (openFileDialog.ShowDialog() == true)
                                 {
-                                    string len = File.ReadAllText(openFileDialog.FileName);
+                                    string content = File.ReadAllText(openFileDialog.FileName);
 
-                                    if (len == null || len == "")
+                                    if (content == null || content == "")
                                     {
                                         MessageBox.Warning("打开文件错误");
                                         return;
@@ -1164,7 +1164,7 @@ namespace IXRALIN.ViewModel
                                     // nothing. Fields 0–6 are text and 26 and 35 file paths; the
                                     // listed ones are read with Convert.ToInt32, the rest with
                                     // Convert.ToDouble.
-                                    string[] vs = len.Split(',');
+                                    string[] vs = content.Split(',');
                                     int[] intFields = { 18, 19, 20, 21, 22, 23, 27, 28, 29, 30, 31, 32, 36, 37, 40, 43 };
                                     if (vs.Length < 44 || Enumerable.Range(7, 37).Any(i => i != 26 && i != 35 && !(intFields.Contains(i) ? int.TryParse(vs[i], out _) : double.TryParse(vs[i], out _))))
                                     {
@@ -1553,31 +1553,31 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private bool realTimeSacnning;
+        private bool realTimeScanning;
 
-        public bool RealTimeSacnning
+        public bool RealTimeScanning
         {
             get
             {
-                return realTimeSacnning;
+                return realTimeScanning;
             }
             set
             {
-                realTimeSacnning = value;
-                RaisePropertyChanged("RealTimeSacnning");
+                realTimeScanning = value;
+                RaisePropertyChanged("RealTimeScanning");
             }
         }
 
 
-        private string m1_HadwareVesion;
+        private string m1_HardwareVersion;
 
-        public string M1_HadwareVesion
+        public string M1_HardwareVersion
         {
-            get { return m1_HadwareVesion; }
+            get { return m1_HardwareVersion; }
             set
             {
-                m1_HadwareVesion = value;
-                RaisePropertyChanged("M1_HadwareVesion");
+                m1_HardwareVersion = value;
+                RaisePropertyChanged("M1_HardwareVersion");
             }
         }
 
@@ -1605,15 +1605,15 @@ namespace IXRALIN.ViewModel
             }
         }
 
-        private string m2_HadwareVesion;
+        private string m2_HardwareVersion;
 
-        public string M2_HadwareVesion
+        public string M2_HardwareVersion
         {
-            get { return m2_HadwareVesion; }
+            get { return m2_HardwareVersion; }
             set
             {
-                m2_HadwareVesion = value;
-                RaisePropertyChanged("M2_HadwareVesion");
+                m2_HardwareVersion = value;
+                RaisePropertyChanged("M2_HardwareVersion");
             }
         }
     }

@@ -28,9 +28,9 @@ namespace IXRALIN.ViewModel
 {
 	internal partial class MainViewModel : NotificationObject
 	{
-		private void ProductTest(bool falg, ObservableCollection<FinishedProductTestModel> finishedProductTestModels)
+		private void ProductTest(bool flag, ObservableCollection<FinishedProductTestModel> finishedProductTestModels)
 		{
-			List<double[]> testingData = GetFinishedProductTestingData(falg, TestCount);
+			List<double[]> testingData = GetFinishedProductTestingData(flag, TestCount);
 			Application.Current?.Dispatcher.Invoke(new Action(() =>
 			{
 				FittingProgress = 0;
@@ -346,9 +346,9 @@ namespace IXRALIN.ViewModel
 				dictionaryList.Add(dictionary);
 			}
 			//通过循环字典集合获取目标字典类型
-			string requsetedCulture = $"资源\\zh-cn.xaml";
+			string requestedCulture = $"资源\\zh-cn.xaml";
 			// The match is on the Source path exactly as written in the merged dictionaries.
-			ResourceDictionary resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requsetedCulture));
+			ResourceDictionary resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
 			//删除当前字典类型，然后再添加获取的字典类型，这样客户端才会重新加载新的字典，从而改变客户端的语言类型
 			Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
 			Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
@@ -369,8 +369,8 @@ namespace IXRALIN.ViewModel
 				dictionaryList.Add(dictionary);
 			}
 			//通过循环字典集合获取目标字典类型
-			string requsetedCulture = $"资源\\en-us.xaml";
-			ResourceDictionary resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requsetedCulture));
+			string requestedCulture = $"资源\\en-us.xaml";
+			ResourceDictionary resourceDictionary = dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
 			//删除当前字典类型，然后再添加获取的字典类型，这样客户端才会重新加载新的字典，从而改变客户端的语言类型
 			Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
 			Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);

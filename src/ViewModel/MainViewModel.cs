@@ -591,10 +591,10 @@ namespace IXRALIN.ViewModel
         private int theCurrentlyActiveAreaGroup;
         private string m2_SoftwareVersion;
         private string m2_SW_BUILD_TIME;
-        private string m3_HadwareVesion;
+        private string m3_HardwareVersion;
         private string m3_SoftwareVersion;
         private string m3_SW_BUILD_TIME;
-        private string m4_HadwareVesion;
+        private string m4_HardwareVersion;
         private string m4_SoftwareVersion;
         private string m4_SW_BUILD_TIME;
         private BaseCommand readIDAndSN;
@@ -743,7 +743,7 @@ namespace IXRALIN.ViewModel
         private int frequency;
         private int _sum;
         private int _errornum;
-        private string tesTResult;
+        private string testResult;
         /// <summary>
         /// Same rule as the log lines: when bound to a view, change this collection only on the UI
         /// thread.
