@@ -34,8 +34,8 @@ namespace IXRALIN.ViewModel
                     // Runs only after the first block was accepted. If this write fails, the first
                     // block is already on the device. The high byte is sent as zero, so only
                     // 0..255 of APD_V_FixValue reaches the device.
-                    byte[] Rsrc001 = new byte[] { 0x00,(byte)(int)APD_V_FixValue, };
-                    if (Communication.Write(0x9C8E, 1, Rsrc001))
+                    byte[] fixValueBytes = new byte[] { 0x00,(byte)(int)APD_V_FixValue, };
+                    if (Communication.Write(0x9C8E, 1, fixValueBytes))
                     {
                         return true;
                     }
@@ -49,7 +49,7 @@ namespace IXRALIN.ViewModel
                 // 22-byte header: three 32-bit serial words (bytes 0..11), then K, B, adjust mode
                 // + 1, V_K×100 and V_B as 16-bit big-endian values. The +1 is undone by the −1 on
                 // read, so UI mode 0 is stored as 1.
-                byte[] tmp = new byte[]{
+                byte[] header = new byte[]{
                 (byte)(APD_SN0>>24),(byte)(APD_SN0>>16),(byte)(APD_SN0>>8),(byte)(APD_SN0),
                 (byte)(APD_SN1>>24),(byte)(APD_SN1>>16),(byte)(APD_SN1>>8),(byte)(APD_SN1),
                 (byte)(APD_SN2>>24),(byte)(APD_SN2>>16),(byte)(APD_SN2>>8),(byte)(APD_SN2),
@@ -62,29 +62,29 @@ namespace IXRALIN.ViewModel
                 };
 
                 // 100 table entries of 2 bytes each.
-                byte[] tmp1 = new byte[200];
-                string[] tmp2 = APDText.Split('\n');
+                byte[] table = new byte[200];
+                string[] lines = APDText.Split('\n');
                 for (int i = 32; i < 231; i += 2)
                 {
                     // Each of those lines must contain "index,value". A missing comma, a
                     // non-numeric value, or fewer than 100 lines after the path throws here.
-                    tmp1[i - 32] = (byte)(Convert.ToInt32(tmp2[((i - 32) / 2) + 1].Split(',')[1]) >> 8);
-                    tmp1[i - 32 + 1] = (byte)(Convert.ToInt32(tmp2[((i - 32) / 2) + 1].Split(',')[1]));
+                    table[i - 32] = (byte)(Convert.ToInt32(lines[((i - 32) / 2) + 1].Split(',')[1]) >> 8);
+                    table[i - 32 + 1] = (byte)(Convert.ToInt32(lines[((i - 32) / 2) + 1].Split(',')[1]));
 
                 }
 
                 // 4-byte tail after the table: fixed value, then switch.
-                byte[] tmp3 = new byte[] {
+                byte[] tail = new byte[] {
                 (byte)((int)(APD_V_FixValue)>>8),(byte)((int)(APD_V_FixValue)),
                  (byte)((int)(APD_V_Switch)>>8),(byte)((int)(APD_V_Switch))
                 };
 
 
                 // 22 + 200 + 4 = 226 bytes, which is exactly the 113 registers written below.
-                byte[] writeBuf = new byte[tmp.Length + tmp1.Length + tmp3.Length];
-                System.Array.Copy(tmp, 0, writeBuf, 0, tmp.Length);
-                System.Array.Copy(tmp1, 0, writeBuf, tmp.Length, tmp1.Length);
-                System.Array.Copy(tmp3, 0, writeBuf, tmp1.Length + tmp.Length, tmp3.Length);
+                byte[] writeBuf = new byte[header.Length + table.Length + tail.Length];
+                System.Array.Copy(header, 0, writeBuf, 0, header.Length);
+                System.Array.Copy(table, 0, writeBuf, header.Length, table.Length);
+                System.Array.Copy(tail, 0, writeBuf, table.Length + header.Length, tail.Length);
 
                 // Same layout as the 0x3800 block that READLDD parses.
                 if (Communication.Write(0x3700, 113, writeBuf))
@@ -114,25 +114,25 @@ namespace IXRALIN.ViewModel
             {
                 return openAPD ?? (openAPD = new BaseCommand(o =>
                 {
-                    OpenFileDialog tmp = new OpenFileDialog();
-                    tmp.Filter = "APD偏压校准文件 (*.txt)|*.txt";
+                    OpenFileDialog openFileDialog = new OpenFileDialog();
+                    openFileDialog.Filter = "APD偏压校准文件 (*.txt)|*.txt";
                     // ShowDialog returns bool?, and null or false means the dialog was cancelled.
-                    if (tmp.ShowDialog() ?? false)            //判断是否打开文件回调
+                    if (openFileDialog.ShowDialog() ?? false)            //判断是否打开文件回调
                     {
-                        APDFilePath = tmp.FileName;
+                        APDFilePath = openFileDialog.FileName;
 
                         // An unreadable file throws here; nothing in this handler catches it.
-                        string tmp1 = System.IO.File.ReadAllText(tmp.FileName);
-                        if (tmp1 == null || tmp1 == "")
+                        string content = System.IO.File.ReadAllText(openFileDialog.FileName);
+                        if (content == null || content == "")
                         {
                             MessageBox.Warning("打开文件错误");
                             return;
                         }
-                        APDText = APDFilePath+"\n"+tmp1+"\n";
+                        APDText = APDFilePath+"\n"+content+"\n";
                         string[] data = new string[36];
                         // The 36-element array is replaced by the Split result, so the file itself
                         // must have at least 36 lines, each a whole number.
-                        data = tmp1.Split('\n');
+                        data = content.Split('\n');
                         if (data.Length < 36)
                         {
                             MessageBox.Warning("打开文件错误");
@@ -347,57 +347,57 @@ namespace IXRALIN.ViewModel
             // 0x9CD4.
             if (LidarType == ProductTypeEnum.LS01_SF_V2)
             {
-                byte[] LDD = Communication.Read(0x03, 0x9C91, 5);
-                if(LDD == null) { return false; }
+                byte[] bytes = Communication.Read(0x03, 0x9C91, 5);
+                if(bytes == null) { return false; }
                 // Read back as unsigned 16-bit, 0..65535. A value written as −1 comes back as
                 // 65535.
-                LDD_TEMP_CALI_K = (int)((LDD[0] << 8) + LDD[1]);
+                LDD_TEMP_CALI_K = (int)((bytes[0] << 8) + bytes[1]);
 
-                LDD_TEMP_CALI_B = (int)((LDD[2] << 8) + LDD[3]);
-                LDD_V_Adjust_Mode = (int)((LDD[4] << 8) + LDD[5]);
+                LDD_TEMP_CALI_B = (int)((bytes[2] << 8) + bytes[3]);
+                LDD_V_Adjust_Mode = (int)((bytes[4] << 8) + bytes[5]);
 
                 // Stored ×100, so a raw value of 123 reads as 1.23.
-                LDD_V_K = (int)((LDD[6] << 8) + LDD[7]) / 100.0;
-                LDD_V_B = (int)((LDD[8] << 8) + LDD[9]);
+                LDD_V_K = (int)((bytes[6] << 8) + bytes[7]) / 100.0;
+                LDD_V_B = (int)((bytes[8] << 8) + bytes[9]);
 
                 // 2 registers are 4 bytes. Only the low byte of each register is used.
-                byte[] LDD1 = Communication.Read(0x03, 0x9CD4, 2);
-                if (LDD1 == null) { return false; }
-                LDD_V_FixValue = (int)((LDD1[1]));
-                LDD_V_Switch = (int)((LDD1[3]));
+                byte[] fixAndSwitch = Communication.Read(0x03, 0x9CD4, 2);
+                if (fixAndSwitch == null) { return false; }
+                LDD_V_FixValue = (int)((fixAndSwitch[1]));
+                LDD_V_Switch = (int)((fixAndSwitch[3]));
             }
             else
-            { byte[] LDD = Communication.Read(0x03, 0x3800, 113);
+            { byte[] bytes = Communication.Read(0x03, 0x3800, 113);
 
 
                 // 113 registers are 226 bytes, laid out as in WRITELDD: 22-byte header, 200-byte
                 // table, 4-byte tail.
-                if (LDD == null)
+                if (bytes == null)
                 {
                     return false;
                 }
 
-                LDD_SN0 = (int)((LDD[0] << 24) + (LDD[1] << 16) + (LDD[2] << 8) + LDD[3]);
-                LDD_SN1 = (int)((LDD[4] << 24) + (LDD[5] << 16) + (LDD[6] << 8) + LDD[7]);
-                LDD_SN2 = (int)((LDD[8] << 24) + (LDD[9] << 16) + (LDD[10] << 8) + LDD[11]);
-                LDD_TEMP_CALI_K = (int)((LDD[12] << 8) + LDD[13]);
+                LDD_SN0 = (int)((bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3]);
+                LDD_SN1 = (int)((bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7]);
+                LDD_SN2 = (int)((bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11]);
+                LDD_TEMP_CALI_K = (int)((bytes[12] << 8) + bytes[13]);
 
-                LDD_TEMP_CALI_B = (int)((LDD[14] << 8) + LDD[15]);
+                LDD_TEMP_CALI_B = (int)((bytes[14] << 8) + bytes[15]);
                 // Undoes the +1 applied on write, so a stored 1 shows as mode 0.
-                LDD_V_Adjust_Mode = (int)((LDD[16] << 8) + LDD[17]) - 1;
-                LDD_V_K = (int)((LDD[18] << 8) + LDD[19]) / 100.0;
-                LDD_V_B = (int)((LDD[20] << 8) + LDD[21]);
+                LDD_V_Adjust_Mode = (int)((bytes[16] << 8) + bytes[17]) - 1;
+                LDD_V_K = (int)((bytes[18] << 8) + bytes[19]) / 100.0;
+                LDD_V_B = (int)((bytes[20] << 8) + bytes[21]);
                 LDDText = LDDFilePath + "\n";
                 // The tail starts at byte 222, which is 22 header bytes plus 200 table bytes.
-                LDD_V_FixValue = (int)((LDD[222] << 8) + LDD[223]);
-                LDD_V_Switch = (int)((LDD[224] << 8) + LDD[225]);
+                LDD_V_FixValue = (int)((bytes[222] << 8) + bytes[223]);
+                LDD_V_Switch = (int)((bytes[224] << 8) + bytes[225]);
                 // Table rows are labelled −10 through 89. WRITELDD ignores the label and uses only
                 // the value after the comma.
                 int index = -10;
                 // i runs 22, 24 … 220: 100 big-endian entries covering bytes 22..221.
                 for (int i = 22; i < 221; i += 2)
                 {
-                    LDDText = LDDText + index + "," + ((int)((LDD[i] << 8) + LDD[i + 1]) + "\n");
+                    LDDText = LDDText + index + "," + ((int)((bytes[i] << 8) + bytes[i + 1]) + "\n");
                     index++;
                 }
             }
@@ -432,8 +432,8 @@ namespace IXRALIN.ViewModel
                 if (Communication.Write(0x9C91, 5, data))
                 {
                     // Unlike the APD path, both bytes of the fixed value are sent here.
-                    byte[] Rsrc001 = new byte[] { (byte)((int)LDD_V_FixValue >> 8), (byte)((int)LDD_V_FixValue), };
-                    if (Communication.Write(0x9CD4, 1,Rsrc001))
+                    byte[] fixValueBytes = new byte[] { (byte)((int)LDD_V_FixValue >> 8), (byte)((int)LDD_V_FixValue), };
+                    if (Communication.Write(0x9CD4, 1,fixValueBytes))
                     {
                         return true;
                     }
@@ -443,7 +443,7 @@ namespace IXRALIN.ViewModel
                 return false;
             }
             else
-            { byte[] tmp = new byte[]{
+            { byte[] header = new byte[]{
                 (byte)(LDD_SN0>>24),(byte)(LDD_SN0>>16),(byte)(LDD_SN0>>8),(byte)(LDD_SN0),
                 (byte)(LDD_SN1>>24),(byte)(LDD_SN1>>16),(byte)(LDD_SN1>>8),(byte)(LDD_SN1),
                 (byte)(LDD_SN2>>24),(byte)(LDD_SN2>>16),(byte)(LDD_SN2>>8),(byte)(LDD_SN2),
@@ -456,23 +456,23 @@ namespace IXRALIN.ViewModel
             };
 
 
-                string[] tmp1111 = LDDText.Split('\n');
-                byte[] tmp1 = new byte[200];
+                string[] lines = LDDText.Split('\n');
+                byte[] table = new byte[200];
                 for (int i = 32; i < 231; i += 2)
                 {
-                    tmp1[i - 32] = (byte)(Convert.ToInt32(tmp1111[((i - 32) / 2) + 1].Split(',')[1]) >> 8);
-                    tmp1[i - 32 + 1] = (byte)(Convert.ToInt32(tmp1111[((i - 32) / 2) + 1].Split(',')[1]));
+                    table[i - 32] = (byte)(Convert.ToInt32(lines[((i - 32) / 2) + 1].Split(',')[1]) >> 8);
+                    table[i - 32 + 1] = (byte)(Convert.ToInt32(lines[((i - 32) / 2) + 1].Split(',')[1]));
 
                 }
 
-                byte[] tmp3 = new byte[] {
+                byte[] tail = new byte[] {
                 (byte)((int)(LDD_V_FixValue)>>8), (byte)((int)(LDD_V_FixValue)),
                                   (byte)((int)(LDD_V_Switch)>>8), (byte)((int)(LDD_V_Switch))
                 };
-                byte[] writeBuf = new byte[tmp.Length + tmp1.Length + tmp3.Length];
-                System.Array.Copy(tmp, 0, writeBuf, 0, tmp.Length);
-                System.Array.Copy(tmp1, 0, writeBuf, tmp.Length, tmp1.Length);
-                System.Array.Copy(tmp3, 0, writeBuf, tmp1.Length + tmp.Length, tmp3.Length);
+                byte[] writeBuf = new byte[header.Length + table.Length + tail.Length];
+                System.Array.Copy(header, 0, writeBuf, 0, header.Length);
+                System.Array.Copy(table, 0, writeBuf, header.Length, table.Length);
+                System.Array.Copy(tail, 0, writeBuf, table.Length + header.Length, tail.Length);
 
                 // 226 bytes = 113 registers, mirroring the READLDD read at 0x3800.
                 if (Communication.Write(0x3800, 113, writeBuf))
@@ -502,21 +502,21 @@ namespace IXRALIN.ViewModel
             {
                 return openLDD ?? (openLDD = new BaseCommand(o =>
                 {
-                    OpenFileDialog tmp = new OpenFileDialog();
-                    tmp.Filter = "LDD偏压校准文件 (*.txt)|*.txt";
-                    if (tmp.ShowDialog() ?? false)            //判断是否打开文件回调
+                    OpenFileDialog openFileDialog = new OpenFileDialog();
+                    openFileDialog.Filter = "LDD偏压校准文件 (*.txt)|*.txt";
+                    if (openFileDialog.ShowDialog() ?? false)            //判断是否打开文件回调
                     {
-                        LDDFilePath = tmp.FileName;
+                        LDDFilePath = openFileDialog.FileName;
 
-                        string tmp1 = System.IO.File.ReadAllText(tmp.FileName);
-                        if (tmp1 == null || tmp1 == "")
+                        string content = System.IO.File.ReadAllText(openFileDialog.FileName);
+                        if (content == null || content == "")
                         {
                             MessageBox.Warning("打开文件错误");
                             return;
                         }
-                        LDDText = LDDFilePath + "\n" + tmp1 + "\n";
+                        LDDText = LDDFilePath + "\n" + content + "\n";
                         string[] data = new string[36];
-                        data = tmp1.Split('\n');
+                        data = content.Split('\n');
                         if (data.Length < 36)
                         {
                             MessageBox.Warning("打开文件错误");
@@ -792,67 +792,67 @@ namespace IXRALIN.ViewModel
         {
             if (LidarType == ProductTypeEnum.LS01_SF_V2)
             {
-                byte[] AGC = Communication.Read(0x03, 0x9CDA, 6);
-                if (AGC == null)
+                byte[] bytes = Communication.Read(0x03, 0x9CDA, 6);
+                if (bytes == null)
                 {
                     return false;
                 }
 
 
                 // This product stores these limits in units of 10, so a raw 123 reads as 1230.
-                Laser_BlackTest_Feedback_Limit_Upper = (int)((AGC[0] << 8) + (AGC[1])) * 10;
-                Laser_BlackTest_Feedback_Limit_Lower = (int)((AGC[2] << 8) + (AGC[3])) * 10;
-                Laser_WhiteTest_Feedback_Limit_Upper = (int)((AGC[4] << 8) + (AGC[5])) * 10;
-                Laser_WhiteTest_Feedback_Limit_Lower = (int)((AGC[6] << 8) + (AGC[7])) * 10;
-                LaserSelfTest_WhiteTOFUpper = (int)((AGC[8] << 8) + (AGC[9])) * 10;
-                LaserSelfTest_WhiteTOFLower = (int)((AGC[10] << 8) + (AGC[11])) * 10;
+                Laser_BlackTest_Feedback_Limit_Upper = (int)((bytes[0] << 8) + (bytes[1])) * 10;
+                Laser_BlackTest_Feedback_Limit_Lower = (int)((bytes[2] << 8) + (bytes[3])) * 10;
+                Laser_WhiteTest_Feedback_Limit_Upper = (int)((bytes[4] << 8) + (bytes[5])) * 10;
+                Laser_WhiteTest_Feedback_Limit_Lower = (int)((bytes[6] << 8) + (bytes[7])) * 10;
+                LaserSelfTest_WhiteTOFUpper = (int)((bytes[8] << 8) + (bytes[9])) * 10;
+                LaserSelfTest_WhiteTOFLower = (int)((bytes[10] << 8) + (bytes[11])) * 10;
 
 
                 return true;
             }
             {
-                byte[] AGC;
+                byte[] bytes;
                 // 14 registers (28 bytes) include the laser feedback limits. 9 registers give only
                 // 18 bytes, so nothing past byte 17 may be read on that path.
                 if (IsVersion())
                 {
-                    AGC = Communication.Read(0x03, 0x3900, 14);
+                    bytes = Communication.Read(0x03, 0x3900, 14);
                 }
                 else
                 {
-                    AGC = Communication.Read(0x03, 0x3900, 9);
+                    bytes = Communication.Read(0x03, 0x3900, 9);
                 }
-                if (AGC == null)
+                if (bytes == null)
                 {
                     return false;
                 }
                 // The −1 matches the +1 in WRITEAGC.
-                AGC_Adjust_Mode = (int)((AGC[0] << 8) + (AGC[1])) - 1;
+                AGC_Adjust_Mode = (int)((bytes[0] << 8) + (bytes[1])) - 1;
                 // Stored ×10, so a raw 125 reads as 12.5.
-                AGC_V_Left = (int)((AGC[2] << 8) + (AGC[3])) / 10.0;
-                AGC_V_Right = (int)((AGC[4] << 8) + (AGC[5])) / 10.0;
+                AGC_V_Left = (int)((bytes[2] << 8) + (bytes[3])) / 10.0;
+                AGC_V_Right = (int)((bytes[4] << 8) + (bytes[5])) / 10.0;
                 // Integer division drops the remainder. A raw 1234 reads as 123 and is written
                 // back as 1230.
-                AGC_MAX_LIMITE = (int)((AGC[6] << 8) + (AGC[7])) / 10;
-                AGC_MIN_LIMITE = (int)((AGC[8] << 8) + (AGC[9])) / 10;
-                AGC_Value = (int)((AGC[10] << 8) + (AGC[11]));
+                AGC_MAX_LIMITE = (int)((bytes[6] << 8) + (bytes[7])) / 10;
+                AGC_MIN_LIMITE = (int)((bytes[8] << 8) + (bytes[9])) / 10;
+                AGC_Value = (int)((bytes[10] << 8) + (bytes[11]));
 
-                VMAG_Adjust_Mode = (int)((AGC[12] << 8) + (AGC[13])) - 1;
+                VMAG_Adjust_Mode = (int)((bytes[12] << 8) + (bytes[13])) - 1;
 
-                VMAG_Value = (int)((AGC[14] << 8) + (AGC[15])) / 100.0;
-
-
+                VMAG_Value = (int)((bytes[14] << 8) + (bytes[15])) / 100.0;
 
 
-                CFD_Value = (int)((AGC[16] << 8) + (AGC[17])) / 100.0;
+
+
+                CFD_Value = (int)((bytes[16] << 8) + (bytes[17])) / 100.0;
                 if (IsVersion())
                 {
                     // Bytes 18..19 are skipped; WRITEAGC fills them with zeros. These limits are
                     // stored unscaled.
-                    Laser_BlackTest_Feedback_Limit_Lower = (int)((AGC[20]) << 8) + (AGC[21]);
-                    Laser_BlackTest_Feedback_Limit_Upper = (int)((AGC[22]) << 8) + (AGC[23]);
-                    Laser_WhiteTest_Feedback_Limit_Lower = (int)((AGC[24]) << 8) + (AGC[25]);
-                    Laser_WhiteTest_Feedback_Limit_Upper = (int)((AGC[26]) << 8) + (AGC[27]);
+                    Laser_BlackTest_Feedback_Limit_Lower = (int)((bytes[20]) << 8) + (bytes[21]);
+                    Laser_BlackTest_Feedback_Limit_Upper = (int)((bytes[22]) << 8) + (bytes[23]);
+                    Laser_WhiteTest_Feedback_Limit_Lower = (int)((bytes[24]) << 8) + (bytes[25]);
+                    Laser_WhiteTest_Feedback_Limit_Upper = (int)((bytes[26]) << 8) + (bytes[27]);
                 }
 
                 // Echo intensity is read only from these firmware versions on: LS01_DOTOA 3.9.12,
@@ -861,27 +861,27 @@ namespace IXRALIN.ViewModel
                  || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV) && (SoftwareVersion.CompareTo(new Version("5.2.11")) >= 0)) || ((Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety) && (SoftwareVersion.CompareTo(new Version("6.3.3")) >= 0)))
                 {
                     // Read with function 0x04 at a product-specific address.
-                    byte[] AGC1; if (Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA)
+                    byte[] echoBytes; if (Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.LS01_DOTOA)
                     {
-                        AGC1 = Communication.Read(0x04, 0x453E, 8);
+                        echoBytes = Communication.Read(0x04, 0x453E, 8);
                     }
                     else if (Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV)
                     {
-                        AGC1 = Communication.Read(0x04, 0x455F, 8);
+                        echoBytes = Communication.Read(0x04, 0x455F, 8);
                     }
                     else
                     {
-                        AGC1 = Communication.Read(0x04, 0x454A, 8);
+                        echoBytes = Communication.Read(0x04, 0x454A, 8);
                     }
-                    if (AGC1 == null) { return false; }
+                    if (echoBytes == null) { return false; }
 
-                    int[] echoIntensity = new int[AGC1.Length / 2];
+                    int[] echoIntensity = new int[echoBytes.Length / 2];
                     // Only a 16- or 17-byte reply gives exactly 8 values. Any other length counts
                     // as a failed read.
                     if (echoIntensity.Length != 8) { return false; }
                     for (int i = 0; i < echoIntensity.Length; i++)
                     {
-                        echoIntensity[i] = ((int)((AGC1[i * 2] << 8) + (AGC1[i * 2 + 1])));
+                        echoIntensity[i] = ((int)((echoBytes[i * 2] << 8) + (echoBytes[i * 2 + 1])));
 
                     }
                     EchoIntensitys.Set(echoIntensity);
@@ -1030,12 +1030,12 @@ namespace IXRALIN.ViewModel
                         }
                         // LS01_SF_V2 takes the mode register at 0x9C44. Every other product uses
                         // 0x3E00.
-                        ushort Addr = 0x3E00;
+                        ushort address = 0x3E00;
                         if (LidarType == ProductTypeEnum.LS01_SF_V2)
                         {
-                            Addr = 0x9C44;
+                            address = 0x9C44;
                         }
-                        if (Communication.Write(Addr, 1, data))
+                        if (Communication.Write(address, 1, data))
                         {
                             MessageBox.Success((System.Windows.Application.Current.FindResource("WriteDataSuccessfully"))?.ToString() ?? "");
                         }

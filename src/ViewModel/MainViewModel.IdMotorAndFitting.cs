@@ -528,45 +528,45 @@ namespace IXRALIN.ViewModel
         {
             if (LidarType == ProductTypeEnum.LS01_SF_V2)
             {
-                byte[] APD = Communication.Read(0x03, 0x9C4B, 5);
-                if (APD == null) { return false; }
-                APD_TEMP_CALI_K = (int)((APD[0] << 8) + APD[1]);
-                APD_TEMP_CALI_B = (int)((APD[2] << 8) + APD[3]);
-                APD_V_Adjust_Mode = (int)((APD[4] << 8) + APD[5]);
-                APD_V_K = (int)((APD[6] << 8) + APD[7]) / 100.0;
-                APD_V_B = (int)((APD[8] << 8) + APD[9]);
+                byte[] bytes = Communication.Read(0x03, 0x9C4B, 5);
+                if (bytes == null) { return false; }
+                APD_TEMP_CALI_K = (int)((bytes[0] << 8) + bytes[1]);
+                APD_TEMP_CALI_B = (int)((bytes[2] << 8) + bytes[3]);
+                APD_V_Adjust_Mode = (int)((bytes[4] << 8) + bytes[5]);
+                APD_V_K = (int)((bytes[6] << 8) + bytes[7]) / 100.0;
+                APD_V_B = (int)((bytes[8] << 8) + bytes[9]);
 
-                byte[] APD1 = Communication.Read(0x03, 0x9C8E, 2);
-                if (APD1 == null) { return false; }
-                APD_V_FixValue = (int)((APD1[1]));
-                APD_V_Switch = (int)((APD1[3]));
+                byte[] fixAndSwitch = Communication.Read(0x03, 0x9C8E, 2);
+                if (fixAndSwitch == null) { return false; }
+                APD_V_FixValue = (int)((fixAndSwitch[1]));
+                APD_V_Switch = (int)((fixAndSwitch[3]));
             }
             else
             {
-                byte[] APD = Communication.Read(0x03, 0x3700, 113);
-                if (APD == null)
+                byte[] bytes = Communication.Read(0x03, 0x3700, 113);
+                if (bytes == null)
                 {
                     return false;
                 }
 
-                APD_SN0 = (int)((APD[0] << 24) + (APD[1] << 16) + (APD[2] << 8) + APD[3]);
-                APD_SN1 = (int)((APD[4] << 24) + (APD[5] << 16) + (APD[6] << 8) + APD[7]);
-                APD_SN2 = (int)((APD[8] << 24) + (APD[9] << 16) + (APD[10] << 8) + APD[11]);
-                APD_TEMP_CALI_K = (int)((APD[12] << 8) + APD[13]);
-                APD_TEMP_CALI_B = (int)((APD[14] << 8) + APD[15]);
+                APD_SN0 = (int)((bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3]);
+                APD_SN1 = (int)((bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7]);
+                APD_SN2 = (int)((bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11]);
+                APD_TEMP_CALI_K = (int)((bytes[12] << 8) + bytes[13]);
+                APD_TEMP_CALI_B = (int)((bytes[14] << 8) + bytes[15]);
                 // Undoes the +1 WRITEAPD adds.
-                APD_V_Adjust_Mode = (int)((APD[16] << 8) + APD[17]) - 1;
-                APD_V_K = (int)((APD[18] << 8) + APD[19]) / 100.0;
-                APD_V_B = (int)((APD[20] << 8) + APD[21]);
-                APD_V_FixValue = (int)((APD[222] << 8) + APD[223]);
-                APD_V_Switch = (int)((APD[224] << 8) + APD[225]);
+                APD_V_Adjust_Mode = (int)((bytes[16] << 8) + bytes[17]) - 1;
+                APD_V_K = (int)((bytes[18] << 8) + bytes[19]) / 100.0;
+                APD_V_B = (int)((bytes[20] << 8) + bytes[21]);
+                APD_V_FixValue = (int)((bytes[222] << 8) + bytes[223]);
+                APD_V_Switch = (int)((bytes[224] << 8) + bytes[225]);
                 // Path line, then 100 rows "index,value" labelled -10 to 89, which WRITEAPD reads
                 // back from APDText.
                 string text = APDFilePath + "\n";
                 int index = -10;
                 for (int i = 22; i < 221; i += 2)
                 {
-                    text = text + index + "," + ((int)((APD[i] << 8) + APD[i + 1]) + "\n");
+                    text = text + index + "," + ((int)((bytes[i] << 8) + bytes[i + 1]) + "\n");
                     index++;
                 }
                 APDText = text;

@@ -164,11 +164,11 @@ namespace IXRALIN.ViewModel
             }
 
             // Scale factor for the wanted number of decimals, e.g. digit 2 gives 100.
-            double vv = Math.Pow(10, digit);
+            double factor = Math.Pow(10, digit);
             // Rounds half up toward positive infinity. Round(3.14159, 2) is Floor(314.159 + 0.5) /
             // 100 = 3.14. For negative values Round(-1.25, 1) is Floor(-12.5 + 0.5) / 10 = -1.2,
             // not -1.3.
-            return Math.Floor(value * vv + 0.5) / vv;
+            return Math.Floor(value * factor + 0.5) / factor;
         }
         /// <summary>
         /// RollAction, SwitchAreaAction, GetMotorAnalysisResultsAction and DownLoadAction are
