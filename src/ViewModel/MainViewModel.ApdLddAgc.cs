@@ -76,7 +76,7 @@ namespace IXRALIN.ViewModel
                 // 4-byte tail after the table: fixed value, then switch.
                 byte[] tail = new byte[] {
                 (byte)((int)(APD_V_FixValue)>>8),(byte)((int)(APD_V_FixValue)),
-                 (byte)((int)(APD_V_Switch)>>8),(byte)((int)(APD_V_Switch))
+                 (byte)(APD_V_Switch>>8),(byte)APD_V_Switch
                 };
 
 
@@ -351,14 +351,14 @@ namespace IXRALIN.ViewModel
                 if(bytes == null) { return false; }
                 // Read back as unsigned 16-bit, 0..65535. A value written as −1 comes back as
                 // 65535.
-                LDD_TEMP_CALI_K = (int)((bytes[0] << 8) + bytes[1]);
+                LDD_TEMP_CALI_K = ((bytes[0] << 8) + bytes[1]);
 
-                LDD_TEMP_CALI_B = (int)((bytes[2] << 8) + bytes[3]);
-                LDD_V_Adjust_Mode = (int)((bytes[4] << 8) + bytes[5]);
+                LDD_TEMP_CALI_B = ((bytes[2] << 8) + bytes[3]);
+                LDD_V_Adjust_Mode = ((bytes[4] << 8) + bytes[5]);
 
                 // Stored ×100, so a raw value of 123 reads as 1.23.
-                LDD_V_K = (int)((bytes[6] << 8) + bytes[7]) / 100.0;
-                LDD_V_B = (int)((bytes[8] << 8) + bytes[9]);
+                LDD_V_K = ((bytes[6] << 8) + bytes[7]) / 100.0;
+                LDD_V_B = ((bytes[8] << 8) + bytes[9]);
 
                 // 2 registers are 4 bytes. Only the low byte of each register is used.
                 byte[] fixAndSwitch = Communication.Read(0x03, 0x9CD4, 2);
@@ -377,27 +377,27 @@ namespace IXRALIN.ViewModel
                     return false;
                 }
 
-                LDD_SN0 = (int)((bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3]);
-                LDD_SN1 = (int)((bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7]);
-                LDD_SN2 = (int)((bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11]);
-                LDD_TEMP_CALI_K = (int)((bytes[12] << 8) + bytes[13]);
+                LDD_SN0 = ((bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3]);
+                LDD_SN1 = ((bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7]);
+                LDD_SN2 = ((bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11]);
+                LDD_TEMP_CALI_K = ((bytes[12] << 8) + bytes[13]);
 
-                LDD_TEMP_CALI_B = (int)((bytes[14] << 8) + bytes[15]);
+                LDD_TEMP_CALI_B = ((bytes[14] << 8) + bytes[15]);
                 // Undoes the +1 applied on write, so a stored 1 shows as mode 0.
-                LDD_V_Adjust_Mode = (int)((bytes[16] << 8) + bytes[17]) - 1;
-                LDD_V_K = (int)((bytes[18] << 8) + bytes[19]) / 100.0;
-                LDD_V_B = (int)((bytes[20] << 8) + bytes[21]);
+                LDD_V_Adjust_Mode = ((bytes[16] << 8) + bytes[17]) - 1;
+                LDD_V_K = ((bytes[18] << 8) + bytes[19]) / 100.0;
+                LDD_V_B = ((bytes[20] << 8) + bytes[21]);
                 LDDText = LDDFilePath + "\n";
                 // The tail starts at byte 222, which is 22 header bytes plus 200 table bytes.
-                LDD_V_FixValue = (int)((bytes[222] << 8) + bytes[223]);
-                LDD_V_Switch = (int)((bytes[224] << 8) + bytes[225]);
+                LDD_V_FixValue = ((bytes[222] << 8) + bytes[223]);
+                LDD_V_Switch = ((bytes[224] << 8) + bytes[225]);
                 // Table rows are labelled −10 through 89. WRITELDD ignores the label and uses only
                 // the value after the comma.
                 int index = -10;
                 // i runs 22, 24 … 220: 100 big-endian entries covering bytes 22..221.
                 for (int i = 22; i < 221; i += 2)
                 {
-                    LDDText = LDDText + index + "," + ((int)((bytes[i] << 8) + bytes[i + 1]) + "\n");
+                    LDDText = LDDText + index + "," + (((bytes[i] << 8) + bytes[i + 1]) + "\n");
                     index++;
                 }
             }
@@ -467,7 +467,7 @@ namespace IXRALIN.ViewModel
 
                 byte[] tail = new byte[] {
                 (byte)((int)(LDD_V_FixValue)>>8), (byte)((int)(LDD_V_FixValue)),
-                                  (byte)((int)(LDD_V_Switch)>>8), (byte)((int)(LDD_V_Switch))
+                                  (byte)(LDD_V_Switch>>8), (byte)LDD_V_Switch
                 };
                 byte[] writeBuf = new byte[header.Length + table.Length + tail.Length];
                 System.Array.Copy(header, 0, writeBuf, 0, header.Length);
@@ -800,12 +800,12 @@ namespace IXRALIN.ViewModel
 
 
                 // This product stores these limits in units of 10, so a raw 123 reads as 1230.
-                Laser_BlackTest_Feedback_Limit_Upper = (int)((bytes[0] << 8) + (bytes[1])) * 10;
-                Laser_BlackTest_Feedback_Limit_Lower = (int)((bytes[2] << 8) + (bytes[3])) * 10;
-                Laser_WhiteTest_Feedback_Limit_Upper = (int)((bytes[4] << 8) + (bytes[5])) * 10;
-                Laser_WhiteTest_Feedback_Limit_Lower = (int)((bytes[6] << 8) + (bytes[7])) * 10;
-                LaserSelfTest_WhiteTOFUpper = (int)((bytes[8] << 8) + (bytes[9])) * 10;
-                LaserSelfTest_WhiteTOFLower = (int)((bytes[10] << 8) + (bytes[11])) * 10;
+                Laser_BlackTest_Feedback_Limit_Upper = ((bytes[0] << 8) + (bytes[1])) * 10;
+                Laser_BlackTest_Feedback_Limit_Lower = ((bytes[2] << 8) + (bytes[3])) * 10;
+                Laser_WhiteTest_Feedback_Limit_Upper = ((bytes[4] << 8) + (bytes[5])) * 10;
+                Laser_WhiteTest_Feedback_Limit_Lower = ((bytes[6] << 8) + (bytes[7])) * 10;
+                LaserSelfTest_WhiteTOFUpper = ((bytes[8] << 8) + (bytes[9])) * 10;
+                LaserSelfTest_WhiteTOFLower = ((bytes[10] << 8) + (bytes[11])) * 10;
 
 
                 return true;
@@ -827,32 +827,32 @@ namespace IXRALIN.ViewModel
                     return false;
                 }
                 // The −1 matches the +1 in WRITEAGC.
-                AGC_Adjust_Mode = (int)((bytes[0] << 8) + (bytes[1])) - 1;
+                AGC_Adjust_Mode = ((bytes[0] << 8) + (bytes[1])) - 1;
                 // Stored ×10, so a raw 125 reads as 12.5.
-                AGC_V_Left = (int)((bytes[2] << 8) + (bytes[3])) / 10.0;
-                AGC_V_Right = (int)((bytes[4] << 8) + (bytes[5])) / 10.0;
+                AGC_V_Left = ((bytes[2] << 8) + (bytes[3])) / 10.0;
+                AGC_V_Right = ((bytes[4] << 8) + (bytes[5])) / 10.0;
                 // Integer division drops the remainder. A raw 1234 reads as 123 and is written
                 // back as 1230.
-                AGC_MAX_LIMITE = (int)((bytes[6] << 8) + (bytes[7])) / 10;
-                AGC_MIN_LIMITE = (int)((bytes[8] << 8) + (bytes[9])) / 10;
-                AGC_Value = (int)((bytes[10] << 8) + (bytes[11]));
+                AGC_MAX_LIMITE = ((bytes[6] << 8) + (bytes[7])) / 10;
+                AGC_MIN_LIMITE = ((bytes[8] << 8) + (bytes[9])) / 10;
+                AGC_Value = ((bytes[10] << 8) + (bytes[11]));
 
-                VMAG_Adjust_Mode = (int)((bytes[12] << 8) + (bytes[13])) - 1;
+                VMAG_Adjust_Mode = ((bytes[12] << 8) + (bytes[13])) - 1;
 
-                VMAG_Value = (int)((bytes[14] << 8) + (bytes[15])) / 100.0;
-
-
+                VMAG_Value = ((bytes[14] << 8) + (bytes[15])) / 100.0;
 
 
-                CFD_Value = (int)((bytes[16] << 8) + (bytes[17])) / 100.0;
+
+
+                CFD_Value = ((bytes[16] << 8) + (bytes[17])) / 100.0;
                 if (IsVersion())
                 {
                     // Bytes 18..19 are skipped; WRITEAGC fills them with zeros. These limits are
                     // stored unscaled.
-                    Laser_BlackTest_Feedback_Limit_Lower = (int)((bytes[20]) << 8) + (bytes[21]);
-                    Laser_BlackTest_Feedback_Limit_Upper = (int)((bytes[22]) << 8) + (bytes[23]);
-                    Laser_WhiteTest_Feedback_Limit_Lower = (int)((bytes[24]) << 8) + (bytes[25]);
-                    Laser_WhiteTest_Feedback_Limit_Upper = (int)((bytes[26]) << 8) + (bytes[27]);
+                    Laser_BlackTest_Feedback_Limit_Lower = ((bytes[20]) << 8) + (bytes[21]);
+                    Laser_BlackTest_Feedback_Limit_Upper = ((bytes[22]) << 8) + (bytes[23]);
+                    Laser_WhiteTest_Feedback_Limit_Lower = ((bytes[24]) << 8) + (bytes[25]);
+                    Laser_WhiteTest_Feedback_Limit_Upper = ((bytes[26]) << 8) + (bytes[27]);
                 }
 
                 // Echo intensity is read only from these firmware versions on: LS01_DOTOA 3.9.12,
@@ -881,7 +881,7 @@ namespace IXRALIN.ViewModel
                     if (echoIntensity.Length != 8) { return false; }
                     for (int i = 0; i < echoIntensity.Length; i++)
                     {
-                        echoIntensity[i] = ((int)((echoBytes[i * 2] << 8) + (echoBytes[i * 2 + 1])));
+                        echoIntensity[i] = (((echoBytes[i * 2] << 8) + (echoBytes[i * 2 + 1])));
 
                     }
                     EchoIntensitys.Set(echoIntensity);

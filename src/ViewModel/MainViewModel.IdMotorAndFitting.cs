@@ -530,11 +530,11 @@ namespace IXRALIN.ViewModel
             {
                 byte[] bytes = Communication.Read(0x03, 0x9C4B, 5);
                 if (bytes == null) { return false; }
-                APD_TEMP_CALI_K = (int)((bytes[0] << 8) + bytes[1]);
-                APD_TEMP_CALI_B = (int)((bytes[2] << 8) + bytes[3]);
-                APD_V_Adjust_Mode = (int)((bytes[4] << 8) + bytes[5]);
-                APD_V_K = (int)((bytes[6] << 8) + bytes[7]) / 100.0;
-                APD_V_B = (int)((bytes[8] << 8) + bytes[9]);
+                APD_TEMP_CALI_K = ((bytes[0] << 8) + bytes[1]);
+                APD_TEMP_CALI_B = ((bytes[2] << 8) + bytes[3]);
+                APD_V_Adjust_Mode = ((bytes[4] << 8) + bytes[5]);
+                APD_V_K = ((bytes[6] << 8) + bytes[7]) / 100.0;
+                APD_V_B = ((bytes[8] << 8) + bytes[9]);
 
                 byte[] fixAndSwitch = Communication.Read(0x03, 0x9C8E, 2);
                 if (fixAndSwitch == null) { return false; }
@@ -549,24 +549,24 @@ namespace IXRALIN.ViewModel
                     return false;
                 }
 
-                APD_SN0 = (int)((bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3]);
-                APD_SN1 = (int)((bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7]);
-                APD_SN2 = (int)((bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11]);
-                APD_TEMP_CALI_K = (int)((bytes[12] << 8) + bytes[13]);
-                APD_TEMP_CALI_B = (int)((bytes[14] << 8) + bytes[15]);
+                APD_SN0 = ((bytes[0] << 24) + (bytes[1] << 16) + (bytes[2] << 8) + bytes[3]);
+                APD_SN1 = ((bytes[4] << 24) + (bytes[5] << 16) + (bytes[6] << 8) + bytes[7]);
+                APD_SN2 = ((bytes[8] << 24) + (bytes[9] << 16) + (bytes[10] << 8) + bytes[11]);
+                APD_TEMP_CALI_K = ((bytes[12] << 8) + bytes[13]);
+                APD_TEMP_CALI_B = ((bytes[14] << 8) + bytes[15]);
                 // Undoes the +1 WRITEAPD adds.
-                APD_V_Adjust_Mode = (int)((bytes[16] << 8) + bytes[17]) - 1;
-                APD_V_K = (int)((bytes[18] << 8) + bytes[19]) / 100.0;
-                APD_V_B = (int)((bytes[20] << 8) + bytes[21]);
-                APD_V_FixValue = (int)((bytes[222] << 8) + bytes[223]);
-                APD_V_Switch = (int)((bytes[224] << 8) + bytes[225]);
+                APD_V_Adjust_Mode = ((bytes[16] << 8) + bytes[17]) - 1;
+                APD_V_K = ((bytes[18] << 8) + bytes[19]) / 100.0;
+                APD_V_B = ((bytes[20] << 8) + bytes[21]);
+                APD_V_FixValue = ((bytes[222] << 8) + bytes[223]);
+                APD_V_Switch = ((bytes[224] << 8) + bytes[225]);
                 // Path line, then 100 rows "index,value" labelled -10 to 89, which WRITEAPD reads
                 // back from APDText.
                 string text = APDFilePath + "\n";
                 int index = -10;
                 for (int i = 22; i < 221; i += 2)
                 {
-                    text = text + index + "," + ((int)((bytes[i] << 8) + bytes[i + 1]) + "\n");
+                    text = text + index + "," + (((bytes[i] << 8) + bytes[i + 1]) + "\n");
                     index++;
                 }
                 APDText = text;

@@ -166,7 +166,7 @@ namespace IXRALIN.ViewModel
                             {
                                 // Cleared first so records from an earlier batch do not mix into
                                 // this one.
-                                ResultStatistics.Clear(); ;
+                                ResultStatistics.Clear();
                                 // Each round yields 100 records, so Frequency is taken in whole
                                 // hundreds, e.g. 250 runs 2 rounds and anything below 100 runs
                                 // none.
@@ -223,10 +223,10 @@ namespace IXRALIN.ViewModel
                                 }
                                 var FDSmean = ResultStatistics.Average(item => item.FDs);
                                 double FDSsum = ResultStatistics.Sum(item => Math.Pow(item.FDs - FDSmean, 2));
-                                double FDSsampleStandardDeviation = Math.Sqrt((double)(FDSsum / ResultStatistics.Count));//#2.计算标准差，总体样本标准差
+                                double FDSsampleStandardDeviation = Math.Sqrt(FDSsum / ResultStatistics.Count);//#2.计算标准差，总体样本标准差
                                 // With one sample FDSsum is 0 and Count-1 is 0, so this evaluates
                                 // to NaN.
-                                double FDSsmallSampleStandardDeviation = Math.Sqrt((double)(FDSsum / (ResultStatistics.Count - 1)));//小样本标准差                   
+                                double FDSsmallSampleStandardDeviation = Math.Sqrt(FDSsum / (ResultStatistics.Count - 1));//小样本标准差                   
                                 s1 += $"有效数据总数(STAT=0x49,D!=65535):{ResultStatistics.Count()}次\n";
                                 // Ds is in millimetres; the second figure is the same mean in
                                 // metres.
@@ -282,7 +282,7 @@ namespace IXRALIN.ViewModel
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
 
                                 s1 += $"本次测距实际距离={ActualDistance}，抽样AGC" +
-                                    $"({ResultStatistics[0].SetAGCs},{ResultStatistics[(int)(ResultStatistics.Count / 2)].SetAGCs}," +
+                                    $"({ResultStatistics[0].SetAGCs},{ResultStatistics[ResultStatistics.Count / 2].SetAGCs}," +
                                     $"{ResultStatistics[ResultStatistics.Count - 1].SetAGCs})\n";//取前，中，后样本点AGC的值
 
                                 // Appended, so results from successive batches accumulate in the
@@ -319,7 +319,7 @@ namespace IXRALIN.ViewModel
                         // Held as a double so the ratio below is not integer-divided.
                         double number = ResultStatistics.Where(item => Math.Abs(item.FDs - FDSmean) > ResidualDeviation).Count();
                         // E.g. 12 of 400 samples gives 0.03, and the reverse ratio 0.97.
-                        double proportion = Round((double)(number / ResultStatistics.Count()), 3);
+                        double proportion = Round(number / ResultStatistics.Count(), 3);
                         ResultStatisticText += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
                             $"占比{proportion},反向占比{1-proportion} \n";
 
