@@ -61,18 +61,18 @@ namespace IXRALIN.ViewModel
                             // are read.
                             Task.Run(() =>
                             {
-                                double[] doubles = new double[TestLaps];
+                                double[] lapSpeeds = new double[TestLaps];
 
                                 // One entry per full moving-average window. For example, TestLaps
                                 // 100 and NumberOfMovingAverages 10 give 91 entries.
                                 // NumberOfMovingAverages must lie in 1..TestLaps: a larger value
                                 // makes the size zero or negative, and the Average() call after
                                 // the loop needs at least one entry.
-                                double[] average = new double[doubles.Length - NumberOfMovingAverages + 1];
+                                double[] average = new double[lapSpeeds.Length - NumberOfMovingAverages + 1];
 
                                 for (int i = 0; i < TestLaps; i++)
                                 {
-                                    int temp1 = 0;
+                                    int wordSum = 0;
                                     byte[] bytes = new byte[] { };
                                     // Both product types read the same count with the same
                                     // function code, only from a different start address.
@@ -86,7 +86,7 @@ namespace IXRALIN.ViewModel
                                     }
                                     // Two bytes per word. An odd trailing byte is ignored.
                                     int[] words = new int[bytes.Length / 2];
-                                    double[] wordss = new double[words.Length];
+                                    double[] scaledWords = new double[words.Length];
                                     // Row i must be lap i. That holds only because these lists
                                     // were cleared before the task started.
                                     MotorInstantSpeedInR.Add(new double[words.Length]);
@@ -103,28 +103,28 @@ namespace IXRALIN.ViewModel
                                         // raw 3600 gives 50 in slot 0 and 100 in every other slot.
                                         if (j == 0)
                                         {
-                                            wordss[j] = words[j] / 72.0;
+                                            scaledWords[j] = words[j] / 72.0;
                                         }
                                         else
                                         {
-                                            wordss[j] = words[j] / 36.0;
+                                            scaledWords[j] = words[j] / 36.0;
                                         }
 
                                         // Slots whose word is zero are skipped to avoid division
                                         // by zero. They keep the array default 0, and those zeros
                                         // still count in the lap mean and variance below.
-                                        if (wordss[j] > 0.0001)
+                                        if (scaledWords[j] > 0.0001)
                                         {
-                                            // 60 / 72 / 100 * 1000000 is about 8333.33, so wordss
+                                            // 60 / 72 / 100 * 1000000 is about 8333.33, so scaledWords
                                             // 100 gives about 83.333.
-                                            MotorInstantSpeedInR[i][j] = 60.0 / 72 / 100 * 1000000 / wordss[j];
+                                            MotorInstantSpeedInR[i][j] = 60.0 / 72 / 100 * 1000000 / scaledWords[j];
 
                                             // Same value in radians. For example, 83.333 times 2π
                                             // is about 523.6.
                                             MotorInstantSpeedInRad[i][j] = MotorInstantSpeedInR[i][j] * 2 * Math.PI;
                                         }
                                         //角加速度
-                                        if (j >= 1 && words[j] != 0 && wordss[j] > 0.0001)
+                                        if (j >= 1 && words[j] != 0 && scaledWords[j] > 0.0001)
                                         {
                                             // The change from the previous slot is stored one slot
                                             // back. The last element of each acceleration row is
@@ -133,26 +133,26 @@ namespace IXRALIN.ViewModel
                                             // value.
                                             MotorInstantSpeedAccInR[i][j - 1] =
                                                 (MotorInstantSpeedInR[i][j] - MotorInstantSpeedInR[i][j - 1])
-                                                / wordss[j] * 1000000;
+                                                / scaledWords[j] * 1000000;
                                             MotorInstantSpeedAccInRad[i][j - 1] =
                                                 (MotorInstantSpeedInRad[i][j] - MotorInstantSpeedInRad[i][j - 1])
-                                                / wordss[j] * 1000000;
+                                                / scaledWords[j] * 1000000;
                                         }
 
                                         // The raw words are summed unscaled, so slot 0 enters this
                                         // total at the same weight as the others.
-                                        temp1 += words[j];
+                                        wordSum += words[j];
                                     }
-                                    // temp1 is divided by 36.0, so this is double division. A sum
+                                    // wordSum is divided by 36.0, so this is double division. A sum
                                     // of 36000 gives 1000000 / 1000 = 1000. A sum of 0 gives
                                     // +Infinity instead of throwing.
-                                    double tempSpeed = 1000000 / (temp1 / 36.0);
+                                    double lapSpeed = 1000000 / (wordSum / 36.0);
 
                                     // This scalar property is raised from the worker thread. The
                                     // collections are not touched here.
-                                    AverageRotationalSpeedOfTheAnglePoint = Round(tempSpeed, 3);
+                                    AverageRotationalSpeedOfTheAnglePoint = Round(lapSpeed, 3);
 
-                                    doubles[i] = tempSpeed;
+                                    lapSpeeds[i] = lapSpeed;
 
                                     // The window covers laps i - NumberOfMovingAverages + 1
                                     // through i. With a window of 10, laps 0..9 produce
@@ -160,13 +160,13 @@ namespace IXRALIN.ViewModel
                                     // value is 0.
                                     if (i >= NumberOfMovingAverages - 1)
                                     {
-                                        double temp = 0;
+                                        double windowSum = 0;
                                         for (int j = i - NumberOfMovingAverages + 1; j <= i; j++)
                                         {
-                                            temp += doubles[j];
+                                            windowSum += lapSpeeds[j];
                                         }
 
-                                        average[i - NumberOfMovingAverages + 1] = temp / NumberOfMovingAverages;
+                                        average[i - NumberOfMovingAverages + 1] = windowSum / NumberOfMovingAverages;
 
                                         MovingAverageRotationalSpeed = Round(average[i - NumberOfMovingAverages + 1], 3);
                                     }
@@ -181,33 +181,33 @@ namespace IXRALIN.ViewModel
                                     // hold a later lap or TestLaps. The chart collections are
                                     // changed only inside this lambda because WPF requires bound
                                     // ObservableCollection changes to happen on the UI thread.
-                                    var temp3 = i;
+                                    var lap = i;
 
                                     //异步UI
                                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                     {
                                         // Moving-average points start at X = 0 for the first full
                                         // window.
-                                        if (temp3 >= NumberOfMovingAverages - 1)
+                                        if (lap >= NumberOfMovingAverages - 1)
                                         {
                                             MovingAverageSpeed.Add(new LineDataPoint()
                                             {
-                                                X = temp3 - NumberOfMovingAverages + 1,
-                                                Y = average[temp3 - NumberOfMovingAverages + 1]
+                                                X = lap - NumberOfMovingAverages + 1,
+                                                Y = average[lap - NumberOfMovingAverages + 1]
                                             });
                                         }
                                         // Raw lap average, one point per lap.
                                         Data.Add(new LineDataPoint()
                                         {
-                                            X = temp3,
-                                            Y = tempSpeed
+                                            X = lap,
+                                            Y = lapSpeed
                                         });
                                         //实时添加指定角度速度
 
                                         InstantaneousSpeedAtASpecifiedAngle.Add(new LineDataPoint()
                                         {
-                                            X = temp3,
-                                            Y = MotorInstantSpeedInR[temp3][(Convert.ToInt32(SpecifiedAngle) + 45) / 3]
+                                            X = lap,
+                                            Y = MotorInstantSpeedInR[lap][(Convert.ToInt32(SpecifiedAngle) + 45) / 3]
                                         });
 
 
@@ -216,7 +216,7 @@ namespace IXRALIN.ViewModel
                                         // TestLaps - 1 never matches, so the chart stays empty.
                                         // Non-numeric text throws FormatException inside this UI
                                         // lambda, and null converts to 0.
-                                        if (temp3 == Convert.ToInt32(TrendChartNumberOfTurns))
+                                        if (lap == Convert.ToInt32(TrendChartNumberOfTurns))
                                         {
                                             for (int j = 0; j < MotorInstantSpeedInR[Convert.ToInt32(TrendChartNumberOfTurns)].Length; j++)
                                             {
@@ -231,7 +231,7 @@ namespace IXRALIN.ViewModel
                                         }
                                         // The acceleration chart follows the same rule as the
                                         // trend chart above.
-                                        if (temp3 == Convert.ToInt32(
+                                        if (lap == Convert.ToInt32(
                                             AcceleratedSpeedChartNumberOfTurns))
                                         {
                                             for (int j = 0; j < MotorInstantSpeedAccInR[Convert.ToInt32(
@@ -252,7 +252,7 @@ namespace IXRALIN.ViewModel
                                 //计算总转速方差
                                 var Meanvalue = average.Average(); //计算平均值.
                                 // Sum of squared deviations of the moving averages, not of the raw
-                                // lap speeds in doubles. It is divided by the count below, which
+                                // lap speeds in lapSpeeds. It is divided by the count below, which
                                 // makes it a population variance.
                                 var variance = average.Sum(x => Math.Pow(x - Meanvalue, 2));
 
@@ -271,18 +271,18 @@ namespace IXRALIN.ViewModel
                                                     MotorInstantSpeedInR[TestLaps - 1].Length;
                                 MotorAnalysisResults += $"{TestLaps}圈各角度点(瞬时转速)方差{AngleVariance.ToString("F3")}\n";
                                 // Speed at the specified angle from every lap read in this run.
-                                List<double> xiaolv = new List<double>();
+                                List<double> angleSpeeds = new List<double>();
                                 //指定角度瞬时转速方差
                                 for (int i = 0; i < MotorInstantSpeedInR.Count(); i++)
                                 {
                                     // Slot for an angle is (angle + 45) / 3 with integer division.
                                     // For example, 90 gives 45, and 91 also gives 45. The result
                                     // must be a valid index into every lap's row.
-                                    xiaolv.Add(MotorInstantSpeedInR[i][(Convert.ToInt32(SpecifiedAngle) + 45) / 3]);
+                                    angleSpeeds.Add(MotorInstantSpeedInR[i][(Convert.ToInt32(SpecifiedAngle) + 45) / 3]);
                                 }
-                                var Meanvalue1 = xiaolv.Average();
+                                var Meanvalue1 = angleSpeeds.Average();
                                 MotorAnalysisResults += $"指定角度{SpecifiedAngle}°瞬时转速({TestLaps}圈)平均值{Meanvalue1.ToString("F3")}\n";
-                                var variance1 = xiaolv.Sum(x => Math.Pow(x - Meanvalue1, 2)) / xiaolv.Count();
+                                var variance1 = angleSpeeds.Sum(x => Math.Pow(x - Meanvalue1, 2)) / angleSpeeds.Count();
                                 MotorAnalysisResults += $"指定角度{SpecifiedAngle}°瞬时转速({TestLaps}圈)方差{variance1.ToString("F3")}\n";
 
                                 MotorAnalysisResults += $"***********************************\n\n";
@@ -990,7 +990,7 @@ namespace IXRALIN.ViewModel
             Array.Clear(data, 0, data.Length);
 
             // Count of accepted samples per slot. Each scan may hold at most 540 values.
-            int[] temp = new int[540];
+            int[] counts = new int[540];
 
             double i = 0;
 
@@ -1009,16 +1009,16 @@ namespace IXRALIN.ViewModel
                     break;
                 }
 
-                var data1 = ReadMonitoringToPolarCoordinatesFunc(flag);
+                var scan = ReadMonitoringToPolarCoordinatesFunc(flag);
 
-                for (int j = 0; j < data1.Length; j++)
+                for (int j = 0; j < scan.Length; j++)
                 {
                     // Raw values equal to these constants are left out of both the sum and the
                     // count.
-                    if (data1[j] != 0 && data1[j] != 65520 && data1[j] != 65535 && data1[j] != 65534 && data1[j] != 65528)
+                    if (scan[j] != 0 && scan[j] != 65520 && scan[j] != 65535 && scan[j] != 65534 && scan[j] != 65528)
                     {
-                        data[j] += data1[j];
-                        temp[j] += 1;
+                        data[j] += scan[j];
+                        counts[j] += 1;
                     }
                 }
                 y = 0;
@@ -1034,9 +1034,9 @@ namespace IXRALIN.ViewModel
             {
                 // Slots with no accepted sample stay 0. Otherwise, a sum of 3000000 over 3000
                 // samples gives 1000 and then 1.0.
-                if (temp[j] != 0)
+                if (counts[j] != 0)
                 {
-                    data[j] = data[j] / temp[j] / 1000.0;
+                    data[j] = data[j] / counts[j] / 1000.0;
                 }
             }
             return true;
@@ -1069,7 +1069,7 @@ namespace IXRALIN.ViewModel
 
             int y = 0;
 
-            List<double[]> dicData = new List<double[]>();
+            List<double[]> scans = new List<double[]>();
 
             while (i < testCount)
             {
@@ -1085,9 +1085,9 @@ namespace IXRALIN.ViewModel
                     break;
                 }
 
-                var data1 = ReadMonitoringToPolarCoordinatesFunc(flag);
+                var scan = ReadMonitoringToPolarCoordinatesFunc(flag);
 
-                dicData.Add(data1);
+                scans.Add(scan);
 
                 y = 0;
                 i++;
@@ -1098,7 +1098,7 @@ namespace IXRALIN.ViewModel
                 return null;
             }
 
-            return dicData;
+            return scans;
 
         }
 

@@ -125,26 +125,26 @@ namespace IXRALIN.ViewModel
 		{
 			if (LidarType == ProductTypeEnum.LS01)
 			{
-				double[] expectedDistances = new double[] { 153, 126, 112, 101, 93 };
-				double[] data1 = new double[expectedDistances.Length];
-				for (int i = 0; i < expectedDistances.Length; i++)
+				double[] angles = new double[] { 153, 126, 112, 101, 93 };
+				double[] measured = new double[angles.Length];
+				for (int i = 0; i < angles.Length; i++)
 				{
-					// Each distance maps to an index the same way as in ProductTest: 153 gives
+					// Each angle maps to an index the same way as in ProductTest: 153 gives
 					// 396, 93 gives 276.
-					data1[i] = data[(int)((expectedDistances[i] + 45) * 2)];
+					measured[i] = data[(int)((angles[i] + 45) * 2)];
 				}
-				return data1;
+				return measured;
 			}
 			else
 			{
 				// Non-LS01 types add the 195 position, which pairs with the extra 500 reference.
-				double[] expectedDistances = new double[] { 195, 153, 126, 112, 101, 93 };
-				double[] data1 = new double[expectedDistances.Length];
-				for (int i = 0; i < expectedDistances.Length; i++)
+				double[] angles = new double[] { 195, 153, 126, 112, 101, 93 };
+				double[] measured = new double[angles.Length];
+				for (int i = 0; i < angles.Length; i++)
 				{
-					data1[i] = data[(int)((expectedDistances[i] + 45) * 2)];
+					measured[i] = data[(int)((angles[i] + 45) * 2)];
 				}
-				return data1;
+				return measured;
 			}
 		}
 
@@ -181,18 +181,18 @@ namespace IXRALIN.ViewModel
 			matchingModel.SMAPE = 0.0;
 			for (int i = 0; i < actualDistances.Length; i++)
 			{
-				double pd = matchingModel.Slope * actualDistances[i] + matchingModel.Intercept;
-				var ae = Math.Abs(expectedDistances[i] - (pd));
+				double predicted = matchingModel.Slope * actualDistances[i] + matchingModel.Intercept;
+				var ae = Math.Abs(expectedDistances[i] - (predicted));
 				matchingModel.MAE += ae;
 				// Zero references are skipped but still counted in the divisor at the end.
 				if (expectedDistances[i] != 0)
-					matchingModel.MAPE += Math.Abs((expectedDistances[i] - (pd)) / expectedDistances[i]);
-				var se = (expectedDistances[i] - (pd));
+					matchingModel.MAPE += Math.Abs((expectedDistances[i] - (predicted)) / expectedDistances[i]);
+				var se = (expectedDistances[i] - (predicted));
 				matchingModel.MSE += se * se;
-				double denominator = (Math.Abs(expectedDistances[i]) + Math.Abs(pd)) / 2.0;
+				double denominator = (Math.Abs(expectedDistances[i]) + Math.Abs(predicted)) / 2.0;
 				if (denominator != 0)
 				{
-					matchingModel.SMAPE += Math.Abs(expectedDistances[i] - (pd)) / denominator;
+					matchingModel.SMAPE += Math.Abs(expectedDistances[i] - (predicted)) / denominator;
 				}
 			}
 			matchingModel.MAE = Math.Round(matchingModel.MAE / actualDistances.Length, 4);
