@@ -543,10 +543,10 @@ namespace IXRALIN.ViewModel
         /// </summary>
         private byte[] TCPSettingSerialization()
         {
-            Byte[] vs = new byte[16];
+            Byte[] bytes = new byte[16];
 
-            vs[0] = (byte)(TCPModel.IPMode >> 8);
-            vs[1] = (byte)(TCPModel.IPMode);
+            bytes[0] = (byte)(TCPModel.IPMode >> 8);
+            bytes[1] = (byte)(TCPModel.IPMode);
 
             // Each address must split into exactly four parts. Fewer parts leave trailing zero
             // bytes, and a fifth part would land in the next field or past the array end.
@@ -556,26 +556,26 @@ namespace IXRALIN.ViewModel
 
             for (int i = 2; i < 2 + parts.Length; i++)
             {
-                vs[i] = Convert.ToByte(parts[i - 2]);
+                bytes[i] = Convert.ToByte(parts[i - 2]);
             }
 
             parts = TCPModel.SubnetMask.Split('.');
             for (int i = 6; i < 6 + parts.Length; i++)
             {
-                vs[i] = Convert.ToByte(parts[i - 6]);
+                bytes[i] = Convert.ToByte(parts[i - 6]);
             }
 
             parts = TCPModel.Gateway.Split('.');
             for (int i = 10; i < 10 + parts.Length; i++)
             {
-                vs[i] = Convert.ToByte(parts[i - 10]);
+                bytes[i] = Convert.ToByte(parts[i - 10]);
             }
 
             // The port is stored big-endian, so 502 becomes 0x01 0xF6.
-            vs[14] = (byte)(TCPModel.TCPPort >> 8);
-            vs[15] = (byte)(TCPModel.TCPPort);
+            bytes[14] = (byte)(TCPModel.TCPPort >> 8);
+            bytes[15] = (byte)(TCPModel.TCPPort);
 
-            return vs;
+            return bytes;
         }
 
         /// <summary>
@@ -677,13 +677,13 @@ namespace IXRALIN.ViewModel
                                     // 11 registers, with the two trailing zero bytes as the CRC
                                     // slot. 0x3C10 is 15376, the same block the Modbus branch
                                     // reads.
-                                    Byte[] vs = new byte[] { 0xf4, 0x01, this.CommunicationMCUID, 0x03, 0x3C, 0x10, 0x00, 0x0B, 0x00, 0x00 };
+                                    Byte[] request = new byte[] { 0xf4, 0x01, this.CommunicationMCUID, 0x03, 0x3C, 0x10, 0x00, 0x0B, 0x00, 0x00 };
 
-                                    CRC.CRC16(ref vs);
+                                    CRC.CRC16(ref request);
 
-                                    var a = HID.Instance.Send(vs);
+                                    var reply = HID.Instance.Send(request);
 
-                                    if (a == null)
+                                    if (reply == null)
                                     {
                                         IXRALIN.资源.MessageBox.Warning("读取失败");
                                         return;
@@ -693,9 +693,9 @@ namespace IXRALIN.ViewModel
                                     // 2-byte CRC after it. 11 registers give 22 payload bytes in a
                                     // 30-byte reply. A reply shorter than 8 bytes makes the length
                                     // negative and throws.
-                                    byte[] bytes = new byte[a.Length - 8];
+                                    byte[] bytes = new byte[reply.Length - 8];
 
-                                    Array.Copy(a, 6, bytes, 0, bytes.Length);
+                                    Array.Copy(reply, 6, bytes, 0, bytes.Length);
 
                                     TCPSettingDeserialization(bytes);
 
@@ -820,9 +820,9 @@ namespace IXRALIN.ViewModel
 
                                     CRC.CRC16(ref command);
 
-                                    var a = HID.Instance.Send(command);
+                                    var writeReply = HID.Instance.Send(command);
 
-                                    if (a == null)
+                                    if (writeReply == null)
                                     {
                                         IXRALIN.资源.MessageBox.Warning("写入失败");
                                         return;
@@ -834,9 +834,9 @@ namespace IXRALIN.ViewModel
 
                                     CRC.CRC16(ref command);
 
-                                    var b = HID.Instance.Send(command);
+                                    var readReply = HID.Instance.Send(command);
 
-                                    if (b == null)
+                                    if (readReply == null)
                                     {
                                         IXRALIN.资源.MessageBox.Warning("写入失败");
                                         return;
@@ -845,15 +845,15 @@ namespace IXRALIN.ViewModel
                                     // The reply has the same 6-byte header and 2-byte CRC as the
                                     // read reply. The payload must hold at least 16 bytes or the
                                     // comparison throws.
-                                    byte[] bytes1 = new byte[b.Length - 8];
+                                    byte[] readBack = new byte[readReply.Length - 8];
 
-                                    Array.Copy(b, 6, bytes1, 0, bytes1.Length);
+                                    Array.Copy(readReply, 6, readBack, 0, readBack.Length);
 
                                     bool result = true;
 
                                     for (int i = 0; i < bytes.Length; i++)
                                     {
-                                        if (bytes[i] != bytes1[i])
+                                        if (bytes[i] != readBack[i])
                                         {
                                             result = false;
                                         }
@@ -1164,71 +1164,71 @@ namespace IXRALIN.ViewModel
                                     // nothing. Fields 0–6 are text and 26 and 35 file paths; the
                                     // listed ones are read with Convert.ToInt32, the rest with
                                     // Convert.ToDouble.
-                                    string[] vs = content.Split(',');
+                                    string[] fields = content.Split(',');
                                     int[] intFields = { 18, 19, 20, 21, 22, 23, 27, 28, 29, 30, 31, 32, 36, 37, 40, 43 };
-                                    if (vs.Length < 44 || Enumerable.Range(7, 37).Any(i => i != 26 && i != 35 && !(intFields.Contains(i) ? int.TryParse(vs[i], out _) : double.TryParse(vs[i], out _))))
+                                    if (fields.Length < 44 || Enumerable.Range(7, 37).Any(i => i != 26 && i != 35 && !(intFields.Contains(i) ? int.TryParse(fields[i], out _) : double.TryParse(fields[i], out _))))
                                     {
                                         MessageBox.Warning("打开文件错误");
                                         return;
                                     }
                                     APDFilePath = openFileDialog.FileName;
 
-                                    MCUID0 = vs[0];
-                                    MCUID1 = vs[1];
-                                    MCUID2 = vs[2];
-                                    MCUID3 = vs[3];
-                                    MCUSN0 = vs[4];
-                                    MCUSN1 = vs[5];
-                                    MCUSN2 = vs[6];
+                                    MCUID0 = fields[0];
+                                    MCUID1 = fields[1];
+                                    MCUID2 = fields[2];
+                                    MCUID3 = fields[3];
+                                    MCUSN0 = fields[4];
+                                    MCUSN1 = fields[5];
+                                    MCUSN2 = fields[6];
 
-                                    DrivingVoltage = Convert.ToDouble(vs[7]);
-                                    DricingFrequency = Convert.ToDouble(vs[8]);
+                                    DrivingVoltage = Convert.ToDouble(fields[7]);
+                                    DricingFrequency = Convert.ToDouble(fields[8]);
 
-                                    FittingModel.RangingOriginalTimeLimits1 = Convert.ToDouble(vs[9]);
-                                    FittingModel.RangingOriginalTimeLimits2 = Convert.ToDouble(vs[10]);
-                                    FittingModel.BOUND_K4_VALUE = Convert.ToDouble(vs[11]);
-                                    FittingModel.BOUND_K3_VALUE = Convert.ToDouble(vs[12]);
-                                    FittingModel.BOUND_K2_VALUE = Convert.ToDouble(vs[13]);
-                                    FittingModel.BOUND_K1_VALUE = Convert.ToDouble(vs[14]);
-                                    FittingModel.BOUND_K0_VALUE = Convert.ToDouble(vs[15]);
-                                    FittingModel.BOUND_LINEAR_K_VALUE = Convert.ToDouble(vs[16]);
-                                    FittingModel.BOUND_LINEAR_B_VALUE = Convert.ToDouble(vs[17]);
+                                    FittingModel.RangingOriginalTimeLimits1 = Convert.ToDouble(fields[9]);
+                                    FittingModel.RangingOriginalTimeLimits2 = Convert.ToDouble(fields[10]);
+                                    FittingModel.BOUND_K4_VALUE = Convert.ToDouble(fields[11]);
+                                    FittingModel.BOUND_K3_VALUE = Convert.ToDouble(fields[12]);
+                                    FittingModel.BOUND_K2_VALUE = Convert.ToDouble(fields[13]);
+                                    FittingModel.BOUND_K1_VALUE = Convert.ToDouble(fields[14]);
+                                    FittingModel.BOUND_K0_VALUE = Convert.ToDouble(fields[15]);
+                                    FittingModel.BOUND_LINEAR_K_VALUE = Convert.ToDouble(fields[16]);
+                                    FittingModel.BOUND_LINEAR_B_VALUE = Convert.ToDouble(fields[17]);
 
                                     // Index 43 is read before the APD fields.
-                                    FittingModel.MEASUREMENT_ACCURACY = Convert.ToInt32(vs[43]);
+                                    FittingModel.MEASUREMENT_ACCURACY = Convert.ToInt32(fields[43]);
 
 
 
-                                    APD_SN0 = Convert.ToInt32(vs[18]);
-                                    APD_SN1 = Convert.ToInt32(vs[19]);
-                                    APD_SN2 = Convert.ToInt32(vs[20]);
-                                    APD_TEMP_CALI_K = Convert.ToInt32(vs[21]);
-                                    APD_TEMP_CALI_B = Convert.ToInt32(vs[22]);
-                                    APD_V_Adjust_Mode = Convert.ToInt32(vs[23]);
-                                    APD_V_K = Convert.ToDouble(vs[24]);
-                                    APD_V_B = Convert.ToDouble(vs[25]);
-                                    APDFilePath = vs[26];
+                                    APD_SN0 = Convert.ToInt32(fields[18]);
+                                    APD_SN1 = Convert.ToInt32(fields[19]);
+                                    APD_SN2 = Convert.ToInt32(fields[20]);
+                                    APD_TEMP_CALI_K = Convert.ToInt32(fields[21]);
+                                    APD_TEMP_CALI_B = Convert.ToInt32(fields[22]);
+                                    APD_V_Adjust_Mode = Convert.ToInt32(fields[23]);
+                                    APD_V_K = Convert.ToDouble(fields[24]);
+                                    APD_V_B = Convert.ToDouble(fields[25]);
+                                    APDFilePath = fields[26];
 
 
 
-                                    LDD_SN0 = Convert.ToInt32(vs[27]);
-                                    LDD_SN1 = Convert.ToInt32(vs[28]);
-                                    LDD_SN2 = Convert.ToInt32(vs[29]);
-                                    LDD_TEMP_CALI_K = Convert.ToInt32(vs[30]);
-                                    LDD_TEMP_CALI_B = Convert.ToInt32(vs[31]);
-                                    LDD_V_Adjust_Mode = Convert.ToInt32(vs[32]);
-                                    LDD_V_K = Convert.ToDouble(vs[33]);
-                                    LDD_V_B = Convert.ToDouble(vs[34]);
-                                    LDDFilePath = vs[35];
+                                    LDD_SN0 = Convert.ToInt32(fields[27]);
+                                    LDD_SN1 = Convert.ToInt32(fields[28]);
+                                    LDD_SN2 = Convert.ToInt32(fields[29]);
+                                    LDD_TEMP_CALI_K = Convert.ToInt32(fields[30]);
+                                    LDD_TEMP_CALI_B = Convert.ToInt32(fields[31]);
+                                    LDD_V_Adjust_Mode = Convert.ToInt32(fields[32]);
+                                    LDD_V_K = Convert.ToDouble(fields[33]);
+                                    LDD_V_B = Convert.ToDouble(fields[34]);
+                                    LDDFilePath = fields[35];
 
 
-                                    AGC_Adjust_Mode = Convert.ToInt32(vs[36]);
-                                    AGC_Value = Convert.ToInt32(vs[37]);
-                                    AGC_V_Left = Convert.ToDouble(vs[38]);
-                                    AGC_V_Right = Convert.ToDouble(vs[39]);
-                                    VMAG_Adjust_Mode = Convert.ToInt32(vs[40]);
-                                    VMAG_Value = Convert.ToDouble(vs[41]);
-                                    CFD_Value = Convert.ToDouble(vs[42]);
+                                    AGC_Adjust_Mode = Convert.ToInt32(fields[36]);
+                                    AGC_Value = Convert.ToInt32(fields[37]);
+                                    AGC_V_Left = Convert.ToDouble(fields[38]);
+                                    AGC_V_Right = Convert.ToDouble(fields[39]);
+                                    VMAG_Adjust_Mode = Convert.ToInt32(fields[40]);
+                                    VMAG_Value = Convert.ToDouble(fields[41]);
+                                    CFD_Value = Convert.ToDouble(fields[42]);
                                 }
                             }
                         )
@@ -1248,20 +1248,20 @@ namespace IXRALIN.ViewModel
         private bool Send(string s)
         {
             bool result = false;
-            Task th = new Task(() =>
+            Task task = new Task(() =>
             {
-                string[] strs = s.Split(' ');
+                string[] tokens = s.Split(' ');
 
                 // Two extra bytes at the end are left for CRC.CRC16, as in every frame built in
                 // this class.
-                byte[] ss = new byte[strs.Length + 2];
+                byte[] frame = new byte[tokens.Length + 2];
 
-                for (int i = 0; i < ss.Length - 2; i++)
+                for (int i = 0; i < frame.Length - 2; i++)
                 {
-                    ss[i] = Convert.ToByte(strs[i], 16);
+                    frame[i] = Convert.ToByte(tokens[i], 16);
                 }
 
-                CRC.CRC16(ref ss);
+                CRC.CRC16(ref frame);
 
                 // n is shared by the write retries and the readback retries. A write that gets no
                 // reply costs one attempt. Once a write is answered, the inner loop adds up to
@@ -1272,9 +1272,9 @@ namespace IXRALIN.ViewModel
 
                 while (n < 3)
                 {
-                    var a = Communication.WriteTest(ss);
+                    var writeReply = Communication.WriteTest(frame);
 
-                    if (a == null)
+                    if (writeReply == null)
                     {
                         n++;
                         continue;
@@ -1282,52 +1282,52 @@ namespace IXRALIN.ViewModel
 
                     // The readback request reuses the address and register count of the write
                     // frame with function code 0x03. That gives 8 bytes plus 2 for the CRC.
-                    Byte[] v = new byte[10];
+                    Byte[] readRequest = new byte[10];
 
                     for (int j = 0; j < 3; j++)
                     {
-                        v[0] = 0xf4;
-                        v[1] = 0x01;
-                        v[2] = Convert.ToByte(strs[2], 16);
-                        v[3] = 0x03;
-                        v[4] = Convert.ToByte(strs[4], 16);
-                        v[5] = Convert.ToByte(strs[5], 16);
-                        v[6] = Convert.ToByte(strs[6], 16);
-                        v[7] = Convert.ToByte(strs[7], 16);
+                        readRequest[0] = 0xf4;
+                        readRequest[1] = 0x01;
+                        readRequest[2] = Convert.ToByte(tokens[2], 16);
+                        readRequest[3] = 0x03;
+                        readRequest[4] = Convert.ToByte(tokens[4], 16);
+                        readRequest[5] = Convert.ToByte(tokens[5], 16);
+                        readRequest[6] = Convert.ToByte(tokens[6], 16);
+                        readRequest[7] = Convert.ToByte(tokens[7], 16);
 
-                        CRC.CRC16(ref v);
+                        CRC.CRC16(ref readRequest);
 
-                        var b = Communication.WriteTest(v);
+                        var readReply = Communication.WriteTest(readRequest);
 
-                        if (b != null)
+                        if (readReply != null)
                         {
                             // The reply payload is every byte after the 6-byte header and before
                             // the 2-byte CRC, formatted as uppercase two-digit hex with no
                             // separators.
-                            string vv = "";
+                            string readHex = "";
 
-                            for (int k = 0; k < b.Length; k++)
+                            for (int k = 0; k < readReply.Length; k++)
                             {
-                                if (k > 5 && k < b.Length - 2)
+                                if (k > 5 && k < readReply.Length - 2)
                                 {
-                                    vv += b[k].ToString("X2");
+                                    readHex += readReply[k].ToString("X2");
                                 }
                             }
 
                             // The comparison is an exact string match, so the data tokens in s
                             // must be uppercase two-digit hex. "0a" or "A" never matches the "0A"
                             // built from the reply.
-                            string v1 = "";
+                            string writtenHex = "";
 
-                            for (int k = 0; k < strs.Length; k++)
+                            for (int k = 0; k < tokens.Length; k++)
                             {
                                 if (k > 9)
                                 {
-                                    v1 += strs[k];
+                                    writtenHex += tokens[k];
                                 }
                             }
 
-                            if (vv == v1)
+                            if (readHex == writtenHex)
                             {
                                 result = true;
                                 break;
@@ -1346,9 +1346,9 @@ namespace IXRALIN.ViewModel
 
             // The task is waited on at once, so the caller still blocks until all retries finish.
             // WaitAll also makes the value of result set inside the task visible here.
-            th.Start();
+            task.Start();
 
-            Task.WaitAll(th);
+            Task.WaitAll(task);
 
             if (result)
             {
@@ -1365,18 +1365,18 @@ namespace IXRALIN.ViewModel
         /// </summary>
         private byte[] Receive(string s)
         {
-            string[] strs = s.Split(' ');
+            string[] tokens = s.Split(' ');
 
-            byte[] ss = new byte[strs.Length + 2];
+            byte[] frame = new byte[tokens.Length + 2];
 
-            for (int i = 0; i < ss.Length - 2; i++)
+            for (int i = 0; i < frame.Length - 2; i++)
             {
-                ss[i] = Convert.ToByte(strs[i], 16);
+                frame[i] = Convert.ToByte(tokens[i], 16);
             }
 
-            CRC.CRC16(ref ss);
+            CRC.CRC16(ref frame);
 
-            byte[] bytes = Communication.WriteTest(ss);
+            byte[] bytes = Communication.WriteTest(frame);
 
             if (bytes == null)
             {
