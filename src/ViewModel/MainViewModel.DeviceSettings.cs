@@ -1410,7 +1410,7 @@ namespace IXRALIN.ViewModel
                                 if (LidarType == ProductTypeEnum.IXRALIN_SF_V2)
                                 {
                                     if (ReadIDANDSN()
-                                        && ReadFITTINGPARMETER(true)
+                                        && ReadFITTINGPARAMETER(true)
                                         && READAPD()
                                         && READLDD()
                                         && READAGC()
@@ -1427,8 +1427,8 @@ namespace IXRALIN.ViewModel
                                 {
                                     if (ReadIDANDSN()
                                     && ReadMOTORPARAMETER()
-                                    && ReadFITTINGPARMETER(true)
-                                    && ReadFITTINGPARMETER(false)
+                                    && ReadFITTINGPARAMETER(true)
+                                    && ReadFITTINGPARAMETER(false)
                                     && READAPD()
                                     && READLDD()
                                     && READAGC()

@@ -493,7 +493,7 @@ namespace IXRALIN.ViewModel
         /// <summary>
         /// flag true reads the M1 block into FittingModel, false the M3 block into FittingModelM3.
         /// </summary>
-        private bool ReadFITTINGPARMETER(bool flag)
+        private bool ReadFITTINGPARAMETER(bool flag)
         {
             int[] ints = ReadFittingImage(flag);
             if (ints == null) { return false; }
@@ -508,10 +508,10 @@ namespace IXRALIN.ViewModel
         }
 
         /// <summary>
-        /// True when the device's fitting block (flag as in ReadFITTINGPARMETER) equals the model;
+        /// True when the device's fitting block (flag as in ReadFITTINGPARAMETER) equals the model;
         /// false when it differs or cannot be read.
         /// </summary>
-        private bool ReadFITTINGPARMETEREquals(bool flag)
+        private bool ReadFITTINGPARAMETEREquals(bool flag)
         {
             int[] ints = ReadFittingImage(flag);
             if (ints == null) { return false; }
@@ -637,7 +637,7 @@ namespace IXRALIN.ViewModel
             {
                 return readFittingParameter ?? (readFittingParameter = new BaseCommand(o =>
                 {
-                    if (ReadFITTINGPARMETER(true))
+                    if (ReadFITTINGPARAMETER(true))
                         MessageBox.Success(Application.Current.FindResource("ReadOK"));
                     else
                         MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
@@ -651,7 +651,7 @@ namespace IXRALIN.ViewModel
             {
                 return readFittingParameterM3 ?? (readFittingParameterM3 = new BaseCommand(o =>
                 {
-                    if (ReadFITTINGPARMETER(false))
+                    if (ReadFITTINGPARAMETER(false))
                         MessageBox.Success(Application.Current.FindResource("ReadOK"));
                     else
                         MessageBox.Warning(Application.Current.FindResource("ReadFailure"));

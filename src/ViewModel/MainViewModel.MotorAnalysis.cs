@@ -1157,12 +1157,12 @@ namespace IXRALIN.ViewModel
                             // assigned before this command runs.
                             DownLoadAction.Invoke(() =>
                             {
-                                bool flag = ReadFITTINGPARMETEREquals(true);
+                                bool flag = ReadFITTINGPARAMETEREquals(true);
                                 if (LidarType == ProductTypeEnum.FunctionalSafety)
                                 {
                                     // The non-short-circuit & means the M3 check still runs when
                                     // the M1 check has failed.
-                                    flag = flag & ReadFITTINGPARMETEREquals(false);
+                                    flag = flag & ReadFITTINGPARAMETEREquals(false);
                                 }
 
                                 if (flag)

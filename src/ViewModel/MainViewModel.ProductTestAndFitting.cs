@@ -214,7 +214,7 @@ namespace IXRALIN.ViewModel
 			}
 			// Device parameters are read before any field is changed; if the read fails nothing is
 			// written and the method returns false.
-			if (ReadFITTINGPARMETER(flag))
+			if (ReadFITTINGPARAMETER(flag))
 			{
 				if (flag)
 				{

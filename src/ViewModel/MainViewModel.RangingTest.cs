@@ -172,14 +172,14 @@ namespace IXRALIN.ViewModel
                                 // none.
                                 for (int i = 0; i < Frequency / 100; i++)
                                 {
-                                    ushort r = 0x5100;
+                                    ushort firstRegister = 0x5100;
                                     byte[] allData = new byte[200 * 5];
                                     for (int j = 0; j < 5; j++)
                                     {
                                         // Block j starts 100 registers after block j-1 (0x5100,
                                         // 0x5164, 0x51C8, 0x522C, 0x5290), and each request asks
                                         // for 0x64 = 100 registers, which is 200 bytes.
-                                        byte[] test = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, (byte)((r + (j * 100)) >> 8), (byte)(r + (j * 100)), 0x00, 0x64, 0x00, 0x00 };
+                                        byte[] test = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, (byte)((firstRegister + (j * 100)) >> 8), (byte)(firstRegister + (j * 100)), 0x00, 0x64, 0x00, 0x00 };
                                         CRC.CRC16(ref test);
                                         byte[] datas = Communication.WriteTest(test);
                                         if (datas == null)
@@ -209,8 +209,8 @@ namespace IXRALIN.ViewModel
                                     }
 
                                 }
-                                string s1 = "";
-                                s1 += $"测距总频次={Frequency}\n";
+                                string summary = "";
+                                summary += $"测距总频次={Frequency}\n";
                                 // The records as read, before the filter below, for the 0x208
                                 // and 65535 counts.
                                 var allStatistics = ResultStatistics;
@@ -227,26 +227,26 @@ namespace IXRALIN.ViewModel
                                 // With one sample FDSsum is 0 and Count-1 is 0, so this evaluates
                                 // to NaN.
                                 double FDSsmallSampleStandardDeviation = Math.Sqrt(FDSsum / (ResultStatistics.Count - 1));//小样本标准差                   
-                                s1 += $"有效数据总数(STAT=0x49,D!=65535):{ResultStatistics.Count()}次\n";
+                                summary += $"有效数据总数(STAT=0x49,D!=65535):{ResultStatistics.Count()}次\n";
                                 // Ds is in millimetres; the second figure is the same mean in
                                 // metres.
-                                s1 += $"原始数据均值:{Round(ResultStatistics.Average(item => item.Ds), 2)}mm({Round(ResultStatistics.Average(item => item.Ds) / 1000, 3)}m)\n";
-                                s1 += $"拟合数据均值:{Round(ResultStatistics.Average(item => item.FDs), 2)}mm\n";
-                                s1 += $"拟合数据标准差(总体):{Round(FDSsampleStandardDeviation, 2)}mm\n";
-                                s1 += $"拟合数据标准差(样本):{Round(FDSsmallSampleStandardDeviation, 2)}mm\n";
-                                s1 += $"拟合数据最大值:{ResultStatistics.Max(item => item.FDs)}mm\n";
-                                s1 += $"拟合数据最小值:{ResultStatistics.Min(item => item.FDs)}mm\n";
-                                s1 += $"拟合数据极差:{ResultStatistics.Max(item => item.FDs) - ResultStatistics.Min(item => item.FDs)}mm\n";
-                                s1 += $"拟合数据均值与实际距离之差:{Round(ResultStatistics.Average(item => item.FDs) - ActualDistance, 2)}mm\n";
+                                summary += $"原始数据均值:{Round(ResultStatistics.Average(item => item.Ds), 2)}mm({Round(ResultStatistics.Average(item => item.Ds) / 1000, 3)}m)\n";
+                                summary += $"拟合数据均值:{Round(ResultStatistics.Average(item => item.FDs), 2)}mm\n";
+                                summary += $"拟合数据标准差(总体):{Round(FDSsampleStandardDeviation, 2)}mm\n";
+                                summary += $"拟合数据标准差(样本):{Round(FDSsmallSampleStandardDeviation, 2)}mm\n";
+                                summary += $"拟合数据最大值:{ResultStatistics.Max(item => item.FDs)}mm\n";
+                                summary += $"拟合数据最小值:{ResultStatistics.Min(item => item.FDs)}mm\n";
+                                summary += $"拟合数据极差:{ResultStatistics.Max(item => item.FDs) - ResultStatistics.Min(item => item.FDs)}mm\n";
+                                summary += $"拟合数据均值与实际距离之差:{Round(ResultStatistics.Average(item => item.FDs) - ActualDistance, 2)}mm\n";
                                 int number = ResultStatistics.Where(item => item.FDs >= FitIntervalA && item.FDs <= FitIntervalB).Count();
-                                s1 += $"拟合数据处于区间[{FitIntervalA}-{FitIntervalB}]之间的数据个数"
+                                summary += $"拟合数据处于区间[{FitIntervalA}-{FitIntervalB}]之间的数据个数"
                                   + $"{number},占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
                                 number = ResultStatistics.Where(item => Math.Abs(item.FDs - ActualDistance) > 50).Count();
-                                s1 += $"拟合数据与实际距离之差超过50mm的数据个数:{number}," +
+                                summary += $"拟合数据与实际距离之差超过50mm的数据个数:{number}," +
                                      $"占比{Round((double)number / ResultStatistics.Count(), 3)}  \n";
 
                                 number = ResultStatistics.Where(item => Math.Abs(item.FDs - FDSmean) > ResidualDeviation).Count();
-                                s1 += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
+                                summary += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)} \n";
 
                                 // Three-point moving average of consecutive fitted values; FDs are
@@ -261,33 +261,33 @@ namespace IXRALIN.ViewModel
                                 // lines.
                                 if (maList.Count > 0)
                                 {
-                                    s1 += $"拟合数据移动平均最大值:{Round(maList.Max(), 2)}mm\n";
-                                    s1 += $"拟合数据移动平均最小值:{Round(maList.Min(), 2)}mm\n";
+                                    summary += $"拟合数据移动平均最大值:{Round(maList.Max(), 2)}mm\n";
+                                    summary += $"拟合数据移动平均最小值:{Round(maList.Min(), 2)}mm\n";
                                 }
 
                                 number = allStatistics.Where(item => item.STATs == 0x208).Count();
-                                s1 += $"测距状态为0x208的频次={number}," +
+                                summary += $"测距状态为0x208的频次={number}," +
                                       $"占比{Round((double)number / allStatistics.Count(), 3)} \n";
 
                                 number = allStatistics.Where(item => item.Ds == 65535).Count();
-                                s1 += $"测距原始数据为65535的频次={number}," +
+                                summary += $"测距原始数据为65535的频次={number}," +
                                     $"占比{Round((double)number / allStatistics.Count(), 3)} \n";
 
                                 number = ResultStatistics.Where(item => item.FDs < 0).Count();
-                                s1 += $"拟合数据低于数据0的数据的频次={number}," +
+                                summary += $"拟合数据低于数据0的数据的频次={number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
 
                                 number = ResultStatistics.Where(item => item.FDs < 2000).Count();
-                                s1 += $"拟合数据低于数据2000的数据的频次={number}," +
+                                summary += $"拟合数据低于数据2000的数据的频次={number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
 
-                                s1 += $"本次测距实际距离={ActualDistance}，抽样AGC" +
+                                summary += $"本次测距实际距离={ActualDistance}，抽样AGC" +
                                     $"({ResultStatistics[0].SetAGCs},{ResultStatistics[ResultStatistics.Count / 2].SetAGCs}," +
                                     $"{ResultStatistics[ResultStatistics.Count - 1].SetAGCs})\n";//取前，中，后样本点AGC的值
 
                                 // Appended, so results from successive batches accumulate in the
                                 // text.
-                                ResultStatisticText += s1;
+                                ResultStatisticText += summary;
                             }
                             RollAction?.Invoke();
                         }                   
