@@ -39,8 +39,6 @@ namespace IXRALIN.ViewModel
                             {
                                 if (LidarType == ProductTypeEnum.LS01_SF_V2)
                                 {
-                                    byte[] CmdRead = new byte[] { 0xF4, 0x01, CommunicationMCUID, 0x04, 0x94, 0x70, 0x00, 0x11, 0x00, 0x00 };
-                                    CRC.CRC16(ref CmdRead);
                                     byte[] datas = Communication.Read((byte)0x04, 0x9470, 0x0011);
                                     if (datas != null)
                                     {
@@ -124,8 +122,6 @@ namespace IXRALIN.ViewModel
                                 int RtrueSum = 0;
                                 for (int i = 0; i < Frequency; i++)
                                 {
-                                    byte[] CmdRead = new byte[] { 0xF4, 0x01, CommunicationMCUID, 0x04, 0x94, 0x70, 0x00, 0x11, 0x00, 0x00 };
-                                    CRC.CRC16(ref CmdRead);
                                     byte[] datas = Communication.Read((byte)0x04, 0x9470, 0x0011);
                                     if (datas != null)
                                     {
