@@ -6,13 +6,13 @@ using System.Windows.Media.Animation;
 namespace IXRALIN.资源
 {
     /// <summary>
-    /// WaiitingAnimation.xaml 的交互逻辑
+    /// WaitingAnimation.xaml 的交互逻辑
     /// </summary>
-    public partial class WaiitingAnimation : UserControl
+    public partial class WaitingAnimation : UserControl
     {
         Storyboard storyboard;
 
-        public WaiitingAnimation()
+        public WaitingAnimation()
         {
             InitializeComponent();
         }
@@ -29,12 +29,12 @@ namespace IXRALIN.资源
             DependencyProperty.Register(
                 "IsLoading",
                 typeof(bool),
-                typeof(WaiitingAnimation),
+                typeof(WaitingAnimation),
                 new PropertyMetadata(false, OnIsLoadingChanged));
 
         private static void OnIsLoadingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var sender = d as WaiitingAnimation;
+            var sender = d as WaitingAnimation;
             if ((bool)e.NewValue)
             {
                 sender.Visibility = Visibility.Visible;
@@ -61,7 +61,7 @@ namespace IXRALIN.资源
             DependencyProperty.Register(
                 "Text",
                 typeof(string),
-                typeof(WaiitingAnimation),
+                typeof(WaitingAnimation),
                 new PropertyMetadata("适应中"));
 
         #endregion string Text
@@ -78,7 +78,7 @@ namespace IXRALIN.资源
             DependencyProperty.Register(
                 "MaxEllipseOpacity",
                 typeof(double),
-                typeof(WaiitingAnimation),
+                typeof(WaitingAnimation),
                 new PropertyMetadata(0.5));
 
         #endregion double MaxEllipseOpacity
@@ -87,15 +87,15 @@ namespace IXRALIN.资源
 
         public System.Windows.Media.Brush EllipseFill
         {
-            get { return (System.Windows.Media.Brush)GetValue(EllipseColorProperty); }
-            set { SetValue(EllipseColorProperty, value); }
+            get { return (System.Windows.Media.Brush)GetValue(EllipseFillProperty); }
+            set { SetValue(EllipseFillProperty, value); }
         }
 
-        public static readonly DependencyProperty EllipseColorProperty =
+        public static readonly DependencyProperty EllipseFillProperty =
             DependencyProperty.Register(
                 "EllipseFill",
                 typeof(System.Windows.Media.Brush),
-                typeof(WaiitingAnimation),
+                typeof(WaitingAnimation),
                 new PropertyMetadata(new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 124, 170, 255))));
 
         #endregion Brush EllipseFill
