@@ -83,22 +83,22 @@ namespace IXRALIN
             return false;
         }
 
-        private void RactangleOkClick(object sender, RoutedEventArgs e)
+        private void RectangleOkClick(object sender, RoutedEventArgs e)
         {
             if (Submit())
             {
                 double AQ = Convert.ToDouble(NumericalPlottingViewModel.RectangleTextQ);
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.RectangleTextR);
-                int BQ = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth1);
-                int BR = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth2);
-                int High = Convert.ToInt32(NumericalPlottingViewModel.RectangleHeight);
-                DrawRectangleEvent E = new DrawRectangleEvent(AQ, AR, BQ, BR, High, true);
+                int width1 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth1);
+                int width2 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth2);
+                int height = Convert.ToInt32(NumericalPlottingViewModel.RectangleHeight);
+                DrawRectangleEvent E = new DrawRectangleEvent(AQ, AR, width1, width2, height, true);
                 dataDrawRectangle?.Invoke(this, E);
             }
             NumericalPlottingViewModel.ToClose = true;
         }
 
-        private void CricleOkClick(object sender, RoutedEventArgs e)
+        private void CircleOkClick(object sender, RoutedEventArgs e)
         {
             if (Submit())
             {
@@ -116,7 +116,7 @@ namespace IXRALIN
         /// so a bad value leaves the dialog open without drawing. The rectangle and circle previews
         /// have no such guard.
         /// </summary>
-        private void UAQ_BTNClick(object sender, RoutedEventArgs e)
+        private void LinePreviewClick(object sender, RoutedEventArgs e)
         {
             if (Submit())
             {
@@ -141,16 +141,16 @@ namespace IXRALIN
             {
                 double AQ = Convert.ToDouble(NumericalPlottingViewModel.RectangleTextQ);
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.RectangleTextR);
-                int BQ = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth1);
-                int BR = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth2);
-                int High = Convert.ToInt32(NumericalPlottingViewModel.RectangleHeight);
+                int width1 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth1);
+                int width2 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth2);
+                int height = Convert.ToInt32(NumericalPlottingViewModel.RectangleHeight);
 
-                DrawRectangleEvent E = new DrawRectangleEvent(AQ, AR, BQ, BR, High, false);
+                DrawRectangleEvent E = new DrawRectangleEvent(AQ, AR, width1, width2, height, false);
                 dataDrawRectangle?.Invoke(this, E);
             }
         }
 
-        private void CricleTextChanged(object sender, RoutedEventArgs e)
+        private void CircleTextChanged(object sender, RoutedEventArgs e)
         {
             if (Submit())
             {
