@@ -26,14 +26,14 @@ namespace IXRALIN.ViewModel
         private ModBusTCP ModBusTCP = ModBusTCP.Instance;
         public SFV2LinearFittingViewModel()
         {
-            M01USBInsterted();
+            M01USBInserted();
         }
 
         /// <summary>
         /// Rebuilds the serial port list and selects the first entry; with no ports, PortName keeps
         /// its previous value.
         /// </summary>
-        public void M01USBInsterted()
+        public void M01USBInserted()
         {
             PortSource.Clear();
             string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
@@ -204,13 +204,13 @@ namespace IXRALIN.ViewModel
             {
                 if (misses == 100) return null;
                 //查询SF_V2.0原始数据
-                var bytess = Communication.Read(0x04, 0x9470, 17);
-                if (bytess == null) { misses++; continue; }
-                ushort[] regs = new ushort[bytess.Length / 2];
+                var bytes = Communication.Read(0x04, 0x9470, 17);
+                if (bytes == null) { misses++; continue; }
+                ushort[] regs = new ushort[bytes.Length / 2];
                 for (int i = 0; i < regs.Length; ++i)
                 {
                     // Registers arrive high byte first: bytes 0x12, 0x34 give 0x1234.
-                    regs[i] = (ushort)((bytess[i * 2] << 8) | (bytess[(i * 2) + 1] << 0));
+                    regs[i] = (ushort)((bytes[i * 2] << 8) | (bytes[(i * 2) + 1] << 0));
                 }
                 //查询SF_V2.0原始数据帧尾
                 if (regs[7] == 0x49 && regs[10] == 0x49)
@@ -878,8 +878,7 @@ namespace IXRALIN.ViewModel
             // The command text is the operation, a space and the step, sent as UTF-8 with no
             // terminator, e.g. "FOREWARD 50".
             string s = o + " " + num.ToString();
-            string stringType = s;
-            Byte[] sendBytes = System.Text.Encoding.UTF8.GetBytes(stringType);
+            Byte[] sendBytes = System.Text.Encoding.UTF8.GetBytes(s);
             ModBusTCP.Send(sendBytes);
         }
         //自动测量

@@ -51,10 +51,10 @@ namespace IXRALIN.资源
                 switch ((int)wparam)
                 {
                     case UsbNotification.DbtDeviceremovecomplete:
-                        SFV2LinearFittingViewModel.M01USBInsterted();
+                        SFV2LinearFittingViewModel.M01USBInserted();
                         break;
                     case UsbNotification.DbtDevicearrival:
-                        SFV2LinearFittingViewModel.M01USBInsterted();
+                        SFV2LinearFittingViewModel.M01USBInserted();
                         break;
                 }
             }
