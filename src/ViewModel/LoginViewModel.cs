@@ -106,20 +106,20 @@ namespace IXRALIN.ViewModel
                             {
                                 ReadWrite.Registry_Set("state", "user");
                                 LoginState?.Invoke();
-                                IXRALIN.资源.MessageBox.Success((object)Application.Current.FindResource("LoginSuccess"));
+                                IXRALIN.资源.MessageBox.Success(Application.Current.FindResource("LoginSuccess"));
                                 ToClose = true;
                             }
                             else if (ChangePasswordViewModel.PasswordMatches(Password, ReadWrite.Registry_get("admin")))
                             {
                                 ReadWrite.Registry_Set("state", "admin");
                                 LoginStateadmin?.Invoke();
-                                IXRALIN.资源.MessageBox.Success((object)Application.Current.FindResource("LoginSuccess"));
+                                IXRALIN.资源.MessageBox.Success(Application.Current.FindResource("LoginSuccess"));
                                 ToClose = true;
                                 
                             }
                             else
                             {
-                                IXRALIN.资源.MessageBox.Warning((object)Application.Current.FindResource("ThePasswordIsIncorrect"));
+                                IXRALIN.资源.MessageBox.Warning(Application.Current.FindResource("ThePasswordIsIncorrect"));
                             }
                         }
                         catch (Exception) { }
