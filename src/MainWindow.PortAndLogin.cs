@@ -225,9 +225,9 @@ namespace IXRALIN
                         {
                             // The register value is stored as decimal text before hashing. For
                             // example, bytes 0x04 0xD2 give "1234", which is then passed to
-                            // MD5Encrypt16.
+                            // HashPassword.
                             string result = ((data[0] << 8) | data[1]).ToString();
-                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.MD5Encrypt16(result));
+                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(result));
                         }
                     }
                 }
@@ -453,7 +453,7 @@ namespace IXRALIN
                         {
                             IXRALIN.资源.MessageBox.Success(FindResource("UpdateSuccess").ToString());
                             // The registry copy is updated only after the read-back matched.
-                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.MD5Encrypt16(s));
+                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(s));
                         }
                         else
                         {
@@ -485,7 +485,7 @@ namespace IXRALIN
             {
                 // Element 3 of the ReadSet result is the password, stored the same way as on the
                 // serial path. Up to three reads are tried before giving up.
-                ReadWrite.Registry_Set("user", ChangePasswordViewModel.MD5Encrypt16(SetNormallyOpenInputOutput[3].ToString()));
+                ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(SetNormallyOpenInputOutput[3].ToString()));
                 return true;
             }
         }

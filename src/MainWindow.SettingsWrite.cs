@@ -557,9 +557,9 @@ namespace IXRALIN
                 MainVM.InObjectDetectionPointLimit = (ints[23] & 0x0F);
                 MainVM.OutObjectDetectionPointLimit = (ints[23] >> 4 & 0x0F);
             }
-            // ints[0] lies outside the written block. Its value is hashed with MD5Encrypt16 and
+            // ints[0] lies outside the written block. Its value is hashed with HashPassword and
             // stored under the registry value "user".
-            ReadWrite.Registry_Set("user", ViewModel.ChangePasswordViewModel.MD5Encrypt16(ints[0].ToString()));
+            ReadWrite.Registry_Set("user", ViewModel.ChangePasswordViewModel.HashPassword(ints[0].ToString()));
 
         }
         private void WriteSet(object sender, RoutedEventArgs e)

@@ -69,11 +69,11 @@ namespace IXRALIN.ViewModel
         private const int HashIterations = 100000;
 
         /// <summary>
-        /// The stored form of a password (the name is kept for its callers): a random 16-byte salt
+        /// The stored form of a password: a random 16-byte salt
         /// and the PBKDF2-SHA256 hash of the password with it, as Base64 text "salt:hash". Check a
         /// stored value with PasswordMatches, since the salt makes each result differ.
         /// </summary>
-        public static string MD5Encrypt16(string password)
+        public static string HashPassword(string password)
         {
             byte[] salt = System.Security.Cryptography.RandomNumberGenerator.GetBytes(16);
             byte[] hash = System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(password, salt, HashIterations, System.Security.Cryptography.HashAlgorithmName.SHA256, 32);
@@ -90,8 +90,8 @@ namespace IXRALIN.ViewModel
             if (parts.Length != 2)
             {
                 var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-                string t2 = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(password)), 4, 2);
-                return t2.Replace("-", "").Equals(stored);
+                string legacyHash = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.Default.GetBytes(password)), 4, 2);
+                return legacyHash.Replace("-", "").Equals(stored);
             }
             byte[] hash = System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromBase64String(parts[0]), HashIterations, System.Security.Cryptography.HashAlgorithmName.SHA256, 32);
             return System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(hash, Convert.FromBase64String(parts[1]));
@@ -138,7 +138,7 @@ namespace IXRALIN.ViewModel
                 {
                     reset_Password = new Common.BaseCommand((o) =>
                     {
-                        Common.ReadWrite.Registry_Set("user", MD5Encrypt16("123456"));
+                        Common.ReadWrite.Registry_Set("user", HashPassword("123456"));
                         System.Windows.MessageBox.Show("重置成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
                         ChangePasswordToClose = true;
                     });
@@ -169,7 +169,7 @@ namespace IXRALIN.ViewModel
                             }
                             else if (PasswordMatches(OriginalPassword, Common.ReadWrite.Registry_get("admin")))
                             {
-                                Common.ReadWrite.Registry_Set("admin", MD5Encrypt16(NewPassword));
+                                Common.ReadWrite.Registry_Set("admin", HashPassword(NewPassword));
                                 System.Windows.MessageBox.Show("修改成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
                                 ChangePasswordToClose = true;
                             }
@@ -210,7 +210,7 @@ namespace IXRALIN.ViewModel
                             }
                             else if (PasswordMatches(OriginalPassword, Common.ReadWrite.Registry_get("admin")))
                             {
-                                Common.ReadWrite.Registry_Set("admin", MD5Encrypt16(NewPassword));
+                                Common.ReadWrite.Registry_Set("admin", HashPassword(NewPassword));
                                 System.Windows.MessageBox.Show("修改成功！", " ", MessageBoxButton.OK, MessageBoxImage.None);
                                 ChangePasswordToClose = true;
                             }
