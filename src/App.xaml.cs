@@ -54,15 +54,15 @@ namespace IXRALIN
                             Application.Current.Resources.MergedDictionaries.Add(languagedict);
                             break;
                     }
-                    TypeSelection loginForm = new TypeSelection();
-                    loginForm.Show();
+                    TypeSelection typeSelection = new TypeSelection();
+                    typeSelection.Show();
                 }
                 else
                 {
                     // Without the registry item the App.xaml order stands, so zh-cn, listed last,
                     // takes effect.
-                    TypeSelection loginForm = new TypeSelection();
-                    loginForm.Show();
+                    TypeSelection typeSelection = new TypeSelection();
+                    typeSelection.Show();
                 }
             }
             catch (Exception ex)

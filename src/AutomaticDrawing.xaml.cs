@@ -41,16 +41,16 @@ namespace IXRALIN
 
         private void Rlimitnumber(object sender, TextCompositionEventArgs e)
         {
-            var text = sender as HandyControl.Controls.NumericUpDown;
+            var upDown = sender as HandyControl.Controls.NumericUpDown;
             // Only a single digit keystroke is accepted. The check uses the current Value, so with
             // 60 shown, typing 7 gives 607 > 500 and the value is set to 500. Any other input
             // resets the value to 0. A rejected keystroke is marked handled, so it is not inserted.
             if (e.Text.Length == 1 && System.Convert.ToChar(e.Text) >= '0' && System.Convert.ToChar(e.Text) <= '9')
             {
-                if (text.Value * 10 + System.Convert.ToInt32(e.Text) > 500)
+                if (upDown.Value * 10 + System.Convert.ToInt32(e.Text) > 500)
                 {
                     HandyControl.Controls.MessageBox.Show("输入不正确请重新输入!");
-                    text.Value = 500;
+                    upDown.Value = 500;
                     e.Handled = true;
                     return;
                 }
@@ -58,7 +58,7 @@ namespace IXRALIN
             else
             {
                 HandyControl.Controls.MessageBox.Show("输入不正确请重新输入!");
-                text.Value = 0;
+                upDown.Value = 0;
                 e.Handled = true;
                 return;
             }

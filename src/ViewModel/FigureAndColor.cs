@@ -32,9 +32,9 @@ namespace IXRALIN.ViewModel
         /// <summary>
         /// The given list is kept by reference, not copied.
         /// </summary>
-        public GraphicsAndOperations(bool OPeration, List<PolarCoordinates> arrayList)
+        public GraphicsAndOperations(bool operation, List<PolarCoordinates> arrayList)
         {
-            Operation = OPeration;
+            Operation = operation;
             PolarCoordinatesList = arrayList;
         }
 
