@@ -15,8 +15,8 @@ namespace LS01.LS01_SF_V2
         /// Reads 15 holding registers from 40231 over HID (the block of MainWindow.ReadSet's
         /// LS01_SF_V2 branch), up to 3 tries; when nothing is read SetModel keeps its values.
         /// Register 40231 is the password (the login takes ReadSet's first data word as it); the rest
-        /// follow LS01_SF_V2_SetModel's property order up to LaserEmissionSwitch. That order is
-        /// inferred from the code. Each register is high byte first, signed 16 bits, as in ReadSet.
+        /// follow LS01_SF_V2_SetModel's property order up to LaserEmissionSwitch. Each register
+        /// is high byte first, signed 16 bits, as in ReadSet.
         /// </summary>
         public static void ReadSetAnalyzeOfUSB()
         {
