@@ -224,7 +224,7 @@ namespace IXRALIN
             NumericalPlottingViewModel.ToClose = true;
         }
 
-        private void Close(object sender, System.ComponentModel.CancelEventArgs e)
+        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             close();
         }

@@ -11,11 +11,11 @@ namespace IXRALIN.资源
     /// </summary>
     public partial class RealTimeShow : Window
     {
-        private Action Action;
+        private Action onClose;
 
         public RealTimeShow(Action action)
         {
-            Action = action;
+            onClose = action;
             InitializeComponent();
         }
 
@@ -94,7 +94,7 @@ namespace IXRALIN.资源
         private void CloseClick(object sender, RoutedEventArgs e)
         {
             // The owner's callback runs before the window closes, and only through this button.
-            Action?.Invoke();
+            onClose?.Invoke();
             Close();
         }
     }
