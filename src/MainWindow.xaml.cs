@@ -142,9 +142,9 @@ namespace IXRALIN
 
                 MainVM.RollAction = new Action(RollToTheBottom);
 
-                Tool.USBPlugAndUnplugDetextion.USBMoveAction += USBMove;
-                Tool.USBPlugAndUnplugDetextion.USBInstertedAction += USBInsterted;
-                Tool.USBPlugAndUnplugDetextion.USBRegistration();
+                Tool.USBPlugAndUnplugDetection.USBMoveAction += USBMove;
+                Tool.USBPlugAndUnplugDetection.USBInsertedAction += USBInsterted;
+                Tool.USBPlugAndUnplugDetection.USBRegistration();
 
                 // The lidar type must be set before ToggleLidarType runs, because every layout
                 // branch there reads Model.Lidar.LidarType.

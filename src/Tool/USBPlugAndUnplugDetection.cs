@@ -8,7 +8,7 @@ namespace IXRALIN.Tool
     /// HidSharp reports every change of the device list, and an event is raised only when the
     /// scanner's presence changes.
     /// </summary>
-    public static class USBPlugAndUnplugDetextion
+    public static class USBPlugAndUnplugDetection
     {
         /// <summary>
         /// The scanner was pulled out. Raised on a HidSharp thread.
@@ -18,7 +18,7 @@ namespace IXRALIN.Tool
         /// <summary>
         /// The scanner was plugged in. Raised on a HidSharp thread.
         /// </summary>
-        public static event Action USBInstertedAction;
+        public static event Action USBInsertedAction;
 
         private static bool present;
 
@@ -41,7 +41,7 @@ namespace IXRALIN.Tool
             present = now;
             if (now)
             {
-                USBInstertedAction?.Invoke();
+                USBInsertedAction?.Invoke();
             }
             else
             {
