@@ -237,9 +237,9 @@ namespace IXRALIN
                 LoginViewModel vm = new LoginViewModel();
                 vm.LoginState += LoginStateChange;
                 vm.LoginStateadmin += LoginStateChangeAdmin;
-                if (WindowManager.flag("Login"))
+                if (WindowManager.CanOpen("Login"))
                 {
-                    Window w = (Window)Activator.CreateInstance(WindowManager.getT("Login"));
+                    Window w = (Window)Activator.CreateInstance(WindowManager.GetWindowType("Login"));
                     w.DataContext = vm;
                     w.ShowDialog();
                 }
@@ -703,7 +703,7 @@ namespace IXRALIN
                 dataDrawPolygon = DrawPolygon,
                 close = CloseNumericalPlotting,
             };
-            if (WindowManager.flag("NumericalPlotting"))
+            if (WindowManager.CanOpen("NumericalPlotting"))
             {
                 n.ShowDialog();
             }

@@ -236,7 +236,7 @@ namespace IXRALIN
         private void Update(object sender, RoutedEventArgs e)
         {
             // With no evaluation point selected (Item -1) there is nothing to update.
-            if (WindowManager.flag("AddEvaluationPoint") && MainVM.Item != -1)
+            if (WindowManager.CanOpen("AddEvaluationPoint") && MainVM.Item != -1)
             {
                 EvaluationPoint evaluationPoint = new EvaluationPoint();
 
@@ -280,7 +280,7 @@ namespace IXRALIN
         private void Query(object sender, RoutedEventArgs e)
         {
             // With no evaluation point selected (Item -1) there is nothing to query.
-            if (WindowManager.flag("Query") && MainVM.Item != -1)
+            if (WindowManager.CanOpen("Query") && MainVM.Item != -1)
             {
                 EvaluationPoint evaluationPoint = CalculationData(MainVM.EvaluationPoint[MainVM.Item]);
                 if (evaluationPoint == null)

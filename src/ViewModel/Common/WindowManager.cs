@@ -22,16 +22,16 @@ namespace IXRALIN.ViewModel.Common
         /// True when the window registered under key may be opened now, i.e. no window of that type
         /// is shown (one created but not yet shown does not count). A key never registered names no window, so nothing stops it.
         /// </summary>
-        public static bool flag(string key)
+        public static bool CanOpen(string key)
         {
-            Type type = getT(key);
+            Type type = GetWindowType(key);
             return !Application.Current.Windows.OfType<Window>().Any(w => w.GetType() == type && w.IsVisible);
         }
 
         /// <summary>
         /// The window type registered under key, or null.
         /// </summary>
-        public static Type getT(string key)
+        public static Type GetWindowType(string key)
         {
             windows.TryGetValue(key, out Type type);
             return type;
