@@ -297,9 +297,9 @@ namespace IXRALIN
             start = Conversion.ConvertPolarToCartesian(e.LineAR / 40, e.LineAQ / 180.0 * Math.PI);
             end = Conversion.ConvertPolarToCartesian(e.LineBR / 40, e.LineBQ / 180.0 * Math.PI);
             int currentRegion = TheCurrentlySelectedArea;
-            // When flag is true, the figure is committed to Revocation; when false, only the
+            // When IsConfirmed is true, the figure is committed to Revocation; when false, only the
             // RealTimePath preview is redrawn.
-            if (e.flag)
+            if (e.IsConfirmed)
             {
                 if (currentRegion != -1)
                 {
@@ -562,7 +562,7 @@ namespace IXRALIN
             // the polar anchor, and RactangleHeight upward, since canvas Y grows downward.
             start = new Point(start1.X - e.RactangleWidth1 / 40, start1.Y);
             Point end = new Point(start1.X + e.RactangleWidth2 / 40, start1.Y - e.RactangleHeight / 40);
-            if (e.flag)
+            if (e.IsConfirmed)
             {
                 if (TheCurrentlySelectedArea != -1)
                 {
@@ -609,7 +609,7 @@ namespace IXRALIN
             center = Conversion.ConvertPolarToCartesian(e.CricleR / 40, e.CricleQ / 180.0 * Math.PI);
             // The radius is scaled in place on the event object.
             e.R = e.R / 40;
-            if (e.flag)
+            if (e.IsConfirmed)
             {
                 if (TheCurrentlySelectedArea != -1)
                 {
@@ -643,10 +643,10 @@ namespace IXRALIN
         private void DrawPolygon(Object sender, DrawPolygonEvent e)
         {
             List<Point> pointList = new List<Point>();
-            for (int i = 0; i < e.polygons.Count; i++)
+            for (int i = 0; i < e.Corners.Count; i++)
             {
-                double Q = Convert.ToDouble((e.polygons[i] as DataPoint).Q);
-                double R = Convert.ToDouble((e.polygons[i] as DataPoint).R) / 40;
+                double Q = Convert.ToDouble((e.Corners[i] as DataPoint).Q);
+                double R = Convert.ToDouble((e.Corners[i] as DataPoint).R) / 40;
                 Q = 180.0 - Q;
                 if (Q < 0)
                     Q += 360;
@@ -655,7 +655,7 @@ namespace IXRALIN
             }
 
             int currentRegion = TheCurrentlySelectedArea;
-            if (e.flag)
+            if (e.IsConfirmed)
             {
                 canvas.Children.Remove(RealTimePath);
                 if (currentRegion != -1)

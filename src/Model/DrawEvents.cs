@@ -4,19 +4,19 @@ using System.Collections;
 namespace IXRALIN.Model
 {
     // The shapes NumericalPlotting hands to the main window. Angles (Q) are in degrees and
-    // lengths (R, widths, height) in mm; flag is true when the shape is confirmed and false for a
+    // lengths (R, widths, height) in mm; IsConfirmed is true when the shape is confirmed and false for a
     // preview. The handlers change the values in place (mirror the angle, divide the lengths by
     // 40 to canvas units), so lengths are double: 1010 mm gives 25.25, not 25.
 
     public class DrawLineEvent : EventArgs
     {
-        public DrawLineEvent(double lineAQ, double lineAR, double lineBQ, double lineBR, bool flag)
+        public DrawLineEvent(double lineAQ, double lineAR, double lineBQ, double lineBR, bool isConfirmed)
         {
             LineAQ = lineAQ;
             LineAR = lineAR;
             LineBQ = lineBQ;
             LineBR = lineBR;
-            this.flag = flag;
+            IsConfirmed = isConfirmed;
         }
 
         public double LineAQ { get; set; }
@@ -27,7 +27,7 @@ namespace IXRALIN.Model
 
         public double LineBR { get; set; }
 
-        public bool flag { get; set; }
+        public bool IsConfirmed { get; set; }
     }
 
     /// <summary>
@@ -36,14 +36,14 @@ namespace IXRALIN.Model
     /// </summary>
     public class DrawRectangleEvent : EventArgs
     {
-        public DrawRectangleEvent(double ractangleQ, double ractangleR, double ractangleWidth1, double ractangleWidth2, double ractangleHeight, bool flag)
+        public DrawRectangleEvent(double ractangleQ, double ractangleR, double ractangleWidth1, double ractangleWidth2, double ractangleHeight, bool isConfirmed)
         {
             RactangleQ = ractangleQ;
             RactangleR = ractangleR;
             RactangleWidth1 = ractangleWidth1;
             RactangleWidth2 = ractangleWidth2;
             RactangleHeight = ractangleHeight;
-            this.flag = flag;
+            IsConfirmed = isConfirmed;
         }
 
         public double RactangleQ { get; set; }
@@ -56,7 +56,7 @@ namespace IXRALIN.Model
 
         public double RactangleHeight { get; set; }
 
-        public bool flag { get; set; }
+        public bool IsConfirmed { get; set; }
     }
 
     /// <summary>
@@ -64,12 +64,12 @@ namespace IXRALIN.Model
     /// </summary>
     public class DrawCricleEvent : EventArgs
     {
-        public DrawCricleEvent(double cricleQ, double cricleR, double r, bool flag)
+        public DrawCricleEvent(double cricleQ, double cricleR, double r, bool isConfirmed)
         {
             CricleQ = cricleQ;
             CricleR = cricleR;
             R = r;
-            this.flag = flag;
+            IsConfirmed = isConfirmed;
         }
 
         public double CricleQ { get; set; }
@@ -78,7 +78,7 @@ namespace IXRALIN.Model
 
         public double R { get; set; }
 
-        public bool flag { get; set; }
+        public bool IsConfirmed { get; set; }
     }
 
     /// <summary>
@@ -86,14 +86,14 @@ namespace IXRALIN.Model
     /// </summary>
     public class DrawPolygonEvent : EventArgs
     {
-        public DrawPolygonEvent(ArrayList polygons, bool flag)
+        public DrawPolygonEvent(ArrayList corners, bool isConfirmed)
         {
-            this.polygons = polygons;
-            this.flag = flag;
+            Corners = corners;
+            IsConfirmed = isConfirmed;
         }
 
-        public ArrayList polygons { get; set; }
+        public ArrayList Corners { get; set; }
 
-        public bool flag { get; set; }
+        public bool IsConfirmed { get; set; }
     }
 }
