@@ -17,7 +17,7 @@ namespace IXRALIN.Tool
         /// Echo_Pulse_Height_Time, DefferenceValue, AbsDev); sheet "拟合参数" has the two time limits
         /// and, per region 1–4, K, B and R². A file that cannot be written throws.
         /// </summary>
-        public void CreatWorkbook(string fileName, ObservableCollection<SF_V2_Fitting_Data> datas, FittingModel fittingModel)
+        public void CreateWorkbook(string fileName, ObservableCollection<SF_V2_Fitting_Data> datas, FittingModel fittingModel)
         {
             IWorkbook workbook = new XSSFWorkbook();
 

@@ -329,7 +329,7 @@ namespace IXRALIN.ViewModel
                         {
                             //数据导出
                             IXRALIN.Tool.Excel excel = new IXRALIN.Tool.Excel();
-                            excel.CreatWorkbook(saveFileDialog.FileName, SF_V2_Fitting_Datas, FittingModel);
+                            excel.CreateWorkbook(saveFileDialog.FileName, SF_V2_Fitting_Datas, FittingModel);
                         }
                     });
                 }
