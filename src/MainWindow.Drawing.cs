@@ -154,7 +154,7 @@ namespace IXRALIN
                 if (arrayList.Count == 1)
                 {
                     List<PolarCoordinates> pole = new List<PolarCoordinates>();
-                    Conversion.ConverToPolarCoordinates(ScreenToCustom(arrayList[0]), out PolarCoordinates p);
+                    Conversion.ConvertToPolarCoordinates(ScreenToCustom(arrayList[0]), out PolarCoordinates p);
                     pole.Add(p);
                     tr.Add(new GraphicsAndOperations(flag, pole));
                     return tr;

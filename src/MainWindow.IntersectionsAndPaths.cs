@@ -49,9 +49,9 @@ namespace IXRALIN
 						Point point1 = new Point(a + Math.Sqrt(r * r - b * b), 0);
 						Point point2 = new Point(a - Math.Sqrt(r * r - b * b), 0);
 						PolarCoordinates polarCoordinates;
-						Conversion.ConverToPolarCoordinates(point1, out polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(point1, out polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
-						Conversion.ConverToPolarCoordinates(point2, out polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(point2, out polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}
 				}
@@ -64,9 +64,9 @@ namespace IXRALIN
 						Point point1 = new Point(0, b + Math.Sqrt(r * r - a * a));
 						Point point2 = new Point(0, b - Math.Sqrt(r * r - a * a));
 						PolarCoordinates polarCoordinates;
-						Conversion.ConverToPolarCoordinates(point1, out polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(point1, out polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
-						Conversion.ConverToPolarCoordinates(point2, out polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(point2, out polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}
 				}
@@ -87,9 +87,9 @@ namespace IXRALIN
 						double k = K * z;
 						Point point1 = new Point(x, y);
 						Point point2 = new Point(z, k);
-						Conversion.ConverToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
-						Conversion.ConverToPolarCoordinates(point2, out  polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(point2, out  polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}
 				}
@@ -146,13 +146,13 @@ namespace IXRALIN
 							{
 								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -161,13 +161,13 @@ namespace IXRALIN
 							{
 								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -179,13 +179,13 @@ namespace IXRALIN
 							{
 								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -194,13 +194,13 @@ namespace IXRALIN
 							{
 								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -226,13 +226,13 @@ namespace IXRALIN
 							{
 								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -241,13 +241,13 @@ namespace IXRALIN
 							{
 								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -259,13 +259,13 @@ namespace IXRALIN
 							{
 								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -274,13 +274,13 @@ namespace IXRALIN
 							{
 								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -307,13 +307,13 @@ namespace IXRALIN
 							{
 								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -322,13 +322,13 @@ namespace IXRALIN
 							{
 								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -340,14 +340,14 @@ namespace IXRALIN
 							{
 								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 &&
 									CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -356,13 +356,13 @@ namespace IXRALIN
 							{
 								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
 								{
-									Conversion.ConverToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
 								{
-									Conversion.ConverToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -419,9 +419,9 @@ namespace IXRALIN
 				// two endpoints are returned at once, and later angles are not examined.
 				if (R1 == 0 && R2 == 0)//在直线上
 				{
-					Conversion.ConverToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
+					Conversion.ConvertToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
 					nearestpoints.Add(polarCoordinates);
-					Conversion.ConverToPolarCoordinates(point2, out polarCoordinates);
+					Conversion.ConvertToPolarCoordinates(point2, out polarCoordinates);
 					nearestpoints.Add(polarCoordinates);
 					return nearestpoints;
 				}
@@ -434,7 +434,7 @@ namespace IXRALIN
 					{
 						double X = point1.X;
 						double Y = Math.Tan(angle) * X;
-						Conversion.ConverToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}
 					else
@@ -443,7 +443,7 @@ namespace IXRALIN
 						// −x + 4 at θ = 45°, X = 4 / 2 = 2, giving (2, 2).
 						double X = B / (Math.Tan(angle) - K);
 						double Y = Math.Tan(angle) * X;
-						Conversion.ConverToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
+						Conversion.ConvertToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 					}
 				}

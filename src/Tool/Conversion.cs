@@ -20,13 +20,13 @@ namespace IXRALIN.Tool
         /// </summary>
         public static void Cartesian_Coordinates_To_Polar_Coordinates(Point point, out PolarCoordinates polarCoordinates)
         {
-            ConverToPolarCoordinates(new Point(point.X - CenterX, CenterY - point.Y), out polarCoordinates);
+            ConvertToPolarCoordinates(new Point(point.X - CenterX, CenterY - point.Y), out polarCoordinates);
         }
 
         /// <summary>
         /// Custom-frame point to polar: (0, 100) gives R 100, Q π/2; (0, −100) gives Q 3π/2.
         /// </summary>
-        public static void ConverToPolarCoordinates(Point point, out PolarCoordinates polarCoordinates)
+        public static void ConvertToPolarCoordinates(Point point, out PolarCoordinates polarCoordinates)
         {
             double q = Math.Atan2(point.Y, point.X);
             if (q < 0)
