@@ -16,7 +16,7 @@ namespace IXRALIN.Model
         private int effectiveSum;
         private double fitMeanValue;
         private double fitPopulationStandardDeviation;
-        private double fitSamplestandardDeviation;
+        private double fitSampleStandardDeviation;
         private double fitMax;
         private double fitMin;
         private double fitRange;
@@ -63,10 +63,9 @@ namespace IXRALIN.Model
         public double FitMeanValue { get { return fitMeanValue; } set { fitMeanValue = value; RaisePropertyChanged("FitMeanValue"); } }
         public double FitPopulationStandardDeviation { get { return fitPopulationStandardDeviation; } set { fitPopulationStandardDeviation = value; RaisePropertyChanged("FitPopulationStandardDeviation"); } }
         /// <summary>
-        /// The field is spelled differently from the property. The notification string must match
-        /// the property name, FitSampleStandardDeviation, not the field.
+        /// The notification string must match the property name, FitSampleStandardDeviation.
         /// </summary>
-        public double FitSampleStandardDeviation { get { return fitSamplestandardDeviation; } set { fitSamplestandardDeviation = value; RaisePropertyChanged("FitSampleStandardDeviation"); } }
+        public double FitSampleStandardDeviation { get { return fitSampleStandardDeviation; } set { fitSampleStandardDeviation = value; RaisePropertyChanged("FitSampleStandardDeviation"); } }
         public double FitMax { get { return fitMax; } set { fitMax = value; RaisePropertyChanged("FitMax"); } }
         public double FitMin { get { return fitMin; } set { fitMin = value; RaisePropertyChanged("FitMin"); } }
         /// <summary>
