@@ -23,8 +23,8 @@ namespace IXRALIN.Model
         private double diffBetMean;
         private int numOfActualDistanceIntervals;//跳了多少次
         private int numberDeviationsFromMeanTheFittedData;
-        private double maxmunFittingDataMovingAverage;
-        private double minmunFittingDataMovingAverage;
+        private double maximumFittingDataMovingAverage;
+        private double minimumFittingDataMovingAverage;
 
         private int frequencyRangingStatus0xFFF8;
         private int frequencyRangingStatus0xFFFE;
@@ -80,8 +80,8 @@ namespace IXRALIN.Model
         /// </summary>
         public int NumOfActialDistanceInterVals { get { return numOfActualDistanceIntervals; } set { numOfActualDistanceIntervals = value; RaisePropertyChanged("NumOfActialDistanceInterVals"); } }
         public int NumberDeviationsFromMeanTheFittedData { get { return numberDeviationsFromMeanTheFittedData; } set { numberDeviationsFromMeanTheFittedData = value; RaisePropertyChanged("NumberDeviationsFromMeanTheFittedData"); } }
-        public double MaxmunFittingDataMovingAverage { get { return maxmunFittingDataMovingAverage; } set { maxmunFittingDataMovingAverage = value; RaisePropertyChanged("MaxmunFittingDataMovingAverage"); } }
-        public double MinmunFittingDataMovingAverage { get { return minmunFittingDataMovingAverage; } set { minmunFittingDataMovingAverage = value; RaisePropertyChanged("MinmunFittingDataMovingAverage"); } }
+        public double MaxmunFittingDataMovingAverage { get { return maximumFittingDataMovingAverage; } set { maximumFittingDataMovingAverage = value; RaisePropertyChanged("MaxmunFittingDataMovingAverage"); } }
+        public double MinmunFittingDataMovingAverage { get { return minimumFittingDataMovingAverage; } set { minimumFittingDataMovingAverage = value; RaisePropertyChanged("MinmunFittingDataMovingAverage"); } }
 
         //测距状态字段
         public int FrequencyRangingStatus0xFFF8 { get { return frequencyRangingStatus0xFFF8; } set { frequencyRangingStatus0xFFF8 = value;RaisePropertyChanged("FrequencyRangingStatus0xFFF8"); } }
