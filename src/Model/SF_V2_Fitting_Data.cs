@@ -46,14 +46,14 @@ namespace IXRALIN.Model
             }
         }
 
-        private int defferenceValue;
+        private int differenceValue;
 
         public int DefferenceValue
         {
-            get { return defferenceValue; }
+            get { return differenceValue; }
             set
             {
-                defferenceValue = value;
+                differenceValue = value;
                 RaisePropertyChanged("DefferenceValue");
             }
         }
