@@ -469,42 +469,42 @@ namespace IXRALIN.Model
         /// The four temperature limits are independent integers. Any ordering between indicator and
         /// alarm thresholds, or between high and low, has to be checked by the caller.
         /// </summary>
-        private int _highTempertureIndictorParameterText;
+        private int _highTemperatureIndicatorParameterText;
 
         public int HighTempertureIndictorParameterText
         {
-            get { return _highTempertureIndictorParameterText; }
-            set { _highTempertureIndictorParameterText = value;
+            get { return _highTemperatureIndicatorParameterText; }
+            set { _highTemperatureIndicatorParameterText = value;
                 RaisePropertyChanged(nameof(HighTempertureIndictorParameterText));
             }
         }
 
-        private int _highTempertureAlarmParameterText;
+        private int _highTemperatureAlarmParameterText;
 
         public int HighTempertureAlarmParameterText
         {
-            get { return _highTempertureAlarmParameterText; }
-            set { _highTempertureAlarmParameterText = value;
+            get { return _highTemperatureAlarmParameterText; }
+            set { _highTemperatureAlarmParameterText = value;
                 RaisePropertyChanged(nameof(HighTempertureAlarmParameterText));
             }
         }
 
-        private int _lowTempertureIndictorParameterText;
+        private int _lowTemperatureIndicatorParameterText;
 
         public int LowTempertureIndictorParameterText
         {
-            get { return _lowTempertureIndictorParameterText; }
-            set { _lowTempertureIndictorParameterText = value;
+            get { return _lowTemperatureIndicatorParameterText; }
+            set { _lowTemperatureIndicatorParameterText = value;
                 RaisePropertyChanged(nameof(LowTempertureIndictorParameterText));
             }
         }
 
-        private int _lowTempertureAlarmParameterText;
+        private int _lowTemperatureAlarmParameterText;
 
         public int LowTempertureAlarmParameterText
         {
-            get { return _lowTempertureAlarmParameterText; }
-            set { _lowTempertureAlarmParameterText = value;
+            get { return _lowTemperatureAlarmParameterText; }
+            set { _lowTemperatureAlarmParameterText = value;
                 RaisePropertyChanged(nameof(LowTempertureAlarmParameterText));
             }
         }
