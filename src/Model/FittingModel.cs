@@ -225,52 +225,52 @@ namespace IXRALIN.Model
         /// <summary>
         /// 与设备参数比较
         /// </summary>
-        public bool Equals(int[] ints)
+        public bool Equals(int[] deviceParameters)
         {
             // Takes the device's ten integers in the order Set reads them. A null array throws at
             // Length, and elements past index 9 are ignored. Each field is compared by exact
             // double equality against the same scaling and rounding Set applies. A model just
             // filled by Set from the same array therefore always compares equal, while a typed
             // value with more decimals than that rounding never does.
-            if (ints.Length < 10) return false;
+            if (deviceParameters.Length < 10) return false;
 
             // 299.792458 is the speed of light in metres per microsecond. Example: raw 66712 gives
             // 66712 / 1e6 * 299.792458 = 19.99975, rounded to 20.000.
-            if (RangingOriginalTimeLimits1 != Math.Round(ints[0] / 1e6 * 299.792458 , 3)) return false;
-            if (RangingOriginalTimeLimits2 != Math.Round(ints[1] / 1e6 * 299.792458 , 3)) return false;
-            if (BOUND_K4_VALUE != Math.Round(ints[2] / 100000.0d , 5)) return false;
-            if (BOUND_K3_VALUE != Math.Round(ints[3] / 100000.0d , 5)) return false;
-            if (BOUND_K2_VALUE != Math.Round(ints[4] / 100000.0d , 5)) return false;
-            if (BOUND_K1_VALUE != Math.Round(ints[5] / 100000.0d , 5)) return false;
-            if (BOUND_K0_VALUE != Math.Round(ints[6] / 100000.0d , 5)) return false;
+            if (RangingOriginalTimeLimits1 != Math.Round(deviceParameters[0] / 1e6 * 299.792458 , 3)) return false;
+            if (RangingOriginalTimeLimits2 != Math.Round(deviceParameters[1] / 1e6 * 299.792458 , 3)) return false;
+            if (BOUND_K4_VALUE != Math.Round(deviceParameters[2] / 100000.0d , 5)) return false;
+            if (BOUND_K3_VALUE != Math.Round(deviceParameters[3] / 100000.0d , 5)) return false;
+            if (BOUND_K2_VALUE != Math.Round(deviceParameters[4] / 100000.0d , 5)) return false;
+            if (BOUND_K1_VALUE != Math.Round(deviceParameters[5] / 100000.0d , 5)) return false;
+            if (BOUND_K0_VALUE != Math.Round(deviceParameters[6] / 100000.0d , 5)) return false;
             // LINEAR_K and LINEAR_B are not rounded here or in Set. Both places divide the same
             // way, so the results still match exactly.
-            if (BOUND_LINEAR_K_VALUE != ints[7] / 10000.0d) return false;
-            if (BOUND_LINEAR_B_VALUE != ints[8] / 10.0d) return false;
-            if (MEASUREMENT_ACCURACY != ints[9]) return false;
+            if (BOUND_LINEAR_K_VALUE != deviceParameters[7] / 10000.0d) return false;
+            if (BOUND_LINEAR_B_VALUE != deviceParameters[8] / 10.0d) return false;
+            if (MEASUREMENT_ACCURACY != deviceParameters[9]) return false;
             return true;
         }
 
         /// <summary>
         /// 从设备参数设置到模型
         /// </summary>
-        public bool Set(int[] ints)
+        public bool Set(int[] deviceParameters)
         {
             // An array that is too short returns false and leaves every field as it was. Otherwise
             // each assignment raises its own PropertyChanged, so bound views update field by
             // field.
-            if (ints.Length < 10) return false;
-            RangingOriginalTimeLimits1 = Math.Round(ints[0] / 1e6 * 299.792458, 3);
-            RangingOriginalTimeLimits2 = Math.Round(ints[1] / 1e6 * 299.792458, 3);
+            if (deviceParameters.Length < 10) return false;
+            RangingOriginalTimeLimits1 = Math.Round(deviceParameters[0] / 1e6 * 299.792458, 3);
+            RangingOriginalTimeLimits2 = Math.Round(deviceParameters[1] / 1e6 * 299.792458, 3);
             // Five decimal places match the 1e5 scale that Get multiplies by.
-            BOUND_K4_VALUE = Math.Round(ints[2] / 100000.0d, 5);
-            BOUND_K3_VALUE = Math.Round(ints[3] / 100000.0d, 5);
-            BOUND_K2_VALUE = Math.Round(ints[4] / 100000.0d, 5);
-            BOUND_K1_VALUE = Math.Round(ints[5] / 100000.0d, 5);
-            BOUND_K0_VALUE = Math.Round(ints[6] / 100000.0d, 5);
-            BOUND_LINEAR_K_VALUE = ints[7] / 10000.0d;
-            BOUND_LINEAR_B_VALUE = ints[8] / 10.0d;
-            MEASUREMENT_ACCURACY = ints[9];
+            BOUND_K4_VALUE = Math.Round(deviceParameters[2] / 100000.0d, 5);
+            BOUND_K3_VALUE = Math.Round(deviceParameters[3] / 100000.0d, 5);
+            BOUND_K2_VALUE = Math.Round(deviceParameters[4] / 100000.0d, 5);
+            BOUND_K1_VALUE = Math.Round(deviceParameters[5] / 100000.0d, 5);
+            BOUND_K0_VALUE = Math.Round(deviceParameters[6] / 100000.0d, 5);
+            BOUND_LINEAR_K_VALUE = deviceParameters[7] / 10000.0d;
+            BOUND_LINEAR_B_VALUE = deviceParameters[8] / 10.0d;
+            MEASUREMENT_ACCURACY = deviceParameters[9];
             return true;
         }
 
