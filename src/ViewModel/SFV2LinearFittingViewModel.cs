@@ -176,9 +176,9 @@ namespace IXRALIN.ViewModel
                     setTestModeCommand = new BaseCommand((o) =>
                     {
                         // One register, high byte first, written at 40004.
-                        byte[] _bytes = new byte[2] { 0x00, 0xD1 };
-                        ushort _address = 40004;
-                        if (Communication.Write(_address, 1, _bytes))
+                        byte[] bytes = new byte[2] { 0x00, 0xD1 };
+                        ushort address = 40004;
+                        if (Communication.Write(address, 1, bytes))
                         {
                             资源.MessageBox.Success(Application.Current.FindResource("WriteDataSuccessfully")?.ToString() ?? "");
                         }
@@ -194,9 +194,9 @@ namespace IXRALIN.ViewModel
         private SF_V2_Fitting_Data ReadOriginalData()
         {
             int count = 0;
-            int sum = 0;
-            int rsum = 0;
-            List<SF_V2_Fitting_Data> sF_V2_Fitting_Datas = new List<SF_V2_Fitting_Data>();
+            int echoSum = 0;
+            int rrawSum = 0;
+            List<SF_V2_Fitting_Data> frames = new List<SF_V2_Fitting_Data>();
             // index only advances on a frame whose two marker registers both hold 0x49, so the
             // loop keeps polling until 100 such frames are collected. A null or unmarked reply is
             // retried without counting; after 100 of them the sample is given up and null returned.
@@ -216,12 +216,12 @@ namespace IXRALIN.ViewModel
                 if (regs[7] == 0x49 && regs[10] == 0x49)
                 {
                     index++;
-                    SF_V2_Fitting_Data sF_V2_Fitting_Data = new SF_V2_Fitting_Data();
+                    SF_V2_Fitting_Data frame = new SF_V2_Fitting_Data();
                     // The echo value spans two registers, high word first: 0x0001 and 0x0002 give
                     // 65538.
-                    sF_V2_Fitting_Data.Echo_Pulse_Height_Time = (regs[11] << 16) | regs[12];
-                    sF_V2_Fitting_Data.Rraw = regs[13];
-                    sF_V2_Fitting_Datas.Add(sF_V2_Fitting_Data);
+                    frame.Echo_Pulse_Height_Time = (regs[11] << 16) | regs[12];
+                    frame.Rraw = regs[13];
+                    frames.Add(frame);
                 }
                 else
                 {
@@ -231,25 +231,25 @@ namespace IXRALIN.ViewModel
             // Trims 10 percent from each end, ranked by echo time. With 100 frames that drops 10
             // low and 10 high and keeps 80. Rraw is averaged over the same 80 frames, so it is
             // trimmed by echo time, not by its own value.
-            int sumCount = (int)(sF_V2_Fitting_Datas.Count * 0.1);
+            int sumCount = (int)(frames.Count * 0.1);
             //升序排列
-            sF_V2_Fitting_Datas = sF_V2_Fitting_Datas.OrderBy(x => x.Echo_Pulse_Height_Time).ToList();
+            frames = frames.OrderBy(x => x.Echo_Pulse_Height_Time).ToList();
             //去掉最大最小的10%
-            sF_V2_Fitting_Datas = sF_V2_Fitting_Datas.Skip(sumCount).Take(sF_V2_Fitting_Datas.Count - sumCount * 2).ToList();
+            frames = frames.Skip(sumCount).Take(frames.Count - sumCount * 2).ToList();
 
-            for (int index = 0; index < sF_V2_Fitting_Datas.Count; index++)
+            for (int index = 0; index < frames.Count; index++)
             {
-                sum += sF_V2_Fitting_Datas[index].Echo_Pulse_Height_Time;
-                rsum += sF_V2_Fitting_Datas[index].Rraw;
+                echoSum += frames[index].Echo_Pulse_Height_Time;
+                rrawSum += frames[index].Rraw;
             }
-            count = sF_V2_Fitting_Datas.Count;
+            count = frames.Count;
             SF_V2_Fitting_Data returnData = new SF_V2_Fitting_Data();
             // Integer averages, truncated: an echo sum of 80050 over 80 gives 1000. If nothing is
             // left, both fields stay 0.
             if (count > 0)
             {//求平均
-                returnData.Echo_Pulse_Height_Time = sum / count;
-                returnData.Rraw = rsum / count;
+                returnData.Echo_Pulse_Height_Time = echoSum / count;
+                returnData.Rraw = rrawSum / count;
             }
             return returnData;
         }
@@ -293,23 +293,23 @@ namespace IXRALIN.ViewModel
 
         private void AddData()
         {
-            SF_V2_Fitting_Data sF_V2_Fitting_Data = ReadOriginalData();//获取SFV2.0的原始脉冲数据
-            if (sF_V2_Fitting_Data == null)
+            SF_V2_Fitting_Data sample = ReadOriginalData();//获取SFV2.0的原始脉冲数据
+            if (sample == null)
             {
                 资源.MessageBox.Warning(Application.Current.FindResource("ReadFailure")?.ToString() ?? "");
                 return;
             }
             // Compensation is added to the averaged reference reading, the same offset
             // M01ReadCommand shows, so Rtrue and the displayed reading agree.
-            sF_V2_Fitting_Data.Rtrue = ReadRtrue() + CompensationDistance;//激光距离
+            sample.Rtrue = ReadRtrue() + CompensationDistance;//激光距离
             // This is the fit's y value, raw distance minus reference: Rraw 1520 and Rtrue 1500
             // give 20.
-            sF_V2_Fitting_Data.DefferenceValue = sF_V2_Fitting_Data.Rraw - sF_V2_Fitting_Data.Rtrue;//距离差值
+            sample.DefferenceValue = sample.Rraw - sample.Rtrue;//距离差值
             // The insert is marshalled to the UI thread because the collection is bound to the
             // view. Index 0 keeps the newest row at the top.
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                SF_V2_Fitting_Datas.Insert(0, sF_V2_Fitting_Data);
+                SF_V2_Fitting_Datas.Insert(0, sample);
             }));
         }
         /// <summary>
@@ -358,24 +358,24 @@ namespace IXRALIN.ViewModel
                             // that are not integers read as 0, and a line with fewer than four
                             // numbers, such as a blank one, is skipped. The whole text is trimmed
                             // first, so a trailing newline adds no empty line.
-                            List<string> txts = System.IO.File.ReadAllText(openFileDialog.FileName).Trim().Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).ToList();
+                            List<string> lines = System.IO.File.ReadAllText(openFileDialog.FileName).Trim().Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).ToList();
                             SF_V2_Fitting_Datas.Clear();
-                            for (int i = 0; i < txts.Count; i++)
+                            for (int i = 0; i < lines.Count; i++)
                             {
                                 //获取每行数据的各数值
-                                List<int> nums = txts[i].Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).Select(k => int.TryParse(k, out var n) ? n : 0).ToList();
+                                List<int> nums = lines[i].Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).Select(k => int.TryParse(k, out var n) ? n : 0).ToList();
                                 if (nums.Count < 4) continue;
 
-                                SF_V2_Fitting_Data sF_V2_Fitting_Data = new SF_V2_Fitting_Data();
-                                sF_V2_Fitting_Data.Rtrue = nums[0];
-                                sF_V2_Fitting_Data.Rraw = nums[1];
-                                sF_V2_Fitting_Data.Echo_Pulse_Height_Time = nums[2];
-                                sF_V2_Fitting_Data.DefferenceValue = nums[3];
+                                SF_V2_Fitting_Data sample = new SF_V2_Fitting_Data();
+                                sample.Rtrue = nums[0];
+                                sample.Rraw = nums[1];
+                                sample.Echo_Pulse_Height_Time = nums[2];
+                                sample.DefferenceValue = nums[3];
                                 if (nums.Count > 4)
                                 {
-                                    sF_V2_Fitting_Data.AbsDev = nums[4];
+                                    sample.AbsDev = nums[4];
                                 }
-                                SF_V2_Fitting_Datas.Add(sF_V2_Fitting_Data);
+                                SF_V2_Fitting_Datas.Add(sample);
                             }
                         }
                     });
@@ -448,7 +448,7 @@ namespace IXRALIN.ViewModel
                 {
                     fittingCommand = new BaseCommand((o) =>
                     {
-                        fitting();
+                        Fitting();
                     });
                 }
                 return fittingCommand;
@@ -492,11 +492,11 @@ namespace IXRALIN.ViewModel
                 {
                     addOperationCommand = new BaseCommand((o) =>
                     {
-                        string[] arrformat = { "HEAD", "TAIL", "FOREWARD", "REVERSAL" };
+                        string[] operations = { "HEAD", "TAIL", "FOREWARD", "REVERSAL" };
                         DataCollection collection = new DataCollection();
                         // Operation is an index into this array: 0 HEAD, 1 TAIL, 2 FOREWARD, 3
                         // REVERSAL; any other value throws.
-                        collection.Operation = arrformat[Operation];
+                        collection.Operation = operations[Operation];
                         collection.Data = Data;
                         collection.Count = Count;
                         DataCollections.Insert(0, collection);
@@ -536,7 +536,7 @@ namespace IXRALIN.ViewModel
             // device. Example: b = -2.5 gives -25000, sent as 0xFFFF then 0x9E58; k = 0.01234
             // gives 123, sent as 0x0000 then 0x007B. The order here is the register order, so it
             // must not be rearranged.
-            int[] FittingData = new int[]
+            int[] words = new int[]
             {
                 (int)FittingModel.RangingOriginalTimeLimits1,
                 (int)FittingModel.RangingOriginalTimeLimits2,
@@ -550,21 +550,21 @@ namespace IXRALIN.ViewModel
                 (int)((FittingModel.BOUND_LINEAR_B_VALUE4 * 10000))>>16,(int)(FittingModel.BOUND_LINEAR_B_VALUE4 * 10000)& 0xffff,
             };
             // Each value becomes two bytes, high byte first; 18 values give 36 bytes.
-            byte[] b = new byte[FittingData.Length * 2];
-            for (int i = 0; i < FittingData.Length; i++)
+            byte[] bytes = new byte[words.Length * 2];
+            for (int i = 0; i < words.Length; i++)
             {
-                b[i * 2] = (byte)(FittingData[i] >> 8);
-                b[i * 2 + 1] = (byte)(FittingData[i]);
+                bytes[i * 2] = (byte)(words[i] >> 8);
+                bytes[i * 2 + 1] = (byte)(words[i]);
             }
-            return b;
+            return bytes;
         }
         private bool WriteFITTINGPARAMETER()
         {
-            byte[] b = GetFittingModel();
+            byte[] bytes = GetFittingModel();
             ushort startAddr = 40172;
             // The register count is derived from the buffer, so adding a value to the list
             // lengthens the write; 36 bytes make 18 registers.
-            if (Communication.Write(startAddr, (ushort)(b.Length / 2), b))
+            if (Communication.Write(startAddr, (ushort)(bytes.Length / 2), bytes))
             {
                 return true;
             }
@@ -576,7 +576,7 @@ namespace IXRALIN.ViewModel
         /// line of echo time. Region 1 has both at or above; region 2 has echo at or above and Rraw
         /// below; region 3 has echo below and Rraw at or above; region 4 has both below.
         /// </summary>
-        private void fitting()
+        private void Fitting()
         {
             List<double> listx1 = new List<double>();
             List<double> listx2 = new List<double>();
@@ -671,9 +671,9 @@ namespace IXRALIN.ViewModel
                 // The residual is truncated toward zero before taking the magnitude. Example: y =
                 // 25, x = 1000, k = 0.02, b = 3 give 25 - 23 = 2. Only residuals strictly above
                 // AbsTol are counted.
-                int sized = Math.Abs((int)(SF_V2_Fitting_Datas[index].DefferenceValue - (SF_V2_Fitting_Datas[index].Echo_Pulse_Height_Time * k + b)));
-                SF_V2_Fitting_Datas[index].AbsDev = sized;
-                if (sized > AbsTol)
+                int deviation = Math.Abs((int)(SF_V2_Fitting_Datas[index].DefferenceValue - (SF_V2_Fitting_Datas[index].Echo_Pulse_Height_Time * k + b)));
+                SF_V2_Fitting_Datas[index].AbsDev = deviation;
+                if (deviation > AbsTol)
                     AbsCount++;
             }
         }
@@ -769,9 +769,9 @@ namespace IXRALIN.ViewModel
                     {
                         // Operations are inserted at index 0, so walking from the end runs them in
                         // the order they were added.
-                        for (int count = DataCollections.Count - 1; count >= 0; count--)
+                        for (int i = DataCollections.Count - 1; i >= 0; i--)
                         {
-                            RunOperation(DataCollections[count].Operation, DataCollections[count].Data, DataCollections[count].Count);
+                            RunOperation(DataCollections[i].Operation, DataCollections[i].Data, DataCollections[i].Count);
                         }
                     });
                 }
@@ -796,12 +796,12 @@ namespace IXRALIN.ViewModel
                             // Saving embeds type names only where the runtime type differs from
                             // the declared one, and loading ignores them. Errors go to the debug
                             // log and are not shown.
-                            JsonSerializerSettings jSetting = new JsonSerializerSettings
+                            JsonSerializerSettings settings = new JsonSerializerSettings
                             {
                                 TypeNameHandling = TypeNameHandling.Auto,
                                 Formatting = Formatting.Indented,
                             };
-                            string data = JsonConvert.SerializeObject(DataCollections, jSetting);
+                            string data = JsonConvert.SerializeObject(DataCollections, settings);
                             Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog { Filter = "LS01LinearFittingFile(*.LF)|*.LF", FileName = "NewLS01LinearFittingFile.LF" };
                             if (saveFileDialog.ShowDialog() == true)
                             {
@@ -839,7 +839,7 @@ namespace IXRALIN.ViewModel
                                     return;
                                 }
 
-                                JsonSerializerSettings jSetting = new JsonSerializerSettings
+                                JsonSerializerSettings settings = new JsonSerializerSettings
                                 {
                                     TypeNameHandling = TypeNameHandling.None,
                                     ReferenceLoopHandling = ReferenceLoopHandling.Ignore
@@ -847,7 +847,7 @@ namespace IXRALIN.ViewModel
 
                                 // Replacing the collection raises the change notice, so bindings
                                 // and the list commands use the loaded list.
-                                DataCollections = JsonConvert.DeserializeObject<ObservableCollection<DataCollection>>(data, jSetting);
+                                DataCollections = JsonConvert.DeserializeObject<ObservableCollection<DataCollection>>(data, settings);
                             }
 
                         }
@@ -861,24 +861,24 @@ namespace IXRALIN.ViewModel
             }
         }
         //执行操作
-        private void RunOperation(string s, int data, int count)
+        private void RunOperation(string operation, int step, int count)
         {
             // Each repetition moves, reads the stage reply, then samples; a count of 0 does
             // nothing.
             for (int i = 0; i < count; i++)
             {
-                Move(s, data);
+                Move(operation, step);
                 ModBusTCP.ReceiveData();
                 AddData();
             }
         }
         //电机控制
-        private void Move(string o, int num)
+        private void Move(string operation, int step)
         {
             // The command text is the operation, a space and the step, sent as UTF-8 with no
             // terminator, e.g. "FOREWARD 50".
-            string s = o + " " + num.ToString();
-            Byte[] sendBytes = System.Text.Encoding.UTF8.GetBytes(s);
+            string command = operation + " " + step.ToString();
+            Byte[] sendBytes = System.Text.Encoding.UTF8.GetBytes(command);
             ModBusTCP.Send(sendBytes);
         }
         //自动测量
@@ -895,7 +895,7 @@ namespace IXRALIN.ViewModel
             ModBusTCP.ReceiveData();
             Move("TAIL", 100000);
             ModBusTCP.ReceiveData();
-            fitting();
+            Fitting();
         }
         private BaseCommand autoMeasurementCommand;
         public BaseCommand AutoMeasurementCommand
@@ -910,21 +910,21 @@ namespace IXRALIN.ViewModel
             }
         }
         //运行
-        public void RunMeasurement(string s, int data)
+        public void RunMeasurement(string operation, int step)
         {
 
             // Takes one sample at the starting position, then one after every step including the
             // last, so both ends of the travel are recorded. The loop ends when the reply reports
             // either destination, whatever direction was sent; a reply with neither keeps
             // stepping.
-            AddData(); string res;
+            AddData(); string reply;
             do
             {
-                Move(s, data);
-                res = ModBusTCP.ReceiveData();
+                Move(operation, step);
+                reply = ModBusTCP.ReceiveData();
                 AddData();
             }
-            while (!res.Contains("X1 MOTION HEAD DEST") && !res.Contains("X1 MOTION TAIL DEST"));
+            while (!reply.Contains("X1 MOTION HEAD DEST") && !reply.Contains("X1 MOTION TAIL DEST"));
 
         }
         private BaseCommand runMeasurementCommand;
