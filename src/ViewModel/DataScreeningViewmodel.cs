@@ -122,27 +122,27 @@ namespace IXRALIN.ViewModel
                     list = source.Where(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime).Skip((PageIndex - 1)!=0?((PageIndex - 1)*100):0).Take(100).ToList();
                     MaxPageCount = (int)Math.Ceiling(source.Count(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime) / (double)100);
                 }
-                var SelectInitialAngleInt = (int)((SelectInitialAngle + 45) / 0.5);
-                var SelectTerminationAngleInt = (int)((SelectTerminationAngle + 45) / 0.5);
-                var AnglesResolutionInt = Math.Max(1, (int)(AnglesResolution / 0.5));
+                var startIndex = (int)((SelectInitialAngle + 45) / 0.5);
+                var endIndex = (int)((SelectTerminationAngle + 45) / 0.5);
+                var indexStep = Math.Max(1, (int)(AnglesResolution / 0.5));
                 var data = string.Empty;
-                string[] listdataarray = null;
-                bool flag = false;
+                string[] values = null;
+                bool inRange = false;
                 for (int i = 0; i < list.Count; i++)
                 {
                     string s = list[i].Data;
                     data = string.Empty;
-                    listdataarray = s.Split(' ');
-                    flag = false;
-                    for (int j = SelectInitialAngleInt; j <= SelectTerminationAngleInt; j += AnglesResolutionInt)
+                    values = s.Split(' ');
+                    inRange = false;
+                    for (int j = startIndex; j <= endIndex; j += indexStep)
                     {
-                        if(Convert.ToInt32(listdataarray[j]) <= Maxnum && Convert.ToInt32(listdataarray[j]) >= Minnum)
+                        if(Convert.ToInt32(values[j]) <= Maxnum && Convert.ToInt32(values[j]) >= Minnum)
                         {
-                            flag = true;
+                            inRange = true;
                         }
-                        data += listdataarray[j] + ' ';
+                        data += values[j] + ' ';
                     }
-                    if (flag)
+                    if (inRange)
                     {
                         list[i].Data = data;
                         this.ScanDatas.Add(list[i]);
@@ -198,27 +198,27 @@ namespace IXRALIN.ViewModel
                                 list = source.Where(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime).Skip((PageIndex - 1) != 0 ? ((PageIndex - 1) * 100) : 0).Take(100).ToList();
                                 MaxPageCount = (int)Math.Ceiling(source.Count(e => DateTime.Parse(e.DateTime) >= startDateTime && DateTime.Parse(e.DateTime) <= endDateTime) / (double)100);
                             }
-                            var SelectInitialAngleInt = (int)((SelectInitialAngle + 45) / 0.5);
-                            var SelectTerminationAngleInt = (int)((SelectTerminationAngle + 45) / 0.5);
-                            var AnglesResolutionInt = Math.Max(1, (int)(AnglesResolution / 0.5));
+                            var startIndex = (int)((SelectInitialAngle + 45) / 0.5);
+                            var endIndex = (int)((SelectTerminationAngle + 45) / 0.5);
+                            var indexStep = Math.Max(1, (int)(AnglesResolution / 0.5));
                             var data = string.Empty;
-                            string[] listdataarray = null;
-                            bool flag = false;
+                            string[] values = null;
+                            bool inRange = false;
                             for (int i = 0; i < list.Count; i++)
                             {
                                 string s = list[i].Data;
                                 data = string.Empty;
-                                listdataarray = s.Split(' ');
-                                flag = false;
-                                for (int j = SelectInitialAngleInt; j <= SelectTerminationAngleInt; j += AnglesResolutionInt)
+                                values = s.Split(' ');
+                                inRange = false;
+                                for (int j = startIndex; j <= endIndex; j += indexStep)
                                 {
-                                    if (Convert.ToInt32(listdataarray[j]) <= Maxnum && Convert.ToInt32(listdataarray[j]) >= Minnum)
+                                    if (Convert.ToInt32(values[j]) <= Maxnum && Convert.ToInt32(values[j]) >= Minnum)
                                     {
-                                        flag = true;
+                                        inRange = true;
                                     }
-                                    data += listdataarray[j] + ' ';
+                                    data += values[j] + ' ';
                                 }
-                                if (flag)
+                                if (inRange)
                                 {
                                     list[i].Data = data;
                                     this.ScanDatas.Add(list[i]);
