@@ -12,9 +12,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.VisibilityOld != null)
+                if (model.VisibilityOld != null)
                 {
-                    return obj.VisibilityOld;
+                    return model.VisibilityOld;
                 }
                 else
                 {
@@ -23,7 +23,7 @@ namespace IXRALIN.ViewModel
             }
             set
             {
-                obj.VisibilityOld = value;
+                model.VisibilityOld = value;
                 this.RaisePropertyChanged("VisibilityOld");
             }
         }
@@ -31,9 +31,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.VisibilityNew != null)
+                if (model.VisibilityNew != null)
                 {
-                    return obj.VisibilityNew;
+                    return model.VisibilityNew;
                 }
                 else
                 {
@@ -42,7 +42,7 @@ namespace IXRALIN.ViewModel
             }
             set
             {
-                obj.VisibilityNew = value;
+                model.VisibilityNew = value;
                 this.RaisePropertyChanged("VisibilityNew");
             }
         }
@@ -50,9 +50,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.VisibilityAgain != null)
+                if (model.VisibilityAgain != null)
                 {
-                    return obj.VisibilityAgain;
+                    return model.VisibilityAgain;
                 }
                 else
                 {
@@ -61,7 +61,7 @@ namespace IXRALIN.ViewModel
             }
             set
             {
-                obj.VisibilityAgain = value;
+                model.VisibilityAgain = value;
                 this.RaisePropertyChanged("VisibilityAgain");
             }
         }
@@ -99,7 +99,7 @@ namespace IXRALIN.ViewModel
 
         private Common.BaseCommand reset_Password;
         private Common.BaseCommand enterdown;
-        private Common.BaseCommand changepasswordClick;
+        private Common.BaseCommand changePasswordClick;
         public Common.BaseCommand change_password_Loaded;
         public Common.BaseCommand Change_password_Loaded
         {
@@ -114,17 +114,17 @@ namespace IXRALIN.ViewModel
                 return change_password_Loaded;
             }
         }
-        private Boolean changepasswordtoClose = false;
+        private Boolean changePasswordToClose = false;
         public Boolean ChangePasswordToClose
         {
             get
             {
-                return changepasswordtoClose;
+                return changePasswordToClose;
             }
             set
             {
-                changepasswordtoClose = value;
-                if (changepasswordtoClose)
+                changePasswordToClose = value;
+                if (changePasswordToClose)
                 {
                     RaisePropertyChanged("ChangePasswordToClose");
                 }
@@ -192,9 +192,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if(changepasswordClick == null)
+                if(changePasswordClick == null)
                 {
-                    changepasswordClick = new Common.BaseCommand((o) =>
+                    changePasswordClick = new Common.BaseCommand((o) =>
                     {
                         if (NewPassword.Equals(ConfirmPassword))
                         {
@@ -225,7 +225,7 @@ namespace IXRALIN.ViewModel
                         }
                     });
                 }
-                return changepasswordClick;
+                return changePasswordClick;
             }
         }
 
@@ -233,9 +233,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.OriginalPassword != null)
+                if (model.OriginalPassword != null)
                 {
-                    return obj.OriginalPassword;
+                    return model.OriginalPassword;
                 }
                 else
                 {
@@ -252,7 +252,7 @@ namespace IXRALIN.ViewModel
                 {
                     VisibilityOld = "Visibility";
                 }
-                obj.OriginalPassword = value;
+                model.OriginalPassword = value;
                 RaisePropertyChanged("OriginalPassword");
             }
         }
@@ -260,9 +260,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.NewPassword != null)
+                if (model.NewPassword != null)
                 {
-                    return obj.NewPassword;
+                    return model.NewPassword;
                 }
                 else
                 {
@@ -279,7 +279,7 @@ namespace IXRALIN.ViewModel
                 {
                     VisibilityNew = "Visibility";
                 }
-                obj.NewPassword = value;
+                model.NewPassword = value;
                 RaisePropertyChanged("NewPassword");
             }
         }
@@ -287,9 +287,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.ConfirmPassword != null)
+                if (model.ConfirmPassword != null)
                 {
-                    return obj.ConfirmPassword;
+                    return model.ConfirmPassword;
                 }
                 else
                 {
@@ -306,11 +306,11 @@ namespace IXRALIN.ViewModel
                 {
                     VisibilityAgain = "Visibility";
                 }
-                obj.ConfirmPassword = value;
+                model.ConfirmPassword = value;
                 RaisePropertyChanged("ConfirmPassword");
             }
         }
 
-        private Model.ChangePasswordModel obj = new Model.ChangePasswordModel();
+        private Model.ChangePasswordModel model = new Model.ChangePasswordModel();
     }
 }

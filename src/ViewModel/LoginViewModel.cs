@@ -133,9 +133,9 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                if (obj.Password != null)
+                if (model.Password != null)
                 {
-                    return obj.Password;
+                    return model.Password;
                 }
                 else
                 {
@@ -152,7 +152,7 @@ namespace IXRALIN.ViewModel
                 {
                     Visibility = Visibility.Visible;
                 }
-                obj.Password = value;
+                model.Password = value;
                 RaisePropertyChanged("Password");
             }
         }
@@ -160,11 +160,11 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                return obj.Visibility;
+                return model.Visibility;
             }
             set
             {
-                obj.Visibility = value;
+                model.Visibility = value;
                 RaisePropertyChanged("Visibility");
             }
         }
@@ -173,7 +173,7 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                return obj.Id;
+                return model.Id;
             }
         }
 
@@ -197,14 +197,14 @@ namespace IXRALIN.ViewModel
         {
             get
             {
-                return obj.dynamic_password;
+                return model.dynamic_password;
             }
             set
             {
-                obj.dynamic_password = value;
+                model.dynamic_password = value;
                 RaisePropertyChanged("Dynamic_password");
             }
         }
-        LoginModel obj = new LoginModel();
+        LoginModel model = new LoginModel();
     }
 }
