@@ -28,30 +28,30 @@ namespace IXRALIN
                     switch (ReadWrite.Registry_get("language") == "chinese")
                     {
                         case true:
-                            List<ResourceDictionary> zhLan = new List<ResourceDictionary>();
+                            List<ResourceDictionary> zhDictionaries = new List<ResourceDictionary>();
                             foreach (ResourceDictionary dictionary in Application.Current.Resources.MergedDictionaries)
                             {
-                                zhLan.Add(dictionary);
+                                zhDictionaries.Add(dictionary);
                             }
-                            string requestedCulture = @"资源\zh-cn.xaml";
+                            string zhSource = @"资源\zh-cn.xaml";
                             // The match uses the exact Source text, which must equal the path
                             // written in App.xaml.
-                            ResourceDictionary resourceDictionary = zhLan.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+                            ResourceDictionary zhDictionary = zhDictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(zhSource));
                             // When keys collide, the last merged dictionary wins, so moving the
                             // chosen one to the end makes its strings override the other language.
-                            Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
-                            Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+                            Application.Current.Resources.MergedDictionaries.Remove(zhDictionary);
+                            Application.Current.Resources.MergedDictionaries.Add(zhDictionary);
                             break;
                         case false:
-                            List<ResourceDictionary> engLan = new List<ResourceDictionary>();
+                            List<ResourceDictionary> enDictionaries = new List<ResourceDictionary>();
                             foreach (ResourceDictionary dictionary in Application.Current.Resources.MergedDictionaries)
                             {
-                                engLan.Add(dictionary);
+                                enDictionaries.Add(dictionary);
                             }
-                            string requestedCulture2 = @"资源\en-us.xaml";
-                            ResourceDictionary languagedict = engLan.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture2));
-                            Application.Current.Resources.MergedDictionaries.Remove(languagedict);
-                            Application.Current.Resources.MergedDictionaries.Add(languagedict);
+                            string enSource = @"资源\en-us.xaml";
+                            ResourceDictionary enDictionary = enDictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(enSource));
+                            Application.Current.Resources.MergedDictionaries.Remove(enDictionary);
+                            Application.Current.Resources.MergedDictionaries.Add(enDictionary);
                             break;
                     }
                     TypeSelection typeSelection = new TypeSelection();
