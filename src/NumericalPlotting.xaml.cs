@@ -31,12 +31,12 @@ namespace IXRALIN
         {
             if (Submit())
             {
-                double AQ = Convert.ToDouble(NumericalPlottingViewModel.LineATextQ);
+                double AQ = NumericalPlottingViewModel.LineATextQ;
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.LineATextR);
-                double BQ = Convert.ToDouble(NumericalPlottingViewModel.LineBTextQ);
+                double BQ = NumericalPlottingViewModel.LineBTextQ;
                 int BR = Convert.ToInt32(NumericalPlottingViewModel.LineBTextR);
-                DrawLineEvent E = new DrawLineEvent(AQ, AR, BQ, BR, true);
-                dataDrawLine?.Invoke(this, E);
+                DrawLineEvent line = new DrawLineEvent(AQ, AR, BQ, BR, true);
+                dataDrawLine?.Invoke(this, line);
             }
             // ToClose is set even when validation fails, so the dialog closes either way.
             NumericalPlottingViewModel.ToClose = true;
@@ -87,13 +87,13 @@ namespace IXRALIN
         {
             if (Submit())
             {
-                double AQ = Convert.ToDouble(NumericalPlottingViewModel.RectangleTextQ);
+                double AQ = NumericalPlottingViewModel.RectangleTextQ;
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.RectangleTextR);
                 int width1 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth1);
                 int width2 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth2);
                 int height = Convert.ToInt32(NumericalPlottingViewModel.RectangleHeight);
-                DrawRectangleEvent E = new DrawRectangleEvent(AQ, AR, width1, width2, height, true);
-                dataDrawRectangle?.Invoke(this, E);
+                DrawRectangleEvent rectangle = new DrawRectangleEvent(AQ, AR, width1, width2, height, true);
+                dataDrawRectangle?.Invoke(this, rectangle);
             }
             NumericalPlottingViewModel.ToClose = true;
         }
@@ -102,11 +102,11 @@ namespace IXRALIN
         {
             if (Submit())
             {
-                double AQ = Convert.ToDouble(NumericalPlottingViewModel.CricleQ);
+                double AQ = NumericalPlottingViewModel.CricleQ;
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.CricleR);
-                int R = Convert.ToInt32(NumericalPlottingViewModel.R);
-                DrawCricleEvent E = new DrawCricleEvent(AQ, AR, R, true);
-                dataDrawCricle?.Invoke(this, E);
+                int radius = Convert.ToInt32(NumericalPlottingViewModel.R);
+                DrawCricleEvent circle = new DrawCricleEvent(AQ, AR, radius, true);
+                dataDrawCricle?.Invoke(this, circle);
             }
             NumericalPlottingViewModel.ToClose = true;
         }
@@ -122,12 +122,12 @@ namespace IXRALIN
             {
                 try
                 {
-                    double AQ = Convert.ToDouble(NumericalPlottingViewModel.LineATextQ);
+                    double AQ = NumericalPlottingViewModel.LineATextQ;
                     int AR = Convert.ToInt32(NumericalPlottingViewModel.LineATextR);
-                    double BQ = Convert.ToDouble(NumericalPlottingViewModel.LineBTextQ);
+                    double BQ = NumericalPlottingViewModel.LineBTextQ;
                     int BR = Convert.ToInt32(NumericalPlottingViewModel.LineBTextR);
-                    DrawLineEvent E = new DrawLineEvent(AQ, AR, BQ, BR, false);
-                    dataDrawLine?.Invoke(this, E);
+                    DrawLineEvent line = new DrawLineEvent(AQ, AR, BQ, BR, false);
+                    dataDrawLine?.Invoke(this, line);
                 }
                 catch
                 {
@@ -139,14 +139,14 @@ namespace IXRALIN
         {
             if (Submit())
             {
-                double AQ = Convert.ToDouble(NumericalPlottingViewModel.RectangleTextQ);
+                double AQ = NumericalPlottingViewModel.RectangleTextQ;
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.RectangleTextR);
                 int width1 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth1);
                 int width2 = Convert.ToInt32(NumericalPlottingViewModel.RectangleWidth2);
                 int height = Convert.ToInt32(NumericalPlottingViewModel.RectangleHeight);
 
-                DrawRectangleEvent E = new DrawRectangleEvent(AQ, AR, width1, width2, height, false);
-                dataDrawRectangle?.Invoke(this, E);
+                DrawRectangleEvent rectangle = new DrawRectangleEvent(AQ, AR, width1, width2, height, false);
+                dataDrawRectangle?.Invoke(this, rectangle);
             }
         }
 
@@ -154,12 +154,12 @@ namespace IXRALIN
         {
             if (Submit())
             {
-                double AQ = Convert.ToDouble(NumericalPlottingViewModel.CricleQ);
+                double AQ = NumericalPlottingViewModel.CricleQ;
                 int AR = Convert.ToInt32(NumericalPlottingViewModel.CricleR);
-                int R = Convert.ToInt32(NumericalPlottingViewModel.R);
+                int radius = Convert.ToInt32(NumericalPlottingViewModel.R);
 
-                DrawCricleEvent E = new DrawCricleEvent(AQ, AR, R, false);
-                dataDrawCricle?.Invoke(this, E);
+                DrawCricleEvent circle = new DrawCricleEvent(AQ, AR, radius, false);
+                dataDrawCricle?.Invoke(this, circle);
             }
         }
 
@@ -178,8 +178,8 @@ namespace IXRALIN
                     Q = NumericalPlottingViewModel.PolygonQ,
                     R = NumericalPlottingViewModel.PolygonR
                 });
-                DrawPolygonEvent E = new DrawPolygonEvent(new ArrayList(NumericalPlottingViewModel.DataPoints), false);
-                dataDrawPolygon?.Invoke(this, E);
+                DrawPolygonEvent polygon = new DrawPolygonEvent(new ArrayList(NumericalPlottingViewModel.DataPoints), false);
+                dataDrawPolygon?.Invoke(this, polygon);
             }
         }
 
@@ -203,8 +203,8 @@ namespace IXRALIN
                     {
                         NumericalPlottingViewModel.DataPoints[i].ID = (i + 1).ToString();
                     }
-                    DrawPolygonEvent E = new DrawPolygonEvent(new ArrayList(NumericalPlottingViewModel.DataPoints), false);
-                    dataDrawPolygon?.Invoke(this, E);
+                    DrawPolygonEvent polygon = new DrawPolygonEvent(new ArrayList(NumericalPlottingViewModel.DataPoints), false);
+                    dataDrawPolygon?.Invoke(this, polygon);
                 }
             }
         }
@@ -217,8 +217,8 @@ namespace IXRALIN
                 // either way.
                 if (NumericalPlottingViewModel.DataPoints.Count != 0)
                 {
-                    DrawPolygonEvent E = new DrawPolygonEvent(new ArrayList(NumericalPlottingViewModel.DataPoints), true);
-                    dataDrawPolygon?.Invoke(this, E);
+                    DrawPolygonEvent polygon = new DrawPolygonEvent(new ArrayList(NumericalPlottingViewModel.DataPoints), true);
+                    dataDrawPolygon?.Invoke(this, polygon);
                 }
             }
             NumericalPlottingViewModel.ToClose = true;
