@@ -34,16 +34,16 @@ namespace IXRALIN.资源
 
         private static void OnIsLoadingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var sender = d as WaitingAnimation;
+            var animation = d as WaitingAnimation;
             if ((bool)e.NewValue)
             {
-                sender.Visibility = Visibility.Visible;
-                sender.StartAnimation();
+                animation.Visibility = Visibility.Visible;
+                animation.StartAnimation();
             }
             else
             {
-                sender.Visibility = Visibility.Collapsed;
-                sender.StopAnimation();
+                animation.Visibility = Visibility.Collapsed;
+                animation.StopAnimation();
             }
         }
 
