@@ -32,10 +32,10 @@ namespace IXRALIN.ViewModel
         /// <summary>
         /// The given list is kept by reference, not copied.
         /// </summary>
-        public GraphicsAndOperations(bool operation, List<PolarCoordinates> arrayList)
+        public GraphicsAndOperations(bool operation, List<PolarCoordinates> polarCoordinatesList)
         {
             Operation = operation;
-            PolarCoordinatesList = arrayList;
+            PolarCoordinatesList = polarCoordinatesList;
         }
 
         /// <summary>

@@ -262,12 +262,12 @@ namespace IXRALIN.ViewModel
         private int ReadRtrue()
         {
             int count = 3;
-            int rsum = 0;
+            int sum = 0;
             for (int j = 0; j < count; j++)
             {
-                rsum += M01Communication.Read();
+                sum += M01Communication.Read();
             }
-            return rsum / count;
+            return sum / count;
         }
         private ObservableCollection<SF_V2_Fitting_Data> sF_V2_Fitting_Datas = new ObservableCollection<SF_V2_Fitting_Data>();
         public ObservableCollection<SF_V2_Fitting_Data> SF_V2_Fitting_Datas
