@@ -231,11 +231,11 @@ namespace IXRALIN.ViewModel
             // Trims 10 percent from each end, ranked by echo time. With 100 frames that drops 10
             // low and 10 high and keeps 80. Rraw is averaged over the same 80 frames, so it is
             // trimmed by echo time, not by its own value.
-            int sumCount = (int)(frames.Count * 0.1);
+            int trimCount = (int)(frames.Count * 0.1);
             //升序排列
             frames = frames.OrderBy(x => x.Echo_Pulse_Height_Time).ToList();
             //去掉最大最小的10%
-            frames = frames.Skip(sumCount).Take(frames.Count - sumCount * 2).ToList();
+            frames = frames.Skip(trimCount).Take(frames.Count - trimCount * 2).ToList();
 
             for (int index = 0; index < frames.Count; index++)
             {
