@@ -250,26 +250,26 @@ namespace IXRALIN.ViewModel
                                     Thread.Sleep(40);
                                 }
                                 //计算总转速方差
-                                var Meanvalue = average.Average(); //计算平均值.
+                                var meanValue = average.Average(); //计算平均值.
                                 // Sum of squared deviations of the moving averages, not of the raw
                                 // lap speeds in lapSpeeds. It is divided by the count below, which
                                 // makes it a population variance.
-                                var variance = average.Sum(x => Math.Pow(x - Meanvalue, 2));
+                                var variance = average.Sum(x => Math.Pow(x - meanValue, 2));
 
                                 // Results are appended, so the text of earlier runs is kept.
                                 MotorAnalysisResults += "***********************************\n";
                                 MotorAnalysisResults += $"测试圈数:{TestLaps}\n";
-                                MotorAnalysisResults += $"(移动平均)总平均转速{Meanvalue.ToString("F3")}\n";
+                                MotorAnalysisResults += $"(移动平均)总平均转速{meanValue.ToString("F3")}\n";
                                 MotorAnalysisResults += $"(移动平均)总平均转速方差{(variance / average.Count()).ToString("F3")}\n";
 
                                 //计算某一圈各角度点(瞬时转速)方差
-                                var AngleMeanvalue = MotorInstantSpeedInR[TestLaps - 1].Average();
+                                var lapSlotMean = MotorInstantSpeedInR[TestLaps - 1].Average();
                                 // Mean over every slot of the last lap, including slots left at 0.
-                                MotorAnalysisResults += $"{TestLaps}圈各角度点(瞬时转速)平均值{AngleMeanvalue.ToString("F3")}\n";
+                                MotorAnalysisResults += $"{TestLaps}圈各角度点(瞬时转速)平均值{lapSlotMean.ToString("F3")}\n";
                                 // Population variance of the last lap's slots.
-                                var AngleVariance = MotorInstantSpeedInR[TestLaps - 1].Sum(x => Math.Pow(x - AngleMeanvalue, 2)) /
+                                var lapSlotVariance = MotorInstantSpeedInR[TestLaps - 1].Sum(x => Math.Pow(x - lapSlotMean, 2)) /
                                                     MotorInstantSpeedInR[TestLaps - 1].Length;
-                                MotorAnalysisResults += $"{TestLaps}圈各角度点(瞬时转速)方差{AngleVariance.ToString("F3")}\n";
+                                MotorAnalysisResults += $"{TestLaps}圈各角度点(瞬时转速)方差{lapSlotVariance.ToString("F3")}\n";
                                 // Speed at the specified angle from every lap read in this run.
                                 List<double> angleSpeeds = new List<double>();
                                 //指定角度瞬时转速方差
@@ -280,10 +280,10 @@ namespace IXRALIN.ViewModel
                                     // must be a valid index into every lap's row.
                                     angleSpeeds.Add(MotorInstantSpeedInR[i][(Convert.ToInt32(SpecifiedAngle) + 45) / 3]);
                                 }
-                                var Meanvalue1 = angleSpeeds.Average();
-                                MotorAnalysisResults += $"指定角度{SpecifiedAngle}°瞬时转速({TestLaps}圈)平均值{Meanvalue1.ToString("F3")}\n";
-                                var variance1 = angleSpeeds.Sum(x => Math.Pow(x - Meanvalue1, 2)) / angleSpeeds.Count();
-                                MotorAnalysisResults += $"指定角度{SpecifiedAngle}°瞬时转速({TestLaps}圈)方差{variance1.ToString("F3")}\n";
+                                var angleSpeedMean = angleSpeeds.Average();
+                                MotorAnalysisResults += $"指定角度{SpecifiedAngle}°瞬时转速({TestLaps}圈)平均值{angleSpeedMean.ToString("F3")}\n";
+                                var angleSpeedVariance = angleSpeeds.Sum(x => Math.Pow(x - angleSpeedMean, 2)) / angleSpeeds.Count();
+                                MotorAnalysisResults += $"指定角度{SpecifiedAngle}°瞬时转速({TestLaps}圈)方差{angleSpeedVariance.ToString("F3")}\n";
 
                                 MotorAnalysisResults += $"***********************************\n\n";
                                 // The callback is optional and is skipped when unset.
@@ -979,9 +979,9 @@ namespace IXRALIN.ViewModel
             byte[] bytes = new byte[] { 0xF4, 0x01, CommunicationMCUID, 0xCC, 0x02, 0x01, 0x00, 0x00 };
 
             CRC.CRC16(ref bytes);
-            var rtn = HID.Instance.Send(bytes);
+            var reply = HID.Instance.Send(bytes);
             // On no reply it returns before data is cleared, so data keeps its previous contents.
-            if (rtn == null)
+            if (reply == null)
             {
                 资源.MessageBox.Warning("进入拟合模式失败");
                 return false;
@@ -994,7 +994,7 @@ namespace IXRALIN.ViewModel
 
             double i = 0;
 
-            int y = 0;
+            int failedReads = 0;
             while (i < 3000)
             {
                 // Invoke is synchronous, so the lambda reads i at its current value. Because i is
@@ -1004,7 +1004,7 @@ namespace IXRALIN.ViewModel
                     FittingProgress = i / 3000 * 100;
                 }));
 
-                if (y > 3)
+                if (failedReads > 3)
                 {
                     break;
                 }
@@ -1021,10 +1021,10 @@ namespace IXRALIN.ViewModel
                         counts[j] += 1;
                     }
                 }
-                y = 0;
+                failedReads = 0;
                 i++;
             }
-            if (y > 3)
+            if (failedReads > 3)
             {
                 资源.MessageBox.Warning("通信错误!");
                 return false;
@@ -1067,7 +1067,7 @@ namespace IXRALIN.ViewModel
         {
             double i = 0;
 
-            int y = 0;
+            int failedReads = 0;
 
             List<double[]> scans = new List<double[]>();
 
@@ -1080,7 +1080,7 @@ namespace IXRALIN.ViewModel
                     FittingProgress = i / testCount * 100;
                 }));
 
-                if (y > 3)
+                if (failedReads > 3)
                 {
                     break;
                 }
@@ -1089,10 +1089,10 @@ namespace IXRALIN.ViewModel
 
                 scans.Add(scan);
 
-                y = 0;
+                failedReads = 0;
                 i++;
             }
-            if (y > 3)
+            if (failedReads > 3)
             {
                 资源.MessageBox.Warning("通信错误!");
                 return null;
@@ -1157,15 +1157,15 @@ namespace IXRALIN.ViewModel
                             // assigned before this command runs.
                             DownLoadAction.Invoke(() =>
                             {
-                                bool flag = ReadFITTINGPARAMETEREquals(true);
+                                bool matches = ReadFITTINGPARAMETEREquals(true);
                                 if (LidarType == ProductTypeEnum.FunctionalSafety)
                                 {
                                     // The non-short-circuit & means the M3 check still runs when
                                     // the M1 check has failed.
-                                    flag = flag & ReadFITTINGPARAMETEREquals(false);
+                                    matches = matches & ReadFITTINGPARAMETEREquals(false);
                                 }
 
-                                if (flag)
+                                if (matches)
                                 {
                                     资源.MessageBox.Success("拟合成功");
                                 }
