@@ -35,21 +35,21 @@ namespace IXRALIN.ViewModel
                             }
                             // A fresh timer for each start, so the Elapsed handlers do not pile up.
                             timer = new System.Timers.Timer(timer.Interval);
-                            timer.Elapsed += new System.Timers.ElapsedEventHandler((oo, ee) =>
+                            timer.Elapsed += new System.Timers.ElapsedEventHandler((sender, e) =>
                             {
                                 if (LidarType == ProductTypeEnum.LS01_SF_V2)
                                 {
-                                    byte[] datas = Communication.Read((byte)0x04, 0x9470, 0x0011);
-                                    if (datas != null)
+                                    byte[] reply = Communication.Read((byte)0x04, 0x9470, 0x0011);
+                                    if (reply != null)
                                     {
                                         // Registers are read as signed 16-bit so negative
                                         // temperatures come out right, e.g. raw 0xFF38 is -200,
                                         // shown as -20.0 after dividing by 10.
-                                        short[] d = new short[datas.Length / 2];
+                                        short[] d = new short[reply.Length / 2];
                                         for (int i = 0; i < d.Length; i++)
                                         {
                                             // Each register is two bytes, high byte first.
-                                            d[i] = (short)(datas[i * 2] << 8 | datas[i * 2 + 1]);
+                                            d[i] = (short)(reply[i * 2] << 8 | reply[i * 2 + 1]);
                                         }
                                         LDD_Temp = d[0] / 10d;
                                         LDD_V = d[1] / 10d;
@@ -79,27 +79,27 @@ namespace IXRALIN.ViewModel
                                 }
                                 else
                                 {
-                                    byte[] test = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, 0x50, 0x00, 0x00, 0x0d, 0x00, 0x00 };
-                                    CRC.CRC16(ref test);
-                                    byte[] datas = Communication.WriteTest(test);
-                                    if (datas != null)
+                                    byte[] request = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, 0x50, 0x00, 0x00, 0x0d, 0x00, 0x00 };
+                                    CRC.CRC16(ref request);
+                                    byte[] reply = Communication.WriteTest(request);
+                                    if (reply != null)
                                     {
                                         // 32-bit big-endian value in hundredths, e.g. 0x00000A28 =
                                         // 2600 gives 26.00.
-                                        LDD_Temp = (datas[6] << 24 | datas[7] << 16 | datas[8] << 8 | datas[9]) / 100d;
-                                        LDD_V = (datas[10] << 8 | datas[11]) / 100d;
-                                        APD_Temp = (datas[12] << 24 | datas[13] << 16 | datas[14] << 8 | datas[15]) / 100d;
-                                        APD_V = (datas[16] << 8 | datas[17]) / 100d;
-                                        AGC_Feedback_ADC = datas[18] << 8 | datas[19];
-                                        AGC_DA = datas[20] << 8 | datas[21];
-                                        AGC = datas[22] << 8 | datas[23];
+                                        LDD_Temp = (reply[6] << 24 | reply[7] << 16 | reply[8] << 8 | reply[9]) / 100d;
+                                        LDD_V = (reply[10] << 8 | reply[11]) / 100d;
+                                        APD_Temp = (reply[12] << 24 | reply[13] << 16 | reply[14] << 8 | reply[15]) / 100d;
+                                        APD_V = (reply[16] << 8 | reply[17]) / 100d;
+                                        AGC_Feedback_ADC = reply[18] << 8 | reply[19];
+                                        AGC_DA = reply[20] << 8 | reply[21];
+                                        AGC = reply[22] << 8 | reply[23];
                                         // "X2" pads to at least two hex digits, e.g. 0x49 gives
                                         // "49".
-                                        STAT = (datas[24] << 8 | datas[25]).ToString("X2");
+                                        STAT = (reply[24] << 8 | reply[25]).ToString("X2");
                                         // Raw distance is in millimetres; dividing by 1000 gives
                                         // metres, e.g. 12345 gives 12.345.
-                                        Distance = (datas[26] << 24 | datas[27] << 16 | datas[28] << 8 | datas[29]) / 1000d;
-                                        FitDistance = (datas[30] << 8 | datas[31]);
+                                        Distance = (reply[26] << 24 | reply[27] << 16 | reply[28] << 8 | reply[29]) / 1000d;
+                                        FitDistance = (reply[30] << 8 | reply[31]);
 
                                         string s = $"LDD温度={LDD_Temp}℃, LDD_V={LDD_V}V, APD温度={APD_Temp}℃, APD_V={APD_V}V, Feedback={AGC_Feedback_ADC}, AGC_DA={AGC_DA}, AGC={AGC}dB, STAT=0x{STAT}, D={Distance}m, FD={FitDistance}mm\n";
                                         Application.Current?.Dispatcher.Invoke(new Action(() => { TestResults.Add(s); RollAction?.Invoke(); }));
@@ -116,21 +116,21 @@ namespace IXRALIN.ViewModel
                                 // This branch never fills ResultStatistics, so StatisticsCommand
                                 // reports no data afterwards.
                                 ResultStatistics.Clear();
-                                int validsize = 0;
-                                int Echo_Pulse_Width_TimeSum = 0;
-                                int RrawSum = 0;
-                                int RtrueSum = 0;
+                                int validCount = 0;
+                                int pulseWidthTimeSum = 0;
+                                int rrawSum = 0;
+                                int rtrueSum = 0;
                                 for (int i = 0; i < Frequency; i++)
                                 {
-                                    byte[] datas = Communication.Read((byte)0x04, 0x9470, 0x0011);
-                                    if (datas != null)
+                                    byte[] reply = Communication.Read((byte)0x04, 0x9470, 0x0011);
+                                    if (reply != null)
                                     {
                                         // Unsigned here, so the 32-bit pulse width below combines
                                         // without a cast.
-                                        ushort[] d = new ushort[datas.Length / 2];
+                                        ushort[] d = new ushort[reply.Length / 2];
                                         for (int j = 0; j < d.Length; j++)
                                         {
-                                            d[j] = (ushort)(datas[j * 2] << 8 | datas[j * 2 + 1]);
+                                            d[j] = (ushort)(reply[j * 2] << 8 | reply[j * 2 + 1]);
                                         }
                                         Echo_GP22_STAT = d[7];
                                         Echo_GP22_STAT_PulseWidth = d[10];
@@ -141,18 +141,18 @@ namespace IXRALIN.ViewModel
                                         // count toward the averages.
                                         if (Echo_GP22_STAT == 0x49 && Echo_GP22_STAT_PulseWidth == 0x49)
                                         {
-                                            validsize++;
-                                            Echo_Pulse_Width_TimeSum += Echo_Pulse_Width_Time;
-                                            RrawSum += Rraw;
-                                            RtrueSum += Rtrue;
+                                            validCount++;
+                                            pulseWidthTimeSum += Echo_Pulse_Width_Time;
+                                            rrawSum += Rraw;
+                                            rtrueSum += Rtrue;
                                         }
                                     }
                                 }
-                                if (validsize != 0)
+                                if (validCount != 0)
                                 {
                                     // The means use integer division and are truncated, e.g. 2999
                                     // / 2 gives 1499.
-                                    string s = $"有效数据总数=" + validsize.ToString() + "，回波脉宽时间均值=" + (Echo_Pulse_Width_TimeSum / validsize).ToString() + "ps, 测距原始值均值=" + (RrawSum / validsize).ToString() + "mm, 真实距离均值=" + (RtrueSum / validsize).ToString() + "mm\n";
+                                    string s = $"有效数据总数=" + validCount.ToString() + "，回波脉宽时间均值=" + (pulseWidthTimeSum / validCount).ToString() + "ps, 测距原始值均值=" + (rrawSum / validCount).ToString() + "mm, 真实距离均值=" + (rtrueSum / validCount).ToString() + "mm\n";
                                     TestResults.Add(s);
 
                                 }
@@ -175,10 +175,10 @@ namespace IXRALIN.ViewModel
                                         // Block j starts 100 registers after block j-1 (0x5100,
                                         // 0x5164, 0x51C8, 0x522C, 0x5290), and each request asks
                                         // for 0x64 = 100 registers, which is 200 bytes.
-                                        byte[] test = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, (byte)((firstRegister + (j * 100)) >> 8), (byte)(firstRegister + (j * 100)), 0x00, 0x64, 0x00, 0x00 };
-                                        CRC.CRC16(ref test);
-                                        byte[] datas = Communication.WriteTest(test);
-                                        if (datas == null)
+                                        byte[] request = new byte[] { 0xF4, 0x01, RangingMCUID, 0x04, (byte)((firstRegister + (j * 100)) >> 8), (byte)(firstRegister + (j * 100)), 0x00, 0x64, 0x00, 0x00 };
+                                        CRC.CRC16(ref request);
+                                        byte[] reply = Communication.WriteTest(request);
+                                        if (reply == null)
                                         {
                                             MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
                                             return;
@@ -186,7 +186,7 @@ namespace IXRALIN.ViewModel
                                         // Copies the reply without its 6-byte header and 2
                                         // trailing bytes, so each block fills exactly its 200-byte
                                         // slot in allData.
-                                        Array.Copy(datas, 6, allData, j * 200, datas.Length - 8);
+                                        Array.Copy(reply, 6, allData, j * 200, reply.Length - 8);
                                     }
 
 
@@ -217,19 +217,19 @@ namespace IXRALIN.ViewModel
                                     MessageBox.Show("无有效数据");
                                     return;
                                 }
-                                var FDSmean = ResultStatistics.Average(item => item.FDs);
-                                double FDSsum = ResultStatistics.Sum(item => Math.Pow(item.FDs - FDSmean, 2));
-                                double FDSsampleStandardDeviation = Math.Sqrt(FDSsum / ResultStatistics.Count);//#2.计算标准差，总体样本标准差
-                                // With one sample FDSsum is 0 and Count-1 is 0, so this evaluates
+                                var fdMean = ResultStatistics.Average(item => item.FDs);
+                                double fdSquaredDeviationSum = ResultStatistics.Sum(item => Math.Pow(item.FDs - fdMean, 2));
+                                double fdPopulationStdDev = Math.Sqrt(fdSquaredDeviationSum / ResultStatistics.Count);//#2.计算标准差，总体样本标准差
+                                // With one sample fdSquaredDeviationSum is 0 and Count-1 is 0, so this evaluates
                                 // to NaN.
-                                double FDSsmallSampleStandardDeviation = Math.Sqrt(FDSsum / (ResultStatistics.Count - 1));//小样本标准差                   
+                                double fdSampleStdDev = Math.Sqrt(fdSquaredDeviationSum / (ResultStatistics.Count - 1));//小样本标准差                   
                                 summary += $"有效数据总数(STAT=0x49,D!=65535):{ResultStatistics.Count()}次\n";
                                 // Ds is in millimetres; the second figure is the same mean in
                                 // metres.
                                 summary += $"原始数据均值:{Round(ResultStatistics.Average(item => item.Ds), 2)}mm({Round(ResultStatistics.Average(item => item.Ds) / 1000, 3)}m)\n";
                                 summary += $"拟合数据均值:{Round(ResultStatistics.Average(item => item.FDs), 2)}mm\n";
-                                summary += $"拟合数据标准差(总体):{Round(FDSsampleStandardDeviation, 2)}mm\n";
-                                summary += $"拟合数据标准差(样本):{Round(FDSsmallSampleStandardDeviation, 2)}mm\n";
+                                summary += $"拟合数据标准差(总体):{Round(fdPopulationStdDev, 2)}mm\n";
+                                summary += $"拟合数据标准差(样本):{Round(fdSampleStdDev, 2)}mm\n";
                                 summary += $"拟合数据最大值:{ResultStatistics.Max(item => item.FDs)}mm\n";
                                 summary += $"拟合数据最小值:{ResultStatistics.Min(item => item.FDs)}mm\n";
                                 summary += $"拟合数据极差:{ResultStatistics.Max(item => item.FDs) - ResultStatistics.Min(item => item.FDs)}mm\n";
@@ -241,7 +241,7 @@ namespace IXRALIN.ViewModel
                                 summary += $"拟合数据与实际距离之差超过50mm的数据个数:{number}," +
                                      $"占比{Round((double)number / ResultStatistics.Count(), 3)}  \n";
 
-                                number = ResultStatistics.Where(item => Math.Abs(item.FDs - FDSmean) > ResidualDeviation).Count();
+                                number = ResultStatistics.Where(item => Math.Abs(item.FDs - fdMean) > ResidualDeviation).Count();
                                 summary += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)} \n";
 
@@ -310,10 +310,10 @@ namespace IXRALIN.ViewModel
                     {
                         // Needs the list filled and filtered by a mode-3 batch run first.
                         if (ResultStatistics.Count == 0) { MessageBox.Warning("请先读数据"); return; }
-                        var FDSmean = ResultStatistics.Average(item => item.FDs);        
+                        var fdMean = ResultStatistics.Average(item => item.FDs);        
 
                         // Held as a double so the ratio below is not integer-divided.
-                        double number = ResultStatistics.Where(item => Math.Abs(item.FDs - FDSmean) > ResidualDeviation).Count();
+                        double number = ResultStatistics.Where(item => Math.Abs(item.FDs - fdMean) > ResidualDeviation).Count();
                         // E.g. 12 of 400 samples gives 0.03, and the reverse ratio 0.97.
                         double proportion = Round(number / ResultStatistics.Count(), 3);
                         ResultStatisticText += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
@@ -348,66 +348,66 @@ namespace IXRALIN.ViewModel
                         }
                         else
                         {
-                            var sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 37 08 00 01";
-                            var datas = Receive(sendstr);
+                            var request = "F4 01 " + RangingMCUID.ToString("X2") + " 03 37 08 00 01";
+                            var reply = Receive(request);
                             // Each read stops the sequence at the first failure, so later settings
                             // keep whatever values they held before.
-                            if (datas == null)
+                            if (reply == null)
                             {
                                 MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
                                 return;
                             }
                             // The device value is one-based; subtracting 1 gives a zero-based
                             // mode, e.g. 1 becomes 0.
-                            APD_V_Adjust_Mode = (datas[6] << 8 | datas[7]) - 1;
+                            APD_V_Adjust_Mode = (reply[6] << 8 | reply[7]) - 1;
 
                             // Two registers from 0x376F: the fixed value, then the switch.
-                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 37 6F 00 02";
-                            datas = Receive(sendstr);
-                            if (datas == null)
+                            request = "F4 01 " + RangingMCUID.ToString("X2") + " 03 37 6F 00 02";
+                            reply = Receive(request);
+                            if (reply == null)
                             {
                                 MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
                                 return;
                             }
-                            APD_V_FixValue = (datas[6] << 8 | datas[7]);
-                            APD_V_Switch = (datas[8] << 8 | datas[9]);
+                            APD_V_FixValue = (reply[6] << 8 | reply[7]);
+                            APD_V_Switch = (reply[8] << 8 | reply[9]);
 
-                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 38 08 00 01";
-                            datas = Receive(sendstr);
-                            if (datas == null)
+                            request = "F4 01 " + RangingMCUID.ToString("X2") + " 03 38 08 00 01";
+                            reply = Receive(request);
+                            if (reply == null)
                             {
                                 MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
                                 return;
                             }
-                            LDD_V_Adjust_Mode = (datas[6] << 8 | datas[7]) - 1;
+                            LDD_V_Adjust_Mode = (reply[6] << 8 | reply[7]) - 1;
 
-                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 38 6F 00 02";
-                            datas = Receive(sendstr);
-                            if (datas == null)
+                            request = "F4 01 " + RangingMCUID.ToString("X2") + " 03 38 6F 00 02";
+                            reply = Receive(request);
+                            if (reply == null)
                             {
                                 MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
                                 return;
                             }
-                            LDD_V_FixValue = (datas[6] << 8 | datas[7]);
-                            LDD_V_Switch = (datas[8] << 8 | datas[9]);
+                            LDD_V_FixValue = (reply[6] << 8 | reply[7]);
+                            LDD_V_Switch = (reply[8] << 8 | reply[9]);
 
                             // Nine registers from 0x3900; register n sits at bytes 6+2n, so bytes
                             // 16-17 are register 5, and registers 3, 4 and 6 are not used.
-                            sendstr = "F4 01 " + RangingMCUID.ToString("X2") + " 03 39 00 00 09";
-                            datas = Receive(sendstr);
-                            if (datas == null)
+                            request = "F4 01 " + RangingMCUID.ToString("X2") + " 03 39 00 00 09";
+                            reply = Receive(request);
+                            if (reply == null)
                             {
                                 MessageBox.Warning(Application.Current.FindResource("ReadFailure"));
                                 return;
                             }
-                            AGC_Adjust_Mode = (datas[6] << 8 | datas[7]) - 1;
+                            AGC_Adjust_Mode = (reply[6] << 8 | reply[7]) - 1;
                             // Stored in tenths, e.g. 125 reads as 12.5.
-                            AGC_V_Left = (datas[8] << 8 | datas[9]) / 10d;
-                            AGC_V_Right = (datas[10] << 8 | datas[11]) / 10d;
-                            AGC_Value = datas[16] << 8 | datas[17];
+                            AGC_V_Left = (reply[8] << 8 | reply[9]) / 10d;
+                            AGC_V_Right = (reply[10] << 8 | reply[11]) / 10d;
+                            AGC_Value = reply[16] << 8 | reply[17];
                             // Stored in hundredths, e.g. 250 reads as 2.50.
-                            VMAG_Value = (datas[20] << 8 | datas[21]) / 100d;
-                            CFD_Value = (datas[22] << 8 | datas[23]) / 100d;
+                            VMAG_Value = (reply[20] << 8 | reply[21]) / 100d;
+                            CFD_Value = (reply[22] << 8 | reply[23]) / 100d;
 
 
                             MessageBox.Success(Application.Current.FindResource("ReadOK"));
