@@ -884,9 +884,9 @@ namespace IXRALIN.ViewModel
                                             return;
                                         }
 
-                                        byte[] res = Communication.Read(0x03, 15379, 8);
+                                        byte[] readBack = Communication.Read(0x03, 15379, 8);
 
-                                        if (res == null)
+                                        if (readBack == null)
                                         {
                                             IXRALIN.资源.MessageBox.Warning("写入失败");
                                             return;
@@ -894,9 +894,9 @@ namespace IXRALIN.ViewModel
                                         // The loop runs over the returned length, so it relies on
                                         // the read giving back exactly the 16 bytes written. A
                                         // longer reply would index past bytes.
-                                        for (int i = 0; i < res.Length; i++)
+                                        for (int i = 0; i < readBack.Length; i++)
                                         {
-                                            if (bytes[i] != res[i])
+                                            if (bytes[i] != readBack[i])
                                             {
                                                 IXRALIN.资源.MessageBox.Warning("写入失败");
                                                 return;
@@ -1145,7 +1145,7 @@ namespace IXRALIN.ViewModel
                 {
                     readCalibrationParameter = new BaseCommand(
                         new Action<object>(
-                            O =>
+                            o =>
                             {
                                 OpenFileDialog openFileDialog = new OpenFileDialog();
                                 openFileDialog.Filter = "雷达参数校准文件 (*.txt)|*.txt";
@@ -1243,14 +1243,14 @@ namespace IXRALIN.ViewModel
         /// Writes one frame given as space-separated hex bytes, then reads the same registers back.
         /// It returns true only when the returned data equals the data written. Tokens 2, 4–5 and
         /// 6–7 are taken as the device ID, register address and register count. Tokens from 10 on
-        /// are taken as the data, so s must follow the 10-byte write header used in WriteTCPSet.
+        /// are taken as the data, so frameHex must follow the 10-byte write header used in WriteTCPSet.
         /// </summary>
-        private bool Send(string s)
+        private bool Send(string frameHex)
         {
             bool result = false;
             Task task = new Task(() =>
             {
-                string[] tokens = s.Split(' ');
+                string[] tokens = frameHex.Split(' ');
 
                 // Two extra bytes at the end are left for CRC.CRC16, as in every frame built in
                 // this class.
@@ -1314,7 +1314,7 @@ namespace IXRALIN.ViewModel
                                 }
                             }
 
-                            // The comparison is an exact string match, so the data tokens in s
+                            // The comparison is an exact string match, so the data tokens in frameHex
                             // must be uppercase two-digit hex. "0a" or "A" never matches the "0A"
                             // built from the reply.
                             string writtenHex = "";
@@ -1363,9 +1363,9 @@ namespace IXRALIN.ViewModel
         /// Sends one frame built as in Send, with no retry. It returns the raw reply including
         /// header and CRC, or null when there is none.
         /// </summary>
-        private byte[] Receive(string s)
+        private byte[] Receive(string frameHex)
         {
-            string[] tokens = s.Split(' ');
+            string[] tokens = frameHex.Split(' ');
 
             byte[] frame = new byte[tokens.Length + 2];
 

@@ -403,13 +403,13 @@ namespace IXRALIN.ViewModel
         private bool ReadIDANDSN()
         {
             if (!GetRegister("IDAndSNRegister", out ushort register)) { return false; }
-            byte[] ID = Communication.Read(0x03, register, 14);
-            if (ID == null) { return false; }
+            byte[] idAndSn = Communication.Read(0x03, register, 14);
+            if (idAndSn == null) { return false; }
 
             string[] words = new string[7];
             for (int i = 0; i < words.Length; i++)
             {
-                words[i] = ((uint)(ID[i * 4] << 24 | ID[i * 4 + 1] << 16 | ID[i * 4 + 2] << 8 | ID[i * 4 + 3])).ToString("X8");
+                words[i] = ((uint)(idAndSn[i * 4] << 24 | idAndSn[i * 4 + 1] << 16 | idAndSn[i * 4 + 2] << 8 | idAndSn[i * 4 + 3])).ToString("X8");
             }
             MCUID0 = words[0];
             MCUID1 = words[1];

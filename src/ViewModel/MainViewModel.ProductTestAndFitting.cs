@@ -442,7 +442,7 @@ namespace IXRALIN.ViewModel
 				{
 					macTasks[i] = GetMacAddressTextAsync(activeIPs[i]);
 				}
-				int num = 0;
+				int deviceCount = 0;
 				var result = await Task.WhenAll(macTasks).ConfigureAwait(false);
 				Application.Current.Dispatcher.Invoke(new Action(() =>
 				{
@@ -452,12 +452,12 @@ namespace IXRALIN.ViewModel
 						// MACs and error strings fail this check.
 						if ((result[i].Split('-')) != null && result[i].Split('-').Length == 6 && result[i].Split('-')[0] == "00" && result[i].Split('-')[1] == "0A" && result[i].Split('-')[2] == "DC")
 						{
-							num++;
+							deviceCount++;
 							ScanResults.Add(new ScanResult { Ip = activeIPs[i].ToString(), Mac = result[i], Status = Application.Current?.FindResource("Online").ToString() });
 						}
 					}
 				}));
-				MessageBox.Show(string.Format(Application.Current?.FindResource("ScanToNDevices").ToString(), num));
+				MessageBox.Show(string.Format(Application.Current?.FindResource("ScanToNDevices").ToString(), deviceCount));
 			}
 			catch (Exception)
 			{
