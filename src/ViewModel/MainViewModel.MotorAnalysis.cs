@@ -971,7 +971,7 @@ namespace IXRALIN.ViewModel
 
         /// <summary>
         /// Sends the frame, then sums up to 3000 scans from ReadMonitoringToPolarCoordinatesFunc
-        /// per slot into data and turns each sum into a mean scaled by 1/1000. flag is passed
+        /// per slot into fitScanDistances and turns each sum into a mean scaled by 1/1000. flag is passed
         /// through to the scan read. False when the device does not answer.
         /// </summary>
         bool ReadFit(bool flag)
@@ -980,14 +980,14 @@ namespace IXRALIN.ViewModel
 
             CRC.CRC16(ref bytes);
             var reply = HID.Instance.Send(bytes);
-            // On no reply it returns before data is cleared, so data keeps its previous contents.
+            // On no reply it returns before fitScanDistances is cleared, so fitScanDistances keeps its previous contents.
             if (reply == null)
             {
                 资源.MessageBox.Warning("进入拟合模式失败");
                 return false;
             }
             // The sums must start from 0 for each fit.
-            Array.Clear(data, 0, data.Length);
+            Array.Clear(fitScanDistances, 0, fitScanDistances.Length);
 
             // Count of accepted samples per slot. Each scan may hold at most 540 values.
             int[] counts = new int[540];
@@ -1017,7 +1017,7 @@ namespace IXRALIN.ViewModel
                     // count.
                     if (scan[j] != 0 && scan[j] != 65520 && scan[j] != 65535 && scan[j] != 65534 && scan[j] != 65528)
                     {
-                        data[j] += scan[j];
+                        fitScanDistances[j] += scan[j];
                         counts[j] += 1;
                     }
                 }
@@ -1030,13 +1030,13 @@ namespace IXRALIN.ViewModel
                 return false;
             }
             //计算平均值
-            for (int j = 0; j < data.Length; j++)
+            for (int j = 0; j < fitScanDistances.Length; j++)
             {
                 // Slots with no accepted sample stay 0. Otherwise, a sum of 3000000 over 3000
                 // samples gives 1000 and then 1.0.
                 if (counts[j] != 0)
                 {
-                    data[j] = data[j] / counts[j] / 1000.0;
+                    fitScanDistances[j] = fitScanDistances[j] / counts[j] / 1000.0;
                 }
             }
             return true;
@@ -1143,7 +1143,7 @@ namespace IXRALIN.ViewModel
                             FittingText = "读取M1扫描数据中";
                             // M1 is always read and fitted first. M3 is handled only for
                             // FunctionalSafety.
-                            // A device that does not enter fit mode leaves data stale, so
+                            // A device that does not enter fit mode leaves fitScanDistances stale, so
                             // nothing is fitted or written.
                             if (!ReadFit(true)) return;
                             LinearFitting(MatchingModel, true);

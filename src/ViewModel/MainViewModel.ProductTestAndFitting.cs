@@ -131,7 +131,7 @@ namespace IXRALIN.ViewModel
 				{
 					// Each angle maps to an index the same way as in ProductTest: 153 gives
 					// 396, 93 gives 276.
-					measured[i] = data[(int)((angles[i] + 45) * 2)];
+					measured[i] = fitScanDistances[(int)((angles[i] + 45) * 2)];
 				}
 				return measured;
 			}
@@ -142,7 +142,7 @@ namespace IXRALIN.ViewModel
 				double[] measured = new double[angles.Length];
 				for (int i = 0; i < angles.Length; i++)
 				{
-					measured[i] = data[(int)((angles[i] + 45) * 2)];
+					measured[i] = fitScanDistances[(int)((angles[i] + 45) * 2)];
 				}
 				return measured;
 			}

@@ -912,7 +912,7 @@ namespace IXRALIN.ViewModel
         /// <summary>
         /// Fixed at 540 entries.
         /// </summary>
-        double[] data = new double[540];
+        double[] fitScanDistances = new double[540];
 
 
 
