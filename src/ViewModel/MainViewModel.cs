@@ -58,20 +58,20 @@ namespace IXRALIN.ViewModel
             // distances array would throw IndexOutOfRangeException here.
             for (int i = 0; i < angles.Length; i++)
             {
-                var item = new FinishedProductTestModel
+                var m1Row = new FinishedProductTestModel
                 {
                     Angle = angles[i],
                     Actualrange = distances[i]
                 };
                 // A second, separate instance is built for the M3 list. Editing a row in one list
                 // therefore never changes the matching row in the other.
-                var item1 = new FinishedProductTestModel
+                var m3Row = new FinishedProductTestModel
                 {
                     Angle = angles[i],
                     Actualrange = distances[i]
                 };
-                M1FinishedProductTestModels.Add(item);
-                M3FinishedProductTestModels.Add(item1);
+                M1FinishedProductTestModels.Add(m1Row);
+                M3FinishedProductTestModels.Add(m3Row);
             }
 
 
