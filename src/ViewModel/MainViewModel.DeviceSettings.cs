@@ -1097,24 +1097,24 @@ namespace IXRALIN.ViewModel
                                 // 27–35 LDD ending with LDDFilePath, 36–42 AGC, VMAG and CFD, and
                                 // 43 measurement accuracy. Any value containing a comma, such as a
                                 // file path, shifts every later position.
-                                string strValue = "";
+                                string exportLine = "";
 
-                                strValue += MCUID0 + "," + MCUID1 + "," + MCUID2 + "," + MCUID3 + "," + MCUSN0 + "," + MCUSN1 + "," + MCUSN2 + ",";
+                                exportLine += MCUID0 + "," + MCUID1 + "," + MCUID2 + "," + MCUID3 + "," + MCUSN0 + "," + MCUSN1 + "," + MCUSN2 + ",";
 
                                 // Numbers are formatted with the current culture. Under a culture
                                 // whose decimal separator is a comma, the line can no longer be
                                 // split back correctly.
-                                strValue += DrivingVoltage + "," + DricingFrequency + ",";
+                                exportLine += DrivingVoltage + "," + DricingFrequency + ",";
 
-                                strValue += FittingModel.RangingOriginalTimeLimits1 + "," + FittingModel.RangingOriginalTimeLimits2 + "," + FittingModel.BOUND_K4_VALUE + "," + FittingModel.BOUND_K3_VALUE + "," + FittingModel.BOUND_K2_VALUE + "," + FittingModel.BOUND_K1_VALUE + "," + FittingModel.BOUND_K0_VALUE + "," + FittingModel.BOUND_LINEAR_K_VALUE + "," + FittingModel.BOUND_LINEAR_B_VALUE + ",";
+                                exportLine += FittingModel.RangingOriginalTimeLimits1 + "," + FittingModel.RangingOriginalTimeLimits2 + "," + FittingModel.BOUND_K4_VALUE + "," + FittingModel.BOUND_K3_VALUE + "," + FittingModel.BOUND_K2_VALUE + "," + FittingModel.BOUND_K1_VALUE + "," + FittingModel.BOUND_K0_VALUE + "," + FittingModel.BOUND_LINEAR_K_VALUE + "," + FittingModel.BOUND_LINEAR_B_VALUE + ",";
 
-                                strValue += APD_SN0 + "," + APD_SN1 + "," + APD_SN2 + "," + APD_TEMP_CALI_K + "," + APD_TEMP_CALI_B + "," + APD_V_Adjust_Mode + "," + APD_V_K + "," + APD_V_B + "," + APDFilePath + ",";
+                                exportLine += APD_SN0 + "," + APD_SN1 + "," + APD_SN2 + "," + APD_TEMP_CALI_K + "," + APD_TEMP_CALI_B + "," + APD_V_Adjust_Mode + "," + APD_V_K + "," + APD_V_B + "," + APDFilePath + ",";
 
-                                strValue += LDD_SN0 + "," + LDD_SN1 + "," + LDD_SN2 + "," + LDD_TEMP_CALI_K + "," + LDD_TEMP_CALI_B + "," + LDD_V_Adjust_Mode + "," + LDD_V_K + "," + LDD_V_B + "," + LDDFilePath + ",";
+                                exportLine += LDD_SN0 + "," + LDD_SN1 + "," + LDD_SN2 + "," + LDD_TEMP_CALI_K + "," + LDD_TEMP_CALI_B + "," + LDD_V_Adjust_Mode + "," + LDD_V_K + "," + LDD_V_B + "," + LDDFilePath + ",";
 
-                                strValue += AGC_Adjust_Mode + "," + AGC_Value + "," + AGC_V_Left + "," + AGC_V_Right + "," + VMAG_Adjust_Mode + "," + VMAG_Value + "," + CFD_Value + ",";
+                                exportLine += AGC_Adjust_Mode + "," + AGC_Value + "," + AGC_V_Left + "," + AGC_V_Right + "," + VMAG_Adjust_Mode + "," + VMAG_Value + "," + CFD_Value + ",";
 
-                                strValue += FittingModel.MEASUREMENT_ACCURACY;
+                                exportLine += FittingModel.MEASUREMENT_ACCURACY;
 
 
 
@@ -1123,7 +1123,7 @@ namespace IXRALIN.ViewModel
                                 saveFileDialog.FileName = "新建雷达参数校准文件.txt";
                                 if (saveFileDialog.ShowDialog() == true)
                                 {
-                                    File.WriteAllText(saveFileDialog.FileName, strValue);
+                                    File.WriteAllText(saveFileDialog.FileName, exportLine);
                                 }
                             }
                         )

@@ -69,10 +69,10 @@ namespace IXRALIN.ViewModel
 					item.DifferenceFromMean = item.ValidDataMean - item.Actualrange;
 
 					// 标准差计算
-					var validDatas = testingData.Select(arr => arr[sample]).Where(x => !excludeValue.Contains(x));
-					item.PopulationStdDev = Math.Sqrt(validDatas.Average(x => Math.Pow(x - item.ValidDataMean, 2)));
+					var validReadings = testingData.Select(arr => arr[sample]).Where(x => !excludeValue.Contains(x));
+					item.PopulationStdDev = Math.Sqrt(validReadings.Average(x => Math.Pow(x - item.ValidDataMean, 2)));
 					// Divides by n - 1; with exactly one valid reading this is 0/0 and gives NaN.
-					item.SampleStdDev = Math.Sqrt(validDatas.Sum(x => Math.Pow(x - item.ValidDataMean, 2)) / (item.FrequencyOfValidData - 1));
+					item.SampleStdDev = Math.Sqrt(validReadings.Sum(x => Math.Pow(x - item.ValidDataMean, 2)) / (item.FrequencyOfValidData - 1));
 
 					// 极差统计
 					item.InRangeCount_50mm = testingData.Where(arr => !excludeValue.Contains(arr[sample]))
@@ -416,25 +416,25 @@ namespace IXRALIN.ViewModel
 
 		private async void ScanDevices()
 		{
-			var net = default(NetworkInterface);
+			var nic = default(NetworkInterface);
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 			{
 				// The selected interface is read on the UI thread. After the ConfigureAwait(false)
 				// calls, UI collections are touched only through the dispatcher.
-				net = NetworkInterfaces[NetworkSelectedIndex];
+				nic = NetworkInterfaces[NetworkSelectedIndex];
 			}));
 			try
 			{
 				//获取IP段
-				var ips = GetLocalNetworkInfo(net);
-				if (ips.Item1 == null || ips.Item2 == null)
+				var networkInfo = GetLocalNetworkInfo(nic);
+				if (networkInfo.Item1 == null || networkInfo.Item2 == null)
 				{
 					MessageBox.Show(Application.Current?.FindResource("UnableToObtainNetworkInformationPleaseCheckYourNetworkConnection"));
 					return;
 				}
 
 				//生成IP列表
-				var ipList = GenerateIPRange(ips.Item1, ips.Item2);
+				var ipList = GenerateIPRange(networkInfo.Item1, networkInfo.Item2);
 				//ping扫描在线IP，然后arp 获取mac地址
 				var activeIPs = await ScanActiveIPs(ipList).ConfigureAwait(false);
 				var macTasks = new Task<string>[activeIPs.Count];
