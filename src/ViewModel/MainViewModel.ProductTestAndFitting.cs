@@ -243,10 +243,10 @@ namespace IXRALIN.ViewModel
 
         public class ResultStatistic
 		{
-			public double STATs;
-			public double SetAGCs;
-			public double Ds;
-			public double FDs;
+			public double Stat;
+			public double SetAgc;
+			public double RawDistance;
+			public double FitDistance;
 		}
 
 

@@ -198,7 +198,7 @@ namespace IXRALIN.ViewModel
                                         // 990, giving the 100 records of one round.
                                         for (int k = 0; k < 991; k += 10)
                                         {
-                                            ResultStatistics.Add(new ResultStatistic() { STATs = allData[k] << 8 | allData[k + 1], SetAGCs = (allData[k + 2] << 8 | allData[k + 3]) / 10, Ds = allData[k + 4] << 24 | allData[k + 5] << 16 | allData[k + 6] << 8 | allData[k + 7], FDs = allData[k + 8] << 8 | allData[k + 9] });
+                                            ResultStatistics.Add(new ResultStatistic() { Stat = allData[k] << 8 | allData[k + 1], SetAgc = (allData[k + 2] << 8 | allData[k + 3]) / 10, RawDistance = allData[k + 4] << 24 | allData[k + 5] << 16 | allData[k + 6] << 8 | allData[k + 7], FitDistance = allData[k + 8] << 8 | allData[k + 9] });
                                             s += $"STAT=0x{(allData[k] << 8 | allData[k + 1]).ToString("X2")},SetAGC={(allData[k + 2] << 8 | allData[k + 3]) / 10},D={allData[k + 4] << 24 | allData[k + 5] << 16 | allData[k + 6] << 8 | allData[k + 7]},FD={allData[k + 8] << 8 | allData[k + 9]}\n";
                                         }
                                         TestResults.Add(s);
@@ -210,48 +210,48 @@ namespace IXRALIN.ViewModel
                                 // The records as read, before the filter below, for the 0x208
                                 // and 65535 counts.
                                 var allStatistics = ResultStatistics;
-                                ResultStatistics = ResultStatistics.Where(item => item.STATs == 0x49 && item.Ds != 65535 && Math.Abs(item.FDs - ActualDistance) <= MaxDeviation).ToList();//测距结果为0x49 且拟合距离与实际距离之差小于MaxDeviation
+                                ResultStatistics = ResultStatistics.Where(item => item.Stat == 0x49 && item.RawDistance != 65535 && Math.Abs(item.FitDistance - ActualDistance) <= MaxDeviation).ToList();//测距结果为0x49 且拟合距离与实际距离之差小于MaxDeviation
                                 if (ResultStatistics.Count == 0)
                                 {
                                     // Returns without adding any statistics text or scrolling.
                                     MessageBox.Show("无有效数据");
                                     return;
                                 }
-                                var fdMean = ResultStatistics.Average(item => item.FDs);
-                                double fdSquaredDeviationSum = ResultStatistics.Sum(item => Math.Pow(item.FDs - fdMean, 2));
+                                var fdMean = ResultStatistics.Average(item => item.FitDistance);
+                                double fdSquaredDeviationSum = ResultStatistics.Sum(item => Math.Pow(item.FitDistance - fdMean, 2));
                                 double fdPopulationStdDev = Math.Sqrt(fdSquaredDeviationSum / ResultStatistics.Count);//#2.计算标准差，总体样本标准差
                                 // With one sample fdSquaredDeviationSum is 0 and Count-1 is 0, so this evaluates
                                 // to NaN.
                                 double fdSampleStdDev = Math.Sqrt(fdSquaredDeviationSum / (ResultStatistics.Count - 1));//小样本标准差                   
                                 summary += $"有效数据总数(STAT=0x49,D!=65535):{ResultStatistics.Count()}次\n";
-                                // Ds is in millimetres; the second figure is the same mean in
+                                // RawDistance is in millimetres; the second figure is the same mean in
                                 // metres.
-                                summary += $"原始数据均值:{Round(ResultStatistics.Average(item => item.Ds), 2)}mm({Round(ResultStatistics.Average(item => item.Ds) / 1000, 3)}m)\n";
-                                summary += $"拟合数据均值:{Round(ResultStatistics.Average(item => item.FDs), 2)}mm\n";
+                                summary += $"原始数据均值:{Round(ResultStatistics.Average(item => item.RawDistance), 2)}mm({Round(ResultStatistics.Average(item => item.RawDistance) / 1000, 3)}m)\n";
+                                summary += $"拟合数据均值:{Round(ResultStatistics.Average(item => item.FitDistance), 2)}mm\n";
                                 summary += $"拟合数据标准差(总体):{Round(fdPopulationStdDev, 2)}mm\n";
                                 summary += $"拟合数据标准差(样本):{Round(fdSampleStdDev, 2)}mm\n";
-                                summary += $"拟合数据最大值:{ResultStatistics.Max(item => item.FDs)}mm\n";
-                                summary += $"拟合数据最小值:{ResultStatistics.Min(item => item.FDs)}mm\n";
-                                summary += $"拟合数据极差:{ResultStatistics.Max(item => item.FDs) - ResultStatistics.Min(item => item.FDs)}mm\n";
-                                summary += $"拟合数据均值与实际距离之差:{Round(ResultStatistics.Average(item => item.FDs) - ActualDistance, 2)}mm\n";
-                                int number = ResultStatistics.Where(item => item.FDs >= FitIntervalA && item.FDs <= FitIntervalB).Count();
+                                summary += $"拟合数据最大值:{ResultStatistics.Max(item => item.FitDistance)}mm\n";
+                                summary += $"拟合数据最小值:{ResultStatistics.Min(item => item.FitDistance)}mm\n";
+                                summary += $"拟合数据极差:{ResultStatistics.Max(item => item.FitDistance) - ResultStatistics.Min(item => item.FitDistance)}mm\n";
+                                summary += $"拟合数据均值与实际距离之差:{Round(ResultStatistics.Average(item => item.FitDistance) - ActualDistance, 2)}mm\n";
+                                int number = ResultStatistics.Where(item => item.FitDistance >= FitIntervalA && item.FitDistance <= FitIntervalB).Count();
                                 summary += $"拟合数据处于区间[{FitIntervalA}-{FitIntervalB}]之间的数据个数"
                                   + $"{number},占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
-                                number = ResultStatistics.Where(item => Math.Abs(item.FDs - ActualDistance) > 50).Count();
+                                number = ResultStatistics.Where(item => Math.Abs(item.FitDistance - ActualDistance) > 50).Count();
                                 summary += $"拟合数据与实际距离之差超过50mm的数据个数:{number}," +
                                      $"占比{Round((double)number / ResultStatistics.Count(), 3)}  \n";
 
-                                number = ResultStatistics.Where(item => Math.Abs(item.FDs - fdMean) > ResidualDeviation).Count();
+                                number = ResultStatistics.Where(item => Math.Abs(item.FitDistance - fdMean) > ResidualDeviation).Count();
                                 summary += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)} \n";
 
-                                // Three-point moving average of consecutive fitted values; FDs are
-                                // ints, so the sum is integer-divided, e.g. 1000, 1001 and 1001
-                                // give 1000.
+                                // Three-point moving average of consecutive fitted values; FitDistance is
+                                // a double, so the mean keeps its fraction, e.g. 1000, 1001 and 1001
+                                // give 1000.67.
                                 List<double> maList = new List<double>();
                                 for (int i = 0; i < ResultStatistics.Count() - 2; i++)
                                 {
-                                    maList.Add((ResultStatistics[i].FDs + ResultStatistics[i + 1].FDs + ResultStatistics[i + 2].FDs) / 3);
+                                    maList.Add((ResultStatistics[i].FitDistance + ResultStatistics[i + 1].FitDistance + ResultStatistics[i + 2].FitDistance) / 3);
                                 }
                                 // Fewer than three records give no window, so no moving-average
                                 // lines.
@@ -261,25 +261,25 @@ namespace IXRALIN.ViewModel
                                     summary += $"拟合数据移动平均最小值:{Round(maList.Min(), 2)}mm\n";
                                 }
 
-                                number = allStatistics.Where(item => item.STATs == 0x208).Count();
+                                number = allStatistics.Where(item => item.Stat == 0x208).Count();
                                 summary += $"测距状态为0x208的频次={number}," +
                                       $"占比{Round((double)number / allStatistics.Count(), 3)} \n";
 
-                                number = allStatistics.Where(item => item.Ds == 65535).Count();
+                                number = allStatistics.Where(item => item.RawDistance == 65535).Count();
                                 summary += $"测距原始数据为65535的频次={number}," +
                                     $"占比{Round((double)number / allStatistics.Count(), 3)} \n";
 
-                                number = ResultStatistics.Where(item => item.FDs < 0).Count();
+                                number = ResultStatistics.Where(item => item.FitDistance < 0).Count();
                                 summary += $"拟合数据低于数据0的数据的频次={number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
 
-                                number = ResultStatistics.Where(item => item.FDs < 2000).Count();
+                                number = ResultStatistics.Where(item => item.FitDistance < 2000).Count();
                                 summary += $"拟合数据低于数据2000的数据的频次={number}," +
                                     $"占比{Round((double)number / ResultStatistics.Count(), 3)}\n";
 
                                 summary += $"本次测距实际距离={ActualDistance}，抽样AGC" +
-                                    $"({ResultStatistics[0].SetAGCs},{ResultStatistics[ResultStatistics.Count / 2].SetAGCs}," +
-                                    $"{ResultStatistics[ResultStatistics.Count - 1].SetAGCs})\n";//取前，中，后样本点AGC的值
+                                    $"({ResultStatistics[0].SetAgc},{ResultStatistics[ResultStatistics.Count / 2].SetAgc}," +
+                                    $"{ResultStatistics[ResultStatistics.Count - 1].SetAgc})\n";//取前，中，后样本点AGC的值
 
                                 // Appended, so results from successive batches accumulate in the
                                 // text.
@@ -310,10 +310,10 @@ namespace IXRALIN.ViewModel
                     {
                         // Needs the list filled and filtered by a mode-3 batch run first.
                         if (ResultStatistics.Count == 0) { MessageBox.Warning("请先读数据"); return; }
-                        var fdMean = ResultStatistics.Average(item => item.FDs);        
+                        var fdMean = ResultStatistics.Average(item => item.FitDistance);        
 
                         // Held as a double so the ratio below is not integer-divided.
-                        double number = ResultStatistics.Where(item => Math.Abs(item.FDs - fdMean) > ResidualDeviation).Count();
+                        double number = ResultStatistics.Where(item => Math.Abs(item.FitDistance - fdMean) > ResidualDeviation).Count();
                         // E.g. 12 of 400 samples gives 0.03, and the reverse ratio 0.97.
                         double proportion = Round(number / ResultStatistics.Count(), 3);
                         ResultStatisticText += $"拟合数据与拟合数据均值之差超过{ResidualDeviation}mm的数据个数:{number}," +
