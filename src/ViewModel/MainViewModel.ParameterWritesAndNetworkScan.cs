@@ -44,9 +44,9 @@ namespace IXRALIN.ViewModel
                         // removing a value means changing both pairs. Each value is sent high byte
                         // first and masked to 16 bits. Example: mode 0 is sent as 0 + 1 = 1, "00
                         // 01".
-                        var data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 37 08 00 01 00 02 " + ((Convert.ToInt32(APD_V_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 37 08 00 01 00 02 " + ((Convert.ToInt32(APD_V_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(APD_V_Adjust_Mode + 1)   & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -54,27 +54,27 @@ namespace IXRALIN.ViewModel
                         // This single frame starting at 6F carries the fix value and then the
                         // switch. For models other than LS01_SF_V2, Write1 and Write2 send the
                         // same two values in separate frames to 6F and 70.
-                        data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 37 6F 00 02 00 04 " + ((Convert.ToInt32(APD_V_FixValue) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 37 6F 00 02 00 04 " + ((Convert.ToInt32(APD_V_FixValue) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(APD_V_FixValue) & 0xFF).ToString("X2") + " " +
                             ((Convert.ToInt32(APD_V_Switch) & 0xFF00) >> 8).ToString("X2") + " " +
                              (Convert.ToInt32(APD_V_Switch)  & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
                         }
-                        data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 38 08 00 01 00 02 " + ((Convert.ToInt32(LDD_V_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 38 08 00 01 00 02 " + ((Convert.ToInt32(LDD_V_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
                             (Convert.ToInt32(LDD_V_Adjust_Mode + 1) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
                         }
-                        data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 38 6F 00 02 00 04 " + ((Convert.ToInt32(LDD_V_FixValue) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 38 6F 00 02 00 04 " + ((Convert.ToInt32(LDD_V_FixValue) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(LDD_V_FixValue) & 0xFF).ToString("X2") + " " +
                             ((Convert.ToInt32(LDD_V_Switch) & 0xFF00) >> 8).ToString("X2") + " " +
                              (Convert.ToInt32(LDD_V_Switch) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -83,31 +83,31 @@ namespace IXRALIN.ViewModel
                         // 19". Convert.ToInt32 rounds ties to even, so 2.25 * 10 = 22.5 is sent as
                         // 22. A result above 65535 keeps only its low 16 bits, and a negative one
                         // goes out in two's complement (-1 as FF FF).
-                        data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 39 00 00 03 00 06 " + ((Convert.ToInt32(AGC_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 39 00 00 03 00 06 " + ((Convert.ToInt32(AGC_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(AGC_Adjust_Mode + 1) & 0xFF).ToString("X2") + " " +
                             ((Convert.ToInt32(AGC_V_Left * 10) & 0xFF00) >> 8).ToString("X2") + " " +
                              (Convert.ToInt32(AGC_V_Left * 10) & 0xFF).ToString("X2") + " " +
                              ((Convert.ToInt32(AGC_V_Right * 10) & 0xFF00) >> 8).ToString("X2") + " " +
                              (Convert.ToInt32(AGC_V_Right * 10) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
                         }
-                        data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 39 05 00 01 00 02 " + ((Convert.ToInt32(AGC_Value) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 39 05 00 01 00 02 " + ((Convert.ToInt32(AGC_Value) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(AGC_Value) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
                         }
                         // Multiplied by 100: 1.23 becomes 123, "00 7B". 655.35 is the largest
                         // value that fits in the 16 bits sent.
-                        data = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 39 07 00 02 00 04 " + ((Convert.ToInt32(VMAG_Value * 100) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + CommunicationMCUID.ToString("X2") + " 10 39 07 00 02 00 04 " + ((Convert.ToInt32(VMAG_Value * 100) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(VMAG_Value * 100) & 0xFF).ToString("X2") + " " +
                             ((Convert.ToInt32(CFD_Value * 100) & 0xFF00) >> 8).ToString("X2") + " " +
                             (Convert.ToInt32(CFD_Value * 100) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -157,16 +157,16 @@ namespace IXRALIN.ViewModel
                             // Other models get the same two settings as WriteAllData, but
                             // addressed to RangingMCUID and as two single-value frames. The second
                             // frame is sent only if the first is accepted.
-                            var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 37 08 00 01 00 02 " + ((APD_V_Adjust_Mode + 1 & 0xFF00) >> 8).ToString("X2") + " " +
+                            var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 37 08 00 01 00 02 " + ((APD_V_Adjust_Mode + 1 & 0xFF00) >> 8).ToString("X2") + " " +
                            (APD_V_Adjust_Mode + 1 & 0xFF).ToString("X2");
-                            if (!Send(data))
+                            if (!Send(frameHex))
                             {
                                 MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                                 return;
                             }
-                            data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 37 6F 00 01 00 02 " + (((int)APD_V_FixValue & 0xFF00) >> 8).ToString("X2") + " " +
+                            frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 37 6F 00 01 00 02 " + (((int)APD_V_FixValue & 0xFF00) >> 8).ToString("X2") + " " +
                                ((int)APD_V_FixValue & 0xFF).ToString("X2");
-                            if (!Send(data))
+                            if (!Send(frameHex))
                             {
                                 MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                                 return;
@@ -203,9 +203,9 @@ namespace IXRALIN.ViewModel
                         }
                         // Register 70 holds the switch value on its own here; WriteAllData writes
                         // it together with 6F.
-                        var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 37 70 00 01 00 02 " + ((Convert.ToInt32(APD_V_Switch) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 37 70 00 01 00 02 " + ((Convert.ToInt32(APD_V_Switch) & 0xFF00) >> 8).ToString("X2") + " " +
                           (Convert.ToInt32(APD_V_Switch) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -249,16 +249,16 @@ namespace IXRALIN.ViewModel
                         }
                         else
                         {
-                            var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 38 08 00 01 00 02 " + ((Convert.ToInt32(LDD_V_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
+                            var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 38 08 00 01 00 02 " + ((Convert.ToInt32(LDD_V_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(LDD_V_Adjust_Mode + 1) & 0xFF).ToString("X2");
-                            if (!Send(data))
+                            if (!Send(frameHex))
                             {
                                 MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                                 return;
                             }
-                            data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 38 6F 00 01 00 02 " + ((Convert.ToInt32(LDD_V_FixValue) & 0xFF00) >> 8).ToString("X2") + " " +
+                            frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 38 6F 00 01 00 02 " + ((Convert.ToInt32(LDD_V_FixValue) & 0xFF00) >> 8).ToString("X2") + " " +
                                (Convert.ToInt32(LDD_V_FixValue) & 0xFF).ToString("X2");
-                            if (!Send(data))
+                            if (!Send(frameHex))
                             {
                                 MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                                 return;
@@ -291,9 +291,9 @@ namespace IXRALIN.ViewModel
                             }
                             return;
                         }
-                        var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 38 70 00 01 00 02 " + ((Convert.ToInt32(LDD_V_Switch) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 38 70 00 01 00 02 " + ((Convert.ToInt32(LDD_V_Switch) & 0xFF00) >> 8).ToString("X2") + " " +
                           (Convert.ToInt32(LDD_V_Switch) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -319,16 +319,16 @@ namespace IXRALIN.ViewModel
                         // There is no LS01_SF_V2 branch, so AGC settings always go out as framed
                         // text to RangingMCUID. The value frame is skipped if the mode frame is
                         // rejected.
-                        var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 00 00 01 00 02 " + ((Convert.ToInt32(AGC_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 00 00 01 00 02 " + ((Convert.ToInt32(AGC_Adjust_Mode + 1) & 0xFF00) >> 8).ToString("X2") + " " +
                        (Convert.ToInt32(AGC_Adjust_Mode + 1) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
                         }
-                        data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 05 00 01 00 02 " + ((Convert.ToInt32(AGC_Value) & 0xFF00) >> 8).ToString("X2") + " " +
+                        frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 05 00 01 00 02 " + ((Convert.ToInt32(AGC_Value) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(AGC_Value) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -351,11 +351,11 @@ namespace IXRALIN.ViewModel
                         // One frame starting at 01 with two values, left then right, each
                         // multiplied by 10. WriteAllData sends these two inside its frame starting
                         // at 00, after the mode.
-                        var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 01 00 02 00 04 " + ((Convert.ToInt32(AGC_V_Left * 10) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 01 00 02 00 04 " + ((Convert.ToInt32(AGC_V_Left * 10) & 0xFF00) >> 8).ToString("X2") + " " +
                          (Convert.ToInt32(AGC_V_Left * 10) & 0xFF).ToString("X2") + " " +
                           ((Convert.ToInt32(AGC_V_Right * 10) & 0xFF00) >> 8).ToString("X2") + " " +
                            (Convert.ToInt32(AGC_V_Right * 10) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -377,9 +377,9 @@ namespace IXRALIN.ViewModel
                     {
                         // Multiplied by 100, as in WriteAllData, where this value shares one frame
                         // with CFD at 08.
-                        var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 07 00 01 00 02 " + ((Convert.ToInt32(VMAG_Value  * 100) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 07 00 01 00 02 " + ((Convert.ToInt32(VMAG_Value  * 100) & 0xFF00) >> 8).ToString("X2") + " " +
                          (Convert.ToInt32(VMAG_Value * 100) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
@@ -399,9 +399,9 @@ namespace IXRALIN.ViewModel
                 {
                     write8 = new BaseCommand(o =>
                     {
-                        var data = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 08 00 01 00 02 " + ((Convert.ToInt32(CFD_Value * 100) & 0xFF00) >> 8).ToString("X2") + " " +
+                        var frameHex = "F4 01 " + RangingMCUID.ToString("X2") + " 10 39 08 00 01 00 02 " + ((Convert.ToInt32(CFD_Value * 100) & 0xFF00) >> 8).ToString("X2") + " " +
                          (Convert.ToInt32(CFD_Value * 100) & 0xFF).ToString("X2");
-                        if (!Send(data))
+                        if (!Send(frameHex))
                         {
                             MessageBox.Warning(Application.Current.FindResource("DataWriteFailure")?.ToString() ?? "");
                             return;
