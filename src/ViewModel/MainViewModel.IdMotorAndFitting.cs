@@ -481,13 +481,13 @@ namespace IXRALIN.ViewModel
             if (!GetRegister(flag ? "FittingParameterRegister" : "FittingParameterM3Register", out ushort register)) { return null; }
             byte[] fitting = Communication.Read(0x03, register, 19);
             if (fitting == null) { return null; }
-            int[] ints = new int[10];
+            int[] fittingValues = new int[10];
             for (int i = 0; i < 9; i++)
             {
-                ints[i] = fitting[i * 4] << 24 | fitting[i * 4 + 1] << 16 | fitting[i * 4 + 2] << 8 | fitting[i * 4 + 3];
+                fittingValues[i] = fitting[i * 4] << 24 | fitting[i * 4 + 1] << 16 | fitting[i * 4 + 2] << 8 | fitting[i * 4 + 3];
             }
-            ints[9] = fitting[36] << 8 | fitting[37];
-            return ints;
+            fittingValues[9] = fitting[36] << 8 | fitting[37];
+            return fittingValues;
         }
 
         /// <summary>
@@ -495,9 +495,9 @@ namespace IXRALIN.ViewModel
         /// </summary>
         private bool ReadFITTINGPARAMETER(bool flag)
         {
-            int[] ints = ReadFittingImage(flag);
-            if (ints == null) { return false; }
-            return flag ? FittingModel.Set(ints) : FittingModelM3.Set(ints);
+            int[] fittingValues = ReadFittingImage(flag);
+            if (fittingValues == null) { return false; }
+            return flag ? FittingModel.Set(fittingValues) : FittingModelM3.Set(fittingValues);
         }
 
         private bool WriteFITTINGPARAMETER(bool flag)
@@ -513,9 +513,9 @@ namespace IXRALIN.ViewModel
         /// </summary>
         private bool ReadFITTINGPARAMETEREquals(bool flag)
         {
-            int[] ints = ReadFittingImage(flag);
-            if (ints == null) { return false; }
-            return flag ? FittingModel.Equals(ints) : FittingModelM3.Equals(ints);
+            int[] fittingValues = ReadFittingImage(flag);
+            if (fittingValues == null) { return false; }
+            return flag ? FittingModel.Equals(fittingValues) : FittingModelM3.Equals(fittingValues);
         }
         #endregion
 
