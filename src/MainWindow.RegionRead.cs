@@ -50,19 +50,19 @@ namespace IXRALIN
                 MessageBox.Show((string)FindResource("TheRangOfDistanceSettingIs-32767To32767"));
                 return;
             }
-            bool flag = false;
+            bool hasData = false;
             // The danger zone is serialized, and a result that is all zero counts as empty.
             // Writing is refused in that case.
-            var region_Array = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
-            for (int j = 0; j < region_Array.Length; j++)
+            var region1Bytes = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
+            for (int j = 0; j < region1Bytes.Length; j++)
             {
-                if (region_Array[j] != 0)
+                if (region1Bytes[j] != 0)
                 {
-                    flag = true;
+                    hasData = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!hasData)
             {
                 资源.MessageBox.Warning((string)FindResource("TheDangerousAreaCannotBeEmpty"));
                 return;
@@ -94,14 +94,14 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd1);
                 byte[] bytes1 = HID.Instance.Send(cmd1);
                 if (bytes1 == null) { return null; }
-                byte[] totally = new byte[DoubleAzimuthResolution];
+                byte[] combined = new byte[DoubleAzimuthResolution];
                 // Each response carries 6 header bytes and 2 trailing bytes, so the payload is
                 // Length - 8. The second payload is placed right after the first. Together they
                 // must fit in DoubleAzimuthResolution, or Array.Copy throws.
-                Array.Copy(bytes, 6, totally, 0, (bytes.Length - 8));
-                Array.Copy(bytes1, 6, totally, bytes.Length - 8, bytes1.Length - 8);
+                Array.Copy(bytes, 6, combined, 0, (bytes.Length - 8));
+                Array.Copy(bytes1, 6, combined, bytes.Length - 8, bytes1.Length - 8);
                 // In this mode the data is returned without ArrayToRegion, so nothing is drawn.
-                return totally;
+                return combined;
             }
             else { cmd = new byte[] { 0XF4, 0X01, CommunicationMCUID, 0X03, 0X30, 0X00, 0X02, 0X1C, 0X00, 0X00 }; }
 
@@ -122,12 +122,12 @@ namespace IXRALIN
                 cmd[5] = 0X75;
             }
             CRC.CRC16(ref cmd);
-            byte[] bytes2 = HID.Instance.Send(cmd);
-            if (bytes2 == null) { return null; }
-            byte[] t2 = new byte[DoubleAzimuthResolution];
-            Array.Copy(bytes2, 6, t2, 0, (bytes2.Length - 8));
-            ArrayToRegion(t2, DrawRegion.Region2);
-            return t2;
+            byte[] reply = HID.Instance.Send(cmd);
+            if (reply == null) { return null; }
+            byte[] payload = new byte[DoubleAzimuthResolution];
+            Array.Copy(reply, 6, payload, 0, (reply.Length - 8));
+            ArrayToRegion(payload, DrawRegion.Region2);
+            return payload;
         }
         /// <summary>
         /// 读取 区域1
@@ -140,9 +140,9 @@ namespace IXRALIN
             ReverseRevocation.Clear();
             // The start address is sent high byte first: 13056 is 0x3300 and 32000 is 0x7D00. The
             // same values appear as literals in the memory-region reads.
-            int y = 13056;
-            if (RadarMode == 1) { y = 32000; }
-            byte[] cmd = new byte[] { 0XF4, 0X01, CommunicationMCUID, 0X03, (byte)(y >> 8), (byte)y, (byte)(AzimuthResolution >> 8), (byte)AzimuthResolution, 0X00, 0X00 };
+            int startAddress = 13056;
+            if (RadarMode == 1) { startAddress = 32000; }
+            byte[] cmd = new byte[] { 0XF4, 0X01, CommunicationMCUID, 0X03, (byte)(startAddress >> 8), (byte)startAddress, (byte)(AzimuthResolution >> 8), (byte)AzimuthResolution, 0X00, 0X00 };
 
             if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO || (Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
             {
@@ -161,9 +161,9 @@ namespace IXRALIN
             CRC.CRC16(ref cmd);
             byte[] bytes = HID.Instance.Send(cmd);
             if (bytes == null) { return false; }
-            byte[] t = new byte[DoubleAzimuthResolution];
-            Array.Copy(bytes, 6, t, 0, (bytes.Length - 8));
-            ArrayToRegion(t, DrawRegion.Region1);
+            byte[] payload = new byte[DoubleAzimuthResolution];
+            Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+            ArrayToRegion(payload, DrawRegion.Region1);
             return true;
         }
         /// <summary>
@@ -172,9 +172,9 @@ namespace IXRALIN
         public bool ReadRegion2Zone()
         {
             // 12288 is 0x3000 and 30000 is 0x7530, high byte first in bytes 4 and 5.
-            int y = 12288;
-            if (RadarMode == 1) { y = 30000; }
-            byte[] cmd = new byte[] { 0XF4, 0X01, CommunicationMCUID, 0X03, (byte)(y >> 8), (byte)y, (byte)(AzimuthResolution >> 8), (byte)AzimuthResolution, 0X00, 0X00 };
+            int startAddress = 12288;
+            if (RadarMode == 1) { startAddress = 30000; }
+            byte[] cmd = new byte[] { 0XF4, 0X01, CommunicationMCUID, 0X03, (byte)(startAddress >> 8), (byte)startAddress, (byte)(AzimuthResolution >> 8), (byte)AzimuthResolution, 0X00, 0X00 };
 
             if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO || (Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
             {
@@ -191,9 +191,9 @@ namespace IXRALIN
             CRC.CRC16(ref cmd);
             byte[] bytes = HID.Instance.Send(cmd);
             if (bytes == null) { return false; }
-            byte[] t = new byte[DoubleAzimuthResolution];
-            Array.Copy(bytes, 6, t, 0, (bytes.Length - 8));
-            ArrayToRegion(t, DrawRegion.Region2);
+            byte[] payload = new byte[DoubleAzimuthResolution];
+            Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+            ArrayToRegion(payload, DrawRegion.Region2);
             return true;
         }
         /// <summary>
@@ -207,11 +207,11 @@ namespace IXRALIN
             cmd[4] = (byte)(Region3RegisterAddress[Bank - 1] >> 8);
             cmd[5] = (byte)Region3RegisterAddress[Bank - 1];
             CRC.CRC16(ref cmd);
-            byte[] b = HID.Instance.Send(cmd);
-            if (b == null) { return false; }
-            byte[] t = new byte[DoubleAzimuthResolution];
-            Array.Copy(b, 6, t, 0, (b.Length - 8));
-            ArrayToRegion(t, DrawRegion.Region3);
+            byte[] bytes = HID.Instance.Send(cmd);
+            if (bytes == null) { return false; }
+            byte[] payload = new byte[DoubleAzimuthResolution];
+            Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+            ArrayToRegion(payload, DrawRegion.Region3);
             return true;
         }
         /// <summary>
@@ -230,10 +230,10 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd1);
                 byte[] bytes1 = HID.Instance.Send(cmd1);
                 if (bytes1 == null) { return false; }
-                byte[] totally = new byte[DoubleAzimuthResolution];
-                Array.Copy(bytes, 6, totally, 0, (bytes.Length - 8));
-                Array.Copy(bytes1, 6, totally, bytes.Length - 8, bytes1.Length - 8);
-                ArrayToRegion(totally, DrawRegion.Region1);
+                byte[] combined = new byte[DoubleAzimuthResolution];
+                Array.Copy(bytes, 6, combined, 0, (bytes.Length - 8));
+                Array.Copy(bytes1, 6, combined, bytes.Length - 8, bytes1.Length - 8);
+                ArrayToRegion(combined, DrawRegion.Region1);
             }
             else
             {
@@ -252,9 +252,9 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd);
                 byte[] bytes = HID.Instance.Send(cmd);
                 if (bytes == null) { return false; }
-                byte[] t = new byte[DoubleAzimuthResolution];
-                Array.Copy(bytes, 6, t, 0, (bytes.Length - 8));
-                ArrayToRegion(t, DrawRegion.Region1);
+                byte[] payload = new byte[DoubleAzimuthResolution];
+                Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+                ArrayToRegion(payload, DrawRegion.Region1);
             }
             return true;
         }
@@ -274,10 +274,10 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd1);
                 byte[] bytes1 = HID.Instance.Send(cmd1);
                 if (bytes1 == null) { return false; }
-                byte[] totally = new byte[DoubleAzimuthResolution];
-                Array.Copy(bytes, 6, totally, 0, (bytes.Length - 8));
-                Array.Copy(bytes1, 6, totally, bytes.Length - 8, bytes1.Length - 8);
-                ArrayToRegion(totally, DrawRegion.Region2);
+                byte[] combined = new byte[DoubleAzimuthResolution];
+                Array.Copy(bytes, 6, combined, 0, (bytes.Length - 8));
+                Array.Copy(bytes1, 6, combined, bytes.Length - 8, bytes1.Length - 8);
+                ArrayToRegion(combined, DrawRegion.Region2);
             }
             else
             {
@@ -296,9 +296,9 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd);
                 byte[] bytes = HID.Instance.Send(cmd);
                 if (bytes == null) { return false; }
-                byte[] t = new byte[DoubleAzimuthResolution];
-                Array.Copy(bytes, 6, t, 0, (bytes.Length - 8));
-                ArrayToRegion(t, DrawRegion.Region2);
+                byte[] payload = new byte[DoubleAzimuthResolution];
+                Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+                ArrayToRegion(payload, DrawRegion.Region2);
             }
             return true;
         }
@@ -314,9 +314,9 @@ namespace IXRALIN
             CRC.CRC16(ref cmd);
             byte[] bytes = HID.Instance.Send(cmd);
             if (bytes == null) { return false; }
-            byte[] t = new byte[DoubleAzimuthResolution];
-            Array.Copy(bytes, 6, t, 0, (bytes.Length - 8));
-            ArrayToRegion(t, DrawRegion.Region3);
+            byte[] payload = new byte[DoubleAzimuthResolution];
+            Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+            ArrayToRegion(payload, DrawRegion.Region3);
             return true;
         }
         /// <summary>
@@ -335,10 +335,10 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd1);
                 byte[] bytes1 = HID.Instance.Send(cmd1);
                 if (bytes1 == null) { return null; }
-                byte[] totally = new byte[DoubleAzimuthResolution];
-                Array.Copy(bytes, 6, totally, 0, (bytes.Length - 8));
-                Array.Copy(bytes1, 6, totally, bytes.Length - 8, bytes1.Length - 8);
-                return totally;
+                byte[] combined = new byte[DoubleAzimuthResolution];
+                Array.Copy(bytes, 6, combined, 0, (bytes.Length - 8));
+                Array.Copy(bytes1, 6, combined, bytes.Length - 8, bytes1.Length - 8);
+                return combined;
             }
             else
             {
@@ -363,10 +363,10 @@ namespace IXRALIN
                 CRC.CRC16(ref cmd);
                 byte[] bytes = HID.Instance.Send(cmd);
                 if (bytes == null) { return null; }
-                byte[] t = new byte[DoubleAzimuthResolution];
-                Array.Copy(bytes, 6, t, 0, (bytes.Length - 8));
-                ArrayToRegion(t, DrawRegion.Region1);
-                return t;
+                byte[] payload = new byte[DoubleAzimuthResolution];
+                Array.Copy(bytes, 6, payload, 0, (bytes.Length - 8));
+                ArrayToRegion(payload, DrawRegion.Region1);
+                return payload;
             }
         }
         /// <summary>
@@ -380,12 +380,12 @@ namespace IXRALIN
             CRC.CRC16(ref cmd);
             byte[] bytes = HID.Instance.Send(cmd);
             if (bytes == null) { return null; }
-            byte[] t = new byte[DoubleAzimuthResolution];
+            byte[] payload = new byte[DoubleAzimuthResolution];
             // This copies a fixed DoubleAzimuthResolution bytes. The response must hold at least 6
             // more bytes than that, or Array.Copy throws.
-            Array.Copy(bytes, 6, t, 0, DoubleAzimuthResolution);
-            ArrayToRegion(t, DrawRegion.Region3);
-            return t;
+            Array.Copy(bytes, 6, payload, 0, DoubleAzimuthResolution);
+            ArrayToRegion(payload, DrawRegion.Region3);
+            return payload;
         }
 
         /// <summary>
@@ -419,8 +419,8 @@ namespace IXRALIN
         private void ArrayToRegion(byte[] bytes, DrawRegion region)
         {
             LightUndoRedoIcons();
-            var ArrayList = GetArrayList(bytes, out Point[] points);
-            Revocation.Add(new FigureAndColor(region, ArrayList));
+            var figures = GetArrayList(bytes, out Point[] points);
+            Revocation.Add(new FigureAndColor(region, figures));
             // FillColor is set before the polygon is built and shown. COLOR is indexed by the
             // region's enum value.
             FillColor = COLOR[(int)region];
@@ -503,11 +503,11 @@ namespace IXRALIN
             var graphics = new GraphicsAndOperations();
             for (int i = 0; i < distance.Length; i++)
             {
-                var ddd = distance[i] / 1000 * 25;
-                if (distance[i] / 1000 * 25 > AdjustableDistance) { ddd = AdjustableDistance; }
+                var clampedDistance = distance[i] / 1000 * 25;
+                if (distance[i] / 1000 * 25 > AdjustableDistance) { clampedDistance = AdjustableDistance; }
                 // The angle starts at 225 degrees for index 0 and falls by StepSize per index. For
                 // example, with a StepSize of 0.5, index 90 lies at 180 degrees.
-                polarCoordinates.Add(new PolarCoordinates(ddd, Math.PI * ((225 - StepSize * i) / 180)));
+                polarCoordinates.Add(new PolarCoordinates(clampedDistance, Math.PI * ((225 - StepSize * i) / 180)));
                 graphics.Operation = true;
                 graphics.PolarCoordinatesList = polarCoordinates;
                 // Each point uses the same angle as its polar entry.
