@@ -25,23 +25,23 @@ namespace IXRALIN
             // Sends the region 2 contour in frames and returns the bytes sent, so the caller can
             // compare them with a read-back. The returned array must hold at least
             // DoubleAzimuthResolution bytes.
-            byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region2), ViewModel.Common.DrawRegion.Region2);
+            byte[] regionBytes = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region2), ViewModel.Common.DrawRegion.Region2);
 
 
-            bool IsWriteSuccessfully = false;
+            bool writeFailed = false;
             byte[] frame = new byte[64];
             // The default start registers are 12288 here and 13056 for region 1. These equal the
             // hex addresses 3000 and 3300 used by WritePortData, and 30000/32000 equal 7530 and
             // 7D00.
-            int s = 12288;
+            int startRegister = 12288;
             if (RadarMode == 1)
-                s = 30000;
+                startRegister = 30000;
             // On LS01_SF_V2 the bank number goes to register 41000 before any frame is sent, and
             // the start address is fixed rather than taken from Bank.
             if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.LS01_SF_V2)
             {
                 SetControlRegionNum(Bank);
-                s = 42101;
+                startRegister = 42101;
             }
             // i counts payload bytes, 52 per frame, which is 26 two-byte registers. With
             // DoubleAzimuthResolution = 1080 there are 20 full frames and a last frame of 40
@@ -57,8 +57,8 @@ namespace IXRALIN
                 frame[2] = CommunicationMCUID;
                 frame[3] = 0x10;
                 // Each register holds two payload bytes, so the address advances by i/2. For
-                // example, i = 104 gives s + 52.
-                int address = s + i / 2;
+                // example, i = 104 gives startRegister + 52.
+                int address = startRegister + i / 2;
                 // These types, and FunctionalSafety from 6.4.1, take the start address from the
                 // per-bank table. Bank is 1-based, so it must be at least 1.
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
@@ -79,44 +79,44 @@ namespace IXRALIN
                     frame[7] = 27;
                     frame[8] = 0;
                     frame[9] = 52;
-                    Array.Copy(temporaryData, i, frame, 10, 52);
+                    Array.Copy(regionBytes, i, frame, 10, 52);
                     ViewModel.Common.CRC.CRC16(ref frame);
                 }
                 else
                 {
-                    // The last frame carries only the remaining bytes. Difference is below 52
+                    // The last frame carries only the remaining bytes. lastLength is below 52
                     // here, and it is halved for the first length field, so it is expected to be
                     // even.
-                    int Difference = DoubleAzimuthResolution - i;
-                    frame[6] = (byte)(Difference / 2 >> 8);
-                    frame[7] = (byte)(Difference / 2);
-                    frame[8] = (byte)(Difference >> 8);
-                    frame[9] = (byte)Difference;
-                    Array.Copy(temporaryData, i, frame, 10, Difference);
-                    int crcResult = ViewModel.Common.CRC.CRC16(frame, Difference + 12);
+                    int lastLength = DoubleAzimuthResolution - i;
+                    frame[6] = (byte)(lastLength / 2 >> 8);
+                    frame[7] = (byte)(lastLength / 2);
+                    frame[8] = (byte)(lastLength >> 8);
+                    frame[9] = (byte)lastLength;
+                    Array.Copy(regionBytes, i, frame, 10, lastLength);
+                    int crcResult = ViewModel.Common.CRC.CRC16(frame, lastLength + 12);
                     //CRC放最后
-                    frame[Difference + 10] = (byte)crcResult;
-                    frame[Difference + 11] = (byte)(crcResult >> 8);
+                    frame[lastLength + 10] = (byte)crcResult;
+                    frame[lastLength + 11] = (byte)(crcResult >> 8);
                 }
                 // A null reply (none in time, a bad CRC or an exception reply) fails the write.
                 if (HID.Instance.Send(frame) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域2CRC校验失败");
-                    // Despite its name, this flag marks a failure. It makes the method return
+                    // writeFailed makes the method return
                     // null, which the caller treats as a failed write.
-                    IsWriteSuccessfully = true;
+                    writeFailed = true;
                     break;
                 }
 
             }
 
-            if (IsWriteSuccessfully)
+            if (writeFailed)
             {
                 return null;
             }
 
 
-            return temporaryData;
+            return regionBytes;
 
 
         }
@@ -137,17 +137,17 @@ namespace IXRALIN
         private byte[] WriteRegion1()
         {
             // Same framing as WriteRegion2, but with region 1 data and its own start addresses.
-            byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region1), ViewModel.Common.DrawRegion.Region1);
+            byte[] regionBytes = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region1), ViewModel.Common.DrawRegion.Region1);
 
-            bool IsWriteSuccessfully = false;
+            bool writeFailed = false;
             byte[] frame = new byte[64];
-            int s = 13056;
+            int startRegister = 13056;
             if (RadarMode == 1)
-                s = 32000;
+                startRegister = 32000;
             if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.LS01_SF_V2)
             {
                 SetControlRegionNum(Bank);
-                s = 41001;
+                startRegister = 41001;
             }
             for (int i = 0; i < DoubleAzimuthResolution; i += 52)
             {
@@ -155,7 +155,7 @@ namespace IXRALIN
                 frame[1] = 0x01;
                 frame[2] = CommunicationMCUID;
                 frame[3] = 0x10;
-                int address = s + i / 2;
+                int address = startRegister + i / 2;
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.BasicsMIMO || (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("6.4.1")) >= 0))
                 {
                     frame[4] = (byte)((Region1RegisterAddress[Bank - 1] + i / 2) >> 8);
@@ -173,37 +173,37 @@ namespace IXRALIN
                     frame[7] = 27;
                     frame[8] = 0;
                     frame[9] = 52;
-                    Array.Copy(temporaryData, i, frame, 10, 52);
+                    Array.Copy(regionBytes, i, frame, 10, 52);
                     ViewModel.Common.CRC.CRC16(ref frame);
                 }
                 else
                 {
-                    int Difference = DoubleAzimuthResolution - i;
-                    frame[6] = (byte)(Difference / 2 >> 8);
-                    frame[7] = (byte)(Difference / 2);
-                    frame[8] = (byte)(Difference >> 8);
-                    frame[9] = (byte)(Difference);
-                    Array.Copy(temporaryData, i, frame, 10, Difference);
-                    int crcResult = ViewModel.Common.CRC.CRC16(frame, Difference + 12);
+                    int lastLength = DoubleAzimuthResolution - i;
+                    frame[6] = (byte)(lastLength / 2 >> 8);
+                    frame[7] = (byte)(lastLength / 2);
+                    frame[8] = (byte)(lastLength >> 8);
+                    frame[9] = (byte)(lastLength);
+                    Array.Copy(regionBytes, i, frame, 10, lastLength);
+                    int crcResult = ViewModel.Common.CRC.CRC16(frame, lastLength + 12);
                     //CRC放最后
-                    frame[Difference + 10] = (byte)crcResult;
-                    frame[Difference + 11] = (byte)(crcResult >> 8);
+                    frame[lastLength + 10] = (byte)crcResult;
+                    frame[lastLength + 11] = (byte)(crcResult >> 8);
                 }
                 if (HID.Instance.Send(frame) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域1CRC校验失败");
-                    IsWriteSuccessfully = true;
+                    writeFailed = true;
                     break;
                 }
             }
 
-            if (IsWriteSuccessfully)
+            if (writeFailed)
             {
                 return null;
             }
 
 
-            return temporaryData;
+            return regionBytes;
         }
         /// <summary>
         /// 写区域3
@@ -212,11 +212,11 @@ namespace IXRALIN
         {
             // Region 3 always uses the per-bank address table, whatever the device type; Bank must
             // be at least 1.
-            byte[] temporaryData = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region3), ViewModel.Common.DrawRegion.Region3);
+            byte[] regionBytes = GetByteArray(DataToArrayList(ViewModel.Common.DrawRegion.Region3), ViewModel.Common.DrawRegion.Region3);
 
 
 
-            bool IsWriteSuccessfully = false;
+            bool writeFailed = false;
             byte[] frame = new byte[64];
             for (int i = 0; i < DoubleAzimuthResolution; i += 52)
             {
@@ -232,36 +232,36 @@ namespace IXRALIN
                     frame[7] = 27;
                     frame[8] = 0;
                     frame[9] = 52;
-                    Array.Copy(temporaryData, i, frame, 10, 52);
+                    Array.Copy(regionBytes, i, frame, 10, 52);
                     ViewModel.Common.CRC.CRC16(ref frame);
                 }
                 else
                 {
-                    int Difference = DoubleAzimuthResolution - i;
-                    frame[6] = (byte)(Difference / 2 >> 8);
-                    frame[7] = (byte)(Difference / 2);
-                    frame[8] = (byte)(Difference >> 8);
-                    frame[9] = (byte)(Difference);
-                    Array.Copy(temporaryData, i, frame, 10, Difference);
-                    int crcResult = ViewModel.Common.CRC.CRC16(frame, Difference + 12);
+                    int lastLength = DoubleAzimuthResolution - i;
+                    frame[6] = (byte)(lastLength / 2 >> 8);
+                    frame[7] = (byte)(lastLength / 2);
+                    frame[8] = (byte)(lastLength >> 8);
+                    frame[9] = (byte)(lastLength);
+                    Array.Copy(regionBytes, i, frame, 10, lastLength);
+                    int crcResult = ViewModel.Common.CRC.CRC16(frame, lastLength + 12);
                     //CRC放最后
-                    frame[Difference + 10] = (byte)crcResult;
-                    frame[Difference + 11] = (byte)(crcResult >> 8);
+                    frame[lastLength + 10] = (byte)crcResult;
+                    frame[lastLength + 11] = (byte)(crcResult >> 8);
                 }
                 if (HID.Instance.Send(frame) == null)
                 {
                     ViewModel.Common.ReadAndWritetxt.Instance.Debug("写区域3CRC校验失败");
-                    IsWriteSuccessfully = true;
+                    writeFailed = true;
                     break;
                 }
             }
 
-            if (IsWriteSuccessfully)
+            if (writeFailed)
             {
                 return null;
             }
 
-            return temporaryData;
+            return regionBytes;
         }
         /// <summary>
         /// Runs the region writes and read-backs on a worker task, with UI changes going through
@@ -269,7 +269,7 @@ namespace IXRALIN
         /// </summary>
         private void Write()
         {
-            Task task3 = new Task(() =>
+            Task writeTask = new Task(() =>
             {
 
                 try
@@ -285,9 +285,9 @@ namespace IXRALIN
 
                     // Each flag becomes true once that region's read-back matches the bytes sent.
                     // All three must be true for the success message.
-                    bool Region1 = false;
-                    bool Region2 = false;
-                    bool Region3 = false;
+                    bool region1Verified = false;
+                    bool region2Verified = false;
+                    bool region3Verified = false;
                     if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.LS01_SF_V2)
                     {
                         // LS01_SF_V2 gets up to three attempts, each writing region 1 and then
@@ -309,47 +309,47 @@ namespace IXRALIN
                                     Revocation.Clear();
                                     ReverseRevocation.Clear();
 
-                                    byte[] readDatas1 = ReadMemoryRegion1Data();
-                                    if (sentRegion1 != null && readDatas1 != null)
+                                    byte[] readBack1 = ReadMemoryRegion1Data();
+                                    if (sentRegion1 != null && readBack1 != null)
                                     {
-                                        bool IsEqual = true;
+                                        bool matches = true;
                                         // Only the first DoubleAzimuthResolution bytes are
                                         // compared, so the read-back array must be at least that
                                         // long.
                                         for (int j = 0; j < DoubleAzimuthResolution; j++)
                                         {
-                                            if (sentRegion1[j] != readDatas1[j])
+                                            if (sentRegion1[j] != readBack1[j])
                                             {
-                                                IsEqual = false;
+                                                matches = false;
                                                 break;
                                             }
                                         }
-                                        if (IsEqual)
+                                        if (matches)
                                         {
-                                            Region1 = true;
+                                            region1Verified = true;
                                         }
                                     }
-                                    byte[] readDatas2 = ReadMemoryRegion2Data();
-                                    if (sentRegion2 != null && readDatas2 != null)
+                                    byte[] readBack2 = ReadMemoryRegion2Data();
+                                    if (sentRegion2 != null && readBack2 != null)
                                     {
-                                        bool IsEqual = true;
+                                        bool matches = true;
                                         for (int j = 0; j < DoubleAzimuthResolution; j++)
                                         {
-                                            if (sentRegion2[j] != readDatas2[j])
+                                            if (sentRegion2[j] != readBack2[j])
                                             {
-                                                IsEqual = false;
+                                                matches = false;
                                                 break;
                                             }
                                         }
-                                        if (IsEqual)
+                                        if (matches)
                                         {
-                                            Region2 = true;
+                                            region2Verified = true;
                                         }
                                     }
 
                                     // A flag set in an earlier attempt stays true, so a later
                                     // attempt only needs the other region to match.
-                                    if (Region1 & Region2)
+                                    if (region1Verified & region2Verified)
                                     {
                                         break;
                                     }
@@ -365,21 +365,21 @@ namespace IXRALIN
                         for (int i = 0; i < 3; i++)
                         {
                             byte[] sentRegion1 = WriteRegion1();
-                            byte[] readDatas1 = ReadMemoryRegion1Data();
-                            if (sentRegion1 != null && readDatas1 != null)
+                            byte[] readBack1 = ReadMemoryRegion1Data();
+                            if (sentRegion1 != null && readBack1 != null)
                             {
-                                bool IsEqual = true;
+                                bool matches = true;
                                 for (int j = 0; j < DoubleAzimuthResolution; j++)
                                 {
-                                    if (sentRegion1[j] != readDatas1[j])
+                                    if (sentRegion1[j] != readBack1[j])
                                     {
-                                        IsEqual = false;
+                                        matches = false;
                                         break;
                                     }
                                 }
-                                if (IsEqual)
+                                if (matches)
                                 {
-                                    Region1 = true;
+                                    region1Verified = true;
                                     break;
                                 }
                             }
@@ -387,21 +387,21 @@ namespace IXRALIN
                         for (int i = 0; i < 3; i++)
                         {
                             byte[] sentRegion2 = WriteRegion2();
-                            byte[] readDatas2 = ReadMemoryRegion2Data();
-                            if (sentRegion2 != null && readDatas2 != null)
+                            byte[] readBack2 = ReadMemoryRegion2Data();
+                            if (sentRegion2 != null && readBack2 != null)
                             {
-                                bool IsEqual = true;
+                                bool matches = true;
                                 for (int j = 0; j < DoubleAzimuthResolution; j++)
                                 {
-                                    if (sentRegion2[j] != readDatas2[j])
+                                    if (sentRegion2[j] != readBack2[j])
                                     {
-                                        IsEqual = false;
+                                        matches = false;
                                         break;
                                     }
                                 }
-                                if (IsEqual)
+                                if (matches)
                                 {
-                                    Region2 = true;
+                                    region2Verified = true;
                                     break;
                                 }
                             }
@@ -415,21 +415,21 @@ namespace IXRALIN
                         for (int i = 0; i < 3; i++)
                         {
                             byte[] sentRegion3 = WriteRegion3();
-                            byte[] readDatas3 = ReadMemoryRegion3Data();
-                            if (sentRegion3 != null && readDatas3 != null)
+                            byte[] readBack3 = ReadMemoryRegion3Data();
+                            if (sentRegion3 != null && readBack3 != null)
                             {
-                                bool IsEqual = true;
+                                bool matches = true;
                                 for (int j = 0; j < DoubleAzimuthResolution; j++)
                                 {
-                                    if (sentRegion3[j] != readDatas3[j])
+                                    if (sentRegion3[j] != readBack3[j])
                                     {
-                                        IsEqual = false;
+                                        matches = false;
                                         break;
                                     }
                                 }
-                                if (IsEqual)
+                                if (matches)
                                 {
-                                    Region3 = true;
+                                    region3Verified = true;
                                     break;
                                 }
                             }
@@ -437,7 +437,7 @@ namespace IXRALIN
                     }
                     else
                     {
-                        Region3 = true;
+                        region3Verified = true;
                     }
 
                     Application.Current?.Dispatcher.Invoke(new Action(() =>
@@ -447,7 +447,7 @@ namespace IXRALIN
                         MainVM.WaiitingAnimationIsLoad = false;
                     }));
 
-                    if (Region1 && Region2 && Region3)
+                    if (region1Verified && region2Verified && region3Verified)
                     {
                         // From 1.0.10 the message says the zones take effect only after the
                         // download item in the menu bar is used.
@@ -465,37 +465,37 @@ namespace IXRALIN
                         资源.MessageBox.Warning(FindResource("DataWriteFailure"));
                     }
                 }
-                catch (Exception vs)
+                catch (Exception ex)
                 {
-                    ViewModel.Common.ReadAndWritetxt.Instance.Debug(vs.ToString());
+                    ViewModel.Common.ReadAndWritetxt.Instance.Debug(ex.ToString());
                 }
 
             });
-            task3.Start();
+            writeTask.Start();
         }
 
         private void PortWrite1()
         {
             try
             {
-                // Region 2 goes into the first DoubleAzimuthResolution bytes of b and region 1
-                // into the next block. With b at 2176 bytes, DoubleAzimuthResolution can be at
+                // Region 2 goes into the first DoubleAzimuthResolution bytes of regionBytes and region 1
+                // into the next block. With regionBytes at 2176 bytes, DoubleAzimuthResolution can be at
                 // most 1088.
-                double[] r1R = new double[AzimuthResolution];
-                byte[] b = new byte[2176];
+                double[] distances = new double[AzimuthResolution];
+                byte[] regionBytes = new byte[2176];
                 // The scale is a percentage and the offset is in 1/40 units; for example, 150 and
                 // 20 give r * 1.5 + 0.5. int.Parse throws on non-numeric text, which is caught and
                 // logged, and nothing is written.
-                double w = int.Parse(TextBox1.Text) / 100.0;
-                r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region2);
-                double h = int.Parse(TextBox3.Text) / 40.0;
+                double scale = int.Parse(TextBox1.Text) / 100.0;
+                distances = GetDataDouble(ViewModel.Common.DrawRegion.Region2);
+                double offset = int.Parse(TextBox3.Text) / 40.0;
                 // The stored shape points are scaled in place, so every call applies the scale and
                 // offset to them again.
                 foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region2))
                 {
-                    foreach (var item1 in item.PolarCoordinatesList)
+                    foreach (var polar in item.PolarCoordinatesList)
                     {
-                        item1.R = item1.R * w + h;
+                        polar.R = polar.R * scale + offset;
                     }
                 }
 
@@ -503,68 +503,68 @@ namespace IXRALIN
 
                 for (int i = 0; i < AzimuthResolution; i++)
                 {
-                    r1R[i] = r1R[i] * w + h;
-                    r1R[i] = Math.Min(r1R[i], AdjustableDistance);
-                    r1R[i] = Math.Max(r1R[i], 0);
+                    distances[i] = distances[i] * scale + offset;
+                    distances[i] = Math.Min(distances[i], AdjustableDistance);
+                    distances[i] = Math.Max(distances[i], 0);
                     // Bin i lies at 225° minus StepSize * i, so bin 0 is at 225° and the angle
                     // decreases as i grows.
-                    Point point = Tool.Conversion.ConvertPolarToCartesian(r1R[i], Math.PI * ((225d - (StepSize * i)) / 180));
+                    Point point = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
                     points1[i] = point;
                 }
                 string path1 = Drawpolygons2(points1);
 
-                int d = 0;
-                for (int i = 0; i < r1R.Length; i++)
+                int byteIndex = 0;
+                for (int i = 0; i < distances.Length; i++)
                 {
                     // Zero-length bins are skipped, leaving both of their bytes 0 from the fresh
                     // array.
-                    if (r1R[i] == 0)
+                    if (distances[i] == 0)
                     {
-                        d += 2;
+                        byteIndex += 2;
                     }
                     else
                     {
                         // The distance is sent as r * 40 in 16 bits, high byte first. For example,
                         // 12.5 becomes 500, which is 0x01F4.
-                        b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
-                        b[d++] = (byte)(r1R[i] * 40);
+                        regionBytes[byteIndex++] = (byte)((int)(distances[i] * 40) >> 8);
+                        regionBytes[byteIndex++] = (byte)(distances[i] * 40);
                     }
                 }
 
-                Array.Clear(r1R, 0, r1R.Length);
-                w = int.Parse(TextBox2.Text) / 100.0;
-                r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region1);
-                h = int.Parse(TextBox4.Text) / 40.0;
+                Array.Clear(distances, 0, distances.Length);
+                scale = int.Parse(TextBox2.Text) / 100.0;
+                distances = GetDataDouble(ViewModel.Common.DrawRegion.Region1);
+                offset = int.Parse(TextBox4.Text) / 40.0;
                 foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region1))
                 {
-                    foreach (var item1 in item.PolarCoordinatesList)
+                    foreach (var polar in item.PolarCoordinatesList)
                     {
-                        item1.R = item1.R * w + h;
+                        polar.R = polar.R * scale + offset;
                     }
                 }
                 Point[] points2 = new Point[AzimuthResolution];
 
                 for (int i = 0; i < AzimuthResolution; i++)
                 {
-                    r1R[i] = r1R[i] * w + h;
-                    r1R[i] = Math.Min(r1R[i], AdjustableDistance);
-                    r1R[i] = Math.Max(r1R[i], 0);
-                    Point point = Tool.Conversion.ConvertPolarToCartesian(r1R[i], Math.PI * ((225d - (StepSize * i)) / 180));
+                    distances[i] = distances[i] * scale + offset;
+                    distances[i] = Math.Min(distances[i], AdjustableDistance);
+                    distances[i] = Math.Max(distances[i], 0);
+                    Point point = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
                     points2[i] = point;
                 }
                 string path2 = Drawpolygons2(points2);
 
-                d = DoubleAzimuthResolution;
-                for (int i = 0; i < r1R.Length; i++)
+                byteIndex = DoubleAzimuthResolution;
+                for (int i = 0; i < distances.Length; i++)
                 {
-                    if (r1R[i] == 0)
+                    if (distances[i] == 0)
                     {
-                        d += 2;
+                        byteIndex += 2;
                     }
                     else
                     {
-                        b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
-                        b[d++] = (byte)(r1R[i] * 40);
+                        regionBytes[byteIndex++] = (byte)((int)(distances[i] * 40) >> 8);
+                        regionBytes[byteIndex++] = (byte)(distances[i] * 40);
                     }
                 }
                 // RegionPath[0] shows region 1 (path2) and RegionPath[1] shows region 2 (path1).
@@ -580,25 +580,25 @@ namespace IXRALIN
                 // FunctionalSafety from 7.0.0.
                 if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new Version("7.0.0")) >= 0)
                 {
-                    WritePortData(b, "7530");
+                    WritePortData(regionBytes, "7530");
                 }
                 else
                 {
-                    WritePortData(b, "3000");
+                    WritePortData(regionBytes, "3000");
                 }
             }
-            catch (Exception vs)
+            catch (Exception ex)
             {
-                ViewModel.Common.ReadAndWritetxt.Instance.Debug(vs.ToString());
+                ViewModel.Common.ReadAndWritetxt.Instance.Debug(ex.ToString());
             }
         }
         /// <summary>
-        /// Writes DoubleAzimuthResolution bytes from hex address s in chunks of 200 bytes (100
+        /// Writes DoubleAzimuthResolution bytes from hexAddress in chunks of 200 bytes (100
         /// registers) and reads each range back; only a null read counts as failure. After 3000 or
         /// 7530 it calls itself with the second half of data and the paired address, so data
         /// must then hold 2 * DoubleAzimuthResolution bytes.
         /// </summary>
-        private void WritePortData(byte[] data, string s)
+        private void WritePortData(byte[] data, string hexAddress)
         {
             try
             {
@@ -608,14 +608,14 @@ namespace IXRALIN
                 // With 1080 bytes the chunks are 200, 200, 200, 200, 200 and 80.
                 int chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
 
-                int address = Convert.ToInt32(s, 16);
-                bool b = false;
+                int address = Convert.ToInt32(hexAddress, 16);
+                bool allWritten = false;
                 while (i < DoubleAzimuthResolution)
                 {
-                    // b is cleared at the top of each pass, so a break leaves it false and failure
+                    // allWritten is cleared at the top of each pass, so a break leaves it false and failure
                     // is reported. If DoubleAzimuthResolution is 0 the loop never runs, and
                     // failure is reported as well.
-                    b = false;
+                    allWritten = false;
                     byte[] chunk = new byte[chunkLength];
                     for (int j = 0; j < chunk.Length; j++)
                     {
@@ -632,16 +632,16 @@ namespace IXRALIN
                     i += 200;
                     address = address + chunkLength / 2;
                     chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
-                    b = true;
+                    allWritten = true;
                 }
-                if (b)
+                if (allWritten)
                 {
-                    if (s == "3000")
+                    if (hexAddress == "3000")
                     {
                         Array.Copy(data, DoubleAzimuthResolution, remaining, 0, DoubleAzimuthResolution);
                         WritePortData(remaining, "3300");
                     }
-                    else if (s == "7530")
+                    else if (hexAddress == "7530")
                     {
                         Array.Copy(data, DoubleAzimuthResolution, remaining, 0, DoubleAzimuthResolution);
                         WritePortData(remaining, "7D00");
@@ -669,32 +669,32 @@ namespace IXRALIN
                     资源.MessageBox.Warning(FindResource("DataWriteFailure"));
                 }
             }
-            catch (Exception vs)
+            catch (Exception ex)
             {
-                ViewModel.Common.ReadAndWritetxt.Instance.Debug(vs.ToString());
+                ViewModel.Common.ReadAndWritetxt.Instance.Debug(ex.ToString());
             }
         }
 
         /// <summary>
-        /// Builds all three regions into b at offsets 0, DoubleAzimuthResolution and 2160, then
+        /// Builds all three regions into regionBytes at offsets 0, DoubleAzimuthResolution and 2160, then
         /// writes them as one chain starting at the bank's region 1 address. The fixed 2160 offset
         /// puts regions 2 and 3 side by side only when DoubleAzimuthResolution is 1080.
         /// </summary>
         private void PortWrite()
         {
 
-            byte[] b = new byte[3240];
-            double[] r1R = new double[AzimuthResolution];
+            byte[] regionBytes = new byte[3240];
+            double[] distances = new double[AzimuthResolution];
 
             #region 区域1
             foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region1))
             {
-                foreach (var item1 in item.PolarCoordinatesList)
+                foreach (var polar in item.PolarCoordinatesList)
                 {
                     // Shape angles become degrees measured clockwise from 225°. Points more than
                     // 269.5° away, or up to 90° on the other side of 225°, are dropped. Example: Q
                     // = π/2 gives 135°, which is bin 270, or bin 540 when RadarMode is 1.
-                    double rad = Round(item1.Q * 180 / Math.PI, 2);
+                    double rad = Round(polar.Q * 180 / Math.PI, 2);
                     if ((225 - rad) >= 0 && (225 - rad) < 90)
                     {
                         rad = 225 - rad;
@@ -729,105 +729,105 @@ namespace IXRALIN
                     // order of shapes matters.
                     if (item.Operation)
                     {
-                        r1R[index] = Math.Max(item1.R, r1R[index]);
+                        distances[index] = Math.Max(polar.R, distances[index]);
                     }
                     else
                     {
-                        r1R[index] = Math.Min(item1.R, r1R[index]);
+                        distances[index] = Math.Min(polar.R, distances[index]);
                     }
                 }
             }
 
             #endregion
-            double w = int.Parse(TextBox2.Text) / 100.0;
-            double h = int.Parse(TextBox4.Text) / 40.0;
+            double scale = int.Parse(TextBox2.Text) / 100.0;
+            double offset = int.Parse(TextBox4.Text) / 40.0;
             foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region1))
             {
-                foreach (var item1 in item.PolarCoordinatesList)
+                foreach (var polar in item.PolarCoordinatesList)
                 {
-                    item1.R = item1.R * w + h;
+                    polar.R = polar.R * scale + offset;
                 }
             }
             Point[] points1 = new Point[AzimuthResolution];
 
             for (int i = 0; i < AzimuthResolution; i++)
             {
-                r1R[i] = r1R[i] * w + h;
-                r1R[i] = Math.Min(AdjustableDistance, r1R[i]);
-                r1R[i] = Math.Max(r1R[i], 0);
-                Point point = Tool.Conversion.ConvertPolarToCartesian(r1R[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
+                distances[i] = distances[i] * scale + offset;
+                distances[i] = Math.Min(AdjustableDistance, distances[i]);
+                distances[i] = Math.Max(distances[i], 0);
+                Point point = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
                 points1[i] = point;
             }
             string path1 = Drawpolygons2(points1);
-            int d = 0;
+            int byteIndex = 0;
             // Unlike PortWrite1, zero bins are written too, so every byte of each region's block
             // is set.
-            for (int i = 0; i < r1R.Length; i++)
+            for (int i = 0; i < distances.Length; i++)
             {
-                b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
-                b[d++] = (byte)(r1R[i] * 40);
+                regionBytes[byteIndex++] = (byte)((int)(distances[i] * 40) >> 8);
+                regionBytes[byteIndex++] = (byte)(distances[i] * 40);
             }
 
-            Array.Clear(r1R, 0, r1R.Length);
-            r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region2);
+            Array.Clear(distances, 0, distances.Length);
+            distances = GetDataDouble(ViewModel.Common.DrawRegion.Region2);
             #region 区域2
-            w = int.Parse(TextBox1.Text) / 100.0;
-            h = int.Parse(TextBox3.Text) / 40.0;
+            scale = int.Parse(TextBox1.Text) / 100.0;
+            offset = int.Parse(TextBox3.Text) / 40.0;
             foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region2))
             {
-                foreach (var item1 in item.PolarCoordinatesList)
+                foreach (var polar in item.PolarCoordinatesList)
                 {
-                    item1.R = item1.R * w + h;
+                    polar.R = polar.R * scale + offset;
                 }
             }
             Point[] points2 = new Point[AzimuthResolution];
 
             for (int i = 0; i < AzimuthResolution; i++)
             {
-                r1R[i] = r1R[i] * w + h;
-                r1R[i] = Math.Min(AdjustableDistance, r1R[i]);
-                r1R[i] = Math.Max(r1R[i], 0);
-                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, r1R[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
+                distances[i] = distances[i] * scale + offset;
+                distances[i] = Math.Min(AdjustableDistance, distances[i]);
+                distances[i] = Math.Max(distances[i], 0);
+                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
                 points2[i] = point;
             }
             string path2 = Drawpolygons2(points2);
-            d = DoubleAzimuthResolution;
-            for (int i = 0; i < r1R.Length; i++)
+            byteIndex = DoubleAzimuthResolution;
+            for (int i = 0; i < distances.Length; i++)
             {
-                b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
-                b[d++] = (byte)(r1R[i] * 40);
+                regionBytes[byteIndex++] = (byte)((int)(distances[i] * 40) >> 8);
+                regionBytes[byteIndex++] = (byte)(distances[i] * 40);
             }
             #endregion
 
-            Array.Clear(r1R, 0, r1R.Length);
-            r1R = GetDataDouble(ViewModel.Common.DrawRegion.Region3);
+            Array.Clear(distances, 0, distances.Length);
+            distances = GetDataDouble(ViewModel.Common.DrawRegion.Region3);
             #region 区域3
-            w = int.Parse(TextBox5.Text) / 100.0;
-            h = int.Parse(TextBox6.Text) / 40.0;
+            scale = int.Parse(TextBox5.Text) / 100.0;
+            offset = int.Parse(TextBox6.Text) / 40.0;
 
             foreach (var item in DataToArrayList(ViewModel.Common.DrawRegion.Region3))
             {
-                foreach (var item1 in item.PolarCoordinatesList)
+                foreach (var polar in item.PolarCoordinatesList)
                 {
-                    item1.R = item1.R * w + h;
+                    polar.R = polar.R * scale + offset;
                 }
             }
             Point[] points3 = new Point[AzimuthResolution];
 
             for (int i = 0; i < AzimuthResolution; i++)
             {
-                r1R[i] = r1R[i] * w + h;
-                r1R[i] = Math.Min(AdjustableDistance, r1R[i]);
-                r1R[i] = Math.Max(r1R[i], 0);
-                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, r1R[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
+                distances[i] = distances[i] * scale + offset;
+                distances[i] = Math.Min(AdjustableDistance, distances[i]);
+                distances[i] = Math.Max(distances[i], 0);
+                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
                 points3[i] = point;
             }
             string path3 = Drawpolygons2(points3);
-            d = 2160;
-            for (int i = 0; i < r1R.Length; i++)
+            byteIndex = 2160;
+            for (int i = 0; i < distances.Length; i++)
             {
-                b[d++] = (byte)((int)(r1R[i] * 40) >> 8);
-                b[d++] = (byte)(r1R[i] * 40);
+                regionBytes[byteIndex++] = (byte)((int)(distances[i] * 40) >> 8);
+                regionBytes[byteIndex++] = (byte)(distances[i] * 40);
             }
             #endregion
 
@@ -843,15 +843,15 @@ namespace IXRALIN
             canvas.Children.Remove(RegionPath[2]);
             RegionPath[2] = DrawPath(path3);
             canvas.Children.Add(RegionPath[2]);
-            WritePortData(b, Region1RegisterAddress[Bank - 1]);
+            WritePortData(regionBytes, Region1RegisterAddress[Bank - 1]);
         }
 
         /// <summary>
         /// Same chunked write as the string version, but for the per-bank addresses. The chain runs
-        /// region 1, then region 2, then region 3, and the value of s decides which step this call
+        /// region 1, then region 2, then region 3, and the value of startAddress decides which step this call
         /// is.
         /// </summary>
-        private void WritePortData(byte[] data, int s)
+        private void WritePortData(byte[] data, int startAddress)
         {
 
 
@@ -860,11 +860,11 @@ namespace IXRALIN
 
             int chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
 
-            int address = s;
-            bool b = false;
+            int address = startAddress;
+            bool allWritten = false;
             while (i < DoubleAzimuthResolution)
             {
-                b = false;
+                allWritten = false;
                 byte[] chunk = new byte[chunkLength];
                 for (int j = 0; j < chunk.Length; j++)
                 {
@@ -881,11 +881,11 @@ namespace IXRALIN
                 i += 200;
                 address = address + chunkLength / 2;
                 chunkLength = DoubleAzimuthResolution - i > 200 ? 200 : DoubleAzimuthResolution - i;
-                b = true;
+                allWritten = true;
             }
-            if (b)
+            if (allWritten)
             {
-                if (s == Region1RegisterAddress[Bank - 1])
+                if (startAddress == Region1RegisterAddress[Bank - 1])
                 {
                     // The 2160 bytes after region 1 hold regions 2 and 3, so the next call can
                     // split off region 3 the same way.
@@ -893,7 +893,7 @@ namespace IXRALIN
                     Array.Copy(data, DoubleAzimuthResolution, remaining, 0, 2160);
                     WritePortData(remaining, Region2RegisterAddress[Bank - 1]);
                 }
-                else if (s == Region2RegisterAddress[Bank - 1])
+                else if (startAddress == Region2RegisterAddress[Bank - 1])
                 {
                     Array.Copy(data, DoubleAzimuthResolution, remaining, 0, DoubleAzimuthResolution);
                     WritePortData(remaining, Region3RegisterAddress[Bank - 1]);
@@ -951,18 +951,18 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// Rebuilds the four region contours from arrayList and redraws their paths. figureAndColor.Flag
+        /// Rebuilds the four region contours from entries and redraws their paths. figureAndColor.Flag
         /// selects the contour and must be 0 to 3.
         /// </summary>
-        private void DrawRevocation(List<ViewModel.FigureAndColor> arrayList)
+        private void DrawRevocation(List<ViewModel.FigureAndColor> entries)
         {
             #region 区域绘制优化
-            List<double[]> r1R = new List<double[]>();
+            List<double[]> contours = new List<double[]>();
             for (int i = 0; i < 4; i++)
             {
-                r1R.Add(new double[AzimuthResolution]);
+                contours.Add(new double[AzimuthResolution]);
             }
-            foreach (var figureAndColor in arrayList)
+            foreach (var figureAndColor in entries)
             {
                 // A null ArrayList marks a cleared group. Its contour is reset to zero, and later
                 // entries with the same Flag build on from there.
@@ -971,7 +971,7 @@ namespace IXRALIN
                     #region 清空组
                     for (int i = 0; i < AzimuthResolution; i++)
                     {
-                        r1R[(int)figureAndColor.Flag][i] = 0;
+                        contours[(int)figureAndColor.Flag][i] = 0;
                     }
                     #endregion
                     continue;
@@ -983,9 +983,9 @@ namespace IXRALIN
                     {
                         return;
                     }
-                    foreach (var item1 in item.PolarCoordinatesList)
+                    foreach (var polar in item.PolarCoordinatesList)
                     {
-                        double rad = Round(item1.Q * 180 / Math.PI, 2);
+                        double rad = Round(polar.Q * 180 / Math.PI, 2);
                         if ((225 - rad) >= 0 && (225 - rad) < 90)
                         {
                             rad = 225 - rad;
@@ -1016,14 +1016,14 @@ namespace IXRALIN
                         }
                         // Shape radii are capped at AdjustableDistance in place before they are
                         // merged.
-                        item1.R = Math.Min(AdjustableDistance, item1.R);
+                        polar.R = Math.Min(AdjustableDistance, polar.R);
                         if (item.Operation)
                         {
-                            r1R[(int)figureAndColor.Flag][index] = Math.Max(item1.R, r1R[(int)figureAndColor.Flag][index]);
+                            contours[(int)figureAndColor.Flag][index] = Math.Max(polar.R, contours[(int)figureAndColor.Flag][index]);
                         }
                         else
                         {
-                            r1R[(int)figureAndColor.Flag][index] = Math.Min(item1.R, r1R[(int)figureAndColor.Flag][index]);
+                            contours[(int)figureAndColor.Flag][index] = Math.Min(polar.R, contours[(int)figureAndColor.Flag][index]);
                         }
                         index++;
                     }
@@ -1034,14 +1034,14 @@ namespace IXRALIN
             for (int i = 0; i < 4; i++)
             {
                 Point[] points = new Point[AzimuthResolution];
-                for (int k = 0; k < r1R[i].Length; k++)
+                for (int k = 0; k < contours[i].Length; k++)
                 {
-                    double l = r1R[i][k];
-                    if (r1R[i][k] > AdjustableDistance)
+                    double distance = contours[i][k];
+                    if (contours[i][k] > AdjustableDistance)
                     {
-                        l = 0;
+                        distance = 0;
                     }
-                    Point point = Tool.Conversion.ConvertPolarToCartesian(l, Math.PI * ((225d - ((StepSize) * k)) / 180));
+                    Point point = Tool.Conversion.ConvertPolarToCartesian(distance, Math.PI * ((225d - ((StepSize) * k)) / 180));
                     points[k] = point;
                 }
                 string path = Drawpolygons2(points);
@@ -1054,17 +1054,17 @@ namespace IXRALIN
                     // The old path is looked up before removal so that the new, truncated path
                     // keeps its Visibility.
                     int index = canvas.Children.IndexOf(RegionPath[i]);
-                    Path pp = null;
+                    Path oldPath = null;
                     if (index != -1)
                     {
-                        pp = (Path)canvas.Children[index];
+                        oldPath = (Path)canvas.Children[index];
                     }
                     canvas.Children.Remove(RegionPath[i]);
                     RegionPath[i] = DrawPath(path);
                     RegionPath[i] = Truncation(RegionPath[i]);
-                    if (pp != null)
+                    if (oldPath != null)
                     {
-                        RegionPath[i].Visibility = pp.Visibility;
+                        RegionPath[i].Visibility = oldPath.Visibility;
                     }
                     canvas.Children.Add(RegionPath[i]);
                 }));
