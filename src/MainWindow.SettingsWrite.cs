@@ -326,9 +326,9 @@ namespace IXRALIN
                 }
 
 
-                if (int.TryParse(RecoveryTime.Text, out int Temp))
+                if (int.TryParse(RecoveryTime.Text, out int recoveryMs))
                 {
-                    if (Temp > 10000 || Temp < 40)
+                    if (recoveryMs > 10000 || recoveryMs < 40)
                     {
                         资源.MessageBox.Show((string)FindResource("TheRecoveryTimerangesFrom40msTo10000ms"));
                         return false;
@@ -342,9 +342,9 @@ namespace IXRALIN
                     return false;
 
                 }
-                if (int.TryParse(ResponseTime.Text, out int Temp2))
+                if (int.TryParse(ResponseTime.Text, out int responseMs))
                 {
-                    if (Temp2 > 10000 || Temp2 < 40)
+                    if (responseMs > 10000 || responseMs < 40)
                     {
                         资源.MessageBox.Show((string)FindResource("TheResponseTimeRangeIs40msTo10000ms"));
                         return false;
@@ -583,7 +583,7 @@ namespace IXRALIN
 
             if (Type.SelectedIndex == 0)
             {
-                bool Reselect = false;
+                bool writeVerified = false;
 
                 // This makes up to three write-then-read-back attempts. An attempt counts only
                 // when both calls returned data and every sent data byte equals the read-back
@@ -591,30 +591,30 @@ namespace IXRALIN
                 for (int i = 0; i < 3; i++)
                 {
                     byte[] buffer = WriteSet();
-                    byte[] buffer2 = ReadSetByteData();
-                    if (buffer != null && buffer2 != null)
+                    byte[] readBack = ReadSetByteData();
+                    if (buffer != null && readBack != null)
                     {
-                        bool Temp = true;
+                        bool matches = true;
                         for (int j = 0; j < buffer.Length; j++)
                         {
-                            if (buffer[j] != buffer2[j])
+                            if (buffer[j] != readBack[j])
                             {
-                                Temp = false;
+                                matches = false;
                                 break;
 
                             }
 
 
                         }
-                        if (Temp)
+                        if (matches)
                         {
-                            Reselect = true;
+                            writeVerified = true;
                             break;
                         }
                     }
                 }
 
-                if (Reselect)
+                if (writeVerified)
                 {//写硬件过滤配置
                     // The filter register 0x3F02 is written only after the main block has been
                     // verified, and it is not read back. A failure here returns after the 0x3D01
@@ -677,26 +677,26 @@ namespace IXRALIN
                 {
                     var buffer = SetSerialization();
 
-                    bool reselect;
+                    bool matches;
                     // The register count is buffer.Length / 2 = 22. The same range is read back
                     // with function 3 and compared byte for byte.
                     if (ICommunication.Write(0x3D01, (UInt16)(buffer.Length / 2), buffer))
                     {
 
-                        byte[] buffer2 = ICommunication.Read(3, 0x3D01, (UInt16)(buffer.Length / 2));
+                        byte[] readBack = ICommunication.Read(3, 0x3D01, (UInt16)(buffer.Length / 2));
 
 
 
-                        if (buffer2 != null)
+                        if (readBack != null)
                         {
-                            reselect = true;
+                            matches = true;
                             for (int i = 0; i < buffer.Length; i++)
                             {
 
-                                if (buffer2[i] != buffer[i])
+                                if (readBack[i] != buffer[i])
                                 {
 
-                                    reselect = false;
+                                    matches = false;
                                     break;
                                 }
                             }
@@ -706,7 +706,7 @@ namespace IXRALIN
                             // through Dispatcher.Invoke.
                             Application.Current.Dispatcher.Invoke(new Action(delegate
                             {
-                                if (!reselect)
+                                if (!matches)
                                 {
                                     资源.MessageBox.Warning((string)FindResource("WriteFailure"));
                                     return;
