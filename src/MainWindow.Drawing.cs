@@ -153,10 +153,10 @@ namespace IXRALIN
             {
                 if (arrayList.Count == 1)
                 {
-                    List<PolarCoordinates> pole = new List<PolarCoordinates>();
+                    List<PolarCoordinates> polarPoints = new List<PolarCoordinates>();
                     Conversion.ConvertToPolarCoordinates(ScreenToCustom(arrayList[0]), out PolarCoordinates p);
-                    pole.Add(p);
-                    tr.Add(new GraphicsAndOperations(flag, pole));
+                    polarPoints.Add(p);
+                    tr.Add(new GraphicsAndOperations(flag, polarPoints));
                     return tr;
                 }
                 return tr;
@@ -209,17 +209,17 @@ namespace IXRALIN
                         canvas.Children.Remove(RealTimePath);
                         up++;
                         canvas.Children.Remove(path);
-                        Point FiveX = Mouse.GetPosition(canvas);
-                        // FiveY is the corner that shares k's X and the click's Y. With k =
+                        Point farCorner = Mouse.GetPosition(canvas);
+                        // sideCorner is the corner that shares k's X and the click's Y. With k =
                         // (10,10) and a click at (30,40), the edges are (30,40)-(30,10),
                         // (10,40)-(30,40), (30,10)-(10,10) and (10,10)-(10,40).
-                        Point FiveY = new Point(k.X, FiveX.Y);
+                        Point sideCorner = new Point(k.X, farCorner.Y);
                         var tr = new List<GraphicsAndOperations>
                         {
-                            new GraphicsAndOperations(true, IntersectsLine(FiveX, new Point(FiveX.X, k.Y))),
-                            new GraphicsAndOperations(true, IntersectsLine(FiveY, FiveX)),
-                            new GraphicsAndOperations(true, IntersectsLine(new Point(FiveX.X, k.Y), k)),
-                            new GraphicsAndOperations(true, IntersectsLine(k, FiveY))
+                            new GraphicsAndOperations(true, IntersectsLine(farCorner, new Point(farCorner.X, k.Y))),
+                            new GraphicsAndOperations(true, IntersectsLine(sideCorner, farCorner)),
+                            new GraphicsAndOperations(true, IntersectsLine(new Point(farCorner.X, k.Y), k)),
+                            new GraphicsAndOperations(true, IntersectsLine(k, sideCorner))
                         };
                         // num is the selected area index. It is cast to DrawRegion so the undo
                         // entry belongs to that area.
@@ -246,14 +246,14 @@ namespace IXRALIN
                         canvas.Children.Remove(RealTimePath);
                         up++;
                         canvas.Children.Remove(path);
-                        Point ClFiveX = Mouse.GetPosition(canvas);
-                        Point ClFiveY = new Point(k.X, ClFiveX.Y);
+                        Point farCorner = Mouse.GetPosition(canvas);
+                        Point sideCorner = new Point(k.X, farCorner.Y);
                         var tr = new List<GraphicsAndOperations>
                         {
-                            new GraphicsAndOperations(false, IntersectsLine(ClFiveX, new Point(ClFiveX.X, k.Y))),
-                            new GraphicsAndOperations(false, IntersectsLine(ClFiveY, ClFiveX)),
-                            new GraphicsAndOperations(false, IntersectsLine(new Point(ClFiveX.X, k.Y), k)),
-                            new GraphicsAndOperations(false, IntersectsLine(k, ClFiveY))
+                            new GraphicsAndOperations(false, IntersectsLine(farCorner, new Point(farCorner.X, k.Y))),
+                            new GraphicsAndOperations(false, IntersectsLine(sideCorner, farCorner)),
+                            new GraphicsAndOperations(false, IntersectsLine(new Point(farCorner.X, k.Y), k)),
+                            new GraphicsAndOperations(false, IntersectsLine(k, sideCorner))
                         };
                         Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
@@ -307,9 +307,9 @@ namespace IXRALIN
                         canvas.Children.Remove(path);
                         // The radius below is a local R that hides the field R used by IsExceeds.
                         // With k = (0,0) and a click at (3,4), the radius is 5.
-                        Point ut = Mouse.GetPosition(canvas);
+                        Point rimPoint = Mouse.GetPosition(canvas);
                         //半径
-                        var R = Math.Sqrt(Math.Pow(k.X - ut.X, 2) + Math.Pow(k.Y - ut.Y, 2));
+                        var R = Math.Sqrt(Math.Pow(k.X - rimPoint.X, 2) + Math.Pow(k.Y - rimPoint.Y, 2));
                         var tr = new List<GraphicsAndOperations>
                         {
                             new GraphicsAndOperations(true, IntersectsRound(k, R))
@@ -336,9 +336,9 @@ namespace IXRALIN
                         canvas.Children.Remove(RealTimePath);
                         up++;
                         canvas.Children.Remove(path);
-                        Point ClUt = Mouse.GetPosition(canvas);
+                        Point rimPoint = Mouse.GetPosition(canvas);
                         //半径
-                        var R = Math.Sqrt(Math.Pow(k.X - ClUt.X, 2) + Math.Pow(k.Y - ClUt.Y, 2));
+                        var R = Math.Sqrt(Math.Pow(k.X - rimPoint.X, 2) + Math.Pow(k.Y - rimPoint.Y, 2));
                         var tr = new List<GraphicsAndOperations>
                         {
                             new GraphicsAndOperations(false, IntersectsRound(k, R))
@@ -380,13 +380,13 @@ namespace IXRALIN
                         }
                         var newtime = time;
                         var oldtime = _oncetime;
-                        long? m = newtime - oldtime;
+                        long? elapsedTicks = newtime - oldtime;
                         const long second = 1 * 1000 * 1000 * 10;
                         // A click counts as a double-click, and closes the polygon, only if it
                         // comes within one second of the previous click (10,000,000 ticks of 100
                         // ns each) and lies less than 4 pixels from the previous vertex on both
                         // axes. Any other click just becomes the next vertex.
-                        if (m < second && m != null && Math.Abs(polygon.X - k.X) < 4 && Math.Abs(polygon.Y - k.Y) < 4)
+                        if (elapsedTicks < second && elapsedTicks != null && Math.Abs(polygon.X - k.X) < 4 && Math.Abs(polygon.Y - k.Y) < 4)
                         {
                             canvas.Children.Remove(RealTimePath);
                             up++;
@@ -431,9 +431,9 @@ namespace IXRALIN
                         }
                         var newtime = time;
                         var oldtime = _oncetime;
-                        long? m = newtime - oldtime;
+                        long? elapsedTicks = newtime - oldtime;
                         const long second = 1 * 1000 * 1000 * 10;
-                        if (m < second && m != null && Math.Abs(polygon.X - k.X) < 4 && Math.Abs(polygon.Y - k.Y) < 4)
+                        if (elapsedTicks < second && elapsedTicks != null && Math.Abs(polygon.X - k.X) < 4 && Math.Abs(polygon.Y - k.Y) < 4)
                         {
                             canvas.Children.Remove(RealTimePath);
                             up++;
@@ -545,7 +545,7 @@ namespace IXRALIN
                         // The finishing click bumps up before the entry is built. The collected
                         // points are cleared only after drawing.
                         up++;
-                        List<GraphicsAndOperations> tempAndPoint = new List<GraphicsAndOperations>();
+                        List<GraphicsAndOperations> sectorOutline = new List<GraphicsAndOperations>();
                         canvas.Children.Remove(path);
                         Point sectorPointA = sectorArrayList[0];
                         Point sectorPointB = sectorArrayList[1];
@@ -559,18 +559,18 @@ namespace IXRALIN
                         if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)
                         {
                             bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
+                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
                             bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
+                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
 
                         DrawRevocation(Revocation);
@@ -596,36 +596,36 @@ namespace IXRALIN
                     else
                     {
                         up++;
-                        List<GraphicsAndOperations> tempAndPoint = new List<GraphicsAndOperations>();
+                        List<GraphicsAndOperations> sectorOutline = new List<GraphicsAndOperations>();
 
                         canvas.Children.Remove(path);
 
 
 
-                        Point ClsectorPointA = sectorArrayList[0];
-                        Point ClsectorPointB = sectorArrayList[1];
-                        Point ClsectorPointC = sectorArrayList[2];
-                        Point ClsectorPointD = Mouse.GetPosition(canvas);
+                        Point sectorPointA = sectorArrayList[0];
+                        Point sectorPointB = sectorArrayList[1];
+                        Point sectorPointC = sectorArrayList[2];
+                        Point sectorPointD = Mouse.GetPosition(canvas);
 
                         //半径
-                        var R = Math.Sqrt(Math.Pow(ClsectorPointA.X - ClsectorPointB.X, 2) + Math.Pow(ClsectorPointA.Y - ClsectorPointB.Y, 2));
-                        if (CrossProduct(ClsectorPointA, ClsectorPointB, ClsectorPointC) > 0)
+                        var R = Math.Sqrt(Math.Pow(sectorPointA.X - sectorPointB.X, 2) + Math.Pow(sectorPointA.Y - sectorPointB.Y, 2));
+                        if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)
                         {
-                            bool flag = CrossProduct(ClsectorPointA, ClsectorPointB, ClsectorPointD) > 0 && CrossProduct(ClsectorPointA, ClsectorPointC, ClsectorPointD) < 0;
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointC)));
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, flag)));
+                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointC)));
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointB)));
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, flag)));
 
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
-                            bool flag = CrossProduct(ClsectorPointA, ClsectorPointB, ClsectorPointD) < 0 && CrossProduct(ClsectorPointA, ClsectorPointC, ClsectorPointD) > 0;
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointC)));
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsLine(ClsectorPointA, ClsectorPointB)));
-                            tempAndPoint.Add(new GraphicsAndOperations(false, IntersectsSector(ClsectorPointA, R, flag)));
+                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointC)));
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointB)));
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, flag)));
 
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, tempAndPoint));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         DrawRevocation(Revocation);
                         canvas.Children.Remove(RealTimePath);
