@@ -79,14 +79,14 @@ namespace IXRALIN
 					if (!(((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r)) < 0))
 					{
 						// Example: a = 3, b = 4, r = 5 and K = 1 give a discriminant of 196, so x
-						// = 7 and z = 0, i.e. (7, 7) and (0, 0). A zero discriminant (tangent)
+						// = 7 and x2 = 0, i.e. (7, 7) and (0, 0). A zero discriminant (tangent)
 						// adds the same point twice.
 						double x = (2 * a + 2 * K * b + Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
 						double y = K * x;
-						double z = (2 * a + 2 * K * b - Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
-						double k = K * z;
+						double x2 = (2 * a + 2 * K * b - Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
+						double y2 = K * x2;
 						Point point1 = new Point(x, y);
-						Point point2 = new Point(z, k);
+						Point point2 = new Point(x2, y2);
 						Conversion.ConvertToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
 						nearestpoints.Add(polarCoordinates);
 						Conversion.ConvertToPolarCoordinates(point2, out  polarCoordinates);
@@ -111,9 +111,9 @@ namespace IXRALIN
 			// points of every side test, so the list needs at least three entries. They stay in
 			// screen coordinates, which is why each candidate goes through CustomToScreen before
 			// CrossProduct.
-			Point point1 = sectorArrayList[0];
-			Point point2 = sectorArrayList[1];
-			Point point4 = sectorArrayList[2];
+			Point sectorPointA = sectorArrayList[0];
+			Point sectorPointB = sectorArrayList[1];
+			Point sectorPointC = sectorArrayList[2];
 			List<PolarCoordinates> nearestpoints = new List<PolarCoordinates>();
 			point = ScreenToCustom(point);
 			double a = point.X;
@@ -128,46 +128,46 @@ namespace IXRALIN
 					// differs.
 					if (r * r >= b * b)
 					{
-						Point point3 = new Point(a + Math.Sqrt(r * r - b * b), 0);
+						Point crossing1 = new Point(a + Math.Sqrt(r * r - b * b), 0);
 
-						Point point4_1 = new Point(a - Math.Sqrt(r * r - b * b), 0);
+						Point crossing2 = new Point(a - Math.Sqrt(r * r - b * b), 0);
 
 
 						#region 判断两边
-						// The sign of CrossProduct(point1, point2, point4) selects the branch, and the
+						// The sign of CrossProduct(sectorPointA, sectorPointB, sectorPointC) selects the branch, and the
 						// inner-angle and outer-angle branches test opposite sign pairs to decide
 						// whether a point is inside the sector.
-						if (CrossProduct(point1, point2, point4) > 0)//内角
+						if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)//内角
 						{
 							// With flag set, only candidates that pass the side test are kept;
 							// without it, only those that fail are kept. Each candidate therefore
 							// lands in exactly one of the two results.
 							if (flag)//切割
 							{
-								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
 							else
 							{
-								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -177,30 +177,30 @@ namespace IXRALIN
 						{
 							if (flag)//切割
 							{
-								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
 							else
 							{
-								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -215,39 +215,39 @@ namespace IXRALIN
 				{
 					if (r * r >= a * a)
 					{
-						Point point3 = new Point(0, b + Math.Sqrt(r * r - a * a));
+						Point crossing1 = new Point(0, b + Math.Sqrt(r * r - a * a));
 
-						Point point4_1 = new Point(0, b - Math.Sqrt(r * r - a * a));
+						Point crossing2 = new Point(0, b - Math.Sqrt(r * r - a * a));
 
 						#region 判断两边
-						if (CrossProduct(point1, point2, point4) > 0)//内角
+						if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)//内角
 						{
 							if (flag)//切割
 							{
-								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
 							else
 							{
-								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -257,30 +257,30 @@ namespace IXRALIN
 						{
 							if (flag)//切割
 							{
-								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
 							else
 							{
-								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -296,39 +296,39 @@ namespace IXRALIN
 					{
 						double x = (2 * a + 2 * K * b + Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
 						double y = K * x;
-						double z = (2 * a + 2 * K * b - Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
-						double k = K * z;
-						Point point3 = new Point(x, y);
-						Point point4_1 = new Point(z, k);
+						double x2 = (2 * a + 2 * K * b - Math.Sqrt((2 * a + 2 * b * K) * (2 * a + 2 * b * K) - 4 * (1 + K * K) * (a * a + b * b - r * r))) / (2 * (1 + K * K));
+						double y2 = K * x2;
+						Point crossing1 = new Point(x, y);
+						Point crossing2 = new Point(x2, y2);
 						#region 判断两边
-						if (CrossProduct(point1, point2, point4) > 0)//内角
+						if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)//内角
 						{
 							if (flag)//切割
 							{
-								if (CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
 							else
 							{
-								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) > 0 && CrossProduct(point1, point4, CustomToScreen(point3)) < 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) > 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) < 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -338,31 +338,31 @@ namespace IXRALIN
 						{
 							if (flag)//切割
 							{
-								if (CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 &&
-									CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0)
+								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 &&
+									CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0)
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
 							else
 							{
-								if (!(CrossProduct(point1, point2, CustomToScreen(point3)) < 0 && CrossProduct(point1, point4, CustomToScreen(point3)) > 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point3, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 
-								if (!(CrossProduct(point1, point2, CustomToScreen(point4_1)) < 0 && CrossProduct(point1, point4, CustomToScreen(point4_1)) > 0))
+								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0))
 								{
-									Conversion.ConvertToPolarCoordinates(point4_1, out PolarCoordinates polarCoordinates);
+									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
 									nearestpoints.Add(polarCoordinates);
 								}
 							}
@@ -505,8 +505,8 @@ namespace IXRALIN
 			// Only Data is combined. The result gets fresh styling with a stroke of
 			// _BorderThickness, thinner than the ×5 the drawing helpers use.
 			Path path = new Path() { IsHitTestVisible = false, Stroke = BorderColor, StrokeThickness = _BorderThickness, Fill = FillColor, Opacity = Transparency };
-			CombinedGeometry path3 = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path2.Data);
-			path.Data = path3;
+			CombinedGeometry combined = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path2.Data);
+			path.Data = combined;
 			return path;
 		}
 		/// <summary>
@@ -518,8 +518,8 @@ namespace IXRALIN
 		private Path GraphicSubtraction(Path path1, Path path2)
 		{
 			Path path = new Path() { IsHitTestVisible = false, Stroke = BorderColor, StrokeThickness = _BorderThickness, Fill = FillColor, Opacity = Transparency };
-			CombinedGeometry path3 = new CombinedGeometry(GeometryCombineMode.Exclude, path1.Data, path2.Data);
-			path.Data = path3;
+			CombinedGeometry combined = new CombinedGeometry(GeometryCombineMode.Exclude, path1.Data, path2.Data);
+			path.Data = combined;
 			return path;
 		}
 		/// <summary>
@@ -636,13 +636,13 @@ namespace IXRALIN
 			}
 			// Fan outline from center through every point and back. An empty array gives only the
 			// move to center.
-			string str1 = "M" + center.X + "," + center.Y;
+			string markup = "M" + center.X + "," + center.Y;
 			for (int i = 0; i < points.Length; i++)
 			{
-				str1 = str1 + "L" + points[i].X + "," + points[i].Y;
+				markup = markup + "L" + points[i].X + "," + points[i].Y;
 			}
-			str1 += "Z";
-			return str1;
+			markup += "Z";
+			return markup;
 		}
 		/// <summary>
 		/// 分区地图，中心简化过
@@ -655,7 +655,7 @@ namespace IXRALIN
 			{
 				return null;
 			}
-			string str1 = "M" + center.X + "," + center.Y;
+			string markup = "M" + center.X + "," + center.Y;
 			for (int i = 0; i < points.Length; i++)
 			{
 				Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i], out PolarCoordinates polarCoordinates);
@@ -663,32 +663,32 @@ namespace IXRALIN
 				// point pulls the outline back to the middle instead of being clipped.
 				if (polarCoordinates.R < R)
 				{
-					str1 = str1 + "L" + points[i].X + "," + points[i].Y;
+					markup = markup + "L" + points[i].X + "," + points[i].Y;
 				}
 				else
 				{
-					str1 = str1 + "L" + center.X + "," + center.Y;
+					markup = markup + "L" + center.X + "," + center.Y;
 				}
 			}
-			str1 += "Z";
-			return str1;
+			markup += "Z";
+			return markup;
 		}
 		/// <summary>
 		/// 用于可视化界面范围界面绘制
 		/// </summary>
 		/// <param name="points1"></param>
 		/// <returns></returns>
-		private string DrawPolygon(Point[] points1)
+		private string DrawPolygon(Point[] source)
 		{
-			if (points1 == null)
+			if (source == null)
 			{
 				return null;
 			}
-			Point[] points = new Point[points1.Length];
-			Array.Copy(points1, 0, points, 0, points1.Length);
+			Point[] points = new Point[source.Length];
+			Array.Copy(source, 0, points, 0, source.Length);
 			Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 			Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
-			string str1 = "M" + center.X + "," + center.Y;
+			string markup = "M" + center.X + "," + center.Y;
 			// Each point is judged by how it crosses radius 900 from the previous point. An
 			// outside point is pulled in to radius 900 along its own angle, so R 1200 at angle Q
 			// becomes R 900 at Q. A return inside draws that point and then goes back to center.
@@ -703,7 +703,7 @@ namespace IXRALIN
 					{
 						polarCoordinates2.R = R;
 						Point point = Conversion.ConvertPolarToCartesian(polarCoordinates2.R, polarCoordinates2.Q);
-						str1 = str1 + "L" + point.X + "," + point.Y;
+						markup = markup + "L" + point.X + "," + point.Y;
 					}
 					else if (polarCoordinates1.R < R && polarCoordinates2.R < R)
 					{
@@ -713,11 +713,11 @@ namespace IXRALIN
 					{
 						polarCoordinates2.R = R;
 						Point point = Conversion.ConvertPolarToCartesian(polarCoordinates2.R, polarCoordinates2.Q);
-						str1 = str1 + "L" + point.X + "," + point.Y;
+						markup = markup + "L" + point.X + "," + point.Y;
 					}
 					else if (polarCoordinates1.R >= R && polarCoordinates2.R < R)
 					{
-						str1 = str1 + "L" + points[i].X + "," + points[i].Y + "L" + center.X + "," + center.Y;
+						markup = markup + "L" + points[i].X + "," + points[i].Y + "L" + center.X + "," + center.Y;
 					}
 				}
 				// This draws the last inside point before the outline leaves the range, so the
@@ -728,12 +728,12 @@ namespace IXRALIN
 					Conversion.Cartesian_Coordinates_To_Polar_Coordinates(points[i + 1], out PolarCoordinates polarCoordinates2);
 					if (polarCoordinates1.R < R && polarCoordinates2.R >= R)
 					{
-						str1 = str1 + "L" + points[i].X + "," + points[i].Y;
+						markup = markup + "L" + points[i].X + "," + points[i].Y;
 					}
 				}
 			}
-			str1 += "Z";
-			return str1;
+			markup += "Z";
+			return markup;
 		}
 		/// <summary>
 		/// 实时数据
@@ -748,13 +748,13 @@ namespace IXRALIN
 			{
 				return null;
 			}
-			string str1 = "M" + arrayList[0].X + "," + arrayList[0].Y;
+			string markup = "M" + arrayList[0].X + "," + arrayList[0].Y;
 			for (int i = 1; i < arrayList.Count; i++)
 			{
-				str1 = str1 + "L" + arrayList[i].X + "," + arrayList[i].Y;
+				markup = markup + "L" + arrayList[i].X + "," + arrayList[i].Y;
 			}
-			str1 += "Z";
-			return str1;
+			markup += "Z";
+			return markup;
 		}
 		/// <summary>
 		/// The parameter hides the arrayList field of the same name, so only the list passed in is
@@ -768,13 +768,13 @@ namespace IXRALIN
 			{
 				return null;
 			}
-			string str1 = "M " + arrayList[0].X + "," + arrayList[0].Y;
+			string markup = "M " + arrayList[0].X + "," + arrayList[0].Y;
 			for (int i = 1; i < arrayList.Count; i++)
 			{
-				str1 = str1 + "L" + arrayList[i].X + "," + arrayList[i].Y;
+				markup = markup + "L" + arrayList[i].X + "," + arrayList[i].Y;
 			}
-			str1 += "Z";
-			return str1;
+			markup += "Z";
+			return markup;
 		}
 		#endregion
 	}
