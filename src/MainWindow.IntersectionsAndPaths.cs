@@ -478,7 +478,7 @@ namespace IXRALIN
 			Point lastpoint = new Point() { X = 900 + 900 * Math.Sin(0.7941248096574199), Y = 900 + 900 * Math.Cos(0.7941248096574199) };
 			// The "180" is the x-axis rotation, which has no effect on a circle. The flags "0 0"
 			// pick the small arc, drawn counter-clockwise.
-			outercircle.Data = (Geometry)geometryConverter.ConvertFrom("M " + firstpoint.X + "," + firstpoint.Y + " A" + 900 + "," + 900 + " 180 0 0 " + lastpoint.X + "," + lastpoint.Y + " Z");
+			outercircle.Data = (Geometry)geometryConverter.ConvertFrom("M " + firstpoint.X + "," + firstpoint.Y + " A" + R + "," + R + " 180 0 0 " + lastpoint.X + "," + lastpoint.Y + " Z");
 			// Draw_polygons with two points yields the triangle (firstpoint, lastpoint, center),
 			// so the merged shape is the arc segment plus the wedge back to center.
 			outercircle = Merge(outercircle, Draw_polygons(new Point[] { firstpoint, lastpoint }));
