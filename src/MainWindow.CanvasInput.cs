@@ -163,21 +163,21 @@ namespace IXRALIN
                         // is used to move that point along the same ray to the cursor's radius r.
                         // A vertical ray has an infinite slope; c is then r straight above or
                         // below a.
-                        var k = (a.Y - sectorArrayList[1].Y) / (a.X - sectorArrayList[1].X);
-                        var YN = a.Y > sectorArrayList[1].Y;
-                        var XN = a.X > sectorArrayList[1].X;
+                        var slope = (a.Y - sectorArrayList[1].Y) / (a.X - sectorArrayList[1].X);
+                        var storedAbove = a.Y > sectorArrayList[1].Y;
+                        var storedLeft = a.X > sectorArrayList[1].X;
                         System.Windows.Point c = new System.Windows.Point()
                         {
-                            X = a.X + System.Math.Sqrt(r * r / (k * k + 1)),
+                            X = a.X + System.Math.Sqrt(r * r / (slope * slope + 1)),
                         };
-                        c.Y = double.IsInfinity(k) ? (YN ? a.Y - r : a.Y + r) : a.Y - a.X * k + k * c.X;
+                        c.Y = double.IsInfinity(slope) ? (storedAbove ? a.Y - r : a.Y + r) : a.Y - a.X * slope + slope * c.X;
                         // The square root only gives the positive-X solution. If c ends up on the
                         // other side of a from the stored point, mirror it. With a stored point of
                         // (-3,-4), c becomes (-6,-8).
-                        if (a.Y > c.Y != YN || a.X > c.X != XN)
+                        if (a.Y > c.Y != storedAbove || a.X > c.X != storedLeft)
                         {
-                            c.X = a.X - System.Math.Sqrt(r * r / (k * k + 1));
-                            c.Y = double.IsInfinity(k) ? (YN ? a.Y + r : a.Y - r) : a.Y - a.X * k + k * c.X;
+                            c.X = a.X - System.Math.Sqrt(r * r / (slope * slope + 1));
+                            c.Y = double.IsInfinity(slope) ? (storedAbove ? a.Y + r : a.Y - r) : a.Y - a.X * slope + slope * c.X;
                         }
                         System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                         System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
@@ -264,18 +264,18 @@ namespace IXRALIN
                             System.Windows.Point a = new System.Windows.Point(sectorArrayList[0].X, sectorArrayList[0].Y);
                             System.Windows.Point b = System.Windows.Input.Mouse.GetPosition(canvas);
                             double r = System.Math.Sqrt(System.Math.Pow(a.X - b.X, 2) + System.Math.Pow(a.Y - b.Y, 2));
-                            var k = (a.Y - sectorArrayList[1].Y) / (a.X - sectorArrayList[1].X);
-                            var YN = a.Y > sectorArrayList[1].Y;
-                            var XN = a.X > sectorArrayList[1].X;
+                            var slope = (a.Y - sectorArrayList[1].Y) / (a.X - sectorArrayList[1].X);
+                            var storedAbove = a.Y > sectorArrayList[1].Y;
+                            var storedLeft = a.X > sectorArrayList[1].X;
                             System.Windows.Point c = new System.Windows.Point()
                             {
-                                X = a.X + System.Math.Sqrt(r * r / (k * k + 1)),
+                                X = a.X + System.Math.Sqrt(r * r / (slope * slope + 1)),
                             };
-                            c.Y = double.IsInfinity(k) ? (YN ? a.Y - r : a.Y + r) : a.Y - a.X * k + k * c.X;
-                            if (a.Y > c.Y != YN || a.X > c.X != XN)
+                            c.Y = double.IsInfinity(slope) ? (storedAbove ? a.Y - r : a.Y + r) : a.Y - a.X * slope + slope * c.X;
+                            if (a.Y > c.Y != storedAbove || a.X > c.X != storedLeft)
                             {
-                                c.X = a.X - System.Math.Sqrt(r * r / (k * k + 1));
-                                c.Y = double.IsInfinity(k) ? (YN ? a.Y + r : a.Y - r) : a.Y - a.X * k + k * c.X;
+                                c.X = a.X - System.Math.Sqrt(r * r / (slope * slope + 1));
+                                c.Y = double.IsInfinity(slope) ? (storedAbove ? a.Y + r : a.Y - r) : a.Y - a.X * slope + slope * c.X;
                             }
                             System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(System.Windows.Media.Geometry));
                             System.Windows.Media.GeometryGroup shape = new System.Windows.Media.GeometryGroup();
@@ -424,20 +424,20 @@ namespace IXRALIN
             {
                 up++;
             }
-            // L must be a valid index into both path arrays. It is also cast to DrawRegion for the
+            // area must be a valid index into both path arrays. It is also cast to DrawRegion for the
             // undo entry.
-            int L = TheCurrentlySelectedArea;
-            canvas.Children.Remove(OutOfAreaRegionPath[L]);
-            canvas.Children.Remove(RegionPath[L]);
-            OutOfAreaRegionPath[L] = new System.Windows.Shapes.Path();
+            int area = TheCurrentlySelectedArea;
+            canvas.Children.Remove(OutOfAreaRegionPath[area]);
+            canvas.Children.Remove(RegionPath[area]);
+            OutOfAreaRegionPath[area] = new System.Windows.Shapes.Path();
             // Record a null figure for this region only if there is something to clear or no
             // history yet. Clearing an already empty region then adds no extra undo step once
             // history exists.
-            if (Revocation.Count == 0 || RegionPath[L].Data is object)
+            if (Revocation.Count == 0 || RegionPath[area].Data is object)
             {
-                Revocation.Add(new IXRALIN.ViewModel.FigureAndColor((IXRALIN.ViewModel.Common.DrawRegion)L, null));
+                Revocation.Add(new IXRALIN.ViewModel.FigureAndColor((IXRALIN.ViewModel.Common.DrawRegion)area, null));
             }
-            RegionPath[L] = new System.Windows.Shapes.Path();
+            RegionPath[area] = new System.Windows.Shapes.Path();
             // A new clear starts a fresh branch, so redo entries no longer apply.
             ReverseRevocation.Clear();
             LightUndoRedoIcons();
