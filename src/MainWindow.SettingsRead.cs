@@ -23,148 +23,148 @@ namespace IXRALIN
     /// </summary>
     public partial class MainWindow : Window
     { 
-        private void DrawReadRegion(byte[] bytes, DrawRegion flag,bool flag2) {
-            if (flag == DrawRegion.backstageReading)
+        private void DrawReadRegion(byte[] bytes, DrawRegion region,bool fixedAddresses) {
+            if (region == DrawRegion.backstageReading)
             {
                 // The undo and redo lists restart with the first region of a read, and later
                 // regions in the same chain append to Revocation. A null figure list adds no
                 // entry.
                 Revocation.Clear();
                 ReverseRevocation.Clear();
-                System.Windows.Point[] DrawPoints;
-                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out DrawPoints);
-                if (arrayList != null)
+                System.Windows.Point[] points;
+                List<GraphicsAndOperations> figures = GetArrayList(bytes, out points);
+                if (figures != null)
                 {
-                    Revocation.Add(new FigureAndColor(flag, arrayList));
+                    Revocation.Add(new FigureAndColor(region, figures));
                 }
-                string polygons2 = Drawpolygons2(DrawPoints);
+                string outline = Drawpolygons2(points);
                 FillColor = COLOR[0];
                 Application.Current.Dispatcher.Invoke(new Action(() => {
-                    canvas.Children.Remove(RegionPath[(int)flag]);
-                    canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrawPath(polygons2);
+                    canvas.Children.Remove(RegionPath[(int)region]);
+                    canvas.Children.Remove(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region] = DrawPath(outline);
                     // The out-of-zone part is built from the full outline before RegionPath.Data
                     // is replaced by its intersection below. Doing the intersection first would
                     // leave this exclusion empty. Adding the out-of-zone path first keeps the
                     // clipped outline drawn on top of it.
-                    OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
-                                                                               RegionPath[(int)flag].Data,
+                    OutOfAreaRegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
+                                                                               RegionPath[(int)region].Data,
                                                                                AreaDistancePath.Data);
-                    OutOfAreaRegionPath[(int)flag].Fill = Brushes.SpringGreen;
-                    OutOfAreaRegionPath[(int)flag].Opacity = 0.5d;
-                    canvas.Children.Add(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
-                                                                      RegionPath[(int)flag].Data,
+                    OutOfAreaRegionPath[(int)region].Fill = Brushes.SpringGreen;
+                    OutOfAreaRegionPath[(int)region].Opacity = 0.5d;
+                    canvas.Children.Add(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
+                                                                      RegionPath[(int)region].Data,
                                                                       AreaDistancePath.Data);
-                    canvas.Children.Add(RegionPath[(int)flag]);
+                    canvas.Children.Add(RegionPath[(int)region]);
                 }));
                 // Each region's handler starts the read of the next region, so backstageReading,
                 // Region2 and Region3 load in that order through ReadRegionAt and DrawReadRegion calling
-                // each other. flag2 picks a fixed address chain for every step and is passed
+                // each other. fixedAddresses picks a fixed address chain for every step and is passed
                 // along.
-                if (flag2)
+                if (fixedAddresses)
                 {
-                    ReadRegionAt(60540, DrawRegion.Region2, flag2);
+                    ReadRegionAt(60540, DrawRegion.Region2, fixedAddresses);
                 }
                 else if(Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV|| Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO)
                 {
-                    ReadRegionAt(Region2RegisterAddress[Bank - 1], DrawRegion.Region2, flag2);
+                    ReadRegionAt(Region2RegisterAddress[Bank - 1], DrawRegion.Region2, fixedAddresses);
                 }
                 else if(Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("7.0.0")) >= 0)
                 {
-                    ReadRegionAt(30000, DrawRegion.Region2, flag2);
+                    ReadRegionAt(30000, DrawRegion.Region2, fixedAddresses);
                 }
                 else
                 {
-                    ReadRegionAt(12288, DrawRegion.Region2, flag2);
+                    ReadRegionAt(12288, DrawRegion.Region2, fixedAddresses);
                 }
                 
             }
-            else if (flag == DrawRegion.Region2)
+            else if (region == DrawRegion.Region2)
             {
-                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out var DrawPoints);
-                if (arrayList != null)
+                List<GraphicsAndOperations> figures = GetArrayList(bytes, out var points);
+                if (figures != null)
                 {
-                    Revocation.Add(new FigureAndColor(flag, arrayList));
+                    Revocation.Add(new FigureAndColor(region, figures));
                 }
-                string polygons2 = Drawpolygons2(DrawPoints);
+                string outline = Drawpolygons2(points);
                 FillColor = COLOR[1];
                 Application.Current.Dispatcher.Invoke(new Action(() => {
-                    canvas.Children.Remove(RegionPath[(int)flag]);
-                    canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrawPath(polygons2);
-                    OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
-                                                                               RegionPath[(int)flag].Data,
+                    canvas.Children.Remove(RegionPath[(int)region]);
+                    canvas.Children.Remove(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region] = DrawPath(outline);
+                    OutOfAreaRegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
+                                                                               RegionPath[(int)region].Data,
                                                                                AreaDistancePath.Data);
-                    OutOfAreaRegionPath[(int)flag].Fill = Brushes.SteelBlue;
-                    OutOfAreaRegionPath[(int)flag].Opacity= 0.5d;
-                    canvas.Children.Add(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
-                                                                      RegionPath[(int)flag].Data,
+                    OutOfAreaRegionPath[(int)region].Fill = Brushes.SteelBlue;
+                    OutOfAreaRegionPath[(int)region].Opacity= 0.5d;
+                    canvas.Children.Add(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
+                                                                      RegionPath[(int)region].Data,
                                                                       AreaDistancePath.Data);
-                    canvas.Children.Add(RegionPath[(int)flag]);
+                    canvas.Children.Add(RegionPath[(int)region]);
                 }));
-                // Only flag2 or AGV/BasicsMIMO go on to Region3. For every other type the chain
+                // Only fixedAddresses or AGV/BasicsMIMO go on to Region3. For every other type the chain
                 // ends here, and ReadOK, which is shown only for Region3 and BackgroundRegion,
                 // does not appear.
-                if (flag2)
+                if (fixedAddresses)
                 {
-                    ReadRegionAt(61080, DrawRegion.Region3, flag2);
+                    ReadRegionAt(61080, DrawRegion.Region3, fixedAddresses);
                 }
                 else if ((Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.AGV || Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO))
                 {
-                    ReadRegionAt(Region3RegisterAddress[Bank - 1], DrawRegion.Region3, flag2);
+                    ReadRegionAt(Region3RegisterAddress[Bank - 1], DrawRegion.Region3, fixedAddresses);
                 }
             }
-            else if (flag == DrawRegion.Region3)
+            else if (region == DrawRegion.Region3)
             {
-                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out var DrawPoints);
-                if (arrayList != null)
+                List<GraphicsAndOperations> figures = GetArrayList(bytes, out var points);
+                if (figures != null)
                 {
-                    Revocation.Add(new FigureAndColor(flag, arrayList));
+                    Revocation.Add(new FigureAndColor(region, figures));
                 }
-                string polygons2 = Drawpolygons2(DrawPoints);
+                string outline = Drawpolygons2(points);
                 FillColor = COLOR[2];
                 Application.Current.Dispatcher.Invoke(new Action(() => {
-                    canvas.Children.Remove(RegionPath[(int)flag]);
-                    canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrawPath(polygons2);
-                    OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
-                                                                               RegionPath[(int)flag].Data,
+                    canvas.Children.Remove(RegionPath[(int)region]);
+                    canvas.Children.Remove(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region] = DrawPath(outline);
+                    OutOfAreaRegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
+                                                                               RegionPath[(int)region].Data,
                                                                                AreaDistancePath.Data);
-                    OutOfAreaRegionPath[(int)flag].Fill = Brushes.SteelBlue;
-                    OutOfAreaRegionPath[(int)flag].Opacity = 0.5d;
-                    canvas.Children.Add(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
-                                                                      RegionPath[(int)flag].Data,
+                    OutOfAreaRegionPath[(int)region].Fill = Brushes.SteelBlue;
+                    OutOfAreaRegionPath[(int)region].Opacity = 0.5d;
+                    canvas.Children.Add(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
+                                                                      RegionPath[(int)region].Data,
                                                                       AreaDistancePath.Data);
-                    canvas.Children.Add(RegionPath[(int)flag]);
+                    canvas.Children.Add(RegionPath[(int)region]);
                 }));
                 资源.MessageBox.Success(FindResource("ReadOK"));
             }
-            else if (flag == DrawRegion.BackgroundRegion)
+            else if (region == DrawRegion.BackgroundRegion)
             {
-                List<GraphicsAndOperations> arrayList = GetArrayList(bytes, out var DrawPoints);
-                if (arrayList != null)
+                List<GraphicsAndOperations> figures = GetArrayList(bytes, out var points);
+                if (figures != null)
                 {
-                    Revocation.Add(new FigureAndColor(flag, arrayList));
+                    Revocation.Add(new FigureAndColor(region, figures));
                 }
-                string polygons2 = Drawpolygons2(DrawPoints);
+                string outline = Drawpolygons2(points);
                 FillColor = COLOR[3];
                 Application.Current.Dispatcher.Invoke(new Action(() => {
-                    canvas.Children.Remove(RegionPath[(int)flag]);
-                    canvas.Children.Remove(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag] = DrawPath(polygons2);
-                    OutOfAreaRegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
-                                                                               RegionPath[(int)flag].Data,
+                    canvas.Children.Remove(RegionPath[(int)region]);
+                    canvas.Children.Remove(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region] = DrawPath(outline);
+                    OutOfAreaRegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Exclude,
+                                                                               RegionPath[(int)region].Data,
                                                                                AreaDistancePath.Data);
-                    OutOfAreaRegionPath[(int)flag].Fill = Brushes.SteelBlue;
-                    OutOfAreaRegionPath[(int)flag].Opacity = 0.5d;
-                    canvas.Children.Add(OutOfAreaRegionPath[(int)flag]);
-                    RegionPath[(int)flag].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
-                                                                      RegionPath[(int)flag].Data,
+                    OutOfAreaRegionPath[(int)region].Fill = Brushes.SteelBlue;
+                    OutOfAreaRegionPath[(int)region].Opacity = 0.5d;
+                    canvas.Children.Add(OutOfAreaRegionPath[(int)region]);
+                    RegionPath[(int)region].Data = new CombinedGeometry(GeometryCombineMode.Intersect,
+                                                                      RegionPath[(int)region].Data,
                                                                       AreaDistancePath.Data);
-                    canvas.Children.Add(RegionPath[(int)flag]);
+                    canvas.Children.Add(RegionPath[(int)region]);
                 }));
                 资源.MessageBox.Success(FindResource("ReadOK"));
             }
@@ -174,19 +174,19 @@ namespace IXRALIN
                 MainVM.Button3IsEnable = true;
             }));
         }
-        private byte[] ReadRegionAt(int s, DrawRegion drawRegion,bool flag2)
+        private byte[] ReadRegionAt(int startAddress, DrawRegion drawRegion,bool fixedAddresses)
         {
             byte[] regionBytes = new byte[DoubleAzimuthResolution];
 
-            int TheCurrent = 0;
+            int registersRead = 0;
             // The zone is read in blocks of at most 100 registers at consecutive addresses, two
-            // bytes each. With AzimuthResolution 270 the reads are 100, 100 and 70 registers at s,
-            // s+100 and s+200, landing at byte offsets 0, 200 and 400. regionBytes must hold at least 2 ×
+            // bytes each. With AzimuthResolution 270 the reads are 100, 100 and 70 registers at startAddress,
+            // startAddress+100 and startAddress+200, landing at byte offsets 0, 200 and 400. regionBytes must hold at least 2 ×
             // AzimuthResolution bytes.
-            int ReadCount = AzimuthResolution - TheCurrent > 100 ? 100 : AzimuthResolution - TheCurrent;
-            int ReadAddress = s + TheCurrent;
+            int ReadCount = AzimuthResolution - registersRead > 100 ? 100 : AzimuthResolution - registersRead;
+            int ReadAddress = startAddress + registersRead;
             bool isRead = false;
-            while (TheCurrent < AzimuthResolution)
+            while (registersRead < AzimuthResolution)
             {
                 isRead = false;
                 // Each block gets up to three tries. A block that fails all three stops the loop,
@@ -196,10 +196,10 @@ namespace IXRALIN
                     byte[] data = ICommunication.Read(3, (ushort)ReadAddress, (ushort)ReadCount);
                     if (data != null)
                     {
-                        Array.Copy(data, 0, regionBytes, TheCurrent * 2, ReadCount * 2);
-                        TheCurrent += 100;
+                        Array.Copy(data, 0, regionBytes, registersRead * 2, ReadCount * 2);
+                        registersRead += 100;
                         ReadAddress += ReadCount;
-                        ReadCount = AzimuthResolution - TheCurrent > 100 ? 100 : AzimuthResolution - TheCurrent;
+                        ReadCount = AzimuthResolution - registersRead > 100 ? 100 : AzimuthResolution - registersRead;
                         isRead = true;
                         break;
                     }
@@ -214,7 +214,7 @@ namespace IXRALIN
             // loop never runs and the result is also null.
             if (isRead)
             {
-                DrawReadRegion(regionBytes, drawRegion,flag2);
+                DrawReadRegion(regionBytes, drawRegion,fixedAddresses);
                 return regionBytes;
             }
 
@@ -273,35 +273,35 @@ namespace IXRALIN
                         {
                             break;
                         }
-                        Point[] DrawPoints = new Point[AzimuthResolution];
+                        Point[] scanPoints = new Point[AzimuthResolution];
                         for (int j = 0; j < distances.Length; j++)
                         {
                             // Beam 0 lies at 225°, and the angle falls by StepSize degrees for
                             // each following beam. With StepSize 0.5, beam 90 sits at 180°.
                             Point point = Conversion.ConvertPolarToCartesian((distances[j] / 1000) * 25, (Math.PI * ((225 - (StepSize * j)) / 180)));
-                            DrawPoints[j] = point;
+                            scanPoints[j] = point;
                         }
 
-                        string polygons = DrawPolygon(DrawPoints);
-                        if (polygons == null)
+                        string anomalyOutline = DrawPolygon(scanPoints);
+                        if (anomalyOutline == null)
                         {
                             break;
                         }
-                        string polygons2 = DrawPolygons3(DrawPoints);
-                        if (polygons2 == null)
+                        string liveOutline = DrawPolygons3(scanPoints);
+                        if (liveOutline == null)
                         {
                             break;
                         }
                         Dispatcher.Invoke(new Action(() => {
                             canvas.Children.Remove(RealTimeRegionPath);
-                            RealTimeRegionPath = DrawPath(polygons2, Brushes.Blue);
+                            RealTimeRegionPath = DrawPath(liveOutline, Brushes.Blue);
                             // Fixed indices 223 and 224 put the live outlines at set positions in
                             // the canvas child order. Insert throws when the canvas has fewer
                             // children than the index; the catch below logs that exception and the
                             // loop goes on.
                             canvas.Children.Insert(223, RealTimeRegionPath);
                             canvas.Children.Remove(AnomalyPath);
-                            AnomalyPath = DrawPath(polygons, Brushes.Green);
+                            AnomalyPath = DrawPath(anomalyOutline, Brushes.Green);
                             canvas.Children.Insert(224, AnomalyPath);
                         }));
                         // tempdouble keeps, for each beam, the smallest distance seen since this
@@ -332,17 +332,17 @@ namespace IXRALIN
                             // those beams are pinned to the centre at 0.
                             distances[i] = Math.Max(distances[i], 0);
                         }
-                        Point[] DrawPoints2 = new Point[AzimuthResolution];
+                        Point[] zonePoints = new Point[AzimuthResolution];
                         List<PolarCoordinates> polarCoordinates = new List<PolarCoordinates>();
                         GraphicsAndOperations graphicsAndOperations = new GraphicsAndOperations();
                         for (int i = 0; i < distances.Length; i++)
                         {
                             // Distance is divided by 1000 and scaled by 25 for the canvas, so 1400
                             // becomes 35.
-                            double r1 = (distances[i] / 1000) * 25;
-                            polarCoordinates.Add(new PolarCoordinates(r1, (Math.PI * ((225 - (StepSize * i)) / 180))));
-                            Point point = Conversion.ConvertPolarToCartesian(r1, (Math.PI * ((225 - (StepSize * i)) / 180)));
-                            DrawPoints2[i] = point;
+                            double radius = (distances[i] / 1000) * 25;
+                            polarCoordinates.Add(new PolarCoordinates(radius, (Math.PI * ((225 - (StepSize * i)) / 180))));
+                            Point point = Conversion.ConvertPolarToCartesian(radius, (Math.PI * ((225 - (StepSize * i)) / 180)));
+                            zonePoints[i] = point;
 
                         }
 
@@ -361,9 +361,9 @@ namespace IXRALIN
                             }
                         }));
                     }
-                    catch (Exception ioe)
+                    catch (Exception ex)
                     {
-                        ReadAndWritetxt.Instance.Debug(ioe.ToString());
+                        ReadAndWritetxt.Instance.Debug(ex.ToString());
                     }
                 }
                 MainVM.AutoVisibility = Visibility.Collapsed;
@@ -493,32 +493,32 @@ namespace IXRALIN
 
         private int[] ReadSet()
         {
-            byte Mode = 22;
-            // Later checks overwrite earlier ones, so the last matching condition sets Mode. For
+            byte registerCount = 22;
+            // Later checks overwrite earlier ones, so the last matching condition sets registerCount. For
             // example, AGV 5.2.11 gets 23 and then 24, FunctionalSafety 6.5.0 gets 24 and then
             // 25, and FunctionalSafety 7.0.0 goes on to 26. Keep this order when adding versions.
             // BasicsMIMO from 5.1.7 is written like AGV, register 22 included, so it reads 23.
             if ((Model.Lidar.LidarType==ProductTypeEnum.AGV || Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO)&& SoftwareVersion.CompareTo(new System.Version("5.1.7"))>=0)
         {
-                Mode = 23;
+                registerCount = 23;
             }
             if(((Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("6.3.2")) >= 0)
                 || (Model.Lidar.LidarType == ProductTypeEnum.Basics) && SoftwareVersion.CompareTo(new System.Version("3.9.11")) >= 0
                 || (Model.Lidar.LidarType == ProductTypeEnum.AGV && SoftwareVersion.CompareTo(new System.Version("5.2.11")) >= 0)))
             {
-                Mode = 24;
+                registerCount = 24;
             }
             if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("6.4.1")) >= 0)
             {
-                Mode = 25;
+                registerCount = 25;
             }
             if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("7.0.0")) >= 0)
             {
-                Mode = 26;
+                registerCount = 26;
             }
            // Every byte, including the LS01_SF_V2 overrides below, must be final before CRC.CRC16
            // runs on the finished array.
-           byte[] data = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x03,61, 0x00, 0x00, Mode, 0x00, 0x00 };
+           byte[] data = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x03,61, 0x00, 0x00, registerCount, 0x00, 0x00 };
             if (Model.Lidar.LidarType == ProductTypeEnum.LS01_SF_V2)
             {
                 data[4] = 157;
@@ -527,17 +527,17 @@ namespace IXRALIN
                 
             }
             CRC.CRC16(ref data);
-           byte[] DataString = HID.Instance.Send(data);
-            if (DataString == null)
+           byte[] reply = HID.Instance.Send(data);
+            if (reply == null)
             {
                 return null;
             }
             // Each pair is read high byte first and cast to short, so values above 0x7FFF come out
             // negative: 0xFF, 0xFE gives −2. The reply is assumed to have an even length.
-            int[] shorts = new int[DataString.Length / 2];
-            for (int i = 0; i < DataString.Length; i += 2)
+            int[] shorts = new int[reply.Length / 2];
+            for (int i = 0; i < reply.Length; i += 2)
             {
-                shorts[i / 2] = (short)((DataString[i] << 8) | DataString[i + 1]);
+                shorts[i / 2] = (short)((reply[i] << 8) | reply[i + 1]);
             }
             return shorts;
         }
@@ -599,25 +599,25 @@ namespace IXRALIN
         /// </summary>
         private void ReadSetAnalyzeOfSerialPort()
         {
-            byte[] shorts = null;
+            byte[] reply = null;
             if (Model.Lidar.LidarType == ProductTypeEnum.LS01_SF_V2)
             {
-                shorts = ICommunication.Read(3, 40231, 20);
+                reply = ICommunication.Read(3, 40231, 20);
             }
             else
             {
                 // SetDeserialization reads up to ints[24] (FunctionalSafety 6.4.1 and later).
-                shorts = ICommunication.Read(3, 0x3D00, 25);
+                reply = ICommunication.Read(3, 0x3D00, 25);
             }
-            if (shorts != null)
+            if (reply != null)
             {
 
-                int[] shorts1 = new int[shorts.Length / 2];
-                for (int i = 0; i < shorts.Length; i += 2)
+                int[] words = new int[reply.Length / 2];
+                for (int i = 0; i < reply.Length; i += 2)
                 {
-                    shorts1[i / 2] = (short)((shorts[i] << 8) | shorts[i + 1]);
+                    words[i / 2] = (short)((reply[i] << 8) | reply[i + 1]);
                 }
-                SetDeserialization(shorts1);
+                SetDeserialization(words);
                 if ((Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion >= new System.Version("6.2.30")) 
                     || ((Model.Lidar.LidarType ==ProductTypeEnum.Basics) && SoftwareVersion >= new System.Version("3.7.1")
                     || ((Model.Lidar.LidarType == ProductTypeEnum.AGV|| Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO) && SoftwareVersion >= new System.Version("5.1.7"))))
@@ -663,9 +663,9 @@ namespace IXRALIN
                 }
                 // The first three words of the reply are dropped before deserializing. A reply
                 // shorter than three words makes this array size negative and throws.
-                int[] shorts2 = new int[shorts.Length - 3];
-                Array.Copy(shorts, 3, shorts2, 0, shorts2.Length);
-                SetDeserialization(shorts2);
+                int[] words = new int[shorts.Length - 3];
+                Array.Copy(shorts, 3, words, 0, words.Length);
+                SetDeserialization(words);
                 flag = true;
                 // When the extra block applies, the return value is ReadOther's result, so on
                 // these versions a USB read counts as successful only if that block is read too.
@@ -694,12 +694,12 @@ namespace IXRALIN
             // Three registers hold the status flags. Newer FunctionalSafety firmware adds four
             // more counters, read into shorts[3] to shorts[6] below. The reply must carry at least
             // three words for shorts[2].
-            byte Size = 3;
+            byte registerCount = 3;
             if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("6.2.36")) >= 0)
             {
-                Size = 7;
+                registerCount = 7;
             }
-            byte[] data = ICommunication.Read(0x03, 0x3F00, Size);
+            byte[] data = ICommunication.Read(0x03, 0x3F00, registerCount);
             if (data == null)
             {
                 return false;
@@ -769,7 +769,7 @@ namespace IXRALIN
         {
             // Every character of the text, which may be several at once (an IME commit), must be a
             // digit 0–9 or '-', and '-' is allowed at any position.
-            e.Handled = !e.Text.All(txt => txt >= 48 && txt <= 57 || txt == '-');//数字
+            e.Handled = !e.Text.All(ch => ch >= 48 && ch <= 57 || ch == '-');//数字
         }
         #endregion
     }
