@@ -21,10 +21,10 @@ namespace IXRALIN
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        Path DrawPath(string s)
+        Path DrawPath(string markup)
         {
             // Null markup yields null rather than a path.
-            if (s==null)
+            if (markup==null)
             {
                 return null;
             }
@@ -41,7 +41,7 @@ namespace IXRALIN
             var converter = TypeDescriptor.GetConverter(typeof(Geometry));
             // The converter parses path markup text. Invalid text throws here, unlike in the
             // overload below.
-            path.Data = (Geometry)converter.ConvertFrom(s);
+            path.Data = (Geometry)converter.ConvertFrom(markup);
             return path;
         }
         /// <summary>
@@ -50,9 +50,9 @@ namespace IXRALIN
         /// <param name="s"></param>
         /// <param name="solidColorBrush"></param>
         /// <returns></returns>
-        Path DrawPath(string s, SolidColorBrush solidColorBrush)
+        Path DrawPath(string markup, SolidColorBrush solidColorBrush)
         {
-            if (s==null)
+            if (markup==null)
             {
                 return null;
             }
@@ -69,7 +69,7 @@ namespace IXRALIN
             try
             {
                 var converter = TypeDescriptor.GetConverter(typeof(Geometry));
-                path.Data = (Geometry)converter.ConvertFrom(s);
+                path.Data = (Geometry)converter.ConvertFrom(markup);
             }
             catch (Exception)
             {
@@ -82,7 +82,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="point"></param>
         /// <returns></returns>
-        public bool IsExceeds(Point point)
+        public bool IsWithinRadius(Point point)
         {
             // Returns true when the point is within R of center, boundary included, and false when
             // it lies outside.
@@ -113,7 +113,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="flag"></param>
         /// <returns></returns>
-        private List<GraphicsAndOperations> PointSetToPolarCoordinates(bool flag)
+        private List<GraphicsAndOperations> PointSetToPolarCoordinates(bool additive)
         {
             List<GraphicsAndOperations> tr = new List<GraphicsAndOperations>();
             // Fewer than two vertices returns null, not an empty list.
@@ -122,16 +122,16 @@ namespace IXRALIN
                 return null;
             }
             // Each vertex joins the next and the last joins the first, so three vertices give the
-            // edges 0-1, 1-2 and 2-0. Every edge carries the same flag.
+            // edges 0-1, 1-2 and 2-0. Every edge carries the same additive flag.
             for (int i = 0; i < arrayList.Count; i++)
             {
                 if (i == arrayList.Count - 1)
                 {
-                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[0])));
+                    tr.Add(new GraphicsAndOperations(additive, IntersectsLine(arrayList[i], arrayList[0])));
                 }
                 else
                 {
-                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[i + 1])));
+                    tr.Add(new GraphicsAndOperations(additive, IntersectsLine(arrayList[i], arrayList[i + 1])));
                 }
             }
             return tr;
@@ -142,7 +142,7 @@ namespace IXRALIN
         /// <param name="arrayList"></param>
         /// <param name="flag"></param>
         /// <returns></returns>
-        private List<GraphicsAndOperations> PointCurve(List<Point> arrayList,bool flag)
+        private List<GraphicsAndOperations> PointCurve(List<Point> arrayList,bool additive)
         {
             // The arrayList parameter hides the field of the same name, and only the argument is
             // read here.
@@ -156,7 +156,7 @@ namespace IXRALIN
                     List<PolarCoordinates> polarPoints = new List<PolarCoordinates>();
                     Conversion.ConvertToPolarCoordinates(ScreenToCustom(arrayList[0]), out PolarCoordinates p);
                     polarPoints.Add(p);
-                    tr.Add(new GraphicsAndOperations(flag, polarPoints));
+                    tr.Add(new GraphicsAndOperations(additive, polarPoints));
                     return tr;
                 }
                 return tr;
@@ -166,21 +166,21 @@ namespace IXRALIN
             {
                 if (i == arrayList.Count - 1)
                 {
-                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[0])));
+                    tr.Add(new GraphicsAndOperations(additive, IntersectsLine(arrayList[i], arrayList[0])));
                 }
                 else
                 {
-                    tr.Add(new GraphicsAndOperations(flag, IntersectsLine(arrayList[i], arrayList[i+1])));
+                    tr.Add(new GraphicsAndOperations(additive, IntersectsLine(arrayList[i], arrayList[i+1])));
                 }
             }
             return tr;
         }
         /// <summary>
-        /// Handles one canvas click for the current operation. num is the area index, and path is
+        /// Handles one canvas click for the current operation. area is the area index, and path is
         /// that area's path, which is removed from the canvas before the area's shapes are redrawn
         /// from Revocation.
         /// </summary>
-        private void DrawClick(ref Path path,int num)
+        private void DrawClick(ref Path path,int area)
         {
             // Both out-of-area paths are taken off the canvas and replaced with empty ones on
             // every click, before any shape logic runs. This includes clicks that IsDraw later
@@ -221,9 +221,9 @@ namespace IXRALIN
                             new GraphicsAndOperations(true, IntersectsLine(new Point(farCorner.X, k.Y), k)),
                             new GraphicsAndOperations(true, IntersectsLine(k, sideCorner))
                         };
-                        // num is the selected area index. It is cast to DrawRegion so the undo
+                        // area is the selected area index. It is cast to DrawRegion so the undo
                         // entry belongs to that area.
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         // A new shape makes the undone entries unreachable, so the redo list is
                         // emptied once the shape is recorded.
@@ -255,7 +255,7 @@ namespace IXRALIN
                             new GraphicsAndOperations(false, IntersectsLine(new Point(farCorner.X, k.Y), k)),
                             new GraphicsAndOperations(false, IntersectsLine(k, sideCorner))
                         };
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -282,7 +282,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(true, IntersectsLine(point, k))
                         };
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -305,7 +305,7 @@ namespace IXRALIN
                         canvas.Children.Remove(RealTimePath);
                         up++;
                         canvas.Children.Remove(path);
-                        // The radius below is a local R that hides the field R used by IsExceeds.
+                        // The radius below is a local R that hides the field R used by IsWithinRadius.
                         // With k = (0,0) and a click at (3,4), the radius is 5.
                         Point rimPoint = Mouse.GetPosition(canvas);
                         //半径
@@ -314,7 +314,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(true, IntersectsRound(k, R))
                         };
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -343,7 +343,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(false, IntersectsRound(k, R))
                         };
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -391,7 +391,7 @@ namespace IXRALIN
                             canvas.Children.Remove(RealTimePath);
                             up++;
                             canvas.Children.Remove(path);
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, PointSetToPolarCoordinates(true)));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)area, PointSetToPolarCoordinates(true)));// 实际操作需针对当前绘画区域添加
                             DrawRevocation(Revocation);
                             // Points are cleared only after the entry is built from them, because
                             // PointSetToPolarCoordinates reads the field.
@@ -439,7 +439,7 @@ namespace IXRALIN
                             up++;
                             canvas.Children.Remove(path);
 
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, PointSetToPolarCoordinates(false)));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)area, PointSetToPolarCoordinates(false)));// 实际操作需针对当前绘画区域添加
                             DrawRevocation(Revocation);
                             arrayList.Clear();
                             ReverseRevocation.Clear();
@@ -473,7 +473,7 @@ namespace IXRALIN
                         {
                             new GraphicsAndOperations(false, IntersectsLine(point, k))
                         };
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, tr));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, tr));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -499,7 +499,7 @@ namespace IXRALIN
                         up++;
                         canvas.Children.Remove(path);
                         curveArrayList.Add(Mouse.GetPosition(canvas));
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, PointCurve(curveArrayList,true)));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, PointCurve(curveArrayList,true)));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -522,7 +522,7 @@ namespace IXRALIN
                         up++;
                         canvas.Children.Remove(path);
                         curveArrayList.Add(Mouse.GetPosition(canvas));
-                        Revocation.Add(new FigureAndColor((DrawRegion)num, PointCurve(curveArrayList,false)));// 实际操作需针对当前绘画区域添加
+                        Revocation.Add(new FigureAndColor((DrawRegion)area, PointCurve(curveArrayList,false)));// 实际操作需针对当前绘画区域添加
                         DrawRevocation(Revocation);
                         ReverseRevocation.Clear();
                     }
@@ -562,7 +562,7 @@ namespace IXRALIN
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
@@ -570,7 +570,7 @@ namespace IXRALIN
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
 
                         DrawRevocation(Revocation);
@@ -616,7 +616,7 @@ namespace IXRALIN
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointB)));
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, flag)));
 
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
@@ -625,7 +625,7 @@ namespace IXRALIN
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointB)));
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, flag)));
 
-                            Revocation.Add(new FigureAndColor((DrawRegion)num, sectorOutline));// 实际操作需针对当前绘画区域添加
+                            Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         DrawRevocation(Revocation);
                         canvas.Children.Remove(RealTimePath);

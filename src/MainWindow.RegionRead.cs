@@ -393,7 +393,7 @@ namespace IXRALIN
         /// </summary>
         /// <param name="num"></param>
         /// <param name="s"></param>
-        private void ShowRegion(int num, string s)
+        private void ShowRegion(int region, string markup)
         {
             // The work runs through the dispatcher so that canvas changes happen on the UI thread
             // even when a read is called from another thread.
@@ -401,15 +401,15 @@ namespace IXRALIN
             {
                 // The old paths are removed first so that each region has at most one pair of
                 // paths on the canvas.
-                canvas.Children.Remove(RegionPath[num]);
-                canvas.Children.Remove(OutOfAreaRegionPath[num]);
-                RegionPath[num] = DrawPath(s);
-                OutOfAreaRegionPath[num].Data = new CombinedGeometry(GeometryCombineMode.Intersect, RegionPath[num].Data, AreaDistancePath.Data);
-                OutOfAreaRegionPath[num].Fill = Brushes.SteelBlue;
-                OutOfAreaRegionPath[num].Opacity = 0.5;
-                canvas.Children.Add(OutOfAreaRegionPath[num]);
-                RegionPath[num].Data = new CombinedGeometry(GeometryCombineMode.Exclude, RegionPath[num].Data, AreaDistancePath.Data);
-                canvas.Children.Add(RegionPath[num]);
+                canvas.Children.Remove(RegionPath[region]);
+                canvas.Children.Remove(OutOfAreaRegionPath[region]);
+                RegionPath[region] = DrawPath(markup);
+                OutOfAreaRegionPath[region].Data = new CombinedGeometry(GeometryCombineMode.Intersect, RegionPath[region].Data, AreaDistancePath.Data);
+                OutOfAreaRegionPath[region].Fill = Brushes.SteelBlue;
+                OutOfAreaRegionPath[region].Opacity = 0.5;
+                canvas.Children.Add(OutOfAreaRegionPath[region]);
+                RegionPath[region].Data = new CombinedGeometry(GeometryCombineMode.Exclude, RegionPath[region].Data, AreaDistancePath.Data);
+                canvas.Children.Add(RegionPath[region]);
             });
         }
 

@@ -122,12 +122,12 @@ namespace IXRALIN
         }
 
         /// <summary>
-        /// Writes num as a single register at 41000, with the high byte 0.
+        /// Writes bank as a single register at 41000, with the high byte 0.
         /// </summary>
-        private void SetControlRegionNum(int num)
+        private void SetControlRegionNum(int bank)
         {
 
-            HID.Instance.Write(41000, 1, new byte[2] { 0, (byte)num });
+            HID.Instance.Write(41000, 1, new byte[2] { 0, (byte)bank });
 
 
         }

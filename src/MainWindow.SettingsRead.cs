@@ -235,7 +235,7 @@ namespace IXRALIN
         /// <summary>
         /// 自动绘图的子线程
         /// </summary>
-        private void Auto(bool flag, int num)
+        private void Auto(bool automaticDraw, int clearance)
         {
             MainVM.Button2IsEnable = false;
             MainVM.Button3IsEnable = false;
@@ -255,8 +255,8 @@ namespace IXRALIN
                 {
                     // Stored zone values are multiplied by 40 and lowered by the margin before
                     // they cap the scan distances below. With no region selected the array stays
-                    // all zero, so every entry becomes −num.
-                    zoneDistances[i] = zoneDistances[i] * 40 - num;
+                    // all zero, so every entry becomes −clearance.
+                    zoneDistances[i] = zoneDistances[i] * 40 - clearance;
                 }
                 // Runs until AutoVisibility is changed from outside this thread, or until a scan or
                 // polygon is missing. An exception inside one pass is logged and the next scan is
@@ -317,17 +317,17 @@ namespace IXRALIN
                             }
                         }
                         tempdouble = distances.ToArray();
-                        // With flag false the result is also capped by the selected zone, which
-                        // already had num taken off at the start. num is then subtracted once more
-                        // for every beam. For example, with num 100, a scan minimum of 1800 and a
+                        // With automaticDraw false the result is also capped by the selected zone, which
+                        // already had clearance taken off at the start. clearance is then subtracted once more
+                        // for every beam. For example, with clearance 100, a scan minimum of 1800 and a
                         // zone cap of 1500 give 1500 − 100 = 1400.
                         for (int i = 0; i < AzimuthResolution; i++)
                         {
-                            if (!flag)
+                            if (!automaticDraw)
                             {
                                 distances[i] = Math.Min(distances[i], zoneDistances[i]);
                             }
-                            distances[i] = distances[i] - num;
+                            distances[i] = distances[i] - clearance;
                             // A margin larger than the distance would give a negative radius, so
                             // those beams are pinned to the centre at 0.
                             distances[i] = Math.Max(distances[i], 0);
@@ -547,9 +547,9 @@ namespace IXRALIN
         /// both tables must change together; for example, 3 → 7 → 3. Unknown input falls back to 0,
         /// the same result as index 0.
         /// </summary>
-        private int OSSDMappedToRegister(int num)
+        private int OSSDMappedToRegister(int index)
         {
-            switch (num)
+            switch (index)
             {
                 case 0:
                     return 0;
@@ -573,9 +573,9 @@ namespace IXRALIN
         /// <summary>
         /// Inverse of OSSDMappedToRegister. Register values outside the table return 0.
         /// </summary>
-        private int RegisterMappedToOSSD(int num)
+        private int RegisterMappedToOSSD(int value)
         {
-            switch (num)
+            switch (value)
             {
                 case 0:
                     return 0;
