@@ -74,8 +74,8 @@ namespace IXRALIN
                 // The buttons are disabled before a port write starts.
                 MainVM.Button2IsEnable = false;
                 MainVM.Button3IsEnable = false;
-                if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO) { PortWrite(); }
-                else { PortWrite1(); }
+                if (Lidar.LidarType == ProductTypeEnum.AGV || Lidar.LidarType == ProductTypeEnum.BasicsMIMO) { PortWriteThreeRegions(); }
+                else { PortWriteTwoRegions(); }
             }
         }
         /// <summary>
@@ -419,7 +419,7 @@ namespace IXRALIN
         private void ArrayToRegion(byte[] bytes, DrawRegion region)
         {
             LightUndoRedoIcons();
-            var figures = GetArrayList(bytes, out Point[] points);
+            var figures = BytesToFigures(bytes, out Point[] points);
             Revocation.Add(new FigureAndColor(region, figures));
             // FillColor is set before the polygon is built and shown. COLOR is indexed by the
             // region's enum value.
@@ -492,7 +492,7 @@ namespace IXRALIN
         /// <summary>
         /// 转成区域点
         /// </summary>
-        private List<GraphicsAndOperations> GetArrayList(byte[] bytes, out Point[] points)
+        private List<GraphicsAndOperations> BytesToFigures(byte[] bytes, out Point[] points)
         {
             double[] distance = new double[AzimuthResolution];
             // Each distance is two bytes, high byte first. DoubleAzimuthResolution must not exceed

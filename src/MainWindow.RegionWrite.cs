@@ -474,7 +474,7 @@ namespace IXRALIN
             writeTask.Start();
         }
 
-        private void PortWrite1()
+        private void PortWriteTwoRegions()
         {
             try
             {
@@ -680,7 +680,7 @@ namespace IXRALIN
         /// writes them as one chain starting at the bank's region 1 address. The fixed 2160 offset
         /// puts regions 2 and 3 side by side only when DoubleAzimuthResolution is 1080.
         /// </summary>
-        private void PortWrite()
+        private void PortWriteThreeRegions()
         {
 
             byte[] regionBytes = new byte[3240];
@@ -760,7 +760,7 @@ namespace IXRALIN
             }
             string path1 = Drawpolygons2(points1);
             int byteIndex = 0;
-            // Unlike PortWrite1, zero bins are written too, so every byte of each region's block
+            // Unlike PortWriteTwoRegions, zero bins are written too, so every byte of each region's block
             // is set.
             for (int i = 0; i < distances.Length; i++)
             {

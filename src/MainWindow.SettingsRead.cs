@@ -32,7 +32,7 @@ namespace IXRALIN
                 Revocation.Clear();
                 ReverseRevocation.Clear();
                 System.Windows.Point[] points;
-                List<GraphicsAndOperations> figures = GetArrayList(bytes, out points);
+                List<GraphicsAndOperations> figures = BytesToFigures(bytes, out points);
                 if (figures != null)
                 {
                     Revocation.Add(new FigureAndColor(region, figures));
@@ -82,7 +82,7 @@ namespace IXRALIN
             }
             else if (region == DrawRegion.Region2)
             {
-                List<GraphicsAndOperations> figures = GetArrayList(bytes, out var points);
+                List<GraphicsAndOperations> figures = BytesToFigures(bytes, out var points);
                 if (figures != null)
                 {
                     Revocation.Add(new FigureAndColor(region, figures));
@@ -118,7 +118,7 @@ namespace IXRALIN
             }
             else if (region == DrawRegion.Region3)
             {
-                List<GraphicsAndOperations> figures = GetArrayList(bytes, out var points);
+                List<GraphicsAndOperations> figures = BytesToFigures(bytes, out var points);
                 if (figures != null)
                 {
                     Revocation.Add(new FigureAndColor(region, figures));
@@ -144,7 +144,7 @@ namespace IXRALIN
             }
             else if (region == DrawRegion.BackgroundRegion)
             {
-                List<GraphicsAndOperations> figures = GetArrayList(bytes, out var points);
+                List<GraphicsAndOperations> figures = BytesToFigures(bytes, out var points);
                 if (figures != null)
                 {
                     Revocation.Add(new FigureAndColor(region, figures));
