@@ -19,7 +19,7 @@ namespace IXRALIN
         /// <summary>
         /// 一个绘制操作（不含撤销与前进）
         /// </summary>
-        /// <param name="s"></param>
+        /// <param name="markup"></param>
         /// <returns></returns>
         Path DrawPath(string markup)
         {
@@ -47,7 +47,7 @@ namespace IXRALIN
         /// <summary>
         /// 可选颜色的绘制
         /// </summary>
-        /// <param name="s"></param>
+        /// <param name="markup"></param>
         /// <param name="solidColorBrush"></param>
         /// <returns></returns>
         Path DrawPath(string markup, SolidColorBrush solidColorBrush)
@@ -97,11 +97,11 @@ namespace IXRALIN
         /// </summary>
         private bool IsDraw()
         {
-            PolarCoordinates r;
-            Tool.Conversion.Cartesian_Coordinates_To_Polar_Coordinates(Mouse.GetPosition(canvas), out r);
+            PolarCoordinates polar;
+            Tool.Conversion.Cartesian_Coordinates_To_Polar_Coordinates(Mouse.GetPosition(canvas), out polar);
             // Degrees are Q / π * 180, and both bounds are exclusive. For example, Q = 3π/2 gives
             // 270°, which lies between 225° and 315.5° and is refused.
-            if (r.Q / Math.PI * 180 <315.5 && r.Q / Math.PI * 180 > 225)
+            if (polar.Q / Math.PI * 180 <315.5 && polar.Q / Math.PI * 180 > 225)
             {
                 资源.MessageBox.Show(FindResource("ThisAreaCannotBeDrawn"));
                 return false;
@@ -111,7 +111,7 @@ namespace IXRALIN
         /// <summary>
         ///  画多边形便利顶点
         /// </summary>
-        /// <param name="flag"></param>
+        /// <param name="additive"></param>
         /// <returns></returns>
         private List<GraphicsAndOperations> PointSetToPolarCoordinates(bool additive)
         {
@@ -140,7 +140,7 @@ namespace IXRALIN
         /// 记录曲线采样点
         /// </summary>
         /// <param name="arrayList"></param>
-        /// <param name="flag"></param>
+        /// <param name="additive"></param>
         /// <returns></returns>
         private List<GraphicsAndOperations> PointCurve(List<Point> arrayList,bool additive)
         {
@@ -529,7 +529,7 @@ namespace IXRALIN
                     break;
                 case IXRALIN.ViewModel.Common.Operation.Sector:
                     // A sector takes four clicks. A is the centre, B sets the radius |AB| and C
-                    // sets the second edge. The fourth click, D, is only used to set flag. Only
+                    // sets the second edge. The fourth click, D, is only used to set keepInside. Only
                     // the first click bumps enter, and no dead-angle check is made in this case.
                     if (sectorArrayList.Count < 3)
                     {
@@ -555,21 +555,21 @@ namespace IXRALIN
                         //半径
                         double R = Math.Sqrt(Math.Pow(sectorPointA.X - sectorPointB.X, 2) + Math.Pow(sectorPointA.Y - sectorPointB.Y, 2));
                         // The sign of CrossProduct(A, B, C) selects which pair of sign tests on D sets
-                        // flag. The else branch repeats this with both tests flipped.
+                        // keepInside. The else branch repeats this with both tests flipped.
                         if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)
                         {
-                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
+                            bool keepInside = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
-                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, keepInside)));
                             Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
-                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
+                            bool keepInside = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointC)));
                             sectorOutline.Add(new GraphicsAndOperations(true, IntersectsLine(sectorPointA, sectorPointB)));
-                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, flag)));
+                            sectorOutline.Add(new GraphicsAndOperations(true, IntersectsSector(sectorPointA, R, keepInside)));
                             Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
 
@@ -611,19 +611,19 @@ namespace IXRALIN
                         var R = Math.Sqrt(Math.Pow(sectorPointA.X - sectorPointB.X, 2) + Math.Pow(sectorPointA.Y - sectorPointB.Y, 2));
                         if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)
                         {
-                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
+                            bool keepInside = CrossProduct(sectorPointA, sectorPointB, sectorPointD) > 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) < 0;
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointC)));
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointB)));
-                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, flag)));
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, keepInside)));
 
                             Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }
                         else
                         {
-                            bool flag = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
+                            bool keepInside = CrossProduct(sectorPointA, sectorPointB, sectorPointD) < 0 && CrossProduct(sectorPointA, sectorPointC, sectorPointD) > 0;
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointC)));
                             sectorOutline.Add(new GraphicsAndOperations(false, IntersectsLine(sectorPointA, sectorPointB)));
-                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, flag)));
+                            sectorOutline.Add(new GraphicsAndOperations(false, IntersectsSector(sectorPointA, R, keepInside)));
 
                             Revocation.Add(new FigureAndColor((DrawRegion)area, sectorOutline));// 实际操作需针对当前绘画区域添加
                         }

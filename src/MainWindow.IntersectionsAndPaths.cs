@@ -103,9 +103,9 @@ namespace IXRALIN
 		/// </summary>
 		/// <param name="point">圆心</param>
 		/// <param name="R">半径</param>
-		/// <param name="flag">是否切割</param>
+		/// <param name="keepInside">是否切割</param>
 		/// <returns></returns>
-		private List<PolarCoordinates> IntersectsSector(Point point, double R, bool flag)
+		private List<PolarCoordinates> IntersectsSector(Point point, double R, bool keepInside)
 		{
 			// The first three entries of sectorArrayList are the shared corner and the two edge
 			// points of every side test, so the list needs at least three entries. They stay in
@@ -139,10 +139,10 @@ namespace IXRALIN
 						// whether a point is inside the sector.
 						if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)//内角
 						{
-							// With flag set, only candidates that pass the side test are kept;
+							// With keepInside set, only candidates that pass the side test are kept;
 							// without it, only those that fail are kept. Each candidate therefore
 							// lands in exactly one of the two results.
-							if (flag)//切割
+							if (keepInside)//切割
 							{
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
@@ -175,7 +175,7 @@ namespace IXRALIN
 						}
 						else//外角
 						{
-							if (flag)//切割
+							if (keepInside)//切割
 							{
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
@@ -222,7 +222,7 @@ namespace IXRALIN
 						#region 判断两边
 						if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)//内角
 						{
-							if (flag)//切割
+							if (keepInside)//切割
 							{
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
@@ -255,7 +255,7 @@ namespace IXRALIN
 						}
 						else//外角
 						{
-							if (flag)//切割
+							if (keepInside)//切割
 							{
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
@@ -303,7 +303,7 @@ namespace IXRALIN
 						#region 判断两边
 						if (CrossProduct(sectorPointA, sectorPointB, sectorPointC) > 0)//内角
 						{
-							if (flag)//切割
+							if (keepInside)//切割
 							{
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
@@ -336,7 +336,7 @@ namespace IXRALIN
 						}
 						else//外角
 						{
-							if (flag)//切割
+							if (keepInside)//切割
 							{
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
@@ -676,7 +676,7 @@ namespace IXRALIN
 		/// <summary>
 		/// 用于可视化界面范围界面绘制
 		/// </summary>
-		/// <param name="points1"></param>
+		/// <param name="source"></param>
 		/// <returns></returns>
 		private string DrawPolygon(Point[] source)
 		{

@@ -391,8 +391,8 @@ namespace IXRALIN
         /// <summary>
         /// 显示区域
         /// </summary>
-        /// <param name="num"></param>
-        /// <param name="s"></param>
+        /// <param name="region"></param>
+        /// <param name="markup"></param>
         private void ShowRegion(int region, string markup)
         {
             // The work runs through the dispatcher so that canvas changes happen on the UI thread
