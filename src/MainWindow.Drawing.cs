@@ -378,9 +378,7 @@ namespace IXRALIN
                             k = polygon;
                             return;
                         }
-                        var newtime = time;
-                        var oldtime = _oncetime;
-                        long? elapsedTicks = newtime - oldtime;
+                        long? elapsedTicks = time - _oncetime;
                         const long second = 1 * 1000 * 1000 * 10;
                         // A click counts as a double-click, and closes the polygon, only if it
                         // comes within one second of the previous click (10,000,000 ticks of 100
@@ -429,9 +427,7 @@ namespace IXRALIN
                             k = polygon;
                             return;
                         }
-                        var newtime = time;
-                        var oldtime = _oncetime;
-                        long? elapsedTicks = newtime - oldtime;
+                        long? elapsedTicks = time - _oncetime;
                         const long second = 1 * 1000 * 1000 * 10;
                         if (elapsedTicks < second && elapsedTicks != null && Math.Abs(polygon.X - k.X) < 4 && Math.Abs(polygon.Y - k.Y) < 4)
                         {

@@ -505,8 +505,7 @@ namespace IXRALIN
 			// Only Data is combined. The result gets fresh styling with a stroke of
 			// _BorderThickness, thinner than the ×5 the drawing helpers use.
 			Path path = new Path() { IsHitTestVisible = false, Stroke = BorderColor, StrokeThickness = _BorderThickness, Fill = FillColor, Opacity = Transparency };
-			CombinedGeometry combined = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path2.Data);
-			path.Data = combined;
+			path.Data = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path2.Data);
 			return path;
 		}
 		/// <summary>
@@ -518,8 +517,7 @@ namespace IXRALIN
 		private Path GraphicSubtraction(Path path1, Path path2)
 		{
 			Path path = new Path() { IsHitTestVisible = false, Stroke = BorderColor, StrokeThickness = _BorderThickness, Fill = FillColor, Opacity = Transparency };
-			CombinedGeometry combined = new CombinedGeometry(GeometryCombineMode.Exclude, path1.Data, path2.Data);
-			path.Data = combined;
+			path.Data = new CombinedGeometry(GeometryCombineMode.Exclude, path1.Data, path2.Data);
 			return path;
 		}
 		/// <summary>

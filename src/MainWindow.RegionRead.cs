@@ -424,8 +424,7 @@ namespace IXRALIN
             // FillColor is set before the polygon is built and shown. COLOR is indexed by the
             // region's enum value.
             FillColor = COLOR[(int)region];
-            var polygon = Drawpolygons2(points);
-            ShowRegion((int)region, polygon);
+            ShowRegion((int)region, Drawpolygons2(points));
         }
 
         /// <summary>

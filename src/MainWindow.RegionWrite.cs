@@ -508,8 +508,7 @@ namespace IXRALIN
                     distances[i] = Math.Max(distances[i], 0);
                     // Bin i lies at 225° minus StepSize * i, so bin 0 is at 225° and the angle
                     // decreases as i grows.
-                    Point point = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
-                    points1[i] = point;
+                    points1[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
                 }
                 string path1 = Drawpolygons2(points1);
 
@@ -549,8 +548,7 @@ namespace IXRALIN
                     distances[i] = distances[i] * scale + offset;
                     distances[i] = Math.Min(distances[i], AdjustableDistance);
                     distances[i] = Math.Max(distances[i], 0);
-                    Point point = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
-                    points2[i] = point;
+                    points2[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
                 }
                 string path2 = Drawpolygons2(points2);
 
@@ -755,8 +753,7 @@ namespace IXRALIN
                 distances[i] = distances[i] * scale + offset;
                 distances[i] = Math.Min(AdjustableDistance, distances[i]);
                 distances[i] = Math.Max(distances[i], 0);
-                Point point = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
-                points1[i] = point;
+                points1[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
             }
             string path1 = Drawpolygons2(points1);
             int byteIndex = 0;
@@ -787,8 +784,7 @@ namespace IXRALIN
                 distances[i] = distances[i] * scale + offset;
                 distances[i] = Math.Min(AdjustableDistance, distances[i]);
                 distances[i] = Math.Max(distances[i], 0);
-                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
-                points2[i] = point;
+                points2[i] = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
             }
             string path2 = Drawpolygons2(points2);
             byteIndex = DoubleAzimuthResolution;
@@ -819,8 +815,7 @@ namespace IXRALIN
                 distances[i] = distances[i] * scale + offset;
                 distances[i] = Math.Min(AdjustableDistance, distances[i]);
                 distances[i] = Math.Max(distances[i], 0);
-                Point point = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
-                points3[i] = point;
+                points3[i] = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
             }
             string path3 = Drawpolygons2(points3);
             byteIndex = 2160;
@@ -1041,8 +1036,7 @@ namespace IXRALIN
                     {
                         distance = 0;
                     }
-                    Point point = Tool.Conversion.ConvertPolarToCartesian(distance, Math.PI * ((225d - ((StepSize) * k)) / 180));
-                    points[k] = point;
+                    points[k] = Tool.Conversion.ConvertPolarToCartesian(distance, Math.PI * ((225d - ((StepSize) * k)) / 180));
                 }
                 string path = Drawpolygons2(points);
                 FillColor = COLOR[i];

@@ -278,8 +278,7 @@ namespace IXRALIN
                         {
                             // Beam 0 lies at 225°, and the angle falls by StepSize degrees for
                             // each following beam. With StepSize 0.5, beam 90 sits at 180°.
-                            Point point = Conversion.ConvertPolarToCartesian((distances[j] / 1000) * 25, (Math.PI * ((225 - (StepSize * j)) / 180)));
-                            scanPoints[j] = point;
+                            scanPoints[j] = Conversion.ConvertPolarToCartesian((distances[j] / 1000) * 25, (Math.PI * ((225 - (StepSize * j)) / 180)));
                         }
 
                         string anomalyOutline = DrawPolygon(scanPoints);
@@ -341,8 +340,7 @@ namespace IXRALIN
                             // becomes 35.
                             double radius = (distances[i] / 1000) * 25;
                             polarCoordinates.Add(new PolarCoordinates(radius, (Math.PI * ((225 - (StepSize * i)) / 180))));
-                            Point point = Conversion.ConvertPolarToCartesian(radius, (Math.PI * ((225 - (StepSize * i)) / 180)));
-                            zonePoints[i] = point;
+                            zonePoints[i] = Conversion.ConvertPolarToCartesian(radius, (Math.PI * ((225 - (StepSize * i)) / 180)));
 
                         }
 
