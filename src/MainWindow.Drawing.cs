@@ -379,7 +379,7 @@ namespace IXRALIN
                             return;
                         }
                         long? elapsedTicks = time - _oncetime;
-                        const long second = 1 * 1000 * 1000 * 10;
+                        const long second = TimeSpan.TicksPerSecond;
                         // A click counts as a double-click, and closes the polygon, only if it
                         // comes within one second of the previous click (10,000,000 ticks of 100
                         // ns each) and lies less than 4 pixels from the previous vertex on both
@@ -428,7 +428,7 @@ namespace IXRALIN
                             return;
                         }
                         long? elapsedTicks = time - _oncetime;
-                        const long second = 1 * 1000 * 1000 * 10;
+                        const long second = TimeSpan.TicksPerSecond;
                         if (elapsedTicks < second && elapsedTicks != null && Math.Abs(polygon.X - k.X) < 4 && Math.Abs(polygon.Y - k.Y) < 4)
                         {
                             canvas.Children.Remove(RealTimePath);
