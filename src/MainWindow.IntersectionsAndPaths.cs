@@ -28,7 +28,7 @@ namespace IXRALIN
 			// Sweeps rays from 0 to π in StepSize-degree steps. For each ray whose line meets the
 			// circle of radius R about point, it adds both crossing points as polar coordinates,
 			// in sweep order.
-			List<PolarCoordinates> nearestpoints = new List<PolarCoordinates>();
+			List<PolarCoordinates> crossings = new List<PolarCoordinates>();
 
 			// The centre arrives in screen coordinates. The math below works in the custom frame,
 			// where every ray's line passes through the origin.
@@ -50,9 +50,9 @@ namespace IXRALIN
 						Point point2 = new Point(a - Math.Sqrt(r * r - b * b), 0);
 						PolarCoordinates polarCoordinates;
 						Conversion.ConvertToPolarCoordinates(point1, out polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 						Conversion.ConvertToPolarCoordinates(point2, out polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 					}
 				}
 				else if (angle == Math.PI / 2)
@@ -65,9 +65,9 @@ namespace IXRALIN
 						Point point2 = new Point(0, b - Math.Sqrt(r * r - a * a));
 						PolarCoordinates polarCoordinates;
 						Conversion.ConvertToPolarCoordinates(point1, out polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 						Conversion.ConvertToPolarCoordinates(point2, out polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 					}
 				}
 				else
@@ -88,13 +88,13 @@ namespace IXRALIN
 						Point point1 = new Point(x, y);
 						Point point2 = new Point(x2, y2);
 						Conversion.ConvertToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 						Conversion.ConvertToPolarCoordinates(point2, out  polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 					}
 				}
 			}
-			return nearestpoints;
+			return crossings;
 		}
 
 
@@ -114,7 +114,7 @@ namespace IXRALIN
 			Point sectorPointA = sectorArrayList[0];
 			Point sectorPointB = sectorArrayList[1];
 			Point sectorPointC = sectorArrayList[2];
-			List<PolarCoordinates> nearestpoints = new List<PolarCoordinates>();
+			List<PolarCoordinates> crossings = new List<PolarCoordinates>();
 			point = ScreenToCustom(point);
 			double a = point.X;
 			double b = point.Y;
@@ -147,13 +147,13 @@ namespace IXRALIN
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
@@ -162,13 +162,13 @@ namespace IXRALIN
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#endregion
@@ -180,13 +180,13 @@ namespace IXRALIN
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
@@ -195,13 +195,13 @@ namespace IXRALIN
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#endregion
@@ -227,13 +227,13 @@ namespace IXRALIN
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
@@ -242,13 +242,13 @@ namespace IXRALIN
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#endregion
@@ -260,13 +260,13 @@ namespace IXRALIN
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
@@ -275,13 +275,13 @@ namespace IXRALIN
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#endregion
@@ -308,13 +308,13 @@ namespace IXRALIN
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
@@ -323,13 +323,13 @@ namespace IXRALIN
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) < 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) > 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) < 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#endregion
@@ -341,14 +341,14 @@ namespace IXRALIN
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 &&
 									CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0)
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#region 不切割
@@ -357,13 +357,13 @@ namespace IXRALIN
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing1)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing1)) > 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing1, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 
 								if (!(CrossProduct(sectorPointA, sectorPointB, CustomToScreen(crossing2)) < 0 && CrossProduct(sectorPointA, sectorPointC, CustomToScreen(crossing2)) > 0))
 								{
 									Conversion.ConvertToPolarCoordinates(crossing2, out PolarCoordinates polarCoordinates);
-									nearestpoints.Add(polarCoordinates);
+									crossings.Add(polarCoordinates);
 								}
 							}
 							#endregion
@@ -374,7 +374,7 @@ namespace IXRALIN
 					}
 				}
 			}
-			return nearestpoints;
+			return crossings;
 		}
 
 
@@ -390,7 +390,7 @@ namespace IXRALIN
 		{
 			// Returns, as polar coordinates, where each swept ray's line meets the line through
 			// point1 and point2.
-			List<PolarCoordinates> nearestpoints = new List<PolarCoordinates>();
+			List<PolarCoordinates> crossings = new List<PolarCoordinates>();
 
 			point1 = ScreenToCustom(point1);
 			point2 = ScreenToCustom(point2);
@@ -420,10 +420,10 @@ namespace IXRALIN
 				if (R1 == 0 && R2 == 0)//在直线上
 				{
 					Conversion.ConvertToPolarCoordinates(point1, out PolarCoordinates polarCoordinates);
-					nearestpoints.Add(polarCoordinates);
+					crossings.Add(polarCoordinates);
 					Conversion.ConvertToPolarCoordinates(point2, out polarCoordinates);
-					nearestpoints.Add(polarCoordinates);
-					return nearestpoints;
+					crossings.Add(polarCoordinates);
+					return crossings;
 				}
 				// A zero or negative product means the two points are not strictly on the same
 				// side of the ray's line.
@@ -435,7 +435,7 @@ namespace IXRALIN
 						double X = point1.X;
 						double Y = Math.Tan(angle) * X;
 						Conversion.ConvertToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 					}
 					else
 					{
@@ -444,11 +444,11 @@ namespace IXRALIN
 						double X = B / (Math.Tan(angle) - K);
 						double Y = Math.Tan(angle) * X;
 						Conversion.ConvertToPolarCoordinates(new Point(X, Y), out PolarCoordinates polarCoordinates);
-						nearestpoints.Add(polarCoordinates);
+						crossings.Add(polarCoordinates);
 					}
 				}
 			}
-			return nearestpoints;
+			return crossings;
 		}
 		#endregion
 		#region Commonality
