@@ -475,7 +475,7 @@ namespace IXRALIN
 			// Both arc endpoints lie on the radius-900 circle about (900, 900). For firstpoint,
 			// 450√2 on each axis gives a distance of 900.
 			Point firstpoint = new Point() { X = 900 - 450 * Math.Sqrt(2), Y = 900 + 450 * Math.Sqrt(2) };
-			Point lastpoint = new Point() { X = 900 + 900 * Math.Sin(0.7941248096574199), Y = 900 + 900 * Math.Cos(0.7941248096574199) };
+			Point lastpoint = new Point() { X = 900 + R * Math.Sin(0.7941248096574199), Y = 900 + R * Math.Cos(0.7941248096574199) };
 			// The "180" is the x-axis rotation, which has no effect on a circle. The flags "0 0"
 			// pick the small arc, drawn counter-clockwise.
 			outercircle.Data = (Geometry)geometryConverter.ConvertFrom("M " + firstpoint.X + "," + firstpoint.Y + " A" + R + "," + R + " 180 0 0 " + lastpoint.X + "," + lastpoint.Y + " Z");
