@@ -482,14 +482,14 @@ namespace IXRALIN
 			// Draw_polygons with two points yields the triangle (firstpoint, lastpoint, center),
 			// so the merged shape is the arc segment plus the wedge back to center.
 			outercircle = Merge(outercircle, Draw_polygons(new Point[] { firstpoint, lastpoint }));
-			Path path1 = DrawCircle(center, new Point(900, AdjustableDistance + 900));
-			Path path2 = Draw_a_rectangle(new Point(-1800, -1800), new Point(3600,
+			Path disc = DrawCircle(center, new Point(900, AdjustableDistance + 900));
+			Path square = Draw_a_rectangle(new Point(-1800, -1800), new Point(3600,
 				3600));
 			// Xor of the disc with the large square leaves everything in the square outside the
 			// disc. The square spans -1800 to 3600 on both axes, so it surrounds the whole
 			// radius-900 view about (900, 900).
 			CombinedGeometry combinedGeometry1 = new CombinedGeometry(GeometryCombineMode.Xor,
-				path1.Data, path2.Data);
+				disc.Data, square.Data);
 			CombinedGeometry combinedGeometry2 = new CombinedGeometry(GeometryCombineMode.Union,
 				outercircle.Data, combinedGeometry1);
 			return new Path() { Data = new CombinedGeometry(GeometryCombineMode.Exclude, path.Data, combinedGeometry2), IsHitTestVisible = false, Stroke = BorderColor, StrokeThickness = _BorderThickness * 5, Fill = FillColor, Opacity = Transparency };
@@ -599,15 +599,15 @@ namespace IXRALIN
 				// triangle repeats the only one.
 				for (int i = 0; i < points.Length - 1; i++)
 				{
-					Path path1 = new Path();
+					Path triangle = new Path();
 					TypeConverter geometryConverter1 = TypeDescriptor.GetConverter(typeof(Geometry));
-					path1.Data = (Geometry)geometryConverter1.ConvertFrom("M" + points[i].X + "," + points[i].Y + "L" + points[i + 1].X + "," + points[i + 1].Y + "L " + center.X + "," + center.Y + " Z");
-					path.Data = new CombinedGeometry(GeometryCombineMode.Union, path1.Data, path.Data);
+					triangle.Data = (Geometry)geometryConverter1.ConvertFrom("M" + points[i].X + "," + points[i].Y + "L" + points[i + 1].X + "," + points[i + 1].Y + "L " + center.X + "," + center.Y + " Z");
+					path.Data = new CombinedGeometry(GeometryCombineMode.Union, triangle.Data, path.Data);
 				}
-				Path path2 = new Path();
+				Path closingTriangle = new Path();
 				TypeConverter geometryConverter = TypeDescriptor.GetConverter(typeof(Geometry));
-				path2.Data = (Geometry)geometryConverter.ConvertFrom("M" + points[0].X + "," + points[0].Y + "L" + points[points.Length - 1].X + "," + points[points.Length - 1].Y + "L " + center.X + "," + center.Y + " Z");
-				path.Data = new CombinedGeometry(GeometryCombineMode.Union, path2.Data, path.Data);
+				closingTriangle.Data = (Geometry)geometryConverter.ConvertFrom("M" + points[0].X + "," + points[0].Y + "L" + points[points.Length - 1].X + "," + points[points.Length - 1].Y + "L " + center.X + "," + center.Y + " Z");
+				path.Data = new CombinedGeometry(GeometryCombineMode.Union, closingTriangle.Data, path.Data);
 
 				path.IsHitTestVisible = false;
 				path.Stroke = BorderColor;

@@ -499,7 +499,7 @@ namespace IXRALIN
                     }
                 }
 
-                Point[] points1 = new Point[AzimuthResolution];
+                Point[] region2Points = new Point[AzimuthResolution];
 
                 for (int i = 0; i < AzimuthResolution; i++)
                 {
@@ -508,9 +508,9 @@ namespace IXRALIN
                     distances[i] = Math.Max(distances[i], 0);
                     // Bin i lies at 225° minus StepSize * i, so bin 0 is at 225° and the angle
                     // decreases as i grows.
-                    points1[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
+                    region2Points[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
                 }
-                string path1 = Drawpolygons2(points1);
+                string region2Markup = Drawpolygons2(region2Points);
 
                 int byteIndex = 0;
                 for (int i = 0; i < distances.Length; i++)
@@ -541,16 +541,16 @@ namespace IXRALIN
                         polar.R = polar.R * scale + offset;
                     }
                 }
-                Point[] points2 = new Point[AzimuthResolution];
+                Point[] region1Points = new Point[AzimuthResolution];
 
                 for (int i = 0; i < AzimuthResolution; i++)
                 {
                     distances[i] = distances[i] * scale + offset;
                     distances[i] = Math.Min(distances[i], AdjustableDistance);
                     distances[i] = Math.Max(distances[i], 0);
-                    points2[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
+                    region1Points[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - (StepSize * i)) / 180));
                 }
-                string path2 = Drawpolygons2(points2);
+                string region1Markup = Drawpolygons2(region1Points);
 
                 byteIndex = DoubleAzimuthResolution;
                 for (int i = 0; i < distances.Length; i++)
@@ -565,14 +565,14 @@ namespace IXRALIN
                         regionBytes[byteIndex++] = (byte)(distances[i] * 40);
                     }
                 }
-                // RegionPath[0] shows region 1 (path2) and RegionPath[1] shows region 2 (path1).
+                // RegionPath[0] shows region 1 (region1Markup) and RegionPath[1] shows region 2 (region2Markup).
                 FillColor = COLOR[0];
                 canvas.Children.Remove(RegionPath[0]);
-                RegionPath[0] = DrawPath(path2);
+                RegionPath[0] = DrawPath(region1Markup);
                 canvas.Children.Add(RegionPath[0]);
                 FillColor = COLOR[1];
                 canvas.Children.Remove(RegionPath[1]);
-                RegionPath[1] = DrawPath(path1);
+                RegionPath[1] = DrawPath(region2Markup);
                 canvas.Children.Add(RegionPath[1]);
                 // The hex start address picks the chain: 3000 then 3300, or 7530 then 7D00 for
                 // FunctionalSafety from 7.0.0.
@@ -746,16 +746,16 @@ namespace IXRALIN
                     polar.R = polar.R * scale + offset;
                 }
             }
-            Point[] points1 = new Point[AzimuthResolution];
+            Point[] region1Points = new Point[AzimuthResolution];
 
             for (int i = 0; i < AzimuthResolution; i++)
             {
                 distances[i] = distances[i] * scale + offset;
                 distances[i] = Math.Min(AdjustableDistance, distances[i]);
                 distances[i] = Math.Max(distances[i], 0);
-                points1[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
+                region1Points[i] = Tool.Conversion.ConvertPolarToCartesian(distances[i], Math.PI * ((225d - ((StepSize) * i)) / 180));
             }
-            string path1 = Drawpolygons2(points1);
+            string region1Markup = Drawpolygons2(region1Points);
             int byteIndex = 0;
             // Unlike PortWriteTwoRegions, zero bins are written too, so every byte of each region's block
             // is set.
@@ -777,16 +777,16 @@ namespace IXRALIN
                     polar.R = polar.R * scale + offset;
                 }
             }
-            Point[] points2 = new Point[AzimuthResolution];
+            Point[] region2Points = new Point[AzimuthResolution];
 
             for (int i = 0; i < AzimuthResolution; i++)
             {
                 distances[i] = distances[i] * scale + offset;
                 distances[i] = Math.Min(AdjustableDistance, distances[i]);
                 distances[i] = Math.Max(distances[i], 0);
-                points2[i] = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
+                region2Points[i] = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
             }
-            string path2 = Drawpolygons2(points2);
+            string region2Markup = Drawpolygons2(region2Points);
             byteIndex = DoubleAzimuthResolution;
             for (int i = 0; i < distances.Length; i++)
             {
@@ -808,16 +808,16 @@ namespace IXRALIN
                     polar.R = polar.R * scale + offset;
                 }
             }
-            Point[] points3 = new Point[AzimuthResolution];
+            Point[] region3Points = new Point[AzimuthResolution];
 
             for (int i = 0; i < AzimuthResolution; i++)
             {
                 distances[i] = distances[i] * scale + offset;
                 distances[i] = Math.Min(AdjustableDistance, distances[i]);
                 distances[i] = Math.Max(distances[i], 0);
-                points3[i] = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
+                region3Points[i] = Tool.Conversion.ConvertPolarToCartesian(Math.Max(0, distances[i]), Math.PI * ((225d - ((StepSize) * i)) / 180));
             }
-            string path3 = Drawpolygons2(points3);
+            string region3Markup = Drawpolygons2(region3Points);
             byteIndex = 2160;
             for (int i = 0; i < distances.Length; i++)
             {
@@ -828,15 +828,15 @@ namespace IXRALIN
 
             FillColor = COLOR[0];
             canvas.Children.Remove(RegionPath[0]);
-            RegionPath[0] = DrawPath(path1);
+            RegionPath[0] = DrawPath(region1Markup);
             canvas.Children.Add(RegionPath[0]);
             FillColor = COLOR[1];
             canvas.Children.Remove(RegionPath[1]);
-            RegionPath[1] = DrawPath(path2);
+            RegionPath[1] = DrawPath(region2Markup);
             canvas.Children.Add(RegionPath[1]);
             FillColor = COLOR[2];
             canvas.Children.Remove(RegionPath[2]);
-            RegionPath[2] = DrawPath(path3);
+            RegionPath[2] = DrawPath(region3Markup);
             canvas.Children.Add(RegionPath[2]);
             WritePortData(regionBytes, Region1RegisterAddress[Bank - 1]);
         }
