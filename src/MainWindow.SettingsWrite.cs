@@ -214,11 +214,11 @@ namespace IXRALIN
             // SetDeserialization takes ProductType, the first register written at 0x3D01, from
             // ints[1], and leaves ints[0] outside the written block. By default the read count is
             // one more than the write count: 22 against 21, or 33 against 32.
-            byte[] ReadSet = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x03, 0x3D, 0x00, (byte)(Length >> 8), (byte)(Length), 0, 0 };
-            ViewModel.Common.CRC.CRC16(ref ReadSet);
+            byte[] request = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x03, 0x3D, 0x00, (byte)(Length >> 8), (byte)(Length), 0, 0 };
+            ViewModel.Common.CRC.CRC16(ref request);
 
 
-            var recMsg = HID.Instance.Send(ReadSet);
+            var recMsg = HID.Instance.Send(request);
             if (recMsg == null)
             {
                 return null;
