@@ -343,13 +343,12 @@ namespace IXRALIN
 
         private IntPtr HwndHandler(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam, ref bool handled)
         {
-            // 0x219 is WM_DEVICECHANGE. Only the arrival and remove-complete codes act; other
-            // wParam codes fall through.
-            if (msg == 0x219)  //插拔
+            // Only the arrival and remove-complete codes act; other wParam codes fall through.
+            if (msg == ViewModel.Common.UsbNotification.WmDevicechange)  //插拔
             {
                 switch (wparam.ToInt32())
                 {
-                    case 0x8000: // DBT_DEVICEARRIVAL
+                    case ViewModel.Common.UsbNotification.DbtDevicearrival:
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             string[] ports = SerialPort.GetPortNames();
@@ -362,7 +361,7 @@ namespace IXRALIN
                             }
                         }));
                         break;
-                    case 0x8004://DBT_DEVICEREMOVECOMPLETE
+                    case ViewModel.Common.UsbNotification.DbtDeviceremovecomplete:
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             string[] ports = SerialPort.GetPortNames();
