@@ -36,9 +36,9 @@ namespace IXRALIN
     {
         private void CalculateData(double[] doubles)
         {
-            double[] linearDoubles1 = new double[AzimuthResolution];
-            double[] linearDoubles2 = new double[AzimuthResolution];
-            double[] linearDoubles3 = new double[AzimuthResolution];
+            double[] boundary1 = new double[AzimuthResolution];
+            double[] boundary2 = new double[AzimuthResolution];
+            double[] boundary3 = new double[AzimuthResolution];
             // Once monitoring has stopped, nothing is recomputed and the lists keep their last
             // contents.
             if (!IsMonitoringRead)
@@ -46,15 +46,15 @@ namespace IXRALIN
                 return;
             }
 
-            var array1 = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
-            var array2 = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
-            var array3 = GetByteArray(DataToArrayList(DrawRegion.Region3), DrawRegion.Region3);
+            var region1Bytes = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
+            var region2Bytes = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
+            var region3Bytes = GetByteArray(DataToArrayList(DrawRegion.Region3), DrawRegion.Region3);
             // Each boundary takes two bytes per beam, high byte first: 0x01, 0x2C gives 300.
             for (int i = 0; i < DoubleAzimuthResolution - 1; i += 2)
             {
-                linearDoubles1[i / 2] = (array1[i] << 8) | (array1[1 + i]);
-                linearDoubles2[i / 2] = (array2[i] << 8) | array2[1 + i];
-                linearDoubles3[i / 2] = (array3[i] << 8) | array3[1 + i];
+                boundary1[i / 2] = (region1Bytes[i] << 8) | (region1Bytes[1 + i]);
+                boundary2[i / 2] = (region2Bytes[i] << 8) | region2Bytes[1 + i];
+                boundary3[i / 2] = (region3Bytes[i] << 8) | region3Bytes[1 + i];
             }
 
             double Min = int.MaxValue;
@@ -91,7 +91,7 @@ namespace IXRALIN
                             // the mean rounded to two places; a run still open at the last beam
                             // is closed after the loop. Objects are numbered from 1 separately
                             // per zone.
-                            if (doubles[a] < linearDoubles1[a])  
+                            if (doubles[a] < boundary1[a])  
                             {
                                 Count++;
                                 SUM += doubles[a];
@@ -108,7 +108,7 @@ namespace IXRALIN
                                 Count = 0;
                             }
 
-                            if (doubles[a] < linearDoubles2[a])
+                            if (doubles[a] < boundary2[a])
                             {
                                 Count1++;
                                 SUM1 += doubles[a];
@@ -125,7 +125,7 @@ namespace IXRALIN
                                 Count1 = 0;
                             }
 
-                            if (doubles[a] < linearDoubles3[a])
+                            if (doubles[a] < boundary3[a])
                             {
                                 Count2++;
                                 SUM2 += doubles[a];
@@ -155,13 +155,13 @@ namespace IXRALIN
         /// <summary>
         /// 实时轮询
         /// </summary>
-        /// <param name="flag">校零模式</param>
-        private void ReadConnection(bool flag)
+        /// <param name="zeroCalibration">校零模式</param>
+        private void ReadConnection(bool zeroCalibration)
         {
             try
             {
                 // Two bytes per beam.
-                byte[] dataBuffer2 = new byte[DoubleAzimuthResolution];
+                byte[] dataBuffer = new byte[DoubleAzimuthResolution];
                 int address = 0;
                 int StartAddress = 16384;
                 if (RadarMode == 1)
@@ -169,7 +169,7 @@ namespace IXRALIN
                     StartAddress = 40000;
                 }
 
-                if (flag)
+                if (zeroCalibration)
                 {
                     StartAddress = 40000;
                 }
@@ -182,7 +182,7 @@ namespace IXRALIN
                 // 50 points at offsets 0, 100 and 200.
                 for (int a = 0; a < AzimuthResolution / 100 + 1; a++)
                 {
-                    var StartAddress1 = StartAddress + address;
+                    var blockAddress = StartAddress + address;
                     var numOfPoints = AzimuthResolution - address > 100
                         ? 100
                         : AzimuthResolution - address;
@@ -191,12 +191,12 @@ namespace IXRALIN
                     // retries the same block. The pass count is fixed, so a block that keeps
                     // failing leaves zeros at the end of the buffer, and that frame is not
                     // drawn.
-                    var bytes = ICommunication.Read(4, (ushort) StartAddress1, (ushort) numOfPoints);
+                    var bytes = ICommunication.Read(4, (ushort) blockAddress, (ushort) numOfPoints);
                     if (bytes != null)
                     {
                         // Each point is two bytes, so the block at point offset 100 lands at byte
                         // 200.
-                        Array.Copy(bytes, 0, dataBuffer2, address * 2, numOfPoints * 2);
+                        Array.Copy(bytes, 0, dataBuffer, address * 2, numOfPoints * 2);
                         
                         address += 100;
                     }
@@ -204,7 +204,7 @@ namespace IXRALIN
                 }
 
                 if (address >= AzimuthResolution)
-                    RealTimeRead(dataBuffer2);
+                    RealTimeRead(dataBuffer);
             }
             catch (Exception)
             {
@@ -233,10 +233,10 @@ namespace IXRALIN
             {
                 
                 
-                var temp = new double[AzimuthResolution];
+                var distances = new double[AzimuthResolution];
                 for (int a = 0; a < DoubleAzimuthResolution; a += 2)
                 {
-                    temp[a / 2] = (bytes[a] << 8) + bytes[a + 1];
+                    distances[a / 2] = (bytes[a] << 8) + bytes[a + 1];
                 }
 
                 string TestData = string.Empty;
@@ -247,7 +247,7 @@ namespace IXRALIN
                     index <= (int) (RightAngle*2+ 90);
                     index++)
                 {
-                    TestData += temp[index].ToString().PadRight(6);
+                    TestData += distances[index].ToString().PadRight(6);
                     if ((n + 1) % 40 == 0 && n != 0)
                     {
                         TestData += "\n";
@@ -256,14 +256,13 @@ namespace IXRALIN
                     n++;
                 }
                 ReadAndWritetxt.Instance.Info ("测距数据：\n" + TestData + "\n_______________________________________________________________________________________________________________________\n\n");
-                var point2D = new Point[AzimuthResolution];
                 var point = new Point[AzimuthResolution];
 
-                for (int a = 0; a < temp.Length; a++)
+                for (int a = 0; a < distances.Length; a++)
                 {
                     // Radius is reading / 1000 × 25, so 2000 is drawn at 50. Beam 0 points at
                     // 225°, and the angle drops by StepSize per beam.
-                    Point param = Conversion.ConvertPolarToCartesian(temp[a]/1000*25,Math.PI*((225-StepSize*a)/180f));
+                    Point param = Conversion.ConvertPolarToCartesian(distances[a]/1000*25,Math.PI*((225-StepSize*a)/180f));
                     point[a] = param;
                 }
                 var dataCollection = DrawPolygon(point);
@@ -316,14 +315,14 @@ namespace IXRALIN
                 {
                     RealTimeButtonLeft.Visibility = Visibility.Visible;
                 }
-                bool flag = false;
+                bool zeroCalibration = false;
                 // A checked FitType selects zero-calibration reads, which start at 40000 unless
                 // the product type overrides it.
                 if (FitType.IsChecked!=null)
                 {
                     if ((bool) FitType.IsChecked)
                     {
-                        flag = true;
+                        zeroCalibration = true;
                     }
                 }
 
@@ -337,16 +336,16 @@ namespace IXRALIN
                 
                 // Boundaries are copied once when scanning starts. ReadRangingData compares
                 // against these copies, so region edits take effect only on the next start.
-                var array1 = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
-                var array2 = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
-                Doubles1 = new double[array1.Length / 2];
-                Doubles2 = new double[array2.Length / 2];
+                var region1Bytes = GetByteArray(DataToArrayList(DrawRegion.Region1), DrawRegion.Region1);
+                var region2Bytes = GetByteArray(DataToArrayList(DrawRegion.Region2), DrawRegion.Region2);
+                region1Boundary = new double[region1Bytes.Length / 2];
+                region2Boundary = new double[region2Bytes.Length / 2];
                 // The loop runs over region 1's length, so region 2's array must be at least as
                 // long.
-                for (int i = 0; i < array1.Length; i+=2)
+                for (int i = 0; i < region1Bytes.Length; i+=2)
                 {
-                    Doubles1[i / 2] = (array1[i] << 8) | array1[i + 1];
-                    Doubles2[i / 2] = (array2[i] << 8) | array2[i + 1];
+                    region1Boundary[i / 2] = (region1Bytes[i] << 8) | region1Bytes[i + 1];
+                    region2Boundary[i / 2] = (region2Bytes[i] << 8) | region2Bytes[i + 1];
                 }
 
                 // A scan stopped and started again before its loop saw the flag ends at its next
@@ -370,7 +369,7 @@ namespace IXRALIN
                         // and the scan, draws the outline and fills TestAngle and the object lists
                         // (CalculateData); it ends with this loop. A failed pass is dropped like
                         // one of ReadConnection's.
-                        if (ICommunication is HID && !flag)
+                        if (ICommunication is HID && !zeroCalibration)
                         {
                             try { Connection(); } catch (Exception) { }
                             MainVM.ReadSelfDiagnosis();
@@ -388,7 +387,7 @@ namespace IXRALIN
                         {
                             ReadRunningStatusBasic();
                         }
-                        ReadConnection(flag);
+                        ReadConnection(zeroCalibration);
                         MainVM.ReadSelfDiagnosis();
                     }
                     Application.Current.Dispatcher.Invoke(new Action(() =>
@@ -526,8 +525,8 @@ namespace IXRALIN
                     // Lists the angles whose reading is less than three measurement accuracies
                     // beyond the boundary. Beams with a zero boundary are skipped. Angle = −45 +
                     // beam × 0.5, so beam 180 is 45°.
-                    if (Doubles1 != null)
-                        if (Doubles1[a] != 0 && dataBuffer[a] - Doubles1[a] <
+                    if (region1Boundary != null)
+                        if (region1Boundary[a] != 0 && dataBuffer[a] - region1Boundary[a] <
                             MainVM.FittingModel.MEASUREMENT_ACCURACY * 3)
                         {
                             if (a != dataBuffer.Length - 1)
@@ -540,8 +539,8 @@ namespace IXRALIN
                             }
 
                         }
-                    if (Doubles2 != null)
-                        if (Doubles2[a] != 0 && dataBuffer[a] - Doubles2[a] <
+                    if (region2Boundary != null)
+                        if (region2Boundary[a] != 0 && dataBuffer[a] - region2Boundary[a] <
                             MainVM.FittingModel.MEASUREMENT_ACCURACY * 3)
                         {
                             if (a != dataBuffer.Length - 1)
@@ -576,13 +575,13 @@ namespace IXRALIN
                 n++;
             }
             ReadAndWritetxt.Instance.Info("测距数据：\n" + TestData + "\n________________________________________________________________________________________________________________\n\n");
-            // CalculateData runs on its own task and reads the same buffer that is stored in array
+            // CalculateData runs on its own task and reads the same buffer that is stored in scans
             // and converted below.
             new Task((() =>
             {
                 CalculateData(dataBuffer);
             })).Start();
-            array.Add(dataBuffer);
+            scans.Add(dataBuffer);
             var point = new Point[AzimuthResolution];
             for (int a = 0; a < dataBuffer.Length; a++)
             {

@@ -344,11 +344,11 @@ namespace IXRALIN
             }));
             // Clearing here means the statistics from CalculationData cover only the scans from
             // the latest run.
-            array.Clear();
+            scans.Clear();
             for (int i = 0; i < Number; i++)
             {
                 byte[] bytes1 = HID.Instance.Send(bytes);
-                // A null reply is skipped without retry, so array can end up with fewer than
+                // A null reply is skipped without retry, so scans can end up with fewer than
                 // Number scans.
                 if (bytes1 != null)
                 {
@@ -376,7 +376,7 @@ namespace IXRALIN
 
                     temporaryString += "\n";
                     ReadAndWritetxt.Instance.Info("测距数据：\n" + temporaryString);
-                    array.Add(temporaryArray);
+                    scans.Add(temporaryArray);
                 }
             }
             this.Dispatcher.Invoke(new Action(() =>
@@ -396,7 +396,7 @@ namespace IXRALIN
         private EvaluationPoint CalculationData(EvaluationPoint evaluationPoint)
         {
             // A copy, since the evaluation and the monitoring loop add scans on their own threads.
-            List<double[]> array = this.array.GetRange(0, this.array.Count);
+            List<double[]> scans = this.scans.GetRange(0, this.scans.Count);
             // The evaluation reads the scan slot at (angle + 45) * 2, as the ranging log and the
             // product test do, and the cast truncates. For example, 12.5° reads slot 115, and
             // 12.7° also reads slot 115.
@@ -461,16 +461,16 @@ namespace IXRALIN
             double previous1 = 0;
             double previous2 = 0;
 
-            for (int i = 0; i < array.Count; i++)
+            for (int i = 0; i < scans.Count; i++)
             {
                 //评估环节
-                if (array[i][angle] <= evaluationPoint.Actual + actualinterval && array[i][angle] >= evaluationPoint.Actual - actualinterval)
+                if (scans[i][angle] <= evaluationPoint.Actual + actualinterval && scans[i][angle] >= evaluationPoint.Actual - actualinterval)
                 {
                     actualRanging++;
                 }
                 // Status codes are counted by kind and kept out of max, min, sum and smoothing, so
                 // only real distances shape the statistics.
-                switch (array[i][angle])
+                switch (scans[i][angle])
                 {
                     case 0xFFFF:
                         measurementInvalid++;
@@ -486,11 +486,11 @@ namespace IXRALIN
                         break;
                     default:
                         //效验过程中平均值
-                        fitMax = Math.Max(fitMax, (int)array[i][angle]);
+                        fitMax = Math.Max(fitMax, (int)scans[i][angle]);
                         // fitMin starts at 65535 and fitMax at 0, so the first valid 16-bit
                         // reading sets both.
-                        fitMin = Math.Min(fitMin, (int)array[i][angle]);
-                        effectiveSum1 += (int)array[i][angle];
+                        fitMin = Math.Min(fitMin, (int)scans[i][angle]);
+                        effectiveSum1 += (int)scans[i][angle];
                         effectiveSum++;
 
                         //平滑处理
@@ -500,12 +500,12 @@ namespace IXRALIN
                             // angle, so status codes between them are skipped. For example, 500,
                             // 502 and 504 give 502. The values are doubles, so the division is not
                             // truncated.
-                            double movingAverage = (array[i][angle] + previous1 + previous2) / 3;
+                            double movingAverage = (scans[i][angle] + previous1 + previous2) / 3;
                             movingMax = Math.Max(movingMax, movingAverage);
                             movingMin = Math.Min(movingMin, movingAverage);
                         }
                         previous2 = previous1;
-                        previous1 = array[i][angle];
+                        previous1 = scans[i][angle];
                         break;
                 }
 
@@ -518,7 +518,7 @@ namespace IXRALIN
             }
             //评估计算
             mean = (double)effectiveSum1 / effectiveSum;
-            foreach (var item in array)
+            foreach (var item in scans)
             {
                 if (item[angle] <= mean + fitinterval && item[angle] >= mean - fitinterval)
                 {
@@ -647,7 +647,7 @@ namespace IXRALIN
             DateTime date = DateTime.Now;
             // Each click is timed from the previous click. A gap of more than one second restarts
             // the count at 1, so ten quick right-clicks are needed.
-            if ((date - this.DateTime).TotalSeconds > 1)
+            if ((date - this.lastRightClick).TotalSeconds > 1)
             {
                 clicks = 1;
             }
@@ -689,7 +689,7 @@ namespace IXRALIN
             }
 
             // The timestamp is updated on every click, including the tenth.
-            this.DateTime = date;
+            this.lastRightClick = date;
         }
         #endregion
 
@@ -782,8 +782,8 @@ namespace IXRALIN
             {
                 // Non-HID types read through ICommunication, which returns just the data bytes or
                 // null.
-                byte[] array = ICommunication.Read(0x03, 0x3C01, 0x02);
-                if (array == null)
+                byte[] registers = ICommunication.Read(0x03, 0x3C01, 0x02);
+                if (registers == null)
                 {
                     MessageBox.Warning(this.FindResource("ReadFailure"));
                     return;
@@ -791,7 +791,7 @@ namespace IXRALIN
 
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
-                    BaudRateCombox.Text = (array[0]<<24|array[1]<<16|array[2]<<8|array[3]).ToString();
+                    BaudRateCombox.Text = (registers[0]<<24|registers[1]<<16|registers[2]<<8|registers[3]).ToString();
                     MessageBox.Success(this.FindResource("ReadOK"));
                 }));
             }

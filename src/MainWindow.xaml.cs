@@ -31,7 +31,7 @@ namespace IXRALIN
         /// </summary>
         private readonly System.Windows.Media.SolidColorBrush[] COLOR = new System.Windows.Media.SolidColorBrush[4];
         Version SoftwareVersion = new Version("0.0.0.0");
-        readonly List<double[]> array = new List<double[]>();
+        readonly List<double[]> scans = new List<double[]>();
         byte CommunicationMCUID = 0X01;
         byte RangingMCUID = 0X02;
         ICommunication ICommunication;
@@ -77,8 +77,8 @@ namespace IXRALIN
         /// The sweep spans 269.5 degrees, from -45 to 224.5.
         /// </summary>
         double LeftAngle = -45; double RightAngle = 224.5;
-        double[] Doubles1;
-        double[] Doubles2;
+        double[] region1Boundary;
+        double[] region2Boundary;
         System.Windows.Shapes.Path AnomalyPath = new Path();
         System.Windows.Shapes.Path RealTimeRegionPath = new Path();
         System.Windows.Shapes.Path RealTimePath = new Path();
@@ -103,7 +103,7 @@ namespace IXRALIN
         private bool AutoStopOrCancel = true;
         double[] tempdouble;
         int clicks;
-        System.DateTime DateTime;
+        System.DateTime lastRightClick;
         #endregion
         #region 实时界面
         #endregion
@@ -143,7 +143,7 @@ namespace IXRALIN
                 MainVM.RollAction = new Action(RollToTheBottom);
 
                 Tool.USBPlugAndUnplugDetection.USBMoveAction += USBMove;
-                Tool.USBPlugAndUnplugDetection.USBInsertedAction += USBInsterted;
+                Tool.USBPlugAndUnplugDetection.USBInsertedAction += USBInserted;
                 Tool.USBPlugAndUnplugDetection.USBRegistration();
 
                 // The lidar type must be set before ToggleLidarType runs, because every layout
@@ -223,7 +223,7 @@ namespace IXRALIN
             {
             }
         }
-        void USBInsterted()
+        void USBInserted()
         {
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
