@@ -314,14 +314,14 @@ namespace IXRALIN
                     // and 0xFF 0x9C gives -100, shown as -10.0. Distances and sizes are read with
                     // Convert.ToInt32, which accepts the full 0–65535. OSSD is 1 only when bit 0 of
                     // both byte 29 and byte 31 is set.
-                    var s = System.DateTime.Now.ToString("HH:mm:ss.fff")
+                    var logLine = System.DateTime.Now.ToString("HH:mm:ss.fff")
                             + ": AUX1:" + ((bytes[30]) & 1)
                             + "  OSSD:" + ((bytes[29]) & 1 & ((bytes[31]) & 1)) +
                             "\n"
                             + "M2危险:"
-                            + "起始角度:" + (double)(((short)((short)bytes[34] << 8 | bytes[35])) / 10.0)
+                            + "起始角度:" + (((short)((short)bytes[34] << 8 | bytes[35])) / 10.0)
                             + "距离:" + (Convert.ToInt32(((bytes[36] << 8) | bytes[37]))) +
-                            "终止角度:" + (double)(((short)((short)bytes[38] << 8 | bytes[39])) / 10.0)
+                            "终止角度:" + (((short)((short)bytes[38] << 8 | bytes[39])) / 10.0)
                             + "距离:" + (Convert.ToInt32(((bytes[40] << 8) | bytes[41])))
                             + "\n"
                             + "尺寸:" + Convert.ToInt32((bytes[42] << 8) | bytes[43]).ToString()
@@ -329,9 +329,9 @@ namespace IXRALIN
                             "\n"
 
                             + "M2警戒:"
-                            + "起始角度:" + (double)(((short)((short)bytes[64] << 8 | bytes[65])) / 10.0)
+                            + "起始角度:" + (((short)((short)bytes[64] << 8 | bytes[65])) / 10.0)
                             + "距离:" + Convert.ToInt32((bytes[66] << 8) | bytes[67]).ToString()
-                            + "终止角度:" + (double)(((short)((short)bytes[68] << 8 | bytes[69])) / 10.0)
+                            + "终止角度:" + (((short)((short)bytes[68] << 8 | bytes[69])) / 10.0)
                             + "距离:" + (Convert.ToInt32(((bytes[70] << 8) | bytes[71])))
                             + "\n"
                             + "尺寸:" + Convert.ToInt32((bytes[72] << 8) | bytes[73]).ToString()
@@ -359,12 +359,12 @@ namespace IXRALIN
                     {
                         // Only frames flagged above are added to the visible list, and it is then
                         // scrolled to the newest line.
-                        MainVM.LogLines.Add(s);
+                        MainVM.LogLines.Add(logLine);
                         ListBoxEnd();
                     }
 
                     // Every frame is passed to ReadAndWritetxt, whether or not it was flagged.
-                    IXRALIN.ViewModel.Common.ReadAndWritetxt.Instance.Info(s);
+                    IXRALIN.ViewModel.Common.ReadAndWritetxt.Instance.Info(logLine);
                     if (((bytes[30]) & 1) == 1)
                     {
                         path1.Foreground = 资源.LS01Color.LightGreen;

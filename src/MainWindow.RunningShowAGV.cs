@@ -151,76 +151,76 @@ namespace IXRALIN {
                                     / 10))).ToString() + "°";
                     }));
                 
-                // The fault words are bytes 16–19 (flag1) and 20–23 (flag2), big-endian. Bit n
+                // The fault words are bytes 16–19 (m1FaultWord) and 20–23 (m2FaultWord), big-endian. Bit n
                 // maps to entry n of M1Faults or M2Faults, so both tables need 32 entries.
-                int flag1 = 0;
-                int flag2 = 0;
+                int m1FaultWord = 0;
+                int m2FaultWord = 0;
                 
                 for (int index = 16; index <= 19; index++) {
-                    flag1 = ((flag1 << 8) 
+                    m1FaultWord = ((m1FaultWord << 8) 
                                 | Convert.ToInt32(bytes[index]));
                 }
                 
                 for (int index = 20; index <= 23; index++) {
-                    flag2 = ((flag2 << 8) 
+                    m2FaultWord = ((m2FaultWord << 8) 
                                 | Convert.ToInt32(bytes[index]));
                 }
                 
-                string error_temp = "";
+                string faultText = "";
                 // A word is listed only when it is non-zero and differs from the last one stored,
                 // so a fault held over many frames appears once. A zero word is stored too, so a
                 // fault that clears and recurs is listed again. M2 faults are listed before M1
                 // faults.
-                if ((flag2 == 0)) {
+                if ((m2FaultWord == 0)) {
                     this.failureCode2 = 0;
                 }
                 else {
-                    if ((flag2 != this.failureCode2)) {
-                        this.failureCode2 = flag2;
+                    if ((m2FaultWord != this.failureCode2)) {
+                        this.failureCode2 = m2FaultWord;
                         for (int index = 0; (index < 32); index++) {
-                            if ((((flag2 >> index) 
+                            if ((((m2FaultWord >> index) 
                                         & 1) 
                                         == 1)) {
                                 // Administrators see descriptions, and everyone else sees only
                                 // codes.
                                 if (this.IsAdmin) {
-                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M2Faults[index].Description + ","));
+                                    faultText = (faultText + (IXRALIN.Model.ErrorCode.M2Faults[index].Description + ","));
                                 }
                                 else {
-                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M2Faults[index].Code.ToString() + ","));
+                                    faultText = (faultText + (IXRALIN.Model.ErrorCode.M2Faults[index].Code.ToString() + ","));
                                 }
                             }
                         }
                     }
                 }
                 
-                if ((flag1 == 0)) {
+                if ((m1FaultWord == 0)) {
                     this.failureCode = 0;
                 }
                 else {
-                    if ((flag1 != this.failureCode)) {
-                        this.failureCode = flag1;
+                    if ((m1FaultWord != this.failureCode)) {
+                        this.failureCode = m1FaultWord;
                         for (int index = 0; (index < 32); index++) {
-                            if ((((flag1 >> index) 
+                            if ((((m1FaultWord >> index) 
                                         & 1) 
                                         == 1)) {
                                 if (this.IsAdmin) {
-                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M1Faults[index].Description + ","));
+                                    faultText = (faultText + (IXRALIN.Model.ErrorCode.M1Faults[index].Description + ","));
                                 }
                                 else {
-                                    error_temp = (error_temp + (IXRALIN.Model.ErrorCode.M1Faults[index].Code.ToString() + ","));
+                                    faultText = (faultText + (IXRALIN.Model.ErrorCode.M1Faults[index].Code.ToString() + ","));
                                 }
                             }
                         }
                     }
                 }
                 
-                if ((error_temp != "")) {
+                if ((faultText != "")) {
                     // This drops the trailing comma. The separator line keeps successive fault
                     // reports apart.
-                    error_temp = error_temp.Remove((error_temp.Length - 1), 1);
+                    faultText = faultText.Remove((faultText.Length - 1), 1);
                     base.Dispatcher.Invoke(new System.Action(()=>{
-                            this.MainVM.FaultContent += (error_temp + "\n********************\n");
+                            this.MainVM.FaultContent += (faultText + "\n********************\n");
                         }));
                 }
                 
@@ -247,7 +247,7 @@ namespace IXRALIN {
                         this.Output4flag = (bytes[15] >> 3 & 1);
                         // Unlike the text log above, these angles are divided by 10d, so tenths
                         // are kept: 901 shows as 90.1.
-                        string Log_var = ((System.DateTime.Now.ToString("HH:mm:ss.fff") + ": AUX1:" + (this.Output1flag).ToString() + "  OSSD:" + (bytes[14] & 1).ToString() + "\n危险:起始角度:" + (((short)((bytes[38] << 8) 
+                        string logLine = ((System.DateTime.Now.ToString("HH:mm:ss.fff") + ": AUX1:" + (this.Output1flag).ToString() + "  OSSD:" + (bytes[14] & 1).ToString() + "\n危险:起始角度:" + (((short)((bytes[38] << 8) 
                                     | bytes[39])) 
                                     / 10d).ToString() + "距离:" + Convert.ToInt32((bytes[40] << 8) 
                                     | bytes[41]).ToString() + "终止角度:" + (((short)((bytes[42] << 8) 
@@ -273,10 +273,10 @@ namespace IXRALIN {
                         // to the file log.
                         if (alarm)
                         {
-                            ((System.Collections.ObjectModel.Collection<string>)(this.MainVM.LogLines)).Add(Log_var);
+                            this.MainVM.LogLines.Add(logLine);
                             this.ListBoxEnd();
                         }
-                        IXRALIN.ViewModel.Common.ReadAndWritetxt.Instance.Info(Log_var);
+                        IXRALIN.ViewModel.Common.ReadAndWritetxt.Instance.Info(logLine);
                         // Output indicators are green when the bit is set and grey when it is
                         // clear.
                         if ((bytes[15] & 1) == 1)
@@ -383,18 +383,18 @@ namespace IXRALIN {
                     this.textBlocks4.Clear();
                     this.textBlocks5.Clear();
                     // The frame is re-read as big-endian 16-bit words, with word n built from
-                    // bytes 2n and 2n+1. So flag[18] is bytes 36–37, and its low byte is byte 37,
+                    // bytes 2n and 2n+1. So words[18] is bytes 36–37, and its low byte is byte 37,
                     // the zone detection byte. An odd trailing byte is dropped.
-                    ushort[] flag = new ushort[bytes.Length / 2];
-                    for (int index = 0; (index < flag.Length); index++) {
-                        flag[index] = ((ushort)((bytes[(index * 2)] << 8) 
+                    ushort[] words = new ushort[bytes.Length / 2];
+                    for (int index = 0; (index < words.Length); index++) {
+                        words[index] = ((ushort)((bytes[(index * 2)] << 8) 
                                         | bytes[((index * 2) 
                                         + 1)]));
                     }
-                    // More than 76 words means at least 154 bytes, enough to read flag[76].
+                    // More than 76 words means at least 154 bytes, enough to read words[76].
                     // Shorter frames skip the value cells but still reach the background colouring
                     // below.
-                    if ((flag.Length > 76))
+                    if ((words.Length > 76))
                     {
                         double[] M2Array;
                         double[] M3Array;
@@ -404,10 +404,10 @@ namespace IXRALIN {
                         if ((NumberOfTurns % 2 != 0)) { 
                             // Each array holds first angle, distance, last angle, distance and
                             // size. Angles are signed tenths, so word 0x0384 (900) shows as 90 and
-                            // 0xFF9C as -10. flag[35] to flag[39] are bytes 70–79, and flag[72] to
-                            // flag[76] are bytes 144–153.
-                            M2Array = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
-                            M3Array = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
+                            // 0xFF9C as -10. words[35] to words[39] are bytes 70–79, and words[72] to
+                            // words[76] are bytes 144–153.
+                            M2Array = new double[] {((double)((short)words[35])) / 10, words[36], ((double)((short)words[37])) / 10, words[38], words[39]};
+                            M3Array = new double[] {((double)((short)words[72])) / 10, words[73], ((double)((short)words[74])) / 10, words[75], words[76]};
                         }
                         else { 
                             M2Array = new double[5];
@@ -452,21 +452,21 @@ namespace IXRALIN {
                         // Bits 0 to 2 of byte 37 tint the hazardous area, the warning region and
                         // warning region 2. Colour rgb(175,224,175) marks a set bit, and white
                         // marks a clear one.
-                        if (((flag[18] & 1)!=0))
+                        if (((words[18] & 1)!=0))
                         {
                             this.RealTimeHazardousArea.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
                         }
                         else{    
                             this.RealTimeHazardousArea.Background = new SolidColorBrush(Colors.White);
                         }
-                        if (((flag[18] >> 1 & 1) != 0)) {
+                        if (((words[18] >> 1 & 1) != 0)) {
                             this.RealTimeWarningRegion.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
                         }
                         else
                         {
                             this.RealTimeWarningRegion.Background = new SolidColorBrush(Colors.White);
                         }
-                        if (((flag[18] >> 2 & 1) != 0))
+                        if (((words[18] >> 2 & 1) != 0))
                         {
                             this.RealTimeWarningRegion2.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
                         }
@@ -475,12 +475,12 @@ namespace IXRALIN {
                         }
                     }
                     else {
-                        // Other models show byte 36 bit 0 (flag[18] >> 8) on M2 and byte 34 bit 0
-                        // (flag[17] >> 8) on M3. On an even turn count, the ODD indicator carries
+                        // Other models show byte 36 bit 0 (words[18] >> 8) on M2 and byte 34 bit 0
+                        // (words[17] >> 8) on M3. On an even turn count, the ODD indicator carries
                         // the bit and EVEN is set to white. Odd counts swap the two.
                         if ((NumberOfTurns % 2 == 0)) { 
                             this.M2EVEN.Background = new SolidColorBrush(Colors.White);
-                            if ((((flag[18] >> 8) 
+                            if ((((words[18] >> 8) 
                                             & 1) 
                                             != 0)) {
                                 this.M2ODD.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
@@ -491,7 +491,7 @@ namespace IXRALIN {
                         }
                         else {
                             this.M2ODD.Background = new SolidColorBrush(Colors.White);
-                            if ((((flag[18] >> 8) 
+                            if ((((words[18] >> 8) 
                                             & 1) 
                                             != 0)) {
                                 this.M2EVEN.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
@@ -502,7 +502,7 @@ namespace IXRALIN {
                         }
                         if ((NumberOfTurns % 2 == 0)) { 
                             this.M3EVEN.Background = new SolidColorBrush(Colors.White);
-                            if ((((flag[17] >> 8) 
+                            if ((((words[17] >> 8) 
                                             & 1) 
                                             != 0)) {
                                 this.M3ODD.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
@@ -513,7 +513,7 @@ namespace IXRALIN {
                         }
                         else {
                             this.M3ODD.Background = new SolidColorBrush(Colors.White);
-                            if ((((flag[17] >> 8) 
+                            if ((((words[17] >> 8) 
                                             & 1) 
                                             != 0)) {
                                 this.M3EVEN.Background = new SolidColorBrush(Color.FromRgb(175, 224, 175));
@@ -525,14 +525,14 @@ namespace IXRALIN {
                     }
 
                     //开始显示绘图
-                    if ((flag.Length > 76)) {
+                    if ((words.Length > 76)) {
                         double[] M2Array;
                         double[] M3Array;
                         // Here even turns fill the cells and odd turns zero them, mirroring the
                         // set built above.
                         if ((NumberOfTurns % 2 == 0)) { 
-                            M2Array = new double[] {((double)((short)flag[35])) / 10, flag[36], ((double)((short)flag[37])) / 10, flag[38], flag[39]};
-                            M3Array = new double[] {((double)((short)flag[72])) / 10, flag[73], ((double)((short)flag[74])) / 10, flag[75], flag[76]};
+                            M2Array = new double[] {((double)((short)words[35])) / 10, words[36], ((double)((short)words[37])) / 10, words[38], words[39]};
+                            M3Array = new double[] {((double)((short)words[72])) / 10, words[73], ((double)((short)words[74])) / 10, words[75], words[76]};
                         }
                         else { 
                             M2Array = new double[5];
@@ -575,7 +575,7 @@ namespace IXRALIN {
                         }
                         // Words 51 to 55 are bytes 102–111, the third zone's first object. They
                         // always go to RealTimeWarningRegion2, with no parity split.
-                        double[] AreaArray = new double[] {((double)((short)flag[51])) / 10, flag[52], ((double)((short)flag[53])) / 10, flag[54], flag[55]};
+                        double[] AreaArray = new double[] {((double)((short)words[51])) / 10, words[52], ((double)((short)words[53])) / 10, words[54], words[55]};
                         for (int index = 0; (index < AreaArray.Length); index++) {
                             TextBlock textblock1 = new TextBlock() {
                                     Text = AreaArray[index].ToString(), VerticalAlignment = System.Windows.VerticalAlignment.Center, HorizontalAlignment = System.Windows.HorizontalAlignment.Center};
@@ -588,15 +588,15 @@ namespace IXRALIN {
                     //设置安全计数  6.2.28之后
                     if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.FunctionalSafety
                                 && (SoftwareVersion >= new Version("6.2.28"))
-                                   && flag.Length > 66)) {
+                                   && words.Length > 66)) {
                         // On even turns the counts go to the plain properties, and on odd turns to
                         // the E properties. The other set is zeroed, so only one set carries
                         // values at a time. Words 63–66 are bytes 126–133.
                         if ((NumberOfTurns % 2 == 0)) {
-                            this.MainVM.M2AlertPointScore = flag[64];
-                            this.MainVM.M2HazardPointCount = flag[63];
-                            this.MainVM.M3AlertPointScore = flag[66];
-                            this.MainVM.M3HazardPointCount = flag[65];
+                            this.MainVM.M2AlertPointScore = words[64];
+                            this.MainVM.M2HazardPointCount = words[63];
+                            this.MainVM.M3AlertPointScore = words[66];
+                            this.MainVM.M3HazardPointCount = words[65];
                             this.MainVM.M2AlertPointScoreE = 0;
                             this.MainVM.M2HazardPointCountE = 0;
                             this.MainVM.M3AlertPointScoreE = 0;
@@ -607,32 +607,32 @@ namespace IXRALIN {
                             this.MainVM.M2HazardPointCount = 0;
                             this.MainVM.M3AlertPointScore = 0;
                             this.MainVM.M3HazardPointCount = 0;
-                            this.MainVM.M2AlertPointScoreE = flag[64];
-                            this.MainVM.M2HazardPointCountE = flag[63];
-                            this.MainVM.M3AlertPointScoreE = flag[66];
-                            this.MainVM.M3HazardPointCountE = flag[65];
+                            this.MainVM.M2AlertPointScoreE = words[64];
+                            this.MainVM.M2HazardPointCountE = words[63];
+                            this.MainVM.M3AlertPointScoreE = words[66];
+                            this.MainVM.M3HazardPointCountE = words[65];
                         }
                     }
                     //设置安全计数  3.8.2之后
                     if ((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.Basics
                                && (SoftwareVersion >= new Version("3.8.2")))
-                               && flag.Length > 64)
+                               && words.Length > 64)
                     {
                         // Basics from 3.8.2 fills only the plain M2 pair and leaves every other
                         // count as it was.
-                        this.MainVM.M2AlertPointScore = flag[64];
-                        this.MainVM.M2HazardPointCount = flag[63];
+                        this.MainVM.M2AlertPointScore = words[64];
+                        this.MainVM.M2HazardPointCount = words[63];
                     }
                     //设置安全计数 AGV
                     if (((IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.AGV
                                     || IXRALIN.Model.Lidar.LidarType == IXRALIN.ViewModel.Common.ProductTypeEnum.BasicsMIMO)
                                     && (SoftwareVersion >= new Version("5.1.7"))
-                                    && flag.Length > 97)) {
+                                    && words.Length > 97)) {
                         // AGV and BasicsMIMO from 5.1.7 read words 95–97, which are bytes 190–195.
                         // This needs a frame of at least 196 bytes.
-                        this.MainVM.M2HazardPointCount = flag[95];
-                        this.MainVM.M2AlertPointScore = flag[96];
-                        this.MainVM.M3AlertPointScore = flag[97];
+                        this.MainVM.M2HazardPointCount = words[95];
+                        this.MainVM.M2AlertPointScore = words[96];
+                        this.MainVM.M3AlertPointScore = words[97];
                     }
                 }));
         }

@@ -37,10 +37,10 @@ namespace IXRALIN
                 //操作界面显示各类结果
                 StringBuilder stringBuilder = new StringBuilder();
                 //电机运行圈数
-                string s_round = (Convert.ToInt32((bytes[6] << 24) | (bytes[7] << 16) | (bytes[8] << 8) | (bytes[9])).ToString());
+                string motorTurns = (Convert.ToInt32((bytes[6] << 24) | (bytes[7] << 16) | (bytes[8] << 8) | (bytes[9])).ToString());
                 // Bytes 6..9 are one big-endian unsigned count, e.g. 00 00 01 2C gives 300. The
-                // same four bytes become CurrentState further down.
-                stringBuilder.AppendLine("\n电机运行圈数:  " + s_round);
+                // same four bytes become turnCount further down.
+                stringBuilder.AppendLine("\n电机运行圈数:  " + motorTurns);
                 //M2
                 //警戒区域  物体1   第一束激光的角度  激光束距离   最后一束激光的角度 激光束距离  最大尺寸
                 stringBuilder.AppendLine("警戒区域物体1第一束激光角度:  " + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + " 距离: " + (Convert.ToInt32(((bytes[40] << 8) | (bytes[41]))).ToString()) + "     最后一束激光角度:  " + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + " 距离: " + (Convert.ToInt32(((bytes[44] << 8) | (bytes[45]))).ToString()) + " 尺寸: " + (Convert.ToInt32(((bytes[46] << 8) | (bytes[47]))).ToString()));
@@ -201,11 +201,11 @@ namespace IXRALIN
 
                 // This is the same value as the motor round count, and its parity selects which
                 // status set is filled at the end.
-                int CurrentState = bytes[6] << 24 | bytes[7] << 16 | bytes[8] << 8 | bytes[9];
+                int turnCount = bytes[6] << 24 | bytes[7] << 16 | bytes[8] << 8 | bytes[9];
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     //输出日志
-                    bool isChange = false;
+                    bool appendToLog = false;
                     // This guards the reads up to index 153 below.
                     if (bytes.Length > 153)
                     {
@@ -215,65 +215,65 @@ namespace IXRALIN
                         // the on-screen log.
                         if (MainVM.Output1Check && Convert.ToInt32((bytes[46] << 8) | (bytes[47])) > 0)
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output2Check && Convert.ToInt32((bytes[78] << 8) | (bytes[79])) > 0)
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output1Check && Convert.ToInt32((bytes[142] << 8) | (bytes[143])) > 0)
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output2Check && Convert.ToInt32((bytes[152] << 8) | (bytes[153])) > 0)
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output1Check && ((bytes[37] & 1) == 1))
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output2Check && ((bytes[36] & 1) == 1))
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output1Check && ((bytes[35] & 1) == 1))
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                         if (MainVM.Output2Check && ((bytes[34] & 1) == 1))
                         {
-                            isChange = true;
+                            appendToLog = true;
                         }
                     }
                     // Output1 comes from bit 0 of byte 15 and Output2 from bit 0 of byte 14.
                     Output1flag = bytes[15] & 1;
                     Output2flag = bytes[14] & 1;
-                    var str = ": AUX1:" + ((bytes[15] & 1)).ToString() + "  OSSD:" + ((bytes[14] & 1)).ToString() + "\n";
+                    var outputText = ": AUX1:" + ((bytes[15] & 1)).ToString() + "  OSSD:" + ((bytes[14] & 1)).ToString() + "\n";
                     // System.Version compares component by component, so 6.10.0 is newer than
                     // 6.3.34. From 6.3.34, bit 1 of byte 14 is also shown as the M3 OSSD.
                     if (SoftwareVersion.CompareTo(new System.Version("6.3.34")) >= 0)
-                        str = ": AUX1:" + ((bytes[15] & 1)).ToString() + "  M2OSSD:" + ((bytes[14] & 1)).ToString() + "  M3OSSD:" + ((bytes[14] >> 1) & 1).ToString() + "\n";
-                    string str1 = DateTime.Now.ToString("HH:mm:ss.fff") + str + "M2警戒:起始角度:" + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[40] << 8) | (bytes[41]))).ToString()) + "终止角度:" + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[44] << 8) | (bytes[45]))).ToString())
+                        outputText = ": AUX1:" + ((bytes[15] & 1)).ToString() + "  M2OSSD:" + ((bytes[14] & 1)).ToString() + "  M3OSSD:" + ((bytes[14] >> 1) & 1).ToString() + "\n";
+                    string logLine = DateTime.Now.ToString("HH:mm:ss.fff") + outputText + "M2警戒:起始角度:" + ((Int16)((bytes[38] << 8) | (bytes[39])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[40] << 8) | (bytes[41]))).ToString()) + "终止角度:" + (((Int16)(bytes[42] << 8) | (bytes[43])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[44] << 8) | (bytes[45]))).ToString())
                                 + "\n尺寸:" + (Convert.ToInt32(((bytes[46] << 8) | (bytes[47]))).ToString()) + "检测状态" + ((bytes[37] & 1)).ToString() + "连续遮挡点数" + bytes[68].ToString() + "\nM2危险:起始角度:" +
                         (((Int16)((bytes[70] << 8) | (bytes[71])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[72] << 8) | (bytes[73]))).ToString()) + "终止角度:" + (((Int16)((bytes[74] << 8) | (bytes[75])) / 10.0)).ToString() + "距离:"
                      + (Convert.ToInt32(((bytes[76] << 8) | (bytes[77]))).ToString()) + "\n尺寸:" + (Convert.ToInt32(((bytes[78] << 8) | (bytes[79]))).ToString()) + "检测状态" + ((bytes[36] & 1)).ToString() + "连续遮挡点数" + bytes[69].ToString() + "\n";
                     // The M3 zone block is only added to the log line from 6.2.36.
                     if (SoftwareVersion.CompareTo(new System.Version("6.2.36")) >= 0)
                     {
-                        str1 += ("M3警戒:起始角度:" + (((Int16)((bytes[134] << 8) | (bytes[135])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[136] << 8) | (bytes[137]))).ToString()) + "终止角度:" + (((Int16)(bytes[138] << 8) | (bytes[139])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[140] << 8) | (bytes[141]))).ToString())
+                        logLine += ("M3警戒:起始角度:" + (((Int16)((bytes[134] << 8) | (bytes[135])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[136] << 8) | (bytes[137]))).ToString()) + "终止角度:" + (((Int16)(bytes[138] << 8) | (bytes[139])) / 10.0).ToString() + "距离:" + (Convert.ToInt32(((bytes[140] << 8) | (bytes[141]))).ToString())
                               + "\n尺寸:" + (Convert.ToInt32(((bytes[142] << 8) | (bytes[143]))).ToString()) + "检测状态" + ((bytes[35] & 1)).ToString() + "连续遮挡点数" + bytes[100].ToString() + "\nM3危险:起始角度:" +
                         (((Int16)((bytes[144] << 8) | (bytes[145])) / 10.0)).ToString() + "距离:" + (Convert.ToInt32(((bytes[146] << 8) | (bytes[147]))).ToString()) + "终止角度:" + (((Int16)((bytes[148] << 8) | (bytes[149])) / 10.0)).ToString() + "距离:"
                      + (Convert.ToInt32(((bytes[150] << 8) | (bytes[151]))).ToString()) + "\n尺寸:" + (Convert.ToInt32(((bytes[152] << 8) | (bytes[153]))).ToString()) + "检测状态" + ((bytes[34] & 1)).ToString() + "连续遮挡点数" + bytes[101].ToString() + "\n");
                     }
                     // The on-screen list only gets frames with a detection on a checked output,
                     // while the text log below gets every frame.
-                    if (isChange)
+                    if (appendToLog)
                     {
-                        MainVM.LogLines.Add(str1);
+                        MainVM.LogLines.Add(logLine);
                         ListBoxEnd();
                     }
-                    ReadAndWritetxt.Instance.Info(str1);
+                    ReadAndWritetxt.Instance.Info(logLine);
 
                     // Below 6.2.0 each indicator reads a single bit, and path5 shows bit 1 of byte
                     // 14.
@@ -360,7 +360,7 @@ namespace IXRALIN
                 }
                 // On even counts the plain status set is filled and the "E" set is zeroed, and on
                 // odd counts the reverse. Only one set carries detect bits in any frame.
-                if (CurrentState % 2 == 0)
+                if (turnCount % 2 == 0)
                 {
                     MainVM.M2WarningStatus = (bytes[37]) & 1;
                     MainVM.M2DangerStatus = (bytes[36]) & 1;
