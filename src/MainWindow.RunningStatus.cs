@@ -43,10 +43,10 @@ namespace IXRALIN
             // the frame, so nothing more is decoded or recoloured.
             try
             {
-                string str = "";
+                string hexDump = "";
                 for (int i = 0; i < bytes.Length; i++)
                 {
-                    str += bytes[i].ToString("X2") + " ";
+                    hexDump += bytes[i].ToString("X2") + " ";
                 }
                 StringBuilder sb = new StringBuilder();
                 // A revolution count whose top byte is 0x80 or more prints as a negative Int32.
@@ -237,11 +237,11 @@ namespace IXRALIN
 
                 // A set bit in any of the four module words marks the monitoring area as faulty.
                 // All four words must be zero to clear it.
-                UInt32 flag = (UInt32)bytes[12] << 24 | (UInt32)bytes[13] << 16 | (UInt32)bytes[14] << 8 | bytes[15];
-                UInt32 flag_M2 = (UInt32)bytes[16] << 24 | (UInt32)bytes[17] << 16 | (UInt32)bytes[18] << 8 | bytes[19];
-                UInt32 flag_M3 = (UInt32)bytes[20] << 24 | (UInt32)bytes[21] << 16 | (UInt32)bytes[22] << 8 | bytes[23];
-                UInt32 flag_M4 = (UInt32)bytes[24] << 24 | (UInt32)bytes[25] << 16 | (UInt32)bytes[26] << 8 | bytes[27];
-                if (flag == 0 && flag_M2 == 0 && flag_M3 == 0 && flag_M4 == 0)
+                UInt32 m1FaultWord = (UInt32)bytes[12] << 24 | (UInt32)bytes[13] << 16 | (UInt32)bytes[14] << 8 | bytes[15];
+                UInt32 m2FaultWord = (UInt32)bytes[16] << 24 | (UInt32)bytes[17] << 16 | (UInt32)bytes[18] << 8 | bytes[19];
+                UInt32 m3FaultWord = (UInt32)bytes[20] << 24 | (UInt32)bytes[21] << 16 | (UInt32)bytes[22] << 8 | bytes[23];
+                UInt32 m4FaultWord = (UInt32)bytes[24] << 24 | (UInt32)bytes[25] << 16 | (UInt32)bytes[26] << 8 | bytes[27];
+                if (m1FaultWord == 0 && m2FaultWord == 0 && m3FaultWord == 0 && m4FaultWord == 0)
                 {
                     UpdateMonitoringAreaErrorStatus(false);
                 }
@@ -257,14 +257,14 @@ namespace IXRALIN
 
                 StringBuilder stringBuilder = new StringBuilder();
 
-                if (flag != 0)
+                if (m1FaultWord != 0)
                 {
                     // Bit i maps to entry i of the module's fault table, so each table needs
                     // entries for all 32 positions. An index past the end throws, and the outer
                     // catch then skips the remaining steps, including the zone colours.
                     for (int i = 0; i < 32; i++)
                     {
-                        if ((flag >> i & 1) == 1)
+                        if ((m1FaultWord >> i & 1) == 1)
                         {
                             stringBuilder.Append("M1:");
                             // Admins see the time and description; other users see only the code.
@@ -280,11 +280,11 @@ namespace IXRALIN
                     }
                 }
 
-                if (flag_M2 != 0)
+                if (m2FaultWord != 0)
                 {
                     for (int i = 0; i < 32; i++)
                     {
-                        if ((flag_M2 >> i & 1) == 1)
+                        if ((m2FaultWord >> i & 1) == 1)
                         {
                             stringBuilder.Append("M2:");
                             if (IsAdmin)
@@ -298,11 +298,11 @@ namespace IXRALIN
                         }
                     }
                 }
-                if (flag_M3 != 0)
+                if (m3FaultWord != 0)
                 {
                     for (int i = 0; i < 32; i++)
                     {
-                        if ((flag_M3 >> i & 1) == 1)
+                        if ((m3FaultWord >> i & 1) == 1)
                         {
                             stringBuilder.Append("M3:");
                             if (IsAdmin)
@@ -316,11 +316,11 @@ namespace IXRALIN
                         }
                     }
                 }
-                if (flag_M4 != 0)
+                if (m4FaultWord != 0)
                 {
                     for (int i = 0; i < 32; i++)
                     {
-                        if ((flag_M4 >> i & 1) == 1)
+                        if ((m4FaultWord >> i & 1) == 1)
                         {
                             stringBuilder.Append("M4:");
                             if (IsAdmin)
@@ -415,8 +415,8 @@ namespace IXRALIN
 
             if (read != null)
             {
-                byte[] b1 = new byte[read.Length + 6];
-                Array.Copy(read, 0, b1, 6, read.Length);
+                byte[] frame = new byte[read.Length + 6];
+                Array.Copy(read, 0, frame, 6, read.Length);
                 RunningShow_LS01_SF_V2(read);
             }
             else
@@ -446,9 +446,9 @@ namespace IXRALIN
                 int m4ApdTemperature = (sbyte)read[5];
                 int m2ApdBias = read[6];
                 int m4ApdBias = read[7];
-                var sb = "M2LLD温度:" + m2LddTemperature + " 偏压:" + m2LddBias + " APD温度:" + m2ApdTemperature + " 偏压:" + m2ApdBias + "\n";
-                var sb1 = "M4LLD温度:" + m4LddTemperature + " 偏压:" + m4LddBias + " APD温度:" + m4ApdTemperature + " 偏压:" + m4ApdBias + "\n";
-                ReadAndWritetxt.Instance.Info(sb + sb1);
+                var m2Text = "M2LLD温度:" + m2LddTemperature + " 偏压:" + m2LddBias + " APD温度:" + m2ApdTemperature + " 偏压:" + m2ApdBias + "\n";
+                var m4Text = "M4LLD温度:" + m4LddTemperature + " 偏压:" + m4LddBias + " APD温度:" + m4ApdTemperature + " 偏压:" + m4ApdBias + "\n";
+                ReadAndWritetxt.Instance.Info(m2Text + m4Text);
             }
         }
 
@@ -470,10 +470,10 @@ namespace IXRALIN
             {
                 // The copy keeps six leading zero bytes, so RunningShowBasic sees register data
                 // starting at index 6.
-                byte[] b1 = new byte[read.Length + 6];
-                Array.Copy(read, 0, b1, 6, read.Length);
-                RunningShowBasic(b1);
-                realTimeShow?.Refresh(b1);
+                byte[] frame = new byte[read.Length + 6];
+                Array.Copy(read, 0, frame, 6, read.Length);
+                RunningShowBasic(frame);
+                realTimeShow?.Refresh(frame);
             }
         }
 
@@ -493,10 +493,10 @@ namespace IXRALIN
             {
                 // This is the same six-byte lead as the Basic read, so RunningShowAGV sees data
                 // starting at index 6.
-                byte[] b1 = new byte[read.Length + 6];
-                Array.Copy(read, 0, b1, 6, read.Length);
-                RunningShowAGV(b1);
-                realTimeShow?.Refresh(b1);
+                byte[] frame = new byte[read.Length + 6];
+                Array.Copy(read, 0, frame, 6, read.Length);
+                RunningShowAGV(frame);
+                realTimeShow?.Refresh(frame);
             }
         }
 
@@ -576,29 +576,29 @@ namespace IXRALIN
                 {
                     // The register base is 0x4000, or 0x9C40 for functional-safety firmware 7.0.0
                     // and later.
-                    int t = 0x4000;
+                    int baseAddress = 0x4000;
                     if (Model.Lidar.LidarType == ProductTypeEnum.FunctionalSafety && SoftwareVersion.CompareTo(new System.Version("7.0.0")) >= 0)
                     {
-                        t = 0x9C40;
+                        baseAddress = 0x9C40;
                     }
                     byte[] bytes = new byte[DoubleAzimuthResolution];
-                    int num = 0;
+                    int offset = 0;
                     //modbus一次命令只能获取100个点，故分多次获取
                     for (int i = 0; i < (AzimuthResolution / 100) + 1; i++)
                     {
                         // Reads go in chunks of at most 100 registers, so 540 points are read as
                         // five chunks of 100 and one of 40. A failed chunk leaves its slots at
                         // zero.
-                        int k = t + num;
-                        int z = ((AzimuthResolution - num) > 100) ? 100 : AzimuthResolution - num;
+                        int address = baseAddress + offset;
+                        int count = ((AzimuthResolution - offset) > 100) ? 100 : AzimuthResolution - offset;
                         byte[] read = null;
-                        read = ICommunication.Read((byte)ModbusFunctionCode.广播码, (ushort)k, (ushort)z);
+                        read = ICommunication.Read((byte)ModbusFunctionCode.广播码, (ushort)address, (ushort)count);
                         if (read != null)
                         {
                             // Read returns the data alone, from offset 0.
-                            Array.Copy(read, 0, bytes, num * 2, z * 2);
+                            Array.Copy(read, 0, bytes, offset * 2, count * 2);
                         }
-                        num += 100;
+                        offset += 100;
                     }
 
                     for (int i = 0; i < DoubleAzimuthResolution; i += 2)
@@ -616,14 +616,14 @@ namespace IXRALIN
 
         private void DrawGraph(System.Windows.Point[] points)
         {
-            var Mydata = DrawPolygons3(points);
-            if (Mydata == null)
+            var outline = DrawPolygons3(points);
+            if (outline == null)
                 return;
 
             this.Dispatcher.Invoke((Action)delegate ()
             {
                 canvas.Children.Remove(RealTimeRegionPath);
-                RealTimeRegionPath = DrawPath(Mydata, Brushes.Blue);
+                RealTimeRegionPath = DrawPath(outline, Brushes.Blue);
                 // Inserting at fixed index 223 keeps the path at the same depth in the drawing
                 // order. The canvas must already hold at least 223 children, or Insert throws.
                 canvas.Children.Insert(223, RealTimeRegionPath);
@@ -643,26 +643,26 @@ namespace IXRALIN
 
             // Rounds half-up by adding 0.5 and flooring, so Round(2.125, 2) gives 2.13. For
             // negatives a tie goes upward, so Round(-2.125, 2) gives -2.12.
-            var vt = Math.Pow(10, digit);
-            var vx = (value * vt) + 0.5;
-            return Math.Floor(vx) / vt;
+            var scale = Math.Pow(10, digit);
+            var shifted = (value * scale) + 0.5;
+            return Math.Floor(shifted) / scale;
         }
 
 
         ///<summary>
         ///         将当前图像解析成 角度数 和 距离数
         ///</summary>
-        ///<param name="flag">当前区域</param>
+        ///<param name="region">当前区域</param>
 
         ///<returns>
         /// 返回一个double数组
         ///</returns>
 
-        private double[] GetDataDouble(DrawRegion flag)
+        private double[] GetDataDouble(DrawRegion region)
         {
             double[] distances = new double[AzimuthResolution];
-            var arr = DataToArrayList(flag);
-            foreach (var item in arr)
+            var shapes = DataToArrayList(region);
+            foreach (var item in shapes)
             {
                 foreach (var i in item.PolarCoordinatesList)
                 {
@@ -715,45 +715,45 @@ namespace IXRALIN
         /// <summary>
         /// 数据解析
         /// </summary>
-        /// <param name="flag">传入要解析的区域</param>
+        /// <param name="region">传入要解析的区域</param>
         /// <returns>返回 List<GraphicsAndOperations>类</returns>
-        private List<GraphicsAndOperations> DataToArrayList(DrawRegion flag)
+        private List<GraphicsAndOperations> DataToArrayList(DrawRegion region)
         {
-            List<GraphicsAndOperations> ArrayLists = new List<GraphicsAndOperations>();
+            List<GraphicsAndOperations> shapes = new List<GraphicsAndOperations>();
 
             // Revocation is walked in order. An entry for this region with a null ArrayList
             // discards everything gathered before it, so only shapes after the last such entry
             // count.
             foreach (var item in Revocation)
             {
-                if (item.Flag == flag)
+                if (item.Flag == region)
                 {
                     if (item.ArrayList == null)
                     {
-                        ArrayLists.Clear();
+                        shapes.Clear();
                     }
                     else
                     {
                         foreach (GraphicsAndOperations graphicsAndOperations in item.ArrayList)
                         {
-                            ArrayLists.Add(graphicsAndOperations);
+                            shapes.Add(graphicsAndOperations);
                         }
                     }
                 }
             }
-            return ArrayLists;
+            return shapes;
         }
 
         ///<summary>
         ///         将当前区域组合好的量值组包成modbud协议的数据格式
         ///</summary>
-        ///<param name="ArrayLists">要输出的区域数据</param>
+        ///<param name="shapes">要输出的区域数据</param>
         /// <param name="drawRegion">要输出区域</param>
         ///<returns>
         /// 返回byte数组
         ///</returns>
 
-        private byte[] GetByteArray(List<GraphicsAndOperations> ArrayLists, DrawRegion drawRegion)
+        private byte[] GetByteArray(List<GraphicsAndOperations> shapes, DrawRegion drawRegion)
         {
             // The scale comes from a percent text box, so 110 becomes 1.1. Any other region keeps
             // a scale of 1. double.Parse throws on non-numeric text, and Dispatcher.Invoke passes
@@ -778,11 +778,11 @@ namespace IXRALIN
 
 
             byte[] byteArr = new byte[DoubleAzimuthResolution];
-            double[] arr = new double[AzimuthResolution];
-            foreach (var Item in ArrayLists)
+            double[] distances = new double[AzimuthResolution];
+            foreach (var item in shapes)
             {
-                if (Item.PolarCoordinatesList != null)
-                    foreach (var i in Item.PolarCoordinatesList)
+                if (item.PolarCoordinatesList != null)
+                    foreach (var i in item.PolarCoordinatesList)
                     {
 
                         //角度转换0.25
@@ -810,13 +810,13 @@ namespace IXRALIN
                             {
                                 idx = (int)(azimuth * 2);
                             }
-                            if (Item.Operation)
+                            if (item.Operation)
                             {
-                                arr[idx] = Math.Max(arr[idx], i.R);
+                                distances[idx] = Math.Max(distances[idx], i.R);
                             }
                             else
                             {
-                                arr[idx] = Math.Min(arr[idx], i.R);
+                                distances[idx] = Math.Min(distances[idx], i.R);
                             }
                         }
 
@@ -826,20 +826,20 @@ namespace IXRALIN
             // The offset box is divided by 40 here and multiplied by 40 again when packed, so it
             // adds raw device units directly. Regions other than the three named keep an offset of
             // 0.
-            double proportion1 = 0;
+            double offset = 0;
             Application.Current.Dispatcher.Invoke((Action)delegate ()
             {
                 if (drawRegion == DrawRegion.TotalArea)
                 {
-                    proportion1 = double.Parse(TextBox4.Text) / 40;
+                    offset = double.Parse(TextBox4.Text) / 40;
                 }
                 else if (drawRegion == DrawRegion.Region2)
                 {
-                    proportion1 = double.Parse(TextBox3.Text) / 40;
+                    offset = double.Parse(TextBox3.Text) / 40;
                 }
                 else if (drawRegion == DrawRegion.Region3)
                 {
-                    proportion1 = double.Parse(TextBox6.Text) / 40;
+                    offset = double.Parse(TextBox6.Text) / 40;
                 }
 
             });
@@ -848,18 +848,18 @@ namespace IXRALIN
                 // The order is scale first, then offset, then clamp to [0, AdjustableDistance].
                 // For example, 100 at 110 % with an offset box of 20 gives 100 × 1.1 + 0.5 =
                 // 110.5.
-                arr[i] = arr[i] * proportion + proportion1;
+                distances[i] = distances[i] * proportion + offset;
 
-                arr[i] = Math.Min(arr[i], AdjustableDistance);
-                if (arr[i] < 0)
-                    arr[i] = 0;
+                distances[i] = Math.Min(distances[i], AdjustableDistance);
+                if (distances[i] < 0)
+                    distances[i] = 0;
             }
             int byteIndex = 0;
-            for (int i = 0; i < arr.Length; i++)
+            for (int i = 0; i < distances.Length; i++)
             {
                 // A zero distance only advances the write index and leaves its two bytes at their
                 // initial 0x00. Every angle therefore keeps its fixed two-byte slot.
-                if (arr[i] == 0)
+                if (distances[i] == 0)
                 {
                     byteIndex += 2;
                     continue;
@@ -867,8 +867,8 @@ namespace IXRALIN
                 // Each point is stored big-endian as distance × 40, truncated to an integer. For
                 // example, 110.5 becomes 4420, written as 0x11 0x44. Only the low 16 bits survive,
                 // so a clamped distance of 1638.4 or more wraps.
-                byteArr[byteIndex++] = (byte)((int)(arr[i] * 40) >> 8);
-                byteArr[byteIndex++] = (byte)(int)(arr[i] * 40);
+                byteArr[byteIndex++] = (byte)((int)(distances[i] * 40) >> 8);
+                byteArr[byteIndex++] = (byte)(int)(distances[i] * 40);
             }
             return byteArr;
         }
