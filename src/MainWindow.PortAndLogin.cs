@@ -323,11 +323,11 @@ namespace IXRALIN
                     FillColor = COLOR[TheCurrentlySelectedArea];
                 }
 
-                Point[] pa = new Point[2];
-                pa[0] = start;
-                pa[1] = end;
+                Point[] ends = new Point[2];
+                ends[0] = start;
+                ends[1] = end;
                 canvas.Children.Remove(RealTimePath);
-                RealTimePath = DrawPath(Drawpolygons2(pa));
+                RealTimePath = DrawPath(Drawpolygons2(ends));
                 canvas.Children.Add(RealTimePath);
             }
         }
@@ -360,62 +360,62 @@ namespace IXRALIN
             {
                 return null;
             }
-            byte[] bb = new byte[2];
+            byte[] value = new byte[2];
             // Reply bytes 6-7 hold the register value.
-            Array.Copy(result, 6, bb, 0, 2);
-            return bb;
+            Array.Copy(result, 6, value, 0, 2);
+            return value;
         }
 
-        private byte[] WritePassword(string s)
+        private byte[] WritePassword(string password)
         {
             // The value goes out big-endian after the byte count 2, and only its low 16 bits are
             // kept, so 70000 is sent as 4464. int.Parse throws on non-numeric input.
-            byte[] data = new byte[] { 0xF4, 0x01, CommunicationMCUID, 16, 0x3D, 0x00, 0x00, 0x01, 0x00, 0x02, (byte)(int.Parse(s) >> 8), (byte)int.Parse(s), 0x00, 0x00 };
+            byte[] data = new byte[] { 0xF4, 0x01, CommunicationMCUID, 16, 0x3D, 0x00, 0x00, 0x01, 0x00, 0x02, (byte)(int.Parse(password) >> 8), (byte)int.Parse(password), 0x00, 0x00 };
             CRC.CRC16(ref data);
             byte[] buffer = HID.Instance.Send(data);
             if (buffer == null)
             {
                 return null;
             }
-            byte[] bb = new byte[2];
+            byte[] sent = new byte[2];
             // This returns the bytes that were sent, not the reply, so ChangePassword can compare
             // them with the value read back.
-            Array.Copy(data, 10, bb, 0, bb.Length);
-            return bb;
+            Array.Copy(data, 10, sent, 0, sent.Length);
+            return sent;
         }
 
-        private void ChangePassword(string s)
+        private void ChangePassword(string password)
         {
             if (Type.SelectedIndex == 0)
             {
-                bool flag = false;
+                bool success = false;
                 // Up to three write-then-read attempts are made. Success needs both read-back
                 // bytes to match what was written.
                 for (int i = 0; i < 3; i++)
                 {
-                    byte[] bb = WritePassword(s);
-                    byte[] bb1 = ReadPassword();
+                    byte[] sent = WritePassword(password);
+                    byte[] readBack = ReadPassword();
 
-                    if (bb != null && bb1 != null)
+                    if (sent != null && readBack != null)
                     {
-                        bool bo = true;
+                        bool matches = true;
                         for (int j = 0; j < 2; j++)
                         {
-                            if (bb[j] != bb1[j])
+                            if (sent[j] != readBack[j])
                             {
-                                bo = false;
+                                matches = false;
                                 break;
                             }
                         }
-                        if (bo)
+                        if (matches)
                         {
-                            flag = true;
+                            success = true;
                             break;
                         }
                     }
                 }
 
-                if (flag)
+                if (success)
                 {
                     IXRALIN.资源.MessageBox.Success(FindResource("WriteDataSuccessfully").ToString());
                     ReadDangerZoneAndWarningZone();
@@ -434,12 +434,12 @@ namespace IXRALIN
                     {
                         // The value is written to 15616 (0x3D00), the register the HID frames
                         // address as 0x3D 0x00.
-                        if (ICommunication.Write((ushort)15616, 1, new byte[] { (byte)(int.Parse(s) >> 8), (byte)int.Parse(s) }))
+                        if (ICommunication.Write((ushort)15616, 1, new byte[] { (byte)(int.Parse(password) >> 8), (byte)int.Parse(password) }))
                         {
                             byte[] data = ICommunication.Read((byte)3, (ushort)15616, 1);
                             if (data != null)
                             {
-                                if (int.Parse(s) == (data[0] << 8) + data[1])
+                                if (int.Parse(password) == (data[0] << 8) + data[1])
                                 {
                                     result = true;
                                     break;
@@ -453,7 +453,7 @@ namespace IXRALIN
                         {
                             IXRALIN.资源.MessageBox.Success(FindResource("UpdateSuccess").ToString());
                             // The registry copy is updated only after the read-back matched.
-                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(s));
+                            ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(password));
                         }
                         else
                         {
@@ -466,17 +466,17 @@ namespace IXRALIN
 
         private bool ReadPasswordWriteRegister()
         {
-            int[] SetNormallyOpenInputOutput = null;
+            int[] settings = null;
             for (int i = 0; i < 3; i++)
             {
-                SetNormallyOpenInputOutput = ReadSet();
-                if (SetNormallyOpenInputOutput != null)
+                settings = ReadSet();
+                if (settings != null)
                 {
                     break;
                 }
             }
 
-            if (SetNormallyOpenInputOutput == null)
+            if (settings == null)
             {
                 IXRALIN.资源.MessageBox.Info(FindResource("TheLiderHasntBeenConnectedYet").ToString());
                 return false;
@@ -485,7 +485,7 @@ namespace IXRALIN
             {
                 // Element 3 of the ReadSet result is the password, stored the same way as on the
                 // serial path. Up to three reads are tried before giving up.
-                ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(SetNormallyOpenInputOutput[3].ToString()));
+                ReadWrite.Registry_Set("user", ChangePasswordViewModel.HashPassword(settings[3].ToString()));
                 return true;
             }
         }
@@ -555,13 +555,13 @@ namespace IXRALIN
             e.RactangleQ = 180.0 - e.RactangleQ;
             if (e.RactangleQ < 0)
                 e.RactangleQ += 360;
-            Point start1;
+            Point anchor;
             Point start;
-            start1 = Conversion.ConvertPolarToCartesian(e.RactangleR / 40, e.RactangleQ / 180.0 * Math.PI);
+            anchor = Conversion.ConvertPolarToCartesian(e.RactangleR / 40, e.RactangleQ / 180.0 * Math.PI);
             // The rectangle spans RactangleWidth1 to the left and RactangleWidth2 to the right of
             // the polar anchor, and RactangleHeight upward, since canvas Y grows downward.
-            start = new Point(start1.X - e.RactangleWidth1 / 40, start1.Y);
-            Point end = new Point(start1.X + e.RactangleWidth2 / 40, start1.Y - e.RactangleHeight / 40);
+            start = new Point(anchor.X - e.RactangleWidth1 / 40, anchor.Y);
+            Point end = new Point(anchor.X + e.RactangleWidth2 / 40, anchor.Y - e.RactangleHeight / 40);
             if (e.IsConfirmed)
             {
                 if (TheCurrentlySelectedArea != -1)
@@ -744,17 +744,17 @@ namespace IXRALIN
 
             foreach (var item in Revocation)
             {
-                var underline = item.ArrayList;
-                if (underline == null)
+                var shapes = item.ArrayList;
+                if (shapes == null)
                     continue;
-                foreach (var xline in underline)
+                foreach (var shape in shapes)
                 {
-                    var PolarCoordinates = xline.PolarCoordinatesList;
-                    if (PolarCoordinates == null)
+                    var polarCoordinates = shape.PolarCoordinatesList;
+                    if (polarCoordinates == null)
                         continue;
-                    for (int j = 0; j < PolarCoordinates.Count; j++)
+                    for (int j = 0; j < polarCoordinates.Count; j++)
                     {
-                        var point = PolarCoordinates[j];
+                        var point = polarCoordinates[j];
                         if (point.R > AdjustableDistance)
                             point.R = AdjustableDistance;
                     }
@@ -848,10 +848,10 @@ namespace IXRALIN
             // The 16-bit version packs major in bits 11-15, minor in bits 6-10 and patch in bits
             // 0-5. For example, 0x1A00 (6656) gives 6656>>11 = 3, (6656>>6)&31 = 8 and 6656&63 =
             // 0, which is "3.8.0".
-            int integer = version >> 11;
-            int fractional1 = (version >> 6) & 0b11111;
-            int fractional2 = (version) & 0b111111;
-            SoftwareVersion = new Version($"{integer}.{fractional1}.{fractional2}");
+            int major = version >> 11;
+            int minor = (version >> 6) & 0b11111;
+            int patch = (version) & 0b111111;
+            SoftwareVersion = new Version($"{major}.{minor}.{patch}");
             MainVM.SoftwareVersion = SoftwareVersion;
             // The layout changes below depend on Lidar.LidarType, so the type must be detected
             // before the version is parsed.
