@@ -190,17 +190,17 @@ namespace IXRALIN
         /// <param name="e"></param>
         private void ADDEvaluationClick(object sender, RoutedEventArgs e)
         {
-            bool flag = true;
+            bool isNewAngle = true;
             // Duplicate angles are found by exact equality on the angle value.
             foreach (var item in MainVM.EvaluationPoint)
             {
                 if (item.Angle == MainVM.Angle)
                 {
-                    flag = false;
+                    isNewAngle = false;
                 }
             }
 
-            if (!Validation.GetHasError(Angle) && flag == true)
+            if (!Validation.GetHasError(Angle) && isNewAngle == true)
             {
                 // The post-increment gives IDs starting from the current id. Update relies on ID
                 // being the 1-based list position.
@@ -287,8 +287,8 @@ namespace IXRALIN
                 {
                     MessageBox.Show("尚未评估，无详细信息");
                     return; }
-                var Query = new Query(evaluationPoint);
-                Query.ShowDialog();
+                var queryWindow = new Query(evaluationPoint);
+                queryWindow.ShowDialog();
             }
         }
 
@@ -330,14 +330,14 @@ namespace IXRALIN
             // Requests one scan from the device at the communication MCU chosen at connect time.
             // CRC.CRC16 runs after the frame is built, so any byte change has to come before that
             // call.
-            byte[] bytes = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x04, 0x40, 0x00, 0x02, 0x1C, 0x00, 0x00 };
-            CRC.CRC16(ref bytes);
-            int Number = 0;
+            byte[] request = new byte[10] { 0xF4, 0x01, CommunicationMCUID, 0x04, 0x40, 0x00, 0x02, 0x1C, 0x00, 0x00 };
+            CRC.CRC16(ref request);
+            int scanCount = 0;
             // Assessment runs on a worker thread, so the TextBox is read through the Dispatcher.
-            // Text that is not a whole number is reported and leaves Number 0, so no scan is taken.
+            // Text that is not a whole number is reported and leaves scanCount 0, so no scan is taken.
             this.Dispatcher.Invoke(new Action(() =>
             {
-                if (!int.TryParse(numberTurns.Text, out Number))
+                if (!int.TryParse(numberTurns.Text, out scanCount))
                 {
                     MessageBox.Warning(this.FindResource("TheFormatOfTheInputIsIncorrect"));
                 }
@@ -345,38 +345,38 @@ namespace IXRALIN
             // Clearing here means the statistics from CalculationData cover only the scans from
             // the latest run.
             scans.Clear();
-            for (int i = 0; i < Number; i++)
+            for (int i = 0; i < scanCount; i++)
             {
-                byte[] bytes1 = HID.Instance.Send(bytes);
+                byte[] reply = HID.Instance.Send(request);
                 // A null reply is skipped without retry, so scans can end up with fewer than
-                // Number scans.
-                if (bytes1 != null)
+                // scanCount scans.
+                if (reply != null)
                 {
-                    double[] temporaryArray = new double[AzimuthResolution];
+                    double[] distances = new double[AzimuthResolution];
                     for (int j = 0; j < DoubleAzimuthResolution; j += 2)
                     {
                         // Each distance is two bytes, big-endian, starting at reply byte 6. For
-                        // example, bytes 0x01,0xF4 give 500 in temporaryArray[j / 2].
-                        temporaryArray[j / 2] = bytes1[6 + j] << 8 | bytes1[6 + j + 1];
+                        // example, bytes 0x01,0xF4 give 500 in distances[j / 2].
+                        distances[j / 2] = reply[6 + j] << 8 | reply[6 + j + 1];
                     }
-                    string temporaryString = string.Empty;
+                    string logText = string.Empty;
                     // A scan index is angle * 2 + 90, so there are two slots per degree. For
                     // example, a LeftAngle of 10 starts the log at index 110, and a RightAngle of
                     // 10.5 ends it at 111.
                     for (int k = (int)(LeftAngle * 2 + 90); k <= (int)(RightAngle * 2 + 90); k++)
                     {
-                        temporaryString += temporaryArray[k].ToString() + " ";
+                        logText += distances[k].ToString() + " ";
                         // The log line wraps after every index whose k + 1 is a multiple of 40, so
                         // a wide angle span stays readable.
                         if ((k + 1) % 40 == 0 && k != 0)
                         {
-                            temporaryString += "\n";
+                            logText += "\n";
                         }
                     }
 
-                    temporaryString += "\n";
-                    ReadAndWritetxt.Instance.Info("测距数据：\n" + temporaryString);
-                    scans.Add(temporaryArray);
+                    logText += "\n";
+                    ReadAndWritetxt.Instance.Info("测距数据：\n" + logText);
+                    scans.Add(distances);
                 }
             }
             this.Dispatcher.Invoke(new Action(() =>
@@ -420,7 +420,7 @@ namespace IXRALIN
             int effectiveSum = 0;
 
             //距离数据总值
-            long effectiveSum1 = 0;
+            long distanceSum = 0;
 
             //平均值
             double mean = 0;
@@ -443,7 +443,7 @@ namespace IXRALIN
             double movingMin = 65535;
 
             //标准差
-            double standDeviation = 0;
+            double sumOfSquares = 0;
 
             //拟合数据集合源数据测量无效
             int measurementInvalid = 0;
@@ -490,7 +490,7 @@ namespace IXRALIN
                         // fitMin starts at 65535 and fitMax at 0, so the first valid 16-bit
                         // reading sets both.
                         fitMin = Math.Min(fitMin, (int)scans[i][angle]);
-                        effectiveSum1 += (int)scans[i][angle];
+                        distanceSum += (int)scans[i][angle];
                         effectiveSum++;
 
                         //平滑处理
@@ -517,7 +517,7 @@ namespace IXRALIN
                 return null;
             }
             //评估计算
-            mean = (double)effectiveSum1 / effectiveSum;
+            mean = (double)distanceSum / effectiveSum;
             foreach (var item in scans)
             {
                 if (item[angle] <= mean + fitinterval && item[angle] >= mean - fitinterval)
@@ -528,13 +528,13 @@ namespace IXRALIN
                 // covers exactly the effectiveSum readings behind the mean.
                 if (item[angle] != 0xFFFF && item[angle] != 0xFFFE && item[angle] != 0xFFF8 && item[angle] != 0xFFF0)
                 {
-                    standDeviation += (item[angle] - mean) * (item[angle] - mean);
+                    sumOfSquares += (item[angle] - mean) * (item[angle] - mean);
                 }
             }
             // For example, readings 500 and 504 give a mean of 502 and a sum of squares of 8. The
             // population deviation is sqrt(8/2) = 2 and the sample deviation is sqrt(8/1) ≈ 2.83.
-            double populationStandardDeviation = Math.Sqrt(standDeviation / effectiveSum);
-            double sampleStandardDeviation = Math.Sqrt(standDeviation / (effectiveSum - 1));
+            double populationStandardDeviation = Math.Sqrt(sumOfSquares / effectiveSum);
+            double sampleStandardDeviation = Math.Sqrt(sumOfSquares / (effectiveSum - 1));
             evaluationPoint.EffectiveSum = effectiveSum;//有效总数
             evaluationPoint.FitMeanValue = mean;  //拟合数据平均值
             evaluationPoint.FitPopulationStandardDeviation = populationStandardDeviation;//拟合数据总体标准偏差
@@ -696,14 +696,14 @@ namespace IXRALIN
         #region 波特率修改
         private void WriteBaudRateClick(object sender, RoutedEventArgs e)
         {
-            int BaudRate = Convert.ToInt32(BaudRateCombox.Text);
+            int baudRate = Convert.ToInt32(BaudRateCombox.Text);
             // Type index 0 sends a raw HID frame. Any other index writes through ICommunication to
             // address 0x3C01 as two registers.
             if (Type.SelectedIndex != 0)
             {
                 // The baud rate is sent big-endian across the two registers. For example, 115200 =
                 // 0x0001C200 is sent as 00 01 C2 00.
-                if (ICommunication.Write(0x3C01, 0x02, new byte[4] { (byte)(BaudRate >> 24), (byte)(BaudRate >> 16), (byte)(BaudRate >> 8), (byte)(BaudRate) }))
+                if (ICommunication.Write(0x3C01, 0x02, new byte[4] { (byte)(baudRate >> 24), (byte)(baudRate >> 16), (byte)(baudRate >> 8), (byte)(baudRate) }))
                 {
                     // After a successful write, Modbus.Instance takes the new rate, so later
                     // traffic follows the device.
@@ -718,7 +718,7 @@ namespace IXRALIN
             }
             // The frame is laid out like a Modbus write-multiple-registers request: function 0x10,
             // start 0x3C01, two registers, four data bytes, then two bytes for the CRC.
-            byte[] bytes = new byte[16] {
+            byte[] request = new byte[16] {
                 0xF4,
                 0x01,
                 CommunicationMCUID,
@@ -729,16 +729,16 @@ namespace IXRALIN
                 0x02,
                 0x00,
                 0x04,
-                (byte)(BaudRate >> 24),
-                (byte)(BaudRate >> 16),
-                (byte)(BaudRate >> 8),
-                (byte)(BaudRate),
+                (byte)(baudRate >> 24),
+                (byte)(baudRate >> 16),
+                (byte)(baudRate >> 8),
+                (byte)(baudRate),
                 0x00,0x00};
-            CRC.CRC16(ref bytes);
-            byte[] bytes1 = HID.Instance.Send(bytes);
+            CRC.CRC16(ref request);
+            byte[] reply = HID.Instance.Send(request);
             // Success means only that a reply came back with a valid CRC. Its content is not
             // checked.
-            if (bytes1 != null && CRC.IsCRC16(bytes1))
+            if (reply != null && CRC.IsCRC16(reply))
             {
                 MessageBox.Success(this.FindResource("WriteDataSuccessfully"));
             }
@@ -753,7 +753,7 @@ namespace IXRALIN
             if (Type.SelectedIndex == 0)
             {
                 // This is a function 0x03 read of two registers at 0x3C01, mirroring the write.
-                byte[] bytes = new byte[] {
+                byte[] request = new byte[] {
                 0xF4,
                 0x01,
                 CommunicationMCUID,
@@ -764,13 +764,13 @@ namespace IXRALIN
                 0x02,
                 0x00,
                 0x00};
-                CRC.CRC16(ref bytes);
-                byte[] bytes1 = HID.Instance.Send(bytes);
-                if (bytes1 != null && CRC.IsCRC16(bytes1))
+                CRC.CRC16(ref request);
+                byte[] reply = HID.Instance.Send(request);
+                if (reply != null && CRC.IsCRC16(reply))
                 {
                     // Reply data starts at byte 6, and the four bytes are reassembled big-endian
                     // into the baud rate.
-                    BaudRateCombox.Text = ((bytes1[0 + 6]) << 24 | (bytes1[1 + 6]) << 16 | (bytes1[2 + 6]) << 8 | (bytes1[3 + 6])).ToString();
+                    BaudRateCombox.Text = ((reply[0 + 6]) << 24 | (reply[1 + 6]) << 16 | (reply[2 + 6]) << 8 | (reply[3 + 6])).ToString();
                     MessageBox.Success(this.FindResource("ReadOK"));
                 }
                 else
@@ -802,13 +802,13 @@ namespace IXRALIN
         /// <summary>
         /// 加载快配文件
         /// </summary>
-        /// <param name="s"></param>
-        private void LoadConfiguration(string s)
+        /// <param name="text"></param>
+        private void LoadConfiguration(string text)
         {
             // The format is 22 comma-separated settings before the first ':', then three
             // ':'-separated hex byte lists for regions 1, 2 and 3. The field order must match
             // SaveClick. A missing field throws, and OpenClick logs it.
-            string value = s.Split(':')[0];
+            string value = text.Split(':')[0];
             MainVM.ProductType = Convert.ToInt32(value.Split(',')[0]);
             MainVM.ResponseTime = Convert.ToInt32(value.Split(',')[1]);
             MainVM.RecoveryTime = Convert.ToInt32(value.Split(',')[2]);
@@ -831,28 +831,28 @@ namespace IXRALIN
             MainVM.PointResolution = value.Split(',')[19];
             MainVM.ApplicationAlgorithmType = Convert.ToInt32(value.Split(',')[20]);
             MainVM.OutputSelfDiagnosisMode = Convert.ToInt32(value.Split(',')[21]);
-            string[] regionStr1 = s.Split(':')[1].Split(',');
+            string[] regionValues = text.Split(':')[1].Split(',');
             // Regions 2 and 3 reuse this buffer, so only as many values as region 1 holds are read
             // for them.
-            byte[] regionData1 = new byte[regionStr1.Length];
-            for (int i = 0; i < regionData1.Length; i++)
+            byte[] regionData = new byte[regionValues.Length];
+            for (int i = 0; i < regionData.Length; i++)
             {
                 // Base 16 matches the "X2" format that SaveClick writes.
-                regionData1[i] = Convert.ToByte(regionStr1[i], 16);
+                regionData[i] = Convert.ToByte(regionValues[i], 16);
             }
-            ArrayToRegion(regionData1, DrawRegion.Region1);
-            regionStr1 =s.Split(':')[2].Split(',');
-            for (int i = 0; i < regionData1.Length; i++)
+            ArrayToRegion(regionData, DrawRegion.Region1);
+            regionValues =text.Split(':')[2].Split(',');
+            for (int i = 0; i < regionData.Length; i++)
             {
-                regionData1[i] = Convert.ToByte(regionStr1[i], 16);
+                regionData[i] = Convert.ToByte(regionValues[i], 16);
             }
-            ArrayToRegion(regionData1, DrawRegion.Region2);
-            regionStr1 =s.Split(':')[3].Split(',');
-            for (int i = 0; i < regionData1.Length; i++)
+            ArrayToRegion(regionData, DrawRegion.Region2);
+            regionValues =text.Split(':')[3].Split(',');
+            for (int i = 0; i < regionData.Length; i++)
             {
-                regionData1[i] = Convert.ToByte(regionStr1[i], 16);
+                regionData[i] = Convert.ToByte(regionValues[i], 16);
             }
-            ArrayToRegion(regionData1, DrawRegion.Region3);
+            ArrayToRegion(regionData, DrawRegion.Region3);
         }
         private void OpenClick(object sender, RoutedEventArgs e)
         {
@@ -863,16 +863,16 @@ namespace IXRALIN
                 if (openFileDialog.ShowDialog().GetValueOrDefault())
                 {
                     
-                    string s = string.Empty;
-                    s = File.ReadAllText(openFileDialog.FileName);
+                    string text = string.Empty;
+                    text = File.ReadAllText(openFileDialog.FileName);
                     // An empty file is rejected before parsing, so LoadConfiguration always gets
                     // text.
-                    if (s == null || s == "")
+                    if (text == null || text == "")
                     {
                         MessageBox.Warning(this.FindResource("OpenFileError"));
                         return;
                     }
-                    LoadConfiguration(s);
+                    LoadConfiguration(text);
 
                 }
             }
@@ -950,20 +950,20 @@ namespace IXRALIN
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             ScrollViewer scrollViewer = (ScrollViewer)sender;
-            double tempOffset = scrollViewer.HorizontalOffset;
+            double offset = scrollViewer.HorizontalOffset;
 
             // The wheel scrolls horizontally by 10 per event. Wheel down (negative Delta) moves
             // right.
             if (e.Delta < 0)
             {
-                tempOffset += 10;
+                offset += 10;
             }
 
             else
             {
-                tempOffset -= 10;
+                offset -= 10;
             };
-            scrollViewer.ScrollToHorizontalOffset(tempOffset);
+            scrollViewer.ScrollToHorizontalOffset(offset);
             // Handled stops the wheel from reaching parent scroll viewers.
             e.Handled = true;
         }
