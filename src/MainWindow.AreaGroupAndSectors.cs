@@ -26,14 +26,14 @@ namespace IXRALIN
                 // showing a message.
                 if (this.MainVM.TheCurrentlyActiveAreaGroup != 0 && this.MainVM.TheCurrentlyActiveAreaGroup != 1)
                     return;
-                byte[] d = new byte[2]
+                byte[] data = new byte[2]
                 {
           (byte) 0,
           (byte) (this.MainVM.TheCurrentlyActiveAreaGroup + 1)
                 };
-                // The length is given as d.Length / 2, so the two bytes count as one unit of 2
+                // The length is given as data.Length / 2, so the two bytes count as one unit of 2
                 // bytes.
-                if (this.ICommunication.Write((ushort)40005, (uint)(ushort)(d.Length / 2), d))
+                if (this.ICommunication.Write((ushort)40005, (uint)(ushort)(data.Length / 2), data))
                     IXRALIN.资源.MessageBox.Success(
                         this.FindResource("WriteSuccseefully"));
                 else
@@ -43,12 +43,12 @@ namespace IXRALIN
             {
                 if (this.MainVM.TheCurrentlyActiveAreaGroup != 0 && this.MainVM.TheCurrentlyActiveAreaGroup != 1)
                     return;
-                byte[] d = new byte[2]
+                byte[] data = new byte[2]
                 {
           (byte) 0,
           (byte) this.MainVM.TheCurrentlyActiveAreaGroup
                 };
-                if (this.ICommunication.Write((ushort)15640, (uint)(ushort)(d.Length / 2), d))
+                if (this.ICommunication.Write((ushort)15640, (uint)(ushort)(data.Length / 2), data))
                     IXRALIN.资源.MessageBox.Success(
                         this.FindResource("WriteSuccseefully"));
                 else
@@ -65,12 +65,12 @@ namespace IXRALIN
             // assigned.
             if (USBCommunication == null)
                 return;
-            uint num = (uint)this.Type.SelectedIndex;
-            if ((int)num > 2)
+            uint selectedIndex = (uint)this.Type.SelectedIndex;
+            if ((int)selectedIndex > 2)
                 return;
             // With no selection, SelectedIndex is -1, which passes the check above and falls to
             // default, leaving the panels as they are.
-            switch ((int)num)
+            switch ((int)selectedIndex)
             {
                 case 0:
                     this.USBCommunication.Visibility = Visibility.Visible;

@@ -41,19 +41,19 @@ namespace IXRALIN
             try
             {
                 TypeConverter converter = TypeDescriptor.GetConverter(typeof(Geometry));
-                GeometryGroup myGeometryGroup = new GeometryGroup();
+                GeometryGroup geometryGroup = new GeometryGroup();
                 // The grid circle has radius 900 and is centred at (900,900). The start point lies
                 // on it 45° left of straight down, at 900 − 450·√2 ≈ 263.6 and 900 + 450·√2 ≈
                 // 1536.4. The end point lies 45.5° right of straight down, at about 1541.9 and
                 // 1530.9. The large clockwise arc, closed by its chord, covers everything except
                 // the bottom wedge.
-                myGeometryGroup.Children.Add((Geometry)converter.ConvertFrom("M " + (900 - 450 * Math.Sqrt(2)) + "," + (900 + 450 * Math.Sqrt(2)) + " A" + 900 + "," + 900 + " 180 1 1 " + (900 + 900 * Math.Sin(45.5 * Math.PI / 180)) + "," + (900 + 900 * Math.Cos(45.5 * Math.PI / 180)) + " Z"));
+                geometryGroup.Children.Add((Geometry)converter.ConvertFrom("M " + (900 - 450 * Math.Sqrt(2)) + "," + (900 + 450 * Math.Sqrt(2)) + " A" + 900 + "," + 900 + " 180 1 1 " + (900 + 900 * Math.Sin(45.5 * Math.PI / 180)) + "," + (900 + 900 * Math.Cos(45.5 * Math.PI / 180)) + " Z"));
                 // This is the same figure at radius AdjustableDistance. GeometryGroup fills
                 // even-odd by default, so the overlap with the outer figure is hollowed out and
                 // only the band between AdjustableDistance and 900 stays filled. An
                 // AdjustableDistance above 900 puts the band outside the grid circle.
-                myGeometryGroup.Children.Add((Geometry)converter.ConvertFrom("M " + (900 - AdjustableDistance / 2 * Math.Sqrt(2)) + "," + (900 + AdjustableDistance / 2 * Math.Sqrt(2)) + " A" + AdjustableDistance + "," + AdjustableDistance + " 180 1 1 " + (900 + AdjustableDistance * Math.Sin(45.5 * Math.PI / 180)) + "," + (900 + AdjustableDistance * Math.Cos(45.5 * Math.PI / 180)) + " Z"));
-                AreaDistancePath.Data = myGeometryGroup;
+                geometryGroup.Children.Add((Geometry)converter.ConvertFrom("M " + (900 - AdjustableDistance / 2 * Math.Sqrt(2)) + "," + (900 + AdjustableDistance / 2 * Math.Sqrt(2)) + " A" + AdjustableDistance + "," + AdjustableDistance + " 180 1 1 " + (900 + AdjustableDistance * Math.Sin(45.5 * Math.PI / 180)) + "," + (900 + AdjustableDistance * Math.Cos(45.5 * Math.PI / 180)) + " Z"));
+                AreaDistancePath.Data = geometryGroup;
                 // Cuts away the triangle from the centre to both end points, so the band stops at
                 // the 90.5° bottom wedge. GraphicSubtraction returns a new Path, so the styling is
                 // applied after this call.
@@ -257,14 +257,14 @@ namespace IXRALIN
                 #region 绘制盲区最大距离
                 Path DistancePath = new Path();
                 System.Windows.Point pointLeft = new System.Windows.Point() { X = 900 - 450 * Math.Sqrt(2), Y = 900 + 450 * Math.Sqrt(2) };
-                System.Windows.Point pointIRight = new System.Windows.Point() { X = 900 + 900 * Math.Sin(45.5 * Math.PI / 180), Y = (900 + 900 * Math.Cos(45.5 * Math.PI / 180)) };
+                System.Windows.Point pointRight = new System.Windows.Point() { X = 900 + 900 * Math.Sin(45.5 * Math.PI / 180), Y = (900 + 900 * Math.Cos(45.5 * Math.PI / 180)) };
                 TypeConverter converter = TypeDescriptor.GetConverter(typeof(Geometry));
                 // The small counter-clockwise arc between the same two points, closed by its
                 // chord, is the circle segment under the bottom wedge, greyed as the blind zone.
-                DistancePath.Data = (Geometry)converter.ConvertFrom("M " + pointLeft.X + "," + pointLeft.Y + " A" + 900 + "," + 900 + " 180 0 0 " + pointIRight.X + "," + pointIRight.Y + " Z");
+                DistancePath.Data = (Geometry)converter.ConvertFrom("M " + pointLeft.X + "," + pointLeft.Y + " A" + 900 + "," + 900 + " 180 0 0 " + pointRight.X + "," + pointRight.Y + " Z");
 
-                Point[] points2 = new Point[] { pointLeft, pointIRight };
-                DistancePath = Merge(DistancePath, Draw_polygons(points2));
+                Point[] chordEnds = new Point[] { pointLeft, pointRight };
+                DistancePath = Merge(DistancePath, Draw_polygons(chordEnds));
                 DistancePath.IsHitTestVisible = false;
                 DistancePath.Stroke = Brushes.Gray;
                 DistancePath.StrokeThickness = _BorderThickness;

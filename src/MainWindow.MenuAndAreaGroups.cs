@@ -167,12 +167,12 @@ namespace IXRALIN
                     // Like ReadRegion1Zone, a full read starts the undo history afresh.
                     Revocation.Clear();
                     ReverseRevocation.Clear();
-                    bool flag = ReadMemoryRegion1Zone() & ReadMemoryRegion2Zone();
+                    bool allRead = ReadMemoryRegion1Zone() & ReadMemoryRegion2Zone();
                     if (Model.Lidar.LidarType == ProductTypeEnum.AGV || Model.Lidar.LidarType == ProductTypeEnum.BasicsMIMO)
                     {
-                        flag = flag & ReadMemoryRegion3Zone();
+                        allRead = allRead & ReadMemoryRegion3Zone();
                     }
-                    if (flag)
+                    if (allRead)
                     {
                         资源.MessageBox.Success((string)FindResource("ReadOK"));
                         return;
@@ -483,8 +483,8 @@ namespace IXRALIN
                     // The device may drop off USB while it applies the settings; isDownLoad keeps
                     // the login and the controls through that.
                     isDownLoad = true;
-                    bool flag = ICommunication != null && WriteDeviceCommand("DownloadCommand");
-                    if (flag && type == 0)
+                    bool sent = ICommunication != null && WriteDeviceCommand("DownloadCommand");
+                    if (sent && type == 0)
                     {
                         // As after the zone write: close, wait, and let HID reopen on the next
                         // request.
@@ -497,7 +497,7 @@ namespace IXRALIN
                         MainVM.WaitingForText = "";
                         MainVM.WaiitingAnimationIsLoad = false;
                     }));
-                    if (!flag)
+                    if (!sent)
                     {
                         Application.Current?.Dispatcher.Invoke(new Action(() => 资源.MessageBox.Warning(FindResource("DataWriteFailure"))));
                         return;
@@ -535,10 +535,10 @@ namespace IXRALIN
             MainVM.WaiitingAnimationIsLoad = true;
             new Task(() =>
             {
-                bool flag = false;
+                bool sent = false;
                 try
                 {
-                    flag = WriteDeviceCommand("AdaptiveCommand");
+                    sent = WriteDeviceCommand("AdaptiveCommand");
                 }
                 catch (Exception ex)
                 {
@@ -548,7 +548,7 @@ namespace IXRALIN
                 {
                     MainVM.WaitingForText = "";
                     MainVM.WaiitingAnimationIsLoad = false;
-                    if (flag)
+                    if (sent)
                     {
                         资源.MessageBox.Success(FindResource("WriteDataSuccessfully"));
                     }
@@ -626,8 +626,8 @@ namespace IXRALIN
                 {
                     return;
                 }
-                string s = File.ReadAllText(openFileDialog.FileName);
-                string[] parts = s.Split(':');
+                string text = File.ReadAllText(openFileDialog.FileName);
+                string[] parts = text.Split(':');
                 // The file RegionExportClick writes: the three zones separated by ':'.
                 if (parts.Length != 3)
                 {
