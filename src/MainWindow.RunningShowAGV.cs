@@ -36,119 +36,119 @@ namespace IXRALIN {
                 // zone 2 at 70 and zone 3 at 102. Angles are signed 16-bit tenths divided as
                 // integers, so tenths are dropped: 0x0385 (901) logs 90, and 0xFF38 (-200) logs
                 // -20.
-                RunningLogInfo = RunningLogInfo + ("区域1物体1第一束激光角度:  " + ((int)((((short)((bytes[38] << 8) 
+                RunningLogInfo = RunningLogInfo + ("区域1物体1第一束激光角度:  " + ((((short)((bytes[38] << 8) 
                                 | bytes[39])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[40] << 8) | bytes[41]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[42] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[40] << 8) | bytes[41]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[42] << 8) 
                                 | bytes[43])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[44] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[44] << 8) 
                             | bytes[45]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[46] << 8) | bytes[47]).ToString()) + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + " 物体2第一束激光角度:" + ((int)((((short)((bytes[48] << 8) 
+                RunningLogInfo = RunningLogInfo + " 物体2第一束激光角度:" + ((((short)((bytes[48] << 8) 
                                 | bytes[49])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[50] << 8) | bytes[51]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[52] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[50] << 8) | bytes[51]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[52] << 8) 
                                 | bytes[53])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[54] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[54] << 8) 
                             | bytes[55]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[56] << 8) | bytes[57]).ToString() + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + " 物体3第一束激光角度:  " + ((int)((((short)((bytes[58] << 8) 
+                RunningLogInfo = RunningLogInfo + " 物体3第一束激光角度:  " + ((((short)((bytes[58] << 8) 
                                 | bytes[59])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[60] << 8) | bytes[61]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[62] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[60] << 8) | bytes[61]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[62] << 8) 
                                 | bytes[63])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[64] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[64] << 8) 
                             | bytes[65]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[66] << 8) | bytes[67]).ToString() + Environment.NewLine;
                 RunningLogInfo = RunningLogInfo + (" 检测状态:   " + Convert.ToInt32(bytes[68]).ToString()) + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + ("区域2物体1第一束激光角度:  " + ((int)((((short)((bytes[70] << 8) 
+                RunningLogInfo = RunningLogInfo + ("区域2物体1第一束激光角度:  " + ((((short)((bytes[70] << 8) 
                                 | bytes[71])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[72] << 8) | bytes[73]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[74] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[72] << 8) | bytes[73]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[74] << 8) 
                                 | bytes[75])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[76] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[76] << 8) 
                             | bytes[77]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[78] << 8) | bytes[79]).ToString()) + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + " 物体2第一束激光角度:" + ((int)((((short)((bytes[80] << 8) 
+                RunningLogInfo = RunningLogInfo + " 物体2第一束激光角度:" + ((((short)((bytes[80] << 8) 
                                 | bytes[81])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[82] << 8) | bytes[83]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[84] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[82] << 8) | bytes[83]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[84] << 8) 
                                 | bytes[85])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[86] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[86] << 8) 
                             | bytes[87]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[88] << 8) | bytes[89]).ToString() + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + " 物体3第一束激光角度:  " + ((int)((((short)((bytes[90] << 8) 
+                RunningLogInfo = RunningLogInfo + " 物体3第一束激光角度:  " + ((((short)((bytes[90] << 8) 
                                 | bytes[91])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[92] << 8) | bytes[93]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[94] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[92] << 8) | bytes[93]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[94] << 8) 
                                 | bytes[95])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[96] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[96] << 8) 
                             | bytes[97]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[98] << 8) | bytes[99]).ToString() + Environment.NewLine;
                 RunningLogInfo = RunningLogInfo + (" 检测状态:   " + Convert.ToInt32(bytes[100]).ToString()) + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + ("区域3物体1第一束激光角度:  " + ((int)((((short)((bytes[102] << 8) 
+                RunningLogInfo = RunningLogInfo + ("区域3物体1第一束激光角度:  " + ((((short)((bytes[102] << 8) 
                                 | bytes[103])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[104] << 8) | bytes[105]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[106] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[104] << 8) | bytes[105]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[106] << 8) 
                                 | bytes[107])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[108] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[108] << 8) 
                             | bytes[109]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[110] << 8) | bytes[111]).ToString()) + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + " 物体2第一束激光角度:" + ((int)((((short)((bytes[112] << 8) 
+                RunningLogInfo = RunningLogInfo + " 物体2第一束激光角度:" + ((((short)((bytes[112] << 8) 
                                 | bytes[113])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[114] << 8) | bytes[115]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[116] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[114] << 8) | bytes[115]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[116] << 8) 
                                 | bytes[117])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[118] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[118] << 8) 
                             | bytes[119]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[120] << 8) | bytes[121]).ToString() + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + " 物体3第一束激光角度:  " + ((int)((((short)((bytes[122] << 8) 
+                RunningLogInfo = RunningLogInfo + " 物体3第一束激光角度:  " + ((((short)((bytes[122] << 8) 
                                 | bytes[123])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[124] << 8) | bytes[125]).ToString() + "     最后一束激光角度:  " + ((int)((((short)((bytes[126] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[124] << 8) | bytes[125]).ToString() + "     最后一束激光角度:  " + ((((short)((bytes[126] << 8) 
                                 | bytes[127])) 
-                                / 10))).ToString() + " 距离: " + Convert.ToInt32((bytes[128] << 8) 
+                                / 10)).ToString() + " 距离: " + Convert.ToInt32((bytes[128] << 8) 
                             | bytes[129]).ToString() + " 尺寸: " + 
                     Convert.ToInt32((bytes[130] << 8) | bytes[131]).ToString() + Environment.NewLine;
                 RunningLogInfo = RunningLogInfo + (" 检测状态:   " + Convert.ToInt32(bytes[132]).ToString()) + Environment.NewLine;
                 // Temperatures and bias voltages are signed tenths truncated to whole numbers. The
                 // copies taken at fault time follow at bytes 178–189.
-                RunningLogInfo = RunningLogInfo + ("LDD温度:" + ((int)((((short)((bytes[166] << 8) 
+                RunningLogInfo = RunningLogInfo + ("LDD温度:" + ((((short)((bytes[166] << 8) 
                                 | bytes[167])) 
-                                / 10))).ToString() + "° 实际偏压: " + ((int)((((short)((bytes[168] << 8) 
+                                / 10)).ToString() + "° 实际偏压: " + ((((short)((bytes[168] << 8) 
                                 | bytes[169])) 
-                                / 10))).ToString() + "V 目标偏压: " + ((int)((((short)((bytes[170] << 8) 
+                                / 10)).ToString() + "V 目标偏压: " + ((((short)((bytes[170] << 8) 
                                 | bytes[171])) 
-                                / 10))).ToString() + "V") + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + ("APD温度:" + ((int)((((short)((bytes[172] << 8) 
+                                / 10)).ToString() + "V") + Environment.NewLine;
+                RunningLogInfo = RunningLogInfo + ("APD温度:" + ((((short)((bytes[172] << 8) 
                                 | bytes[173])) 
-                                / 10))).ToString() + "° 实际偏压: " + ((int)((((short)((bytes[174] << 8) 
+                                / 10)).ToString() + "° 实际偏压: " + ((((short)((bytes[174] << 8) 
                                 | bytes[175])) 
-                                / 10))).ToString() + "V 目标偏压: " + ((int)((((short)((bytes[176] << 8) 
+                                / 10)).ToString() + "V 目标偏压: " + ((((short)((bytes[176] << 8) 
                                 | bytes[177])) 
-                                / 10))).ToString() + "V") + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + ("LDD温度(故障时):" + ((int)((((short)((bytes[178] << 8) 
+                                / 10)).ToString() + "V") + Environment.NewLine;
+                RunningLogInfo = RunningLogInfo + ("LDD温度(故障时):" + ((((short)((bytes[178] << 8) 
                                 | bytes[179])) 
-                                / 10))).ToString() + "° 实际偏压(故障时): " + ((int)((((short)((bytes[180] << 8) 
+                                / 10)).ToString() + "° 实际偏压(故障时): " + ((((short)((bytes[180] << 8) 
                                 | bytes[181])) 
-                                / 10))).ToString() + "V 目标偏压(故障时): " + ((int)((((short)((bytes[182] << 8) 
+                                / 10)).ToString() + "V 目标偏压(故障时): " + ((((short)((bytes[182] << 8) 
                                 | bytes[183])) 
-                                / 10))).ToString() + "V") + Environment.NewLine;
-                RunningLogInfo = RunningLogInfo + ("APD温度(故障时):" + ((int)((((short)((bytes[184] << 8) 
+                                / 10)).ToString() + "V") + Environment.NewLine;
+                RunningLogInfo = RunningLogInfo + ("APD温度(故障时):" + ((((short)((bytes[184] << 8) 
                                 | bytes[185])) 
-                                / 10))).ToString() + "° 实际偏压(故障时): " + ((int)((((short)((bytes[186] << 8) 
+                                / 10)).ToString() + "° 实际偏压(故障时): " + ((((short)((bytes[186] << 8) 
                                 | bytes[187])) 
-                                / 10))).ToString() + "V 目标偏压(故障时): " + ((int)((((short)((bytes[188] << 8) 
+                                / 10)).ToString() + "V 目标偏压(故障时): " + ((((short)((bytes[188] << 8) 
                                 | bytes[189])) 
-                                / 10))).ToString() + "V") + Environment.NewLine;
+                                / 10)).ToString() + "V") + Environment.NewLine;
                 IXRALIN.ViewModel.Common.ReadAndWritetxt.Instance.Info(RunningLogInfo);
                 // UI elements may only be touched on their dispatcher thread, and Invoke waits
                 // until the texts are set. Unlike in Refresh, a missing Application here throws
                 // and ends in the catch.
                 System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(()=>{
-                        this.APDTemperature.Text = ((int)((((short)((bytes[172] << 8) 
+                        this.APDTemperature.Text = ((((short)((bytes[172] << 8) 
                                     | bytes[173])) 
-                                    / 10))).ToString() + "°";
-                        this.APDTemperatureInCaseOfFailure.Text = ((int)((((short)((bytes[184] << 8) 
+                                    / 10)).ToString() + "°";
+                        this.APDTemperatureInCaseOfFailure.Text = ((((short)((bytes[184] << 8) 
                                     | bytes[185])) 
-                                    / 10))).ToString() + "°";
-                        this.LDDTemperature.Text = ((int)((((short)((bytes[166] << 8) 
+                                    / 10)).ToString() + "°";
+                        this.LDDTemperature.Text = ((((short)((bytes[166] << 8) 
                                     | bytes[167])) 
-                                    / 10))).ToString() + "°";
-                        this.LDDTemperatureInCaseOfFailure.Text = ((int)((((short)((bytes[178] << 8) 
+                                    / 10)).ToString() + "°";
+                        this.LDDTemperatureInCaseOfFailure.Text = ((((short)((bytes[178] << 8) 
                                     | bytes[179])) 
-                                    / 10))).ToString() + "°";
+                                    / 10)).ToString() + "°";
                     }));
                 
                 // The fault words are bytes 16–19 (m1FaultWord) and 20–23 (m2FaultWord), big-endian. Bit n
