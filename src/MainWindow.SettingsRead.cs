@@ -243,7 +243,7 @@ namespace IXRALIN
             // background thread, so it does not keep the process alive on exit.
             new Thread(() => {
                 // Reset so the running minimum starts fresh on every run.
-                tempdouble = null;
+                nearestDistances = null;
                 MainVM.AutoVisibility = Visibility.Visible;
                 List<GraphicsAndOperations> graphicsList=null;
                 double[] zoneDistances = new double[AzimuthResolution];
@@ -303,19 +303,19 @@ namespace IXRALIN
                             AnomalyPath = DrawPath(anomalyOutline, Brushes.Green);
                             canvas.Children.Insert(224, AnomalyPath);
                         }));
-                        // tempdouble keeps, for each beam, the smallest distance seen since this
+                        // nearestDistances keeps, for each beam, the smallest distance seen since this
                         // run started, so a zone drawn over several scans shrinks to the nearest
                         // obstacle and never grows back. For example, scans of 2000 and then 1800
                         // at one beam keep 1800 even if a later scan reads 2500.
-                        if (tempdouble != null)
+                        if (nearestDistances != null)
                         {
-                            for (int i = 0; i < tempdouble.Length; i++)
+                            for (int i = 0; i < nearestDistances.Length; i++)
                             {
 
-                                distances[i] = Math.Min(tempdouble[i], distances[i]);
+                                distances[i] = Math.Min(nearestDistances[i], distances[i]);
                             }
                         }
-                        tempdouble = distances.ToArray();
+                        nearestDistances = distances.ToArray();
                         // With automaticDraw false the result is also capped by the selected zone, which
                         // already had clearance taken off at the start. clearance is then subtracted once more
                         // for every beam. For example, with clearance 100, a scan minimum of 1800 and a

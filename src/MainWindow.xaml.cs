@@ -101,7 +101,7 @@ namespace IXRALIN
         readonly List<TextBlock> textBlocks5 = new List<TextBlock>();
         int failureCode2, failureCode3;
         private bool AutoStopOrCancel = true;
-        double[] tempdouble;
+        double[] nearestDistances;
         int clicks;
         System.DateTime lastRightClick;
         #endregion
