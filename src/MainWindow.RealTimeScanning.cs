@@ -239,7 +239,7 @@ namespace IXRALIN
                     distances[a / 2] = (bytes[a] << 8) + bytes[a + 1];
                 }
 
-                string TestData = string.Empty;
+                string rangingLog = string.Empty;
                 int n = 0;
                 // Index = angle × 2 + 90, giving half-degree beams with beam 90 at 0°, so a
                 // LeftAngle of −10 starts at beam 70. A line break is added after every 40 values.
@@ -247,15 +247,15 @@ namespace IXRALIN
                     index <= (int) (RightAngle*2+ 90);
                     index++)
                 {
-                    TestData += distances[index].ToString().PadRight(6);
+                    rangingLog += distances[index].ToString().PadRight(6);
                     if ((n + 1) % 40 == 0 && n != 0)
                     {
-                        TestData += "\n";
+                        rangingLog += "\n";
                     }
 
                     n++;
                 }
-                ReadAndWritetxt.Instance.Info ("测距数据：\n" + TestData + "\n_______________________________________________________________________________________________________________________\n\n");
+                ReadAndWritetxt.Instance.Info ("测距数据：\n" + rangingLog + "\n_______________________________________________________________________________________________________________________\n\n");
                 var point = new Point[AzimuthResolution];
 
                 for (int a = 0; a < distances.Length; a++)
@@ -560,21 +560,21 @@ namespace IXRALIN
             }));
             
             
-            string TestData = string.Empty;
+            string rangingLog = string.Empty;
             int n = 0;
             for (int index = (int)(LeftAngle*2 + 90);
                 index <= (int)(RightAngle*2 + 90);
                 index++)
             {
-                TestData += dataBuffer[index].ToString().PadRight(6);
+                rangingLog += dataBuffer[index].ToString().PadRight(6);
                 if ((n + 1) % 40 == 0 && n != 0)
                 {
-                    TestData += "\n";
+                    rangingLog += "\n";
                 }
 
                 n++;
             }
-            ReadAndWritetxt.Instance.Info("测距数据：\n" + TestData + "\n________________________________________________________________________________________________________________\n\n");
+            ReadAndWritetxt.Instance.Info("测距数据：\n" + rangingLog + "\n________________________________________________________________________________________________________________\n\n");
             // CalculateData runs on its own task and reads the same buffer that is stored in scans
             // and converted below.
             new Task((() =>

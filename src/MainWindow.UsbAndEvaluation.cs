@@ -238,11 +238,9 @@ namespace IXRALIN
             // With no evaluation point selected (Item -1) there is nothing to update.
             if (WindowManager.CanOpen("AddEvaluationPoint") && MainVM.Item != -1)
             {
-                EvaluationPoint evaluationPoint = new EvaluationPoint();
-
-                var item = new AddEvaluationPoint(MainVM.EvaluationPoint[MainVM.Item]);
-                item.action += Update;  // 添加委托方法
-                item.ShowDialog();
+                var editWindow = new AddEvaluationPoint(MainVM.EvaluationPoint[MainVM.Item]);
+                editWindow.action += Update;  // 添加委托方法
+                editWindow.ShowDialog();
             }
 
         }

@@ -420,9 +420,9 @@ namespace IXRALIN
         /// <summary>
         /// 计算矢量叉乘
         /// </summary>
-        /// <param name="P1"></param>
-        /// <param name="P2"></param>
-        /// <param name="P0"></param>
+        /// <param name="p1"></param>
+        /// <param name="p2"></param>
+        /// <param name="p0"></param>
         /// <returns></returns>
         public double CrossProduct(Point p1, Point p2, Point p0)
         {
