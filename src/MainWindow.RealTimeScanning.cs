@@ -457,33 +457,33 @@ namespace IXRALIN
                 CRC.CRC16(ref data);
                 dataBuffer = new double[AzimuthResolution];
 
-                var bytes = HID.Instance.Send(data);
+                var firstReply = HID.Instance.Send(data);
                 
                 // A null reply is logged as a failed CRC check, and the whole frame is dropped.
-                if (bytes == null)
+                if (firstReply == null)
                 {
                     ReadAndWritetxt.Instance.Info("测距数据CRC校验未通过！");
                     return null;
                 }
                 for (int a = 0; a < AzimuthResolution - 1; a += 2)
                 {
-                    dataBuffer[a / 2] = (bytes[6 + a] << 8) + bytes[7 + a];
+                    dataBuffer[a / 2] = (firstReply[6 + a] << 8) + firstReply[7 + a];
                 }
 
                 data = new byte[] { 0xf4, 0x01, CommunicationMCUID, 0x04, 0x9e, 0x5c, 0x02, 28, 0x00, 0x00 };
                 CRC.CRC16(ref data);
 
-                var bytes2 = HID.Instance.Send(data);
+                var secondReply = HID.Instance.Send(data);
 
                 
-                if (bytes2 == null)
+                if (secondReply == null)
                 {
                     ReadAndWritetxt.Instance.Info("测距数据CRC校验未通过！");
                     return null;
                 }
                 for (int a = AzimuthResolution; a < DoubleAzimuthResolution - 1; a += 2)
                 {
-                    dataBuffer[a / 2] = (bytes2[6 + (a - AzimuthResolution)] << 8) + bytes2[7 + (a - AzimuthResolution)];
+                    dataBuffer[a / 2] = (secondReply[6 + (a - AzimuthResolution)] << 8) + secondReply[7 + (a - AzimuthResolution)];
                 }
             }
             else

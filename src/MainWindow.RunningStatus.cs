@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Collections;
 using System.Windows.Shapes;
 using Environment = System.Environment;
-using MyPath = System.IO.Path;
 using Path = System.Windows.Shapes.Path;
 using IXRALIN.ViewModel;
 using IXRALIN.Model;

@@ -275,8 +275,8 @@ namespace IXRALIN
         /// <summary>
         /// 切换雷达型号
         /// </summary>
-        /// <param name="num">控制切换雷达型号时的输出资源，以免下载参数的时候导致呈现的资源出现问题</param>
-        private void ToggleLidarType(int num)
+        /// <param name="layout">控制切换雷达型号时的输出资源，以免下载参数的时候导致呈现的资源出现问题</param>
+        private void ToggleLidarType(int layout)
         {
             try
             {
@@ -307,7 +307,7 @@ namespace IXRALIN
                         MainVM.Output3SettingVisibility = Visibility.Visible;
                         MainVM.OutputAGVvisibility = Visibility.Visible;
                         MainVM.OutputBasicvisibility = Visibility.Collapsed;
-                        if (num == 1)
+                        if (layout == 1)
                         {
                             Output1Text.SetResourceReference(TextBlock.TextProperty, "Output1");
                             Output2Text.SetResourceReference(TextBlock.TextProperty, "Output2");
