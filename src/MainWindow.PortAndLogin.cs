@@ -650,8 +650,7 @@ namespace IXRALIN
                 Q = 180.0 - Q;
                 if (Q < 0)
                     Q += 360;
-                Point result = Conversion.ConvertPolarToCartesian(R, Q / 180.0 * Math.PI);
-                pointList.Add(result);
+                pointList.Add(Conversion.ConvertPolarToCartesian(R, Q / 180.0 * Math.PI));
             }
 
             int currentRegion = TheCurrentlySelectedArea;

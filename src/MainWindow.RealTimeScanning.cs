@@ -100,8 +100,7 @@ namespace IXRALIN
                             }
                             else if (Count != 0)
                             {
-                                var t = new ObjectInformation(++ObjectNum1,Min,Max,Round(SUM/Count,2));
-                                DangerDataList.Add(t);
+                                DangerDataList.Add(new ObjectInformation(++ObjectNum1,Min,Max,Round(SUM/Count,2)));
                                 Min = int.MaxValue;
                                 Max = -1;
                                 SUM = 0;
@@ -117,8 +116,7 @@ namespace IXRALIN
                             }
                             else if(Count1 != 0)
                             {
-                                var t = new ObjectInformation(++ObjectNum2, Min1, Max1, Round(SUM1 / Count1, 2));
-                                WarningDataList1.Add(t);
+                                WarningDataList1.Add(new ObjectInformation(++ObjectNum2, Min1, Max1, Round(SUM1 / Count1, 2)));
                                 Min1 = int.MaxValue;
                                 Max1 = -1;
                                 SUM1 = 0;
@@ -134,8 +132,7 @@ namespace IXRALIN
                             }
                             else if (Count2 != 0)
                             {
-                                var t = new ObjectInformation(++ObjectNum3, Min2, Max2, Round(SUM2 / Count2, 2));
-                                WarningDataList2.Add(t);
+                                WarningDataList2.Add(new ObjectInformation(++ObjectNum3, Min2, Max2, Round(SUM2 / Count2, 2)));
                                 Min2 = int.MaxValue;
                                 Max2 = -1;
                                 SUM2 = 0;
@@ -262,8 +259,7 @@ namespace IXRALIN
                 {
                     // Radius is reading / 1000 × 25, so 2000 is drawn at 50. Beam 0 points at
                     // 225°, and the angle drops by StepSize per beam.
-                    Point param = Conversion.ConvertPolarToCartesian(distances[a]/1000*25,Math.PI*((225-StepSize*a)/180f));
-                    point[a] = param;
+                    point[a] = Conversion.ConvertPolarToCartesian(distances[a]/1000*25,Math.PI*((225-StepSize*a)/180f));
                 }
                 var dataCollection = DrawPolygon(point);
                 // If either polygon cannot be built, the previous outlines stay on the canvas.
@@ -585,8 +581,7 @@ namespace IXRALIN
             var point = new Point[AzimuthResolution];
             for (int a = 0; a < dataBuffer.Length; a++)
             {
-                Point param = Conversion.ConvertPolarToCartesian(dataBuffer[a]/1000*25,Math.PI*((225-StepSize*a)/180f));
-                point[a] = param;
+                point[a] = Conversion.ConvertPolarToCartesian(dataBuffer[a]/1000*25,Math.PI*((225-StepSize*a)/180f));
             }
 
             return point;
