@@ -83,28 +83,28 @@ namespace IXRALIN
                      LDDTemperatureInCaseOfFailure.Text = (((short)((bytes[114] << 8) | bytes[115])) / 10.0).ToString() + "°";
                  }));
                 //M1异常故障标志位
-                int abnormalFault, errorFault, M3ErrorFault;
+                int m1FaultWord, m2FaultWord, m3FaultWord;
                 // Each fault word is four big-endian bytes. Bit n of the result selects entry n of
                 // the matching fault table.
-                abnormalFault = 0;
-                errorFault = 0;
-                M3ErrorFault = 0;
+                m1FaultWord = 0;
+                m2FaultWord = 0;
+                m3FaultWord = 0;
 
                 for (int i = 16; i <= 19; i++)
                 {
-                    abnormalFault = abnormalFault << 8 | Convert.ToInt32(bytes[i]);
+                    m1FaultWord = m1FaultWord << 8 | Convert.ToInt32(bytes[i]);
                 }
 
                 //M2异常故障标志位
                 for (int i = 20; i <= 23; i++)
                 {
-                    errorFault = errorFault << 8 | Convert.ToInt32(bytes[i]);
+                    m2FaultWord = m2FaultWord << 8 | Convert.ToInt32(bytes[i]);
                 }
 
                 //M3异常故障位
                 for (int i = 26; i <= 29; i++)
                 {
-                    M3ErrorFault = M3ErrorFault << 8 | Convert.ToInt32(bytes[i]);
+                    m3FaultWord = m3FaultWord << 8 | Convert.ToInt32(bytes[i]);
                 }
 
                 string errorFaultDesc = "";
@@ -112,14 +112,14 @@ namespace IXRALIN
                 // value, so a fault that persists across frames is appended once. A zero word is
                 // stored too, so a fault that clears and recurs is reported again. M3 is handled
                 // first, then M2, then M1, and that order is the order of the text.
-                if (M3ErrorFault != failureCode3)
+                if (m3FaultWord != failureCode3)
                 {
-                    failureCode3 = M3ErrorFault;
+                    failureCode3 = m3FaultWord;
                     // Bit 31 makes the int negative, but the arithmetic shift plus & 1 still tests
                     // each bit correctly.
                     for (int j = 0; j < 32; j++)
                     {
-                        if (((M3ErrorFault >> j) & 1) == 1)
+                        if (((m3FaultWord >> j) & 1) == 1)
                         {
                             // Admins see the fault description and other users see the numeric
                             // code. M3 entries are separated by "," only, while M2 and M1 entries
@@ -133,12 +133,12 @@ namespace IXRALIN
                 }
 
                 //根据判断二进制数对应位数是1还是0，来判定异常状态
-                if (errorFault != failureCode2)
+                if (m2FaultWord != failureCode2)
                 {
-                    failureCode2 = errorFault;
+                    failureCode2 = m2FaultWord;
                     for (int i = 0; i < 32; i++)
                     {
-                        if (((errorFault >> i) & 1) == 1)
+                        if (((m2FaultWord >> i) & 1) == 1)
                         {
                             // Both branches read ErrorCode: the product type's own M1 and M2 tables
                             // (BasicsErrorCode) are not in the code.
@@ -161,12 +161,12 @@ namespace IXRALIN
                 }
 
                 //根据判断二进制数对应位数是1还是0，来判定异常状态
-                if (abnormalFault != failureCode)
+                if (m1FaultWord != failureCode)
                 {
-                    failureCode = abnormalFault;
+                    failureCode = m1FaultWord;
                     for (int i = 0; i < 32; i++)
                     {
-                        if (((abnormalFault >> i) & 1) == 1)
+                        if (((m1FaultWord >> i) & 1) == 1)
                         {
                             if (Model.Lidar.LidarType == ViewModel.Common.ProductTypeEnum.FunctionalSafety)
                             {
