@@ -172,11 +172,11 @@ namespace IXRALIN {
                 // fault that clears and recurs is listed again. M2 faults are listed before M1
                 // faults.
                 if ((m2FaultWord == 0)) {
-                    this.failureCode2 = 0;
+                    this.lastM2FaultWord = 0;
                 }
                 else {
-                    if ((m2FaultWord != this.failureCode2)) {
-                        this.failureCode2 = m2FaultWord;
+                    if ((m2FaultWord != this.lastM2FaultWord)) {
+                        this.lastM2FaultWord = m2FaultWord;
                         for (int index = 0; (index < 32); index++) {
                             if ((((m2FaultWord >> index) 
                                         & 1) 
@@ -195,11 +195,11 @@ namespace IXRALIN {
                 }
                 
                 if ((m1FaultWord == 0)) {
-                    this.failureCode = 0;
+                    this.lastM1FaultWord = 0;
                 }
                 else {
-                    if ((m1FaultWord != this.failureCode)) {
-                        this.failureCode = m1FaultWord;
+                    if ((m1FaultWord != this.lastM1FaultWord)) {
+                        this.lastM1FaultWord = m1FaultWord;
                         for (int index = 0; (index < 32); index++) {
                             if ((((m1FaultWord >> index) 
                                         & 1) 

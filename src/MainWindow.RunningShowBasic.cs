@@ -112,9 +112,9 @@ namespace IXRALIN
                 // value, so a fault that persists across frames is appended once. A zero word is
                 // stored too, so a fault that clears and recurs is reported again. M3 is handled
                 // first, then M2, then M1, and that order is the order of the text.
-                if (m3FaultWord != failureCode3)
+                if (m3FaultWord != lastM3FaultWord)
                 {
-                    failureCode3 = m3FaultWord;
+                    lastM3FaultWord = m3FaultWord;
                     // Bit 31 makes the int negative, but the arithmetic shift plus & 1 still tests
                     // each bit correctly.
                     for (int j = 0; j < 32; j++)
@@ -133,9 +133,9 @@ namespace IXRALIN
                 }
 
                 //根据判断二进制数对应位数是1还是0，来判定异常状态
-                if (m2FaultWord != failureCode2)
+                if (m2FaultWord != lastM2FaultWord)
                 {
-                    failureCode2 = m2FaultWord;
+                    lastM2FaultWord = m2FaultWord;
                     for (int i = 0; i < 32; i++)
                     {
                         if (((m2FaultWord >> i) & 1) == 1)
@@ -161,9 +161,9 @@ namespace IXRALIN
                 }
 
                 //根据判断二进制数对应位数是1还是0，来判定异常状态
-                if (m1FaultWord != failureCode)
+                if (m1FaultWord != lastM1FaultWord)
                 {
-                    failureCode = m1FaultWord;
+                    lastM1FaultWord = m1FaultWord;
                     for (int i = 0; i < 32; i++)
                     {
                         if (((m1FaultWord >> i) & 1) == 1)

@@ -25,7 +25,7 @@ namespace IXRALIN
         bool IsAdmin;
         int Bank = 1;
         int RadarMode;
-        int failureCode;
+        int lastM1FaultWord;
         /// <summary>
         /// Filled in the constructor as red, yellow, cyan, purple. The entries are null until then.
         /// </summary>
@@ -99,7 +99,7 @@ namespace IXRALIN
         readonly List<TextBlock> textBlocks3 = new List<TextBlock>();
         readonly List<TextBlock> textBlocks4 = new List<TextBlock>();
         readonly List<TextBlock> textBlocks5 = new List<TextBlock>();
-        int failureCode2, failureCode3;
+        int lastM2FaultWord, lastM3FaultWord;
         private bool AutoStopOrCancel = true;
         double[] nearestDistances;
         int clicks;
