@@ -605,8 +605,8 @@ namespace IXRALIN
             e.CricleQ = 180.0 - e.CricleQ;
             if (e.CricleQ < 0)
                 e.CricleQ += 360;
-            Point center;
-            center = Conversion.ConvertPolarToCartesian(e.CricleR / 40, e.CricleQ / 180.0 * Math.PI);
+            Point circleCenter;
+            circleCenter = Conversion.ConvertPolarToCartesian(e.CricleR / 40, e.CricleQ / 180.0 * Math.PI);
             // The radius is scaled in place on the event object.
             e.R = e.R / 40;
             if (e.IsConfirmed)
@@ -616,7 +616,7 @@ namespace IXRALIN
                     FillColor = COLOR[TheCurrentlySelectedArea];
                     var paths = new List<GraphicsAndOperations>
                     {
-                        new GraphicsAndOperations(true, IntersectsRound(center, e.R))
+                        new GraphicsAndOperations(true, IntersectsRound(circleCenter, e.R))
                     };
                     Revocation.Add(new FigureAndColor((DrawRegion)TheCurrentlySelectedArea, paths));
                     DrawRevocation(Revocation);
@@ -635,7 +635,7 @@ namespace IXRALIN
                     FillColor = COLOR[TheCurrentlySelectedArea];
                 }
                 canvas.Children.Remove(RealTimePath);
-                RealTimePath = DataDrawCircle(center, e.R);
+                RealTimePath = DataDrawCircle(circleCenter, e.R);
                 canvas.Children.Add(RealTimePath);
             }
         }
@@ -645,12 +645,12 @@ namespace IXRALIN
             List<Point> pointList = new List<Point>();
             for (int i = 0; i < e.Corners.Count; i++)
             {
-                double Q = Convert.ToDouble((e.Corners[i] as DataPoint).Q);
-                double R = Convert.ToDouble((e.Corners[i] as DataPoint).R) / 40;
-                Q = 180.0 - Q;
-                if (Q < 0)
-                    Q += 360;
-                pointList.Add(Conversion.ConvertPolarToCartesian(R, Q / 180.0 * Math.PI));
+                double angle = Convert.ToDouble((e.Corners[i] as DataPoint).Q);
+                double radius = Convert.ToDouble((e.Corners[i] as DataPoint).R) / 40;
+                angle = 180.0 - angle;
+                if (angle < 0)
+                    angle += 360;
+                pointList.Add(Conversion.ConvertPolarToCartesian(radius, angle / 180.0 * Math.PI));
             }
 
             int currentRegion = TheCurrentlySelectedArea;
