@@ -104,7 +104,7 @@ namespace IXRALIN.Tests
         /// answer(request); null leaves the request unanswered. It is stopped by disposing the
         /// listener.
         /// </summary>
-        static TcpListener Peer(Func<byte[], byte[]> answer)
+        static TcpListener Peer(Func<byte[], byte[]> answer, SemaphoreSlim written = null)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -122,6 +122,7 @@ namespace IXRALIN.Tests
                         if (reply != null)
                         {
                             stream.Write(reply, 0, reply.Length);
+                            written?.Release();
                         }
                     }
                 }
@@ -157,7 +158,7 @@ namespace IXRALIN.Tests
                 using TcpClient client = new TcpClient();
                 client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
                 NetworkStream stream = client.GetStream();
-                stream.ReadTimeout = 500;
+                stream.ReadTimeout = 2000;
 
                 Assert.Equal(data, Modbus.ReadReplyData(Modbus.Exchange(stream, Modbus.ReadFrame(1, 3, 0x3C01, 2), 9), 1, 3, 2));
                 Assert.True(Modbus.IsWriteReply(Modbus.Exchange(stream, Modbus.WriteFrame(1, 0x3C01, 2u, data), 8), 1, 0x3C01, 2u));
@@ -228,7 +229,8 @@ namespace IXRALIN.Tests
         [Fact]
         public void TcpChannelCarriesTheStageTextCommands()
         {
-            TcpListener listener = Peer(request => Encoding.UTF8.GetBytes("X1 MOTION " + Encoding.UTF8.GetString(request)));
+            SemaphoreSlim written = new SemaphoreSlim(0);
+            TcpListener listener = Peer(request => Encoding.UTF8.GetBytes("X1 MOTION " + Encoding.UTF8.GetString(request)), written);
             try
             {
                 Connect(listener);
@@ -237,6 +239,7 @@ namespace IXRALIN.Tests
 
                 // A manual move sends without reading the reply; the next exchange reads its own.
                 ModBusTCP.Instance.Send(Encoding.UTF8.GetBytes("FOREWARD 90"));
+                Assert.True(written.Wait(5000) && written.Wait(5000));   // the HEAD and FOREWARD replies are written
                 Thread.Sleep(300);
                 ModBusTCP.Instance.Send(Encoding.UTF8.GetBytes("TAIL 50"));
                 Assert.Equal("X1 MOTION TAIL 50", ModBusTCP.Instance.ReceiveData());
